@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace DicomToPrint
+{
+    public partial class App : Application
+    {
+    }
+}

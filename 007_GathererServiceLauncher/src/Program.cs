@@ -1,0 +1,60 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+
+namespace GathererServiceLauncher
+{
+    internal class Program
+    {
+        const string GcPrintDataServiceProcessName = "gc_print_data_service";
+        const string GcPrintDataServiceExe = "gc_print_data_service.exe";
+        static void Main(string[] args)
+        {
+            var config = new Gatherer.ZalneVikConfig();
+            var errorTracker = new Gatherer.SentryErrorTracker(Sentry.Extensibility.HubAdapter.Instance, config);
+            log4net.Config.XmlConfigurator.Configure();
+            var logger = log4net.LogManager.GetLogger(typeof(Program));
+
+            // "-console" always comes first. With no arguments this is "-console " with a trailing
+            // space.
+            var argumentString = "-console " + String.Join(" ", args);
+
+            var name = GcPrintDataServiceProcessName;
+            var exe = GcPrintDataServiceExe;
+
+            try
+            {
+                // Only copies in this launcher's own session are stopped, so copies running for
+                // other users on the same machine are left alone. The filter is applied before the
+                // loop, so an empty match simply skips the loop.
+                foreach (var p in Process.GetProcessesByName(name)
+                    .Where(p => p.SessionId == Process.GetCurrentProcess().SessionId)
+                    .ToArray())
+                {
+                    logger.Info($"Killing {name} process {p.Id}");
+                    p.Kill();
+                }
+                // The match is exact and case-sensitive, so "-stop" ends the run after the kill
+                // step. The flag is still part of argumentString, but that string is only used
+                // when launching.
+                if (!Array.Exists(args, arg => arg == "-stop"))
+                {
+                    logger.Info($"Launching {exe}");
+                    var process = new Process();
+                    process.StartInfo.FileName = GcPrintDataServiceExe;
+                    process.StartInfo.CreateNoWindow = true;
+                    process.StartInfo.UseShellExecute = false;
+                    process.StartInfo.Arguments = argumentString;
+                    process.Start();
+                    logger.Info($"Started {exe} process with PID {process.Id}");
+                }
+            }
+            catch (Exception ex)
+            {
+                logger.Error($"Could not start {exe}", ex);
+                // A failed kill also lands here, so the launch is skipped.
+                errorTracker.Track(ex, null, null);
+            }
+        }
+    }
+}

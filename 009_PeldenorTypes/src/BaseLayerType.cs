@@ -1,0 +1,17 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using Peldenor.Types.Parameter;
+
+namespace Peldenor.Types
+{
+    /// <summary>
+    /// Stored as names in JSON; renaming breaks existing files.
+    /// </summary>
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum BaseLayerType
+    {
+        Top,
+        Basic,
+        Sparse
+    };
+}

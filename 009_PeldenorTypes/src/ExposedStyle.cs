@@ -1,0 +1,15 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace Peldenor.Types
+{
+    /// <summary>
+    /// Stored as names in JSON; renaming breaks existing files.
+    /// </summary>
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum ExposedStyle
+    {
+        Fine,
+        Normal
+    };
+}

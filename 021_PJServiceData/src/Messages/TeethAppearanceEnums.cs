@@ -1,0 +1,28 @@
+namespace PJService.Data.Messages
+{
+    /// <summary>
+    /// Options of what to print on.
+    /// </summary>
+    public enum PrintOnObjectType
+    {
+        /// <summary>
+        /// Explicitly 0, so a default or uninitialized value means nothing to print on.
+        /// </summary>
+        NO_PRINT_ON = 0,
+
+        BOX,
+
+        CYLINDER
+    };
+
+    public enum ToothClassName
+    {
+        /// <summary>
+        /// Values are implicit, starting at 0, so inserting a name renumbers the ones after it.
+        /// </summary>
+        Molar,
+        Incisor,
+        Canine,
+        Bridge
+    }
+}

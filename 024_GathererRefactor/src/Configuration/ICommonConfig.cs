@@ -1,0 +1,9 @@
+namespace GathererRefactor.Configuration {
+    /// <summary>
+    /// Contract for what is persisted in common.json.
+    /// </summary>
+    public interface ICommonConfig
+    {
+        string InstallationId { get; set; }
+    }
+}

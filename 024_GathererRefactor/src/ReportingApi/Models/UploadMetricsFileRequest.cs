@@ -1,0 +1,11 @@
+namespace GathererRefactor.ReportingApi.Models
+{
+    /// <summary>
+    /// PrinterType goes into the URL path unescaped.
+    /// </summary>
+    public class UploadMetricsFileRequest
+    {
+        public string PrinterType { get; set; }
+        public string FilePath { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace PrinterService.Exceptions
+{
+    /// <summary>
+    /// Thrown with a fixed message when no printer driver can be used.
+    /// </summary>
+    public class NoAvailableDriversException : UserException
+    {
+        public NoAvailableDriversException() : base("No available drivers")
+        {
+        }
+    }
+}

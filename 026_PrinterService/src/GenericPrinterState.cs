@@ -1,0 +1,25 @@
+namespace PrinterService
+{
+    /// <summary>
+    /// Unknown is 0, so a default or unset value reads as Unknown. The other values are numbered in
+    /// order, so inserting a new value shifts every stored number after it.
+    /// </summary>
+    public enum GenericPrinterState
+    {
+        Unknown = 0,
+        Idle,
+        Printing,
+        Paused,
+        Harvesting,
+        Error,
+        Maintenance,
+        Warning,
+        PendingStart,
+        Offline,
+        OutOfMaterial,
+        Cancelled,
+        Update,
+        Scheduled,
+        BadStatus
+    }
+}

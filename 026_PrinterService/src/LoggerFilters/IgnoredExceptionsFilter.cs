@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using NLog;
+using NLog.Filters;
+
+namespace PrinterService.LoggerFilters
+{
+    /// <summary>
+    /// Treats an interface as equal to any type assignable to it, so a list of interfaces can match
+    /// concrete exception types.
+    /// </summary>
+    public class TypeComparer : IEqualityComparer<Type>
+    {
+        public bool Equals(Type x, Type y)
+        {
+            if (ReferenceEquals(x, y))
+            {
+                return true;
+            }
+            if (x == null || y == null)
+            {
+                return false;
+            }
+            return x.FullName == y.FullName || x.IsInterface && x.IsAssignableFrom(y);
+        }
+
+        public int GetHashCode(Type obj)
+        {
+            // Interface types compare equal to their implementations, so all hashes must match.
+            return 0;
+        }
+    }
+
+    public class IgnoredExceptionsFilter : ILogEventFilter
+    {
+        /// <summary>
+        /// Type.GetType with a bare name only finds the types in mscorlib or the calling assembly.
+        /// An unresolved entry is null and never matches.
+        /// </summary>
+        private static readonly Type[] IgnoredExceptions = new[]
+        {
+            Type.GetType("PrinterService.Exceptions.IUserException"),
+            Type.GetType("System.Threading.Tasks.TaskCanceledException"),
+            Type.GetType("System.NotImplementedException"),
+            Type.GetType("System.TimeoutException")
+        };
+
+        private static bool ShouldFilterException(Exception exception)
+        {
+            // Walks the InnerException chain, so a wrapped exception of an ignored type is also
+            // filtered.
+            while (exception != null)
+            {
+                if (IgnoredExceptions.Contains(exception.GetType(), new TypeComparer()))
+                {
+                    //These exceptions are defined already, so we don't want to see them in logs. Return that we should filter it
+                    return true;
+                }
+                exception = exception.InnerException;
+            }
+
+            return false;
+        }
+
+        private static Exception CreateException(LogEventInfo logEvent)
+        {
+            if (logEvent == null)
+            {
+                return null;
+            }
+
+            if (logEvent.Exception != null)
+            {
+                return logEvent.Exception;
+            }
+
+            if (logEvent.Parameters == null || !logEvent.Parameters.Any())
+            {
+                return null;
+            }
+
+
+            // When no exception is attached, only the first format parameter is checked for an
+            // exception.
+            return logEvent.Parameters.FirstOrDefault() as Exception;
+        }
+
+        public bool Match(LogEventInfo logEvent)
+        {
+            return ShouldFilterException(CreateException(logEvent));
+        }
+    }
+
+    public sealed class SocketExceptionFilter : ILogEventFilter
+    {
+        // This is way better than hard coding strings into the config files.
+        private static readonly int[] IgnoredConnectionErrors = new[]
+        {
+            10060, // Connection timed out
+			10061, // Connection refused
+			10049, // The requested address is not valid in its context - i.e. Printer went offline, but has a IP of 0.0.0.0
+			10065, // No route to host
+			10051, // ICMP network unreachable
+			10054 // Connection Reset by peer
+		};
+
+        /// <summary>
+        /// Only the first SocketException found decides the result. Matching its error code filters
+        /// the event, and any other code keeps it.
+        /// </summary>
+        private static bool ShouldFilterException(Exception exception)
+        {
+            while (exception != null)
+            {
+                // Filter socket exception only when all inner exceptions are socket exception
+                if (exception is AggregateException aggregateException)
+                {
+                    // An aggregate is filtered only when every inner exception is filterable. Its
+                    // own InnerException is not followed.
+                    return aggregateException.InnerExceptions.All(ShouldFilterException);
+                }
+
+                if (exception is System.Net.Sockets.SocketException socketException)
+                {
+                    return IgnoredConnectionErrors.Contains(socketException.ErrorCode);
+                }
+
+
+
+                exception = exception.InnerException;
+            }
+
+            return false;
+        }
+
+        private static Exception CreateException(LogEventInfo logEvent)
+        {
+            if (logEvent == null)
+            {
+                return null;
+            }
+
+            if (logEvent.Exception != null)
+            {
+                return logEvent.Exception;
+            }
+
+            if (logEvent.Parameters == null || !logEvent.Parameters.Any())
+            {
+                return null;
+            }
+
+            return logEvent.Parameters.FirstOrDefault() as Exception;
+        }
+
+        public bool Match(LogEventInfo logEvent)
+        {
+            return ShouldFilterException(CreateException(logEvent));
+        }
+    }
+}

@@ -1,0 +1,30 @@
+#pragma warning disable CS1591, CS0612 // Missing XML comment for publicly visible type or member, Obsolete
+#region Designer generated code
+
+using ProtoBuf;
+using System;
+
+namespace PrinterService.Protobuf {
+  /// <summary>
+  /// Clears the queue of one printer. The printer id is the only input.
+  /// </summary>
+  [global::System.Serializable, global::ProtoBuf.ProtoContractAttribute(Name=@"ClearQueueRequest")]
+  public class ClearQueueRequest : global::ProtoBuf.IExtensible {
+    private string _printer_id = "";
+    [global::ProtoBuf.ProtoMemberAttribute(1, IsRequired = false, Name=@"printer_id", DataFormat = global::ProtoBuf.DataFormat.Default), global::System.ComponentModel.DefaultValue("")]
+    public string printer_id {
+      get { return _printer_id; }
+      set { _printer_id = value; }
+    }
+    /// <summary>
+    /// Keeps unknown fields so they survive a round trip.
+    /// </summary>
+    private global::ProtoBuf.IExtension extensionObject;
+    global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
+      => global::ProtoBuf.Extensible.GetExtensionObject(ref extensionObject, createIfMissing);
+  }
+
+}
+
+#endregion
+#pragma warning restore CS1591, CS0612

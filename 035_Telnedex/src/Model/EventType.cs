@@ -1,0 +1,15 @@
+using ProtoBuf;
+
+namespace Telnedex.Model
+{
+    [ProtoContract]
+    public enum EventType
+    {
+        /// <summary>
+        /// Values start at 1 for protobuf, so a missing field maps to no member.
+        /// </summary>
+        OPERATION_PROGRESS_EVT = 1,
+        OPERATION_MESSAGE_EVT = 2
+    } /* enum EventType */
+
+} /* namespace Telnedex.Model */

@@ -1,0 +1,23 @@
+using ProtoBuf;
+namespace Telnedex.Model
+{
+  /// <summary>
+  /// Wrapper that lets a float array be carried as one message field.
+  /// </summary>
+  [ProtoContract(Name = "FloatArray")]
+  public class FloatArray : IExtensible
+  {
+    private IExtension __pbn__extensionData;
+
+    IExtension IExtensible.GetExtensionObject(bool createIfMissing)
+    {
+      return Extensible.GetExtensionObject(ref this.__pbn__extensionData, createIfMissing);
+    }
+
+    /// <summary>
+    /// Null when no elements were received.
+    /// </summary>
+    [ProtoMember(1)]
+    public float[] elements { get; set; }
+  }
+}

@@ -1,0 +1,14 @@
+using ProtoBuf;
+
+namespace Telnedex.Model {
+
+    [ProtoContract]
+    public enum MaterialUse {
+        /// <summary>
+        /// Zero means the use is unknown, so a default value says neither model nor support.
+        /// </summary>
+        UNKNOWN_USE = 0,
+        MODEL_USE = 1,
+        SUPPORT_USE = 2
+    }
+} /* namespace Telnedex.Model */

@@ -1,0 +1,18 @@
+using ProtoBuf;
+
+namespace Telnedex.Model
+{
+    [ProtoContract]
+    public enum OperationType
+    {
+        /// <summary>
+        /// Zero has no member, so a default value is not a valid operation.
+        /// </summary>
+        OperationSlice = 1,
+        OperationSupport = 2,
+        OperationToolpath = 3,
+        OperationCmb = 4,
+        OperationInfillToolpaths = 5
+    } /* enum OperationType */
+
+} /* namespace Telnedex.Model */

@@ -1,0 +1,16 @@
+using ProtoBuf;
+
+namespace Telnedex.Model
+{
+    [ProtoContract]
+    public enum ProcessingStageType
+    {
+        /// <summary>
+        /// The values are 1, 2 and 4, powers of two, yet the enum has no Flags attribute.
+        /// </summary>
+        TOOLPATH = 1,
+        SUPPORTS = 2,
+        SLICE = 4
+    } /* ProcessingStageType */
+
+} /* namespace Telnedex.Model */

@@ -1,0 +1,6 @@
+namespace ZaldeRio.Messages
+{
+    public class CreateSkirtResult : CreateFoundationResult
+    {
+    }
+}

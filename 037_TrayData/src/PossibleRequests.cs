@@ -1,0 +1,13 @@
+namespace TrayData
+{
+    /// <summary>
+    /// These values can be put in any order in ComboReqData.RequestsList.
+    /// </summary>
+    public enum PossibleRequests
+    {
+        AutoRotation,
+        GenAnchors,
+        GenSupport,
+        Placement
+    };
+}

@@ -1,0 +1,66 @@
+using Peldenor.Shared.Extensions;
+using Telnedex.Model;
+using System;
+using System.Globalization;
+
+namespace Peldenor.Parameters.Parameters
+{
+    /// <summary>
+    /// Wraps a variable definition together with its position in the defaults array.
+    /// </summary>
+    public class VarDef
+    {
+
+
+        private readonly InsightVariableDef _def;
+        private readonly int _index;
+
+        public VarDef(InsightVariableDef def, int index)
+        {
+            _def = def;
+            _index = index;
+        }
+
+        public string id => _def.id;
+
+        public bool isNumber => _def.type.IsNumeric();
+        public bool isInteger => _def.type == InsightVariable.INTEGER;
+        public bool isBoolean => _def.type == InsightVariable.BOOLEAN;
+        public bool isString => _def.type == InsightVariable.STRING;
+        public bool isMode => _def.type == InsightVariable.MODE;
+
+        public InsightVariable type => _def.type;
+
+        public string name => _def.name;
+
+        public string defaultValue => _def.defaultValue;
+
+        public bool allowArbitrary => _def.allowArbitrary;
+
+        public string groupId => _def.groupId;
+
+        public int index => _index;
+
+        /// <summary>
+        /// Numeric strings are parsed with invariant culture; an unparseable value throws
+        /// FormatException.
+        /// </summary>
+        public object convert(string value)
+        {
+            switch (_def.type)
+            {
+                case InsightVariable.INTEGER:
+                    return int.Parse(value, CultureInfo.InvariantCulture);
+                case InsightVariable.ARRAY2:
+                case InsightVariable.FLOAT:
+                case InsightVariable.DOUBLE:
+                case InsightVariable.REAL:
+                    // Floating values, including ARRAY2, are rounded to 4 decimal places, e.g.
+                    // 0.123456 becomes 0.1235.
+                    return Math.Round(double.Parse(value, CultureInfo.InvariantCulture), 4);
+                default:
+                    return value;
+            }
+        }
+    }
+}

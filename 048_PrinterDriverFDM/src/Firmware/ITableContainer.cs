@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace PrinterDriverFDM.Firmware
+{
+    public interface ITableContainer
+    {
+        Task Initialize();
+        VersionMaintenanceTargets LookUp(PrinterFDM printer);
+        bool NeedsUpdate();
+    }
+}

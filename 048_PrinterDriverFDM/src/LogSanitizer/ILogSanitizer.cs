@@ -1,0 +1,7 @@
+namespace PrinterDriverFDM.LogSanitizer
+{
+    public interface ILogSanitizer
+    {
+        SanitizedJobLogFile Sanitize(string joblogFilename, string watermark, string resultFile);
+    }
+}

@@ -1,0 +1,10 @@
+using PrinterDriverFDM.PrinterLogParser;
+using PrinterService;
+
+namespace PrinterDriverFDM.LogSanitizer
+{
+    public class SanitizedJobLogFile : SanitizedPrinterFile
+    {
+        public WaterMark WaterMark { get; set; }
+    }
+}
