@@ -1,7 +1,6 @@
 using Autofac;
 using GathererRefactor.Autofac;
 using GathererRefactor.Configuration;
-using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
 
