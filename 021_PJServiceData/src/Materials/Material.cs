@@ -11,7 +11,7 @@ namespace PJService.Data.Materials
         /// <summary>
         /// Default is a printable digital material with opaque white color.
         /// </summary>
-        public Material() : this(0, eResinType.Digital, true, false)
+        public Material() : this(0, eResinType.DigitalMaterial, true, false)
         {
         }
 

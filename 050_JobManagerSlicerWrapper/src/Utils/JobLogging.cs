@@ -9,13 +9,13 @@ namespace JobManager.SlicerWrapper.Utils
     {
         /// <summary>
         /// The job parameter is not used here. An empty string comes back for every state but
-        /// ERROR.
+        /// Error.
         /// </summary>
         public string GetTrayStateErrorMessage(ref JobDescriptor job, eTrayState st, PrinterBridge printerBridge)
         {
             string trayErrorMessage = "";
             // it is error , let's get it
-            if (st == eTrayState.ERROR)
+            if (st == eTrayState.Error)
             {
                 // error in tray . log the error
                 int err = printerBridge.GetLastError();

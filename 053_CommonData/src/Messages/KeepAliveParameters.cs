@@ -1,5 +1,3 @@
-using Common.Data.Interfaces;
-using Common.Shared.Diagnostics.Logger;
 using System.Linq;
 using System.ServiceModel;
 

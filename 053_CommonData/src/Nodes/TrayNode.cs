@@ -11,7 +11,6 @@ using Common.Data.Models;
 using Common.LoggerWrapper;
 using Common.Shared;
 using Common.Data.Enums;
-using Common.Shared.Extensions;
 
 namespace Common.Data.Nodes
 {
@@ -332,6 +331,12 @@ namespace Common.Data.Nodes
         /// <param name="baseNode">The base node.</param>
         public override void ChildRemoved(BaseNode baseNode)
         {
+        }
+
+        /// <inheritdoc />
+        protected override BaseNode CreateClonedInstance()
+        {
+            return new TrayNode();
         }
 
         /// <summary>

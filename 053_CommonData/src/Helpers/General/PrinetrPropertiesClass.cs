@@ -4,8 +4,6 @@ using System.Runtime.Serialization;
 using Common.Data.Nodes;
 using Common.Data.Enums;
 using System.Xml.Serialization;
-using Common.Framework;
-using Common.Data.Interfaces;
 using Common.Data.Helpers.Resins;
 using Common.Data.Helpers.Database;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections.Concurrent;
 using System.ComponentModel;
-using Common.Data.Resources;
 using Common.Data.Enums;
 using System.Security;
 using System.Security.Permissions;

@@ -1,0 +1,10 @@
+namespace Common.Data.Enums
+{
+    /// <summary>
+    /// Printer history event types.
+    /// </summary>
+    public enum HistoryEventTypeEnum
+    {
+        MachineReset = 2
+    }
+}
