@@ -166,7 +166,8 @@ namespace WindowsInstallHelper
             int exitCode;
             try
             {
-                var startInfo = new System.Diagnostics.ProcessStartInfo(ExeName);
+                // Mono cannot start a file name that still holds its quotes.
+                var startInfo = new System.Diagnostics.ProcessStartInfo(ExeName.Trim('"'));
                 if (string.IsNullOrEmpty(args))
                 {
                     // When no arguments are given, the bundle-style switches /uninstall and /quiet

@@ -1,13 +1,10 @@
-using BootstrapperApp.PageSelector;
 using BootstrapperApp.Util;
-using BootstrapperCore;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Mindscape.Raygun4Net;
 using System;
 using System.Collections.Generic;
 using System.Windows.Threading;
-using CoreLog = BootstrapperCore.Log;
-using IMainView = BootstrapperApp.Views.IMainView;
+using CoreLog = BootstrapperApp.Log;
 using MainView = BootstrapperApp.Views.MainView;
 
 namespace BootstrapperApp

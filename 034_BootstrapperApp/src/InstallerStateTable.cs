@@ -952,7 +952,7 @@ namespace BootstrapperApp
                     _previousInstallationState = InstallationState;
                     InstallationState = InstallationStateType.WaitingForAppToClose;
 
-                    if (_procMgr.WaitForExit(InstallerBootstrapper.ProcessName, millisecondsTimeout: 10000) && e.Status >= 0)
+                    if (_procMgr.WaitForExit(InstallerBootstrapper.ProcessName, timeoutMs: 10000) && e.Status >= 0)
                     {
                         InstallationState = _previousInstallationState;
                         // For a per-user to per-machine move, the old per-user copy is removed
