@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using AlveRia.Workers;
 using Metrics;
 using Metrics.Core;
 using Metrics.Json;

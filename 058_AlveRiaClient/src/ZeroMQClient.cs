@@ -393,7 +393,7 @@ namespace AlveRiaClient
             }
 
             ShutdownQueues();
-            _apiSocket.StopMonitor();
+            _monitor.Dispose();
             _apiSocket.Close();
         }
 

@@ -28,8 +28,11 @@ namespace AlveRia.Config
 
             var contentBytes = new UTF8Encoding(false, true).GetBytes(contents);
             // DeleteOnClose removes the file once the last handle closes, so the published ports
-            // exist on disk only while the process holds the handle.
-            using (var fs = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read | FileShare.Write | FileShare.Delete, contentBytes.Length, FileOptions.WriteThrough | FileOptions.DeleteOnClose | FileOptions.SequentialScan))
+            // exist on disk only while the process holds the handle. Mono deletes such a file as
+            // soon as the stream is disposed, so there it is written plainly and StopSharing
+            // deletes it.
+            var deleteOnClose = Util.Util.IsRunningOnMono() ? FileOptions.None : FileOptions.DeleteOnClose;
+            using (var fs = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read | FileShare.Write | FileShare.Delete, contentBytes.Length, FileOptions.WriteThrough | deleteOnClose | FileOptions.SequentialScan))
             {
                 fs.Write(contentBytes, 0, contentBytes.Length);
                 _handle = fs.SafeFileHandle;
@@ -65,6 +68,10 @@ namespace AlveRia.Config
                 if (!_handle.IsInvalid && !_handle.IsClosed)
                 {
                     _handle.Close();
+                }
+                if (Util.Util.IsRunningOnMono())
+                {
+                    File.Delete(_path);
                 }
             }
             catch (Exception ex)

@@ -36,6 +36,9 @@ namespace AlveRia.Transports
                 throw new NetMQFailedException("Failed to send a message in:" + timeout);
         }
 
+        // Lets a NetMQMessage take its frames in a collection initializer.
+        public static void Add(this NetMQMessage message, NetMQFrame frame) => message.Append(frame);
+
         // Convenience method for sending string
         public static void Send(this NetMQSocket socket, String message)
         {
