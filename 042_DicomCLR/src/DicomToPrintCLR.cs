@@ -1,4 +1,5 @@
 using System;
+using Common.Shared;
 
 namespace DicomCLR
 {
@@ -6,6 +7,45 @@ namespace DicomCLR
     {
         string m_dbPath;
         unsafe DICOMUtility* m_dicomUtility;
+
+        public unsafe DicomToPrintCLR(string dbPath, uint platformId, uint printModeId, double coatingMM, string coatingMaterial)
+        {
+            m_dbPath = dbPath;
+            DICOMUtility* native = (DICOMUtility*)NativeModule.New(544ul);
+            NativeModule.ConstructDicomUtility(native, dbPath, platformId, printModeId, coatingMM, coatingMaterial);
+            m_dicomUtility = native;
+        }
+
+        ~DicomToPrintCLR()
+        {
+            Dispose(false);
+        }
+
+        public unsafe DicomReadPowerResult GetScanPower(string inputFolder)
+        {
+            short scanPower;
+            int status = NativeModule.ReadScanPower(m_dicomUtility, inputFolder, &scanPower);
+            return new DicomReadPowerResult { status = status, scanPower = scanPower };
+        }
+
+        public unsafe DicomValidationResult Validate(DicomValidateParameters parameters)
+        {
+            ulong numOfSlices;
+            uint dataSize;
+            int status = NativeModule.Validate(m_dicomUtility, parameters.scanPower, parameters.tissueMatrix,
+                parameters.radioMatrix, parameters.coating, parameters.inputFolder, &numOfSlices, &dataSize);
+            return new DicomValidationResult { status = status, numOfSlices = numOfSlices, dataSize = dataSize };
+        }
+
+        /// <summary>
+        /// The engine reports each step's share of the progress through the helper and polls it for
+        /// a cancel between steps.
+        /// </summary>
+        public unsafe int CreateGCVF(TaskHelper taskHelper, DicomCreateGCFVParameters parameters)
+        {
+            return NativeModule.CreateGCVF(m_dicomUtility, parameters.outputFolder, parameters.fileName,
+                progress => taskHelper.ReportFloatProgressHandler(0, progress), () => taskHelper.IsCanceledHandler());
+        }
 
         /// <summary>
         /// Clearing the pointer after freeing makes repeated calls do nothing, so Dispose and

@@ -14,5 +14,9 @@ namespace DicomToPrint.Models
         DICOM_TO_PRINT_WRITE_FAILURE,
         DICOM_TO_PRINT_GCVF_FAILURE,
         DICOM_TO_INTERNAL_ERROR,
+        DICOM_TO_PRINT_ERROR,
+        DICOM_TO_PRINT_IMPORT_ERROR,
+        // The engine's DioErroCode_TagMissing.
+        DICOM_TO_PRINT_MISSING_TAG = -107,
     }
 }

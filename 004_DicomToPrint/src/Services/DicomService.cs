@@ -111,7 +111,7 @@ namespace DicomToPrint.Services
                 // acceptable on the print path.  Any other non-OK status remains fatal.
                 if (!skipValidation && validationStatus == DicomValidationStatus.DICOM_TO_PRINT_MISSING_TAG)
                 {
-                    Logger.Instance.Warning(
+                    Logger.Instance.Warn(
                         "Coating tag validation returned DioErroCode_TagMissing (-107); "
                         + "continuing because the DIAN STL coating path does not use DICOM coatings.");
                     validationStatus = DicomValidationStatus.DICOM_TO_PRINT_OK;

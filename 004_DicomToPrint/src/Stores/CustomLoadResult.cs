@@ -68,7 +68,7 @@ namespace DicomToPrint.Stores
         /// <param name="canPersist">A value indicating whether persistence should be offered.</param>
         /// <param name="message">A user-facing description.</param>
         /// <returns>A result that contains no loaded materials.</returns>
-        public static CustomLoadResult Failure(CustomLoadStatus loadStatus, bool canPersist, string message)
+        public static CustomLoadResult Failure(CustomLoadStatus loadStatus, bool canPersist, string message = null)
         {
             // A failure always carries an empty profile list, yet it can still offer persistence
             // through canPersist.
@@ -87,7 +87,7 @@ namespace DicomToPrint.Stores
         /// <param name="message">A user-facing description.</param>
         /// <returns>A result that contains the loaded materials.</returns>
         public static CustomLoadResult Success(IList<ProfileEntry> profiles, IList<DefaultSelection> defaultSelections,
-            IList<DescriptionOverride> descriptionOverrides, bool canPersist, string message)
+            IList<DescriptionOverride> descriptionOverrides, bool canPersist, string message = null)
         {
             // Success always uses the Loaded status, and null lists passed in become empty lists.
             return new CustomLoadResult(
