@@ -116,17 +116,19 @@ namespace Common.Shared
                 // through WaitAny.
                 this.exclusiveTask = new Task<T>(() => op(this.exclusiveTaskComm));
                 this.exclusiveTask.RunSynchronously();
+
+                // Read while the mutex is held: once released, the next queued operation replaces
+                // exclusiveTask and exclusiveTaskComm. Result rethrows the operation's failure
+                // wrapped in an AggregateException.
+                return this.exclusiveTask.Result;
             }
             finally
             {
                 // Released even when the operation throws, so queued requests still get their
-                // turn. Result then rethrows the operation's failure wrapped in an
-                // AggregateException.
-                this.cleanQueue.ReleaseMutex();
+                // turn.
                 this.exclusiveTaskComm.Dispose();
+                this.cleanQueue.ReleaseMutex();
             }
-
-            return this.exclusiveTask.Result;
         }
 
         /// <summary>

@@ -73,7 +73,7 @@ namespace JobManager.SlicerWrapper.Utils.EmbeddedFiles
                 {
                     foreach (var configFile in configFiles)
                     {
-                        jobConfigFilesZipFile.SafeCreateEntryFromFile(configFile.FullName, configFile.Name);
+                        jobConfigFilesZipFile.SafeCreateEntryFromFile(configFile.FullName, configFile.Name, CompressionLevel.Optimal);
                     }
                 }
             }
