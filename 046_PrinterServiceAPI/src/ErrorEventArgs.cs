@@ -14,4 +14,6 @@ namespace PrinterServiceAPI
 
         public Exception Exception { get; private set; }
     }
+
+    public delegate void ErrorEventHandler(object sender, ErrorEventArgs e);
 }

@@ -7,6 +7,8 @@ using PrinterService;
 using PrinterService.Config;
 using PrinterService.Protobuf;
 using PrinterService.PSUtil;
+using PrinterStatus = PrinterService.Protobuf.PrinterStatus;
+using PrintJob = PrinterService.Protobuf.PrintJob;
 
 namespace PrinterServiceAPI
 {
@@ -47,7 +49,7 @@ namespace PrinterServiceAPI
             AuthenticatePrinterRequest message = MessageBuilder.BuildAuthenticatePrinterRequest(printerId);
             // The reply is discarded. An error reply still throws, and listeners are still
             // notified through SendRequest.
-            SendRequest(MessageType.AuthenticatePrinterRequestType, message);
+            SendRequest(MessageType.AUTHENTICATE_PRINTER_REQ, message);
         }
 
         public Printer AddPrinter(string ipAddress)
@@ -69,14 +71,14 @@ namespace PrinterServiceAPI
             // The cast assumes the service answers a request with the matching response type. Any
             // other non-error reply type throws InvalidCastException, which is also reported to
             // OnError.
-            var response = (RemoveOfflinePrinterResponse)SendRequest(MessageType.RemoveOfflinePrinterRequestType, message);
+            var response = (RemoveOfflinePrinterResponse)SendRequest(MessageType.REMOVE_OFFLINE_PRINTER_REQ, message);
             return response.result;
         }
 
         public bool CheckIfLocallyConnected(string ipAddress)
         {
             CheckIfLocallyConnectedRequest message = MessageBuilder.BuildCheckIfLocallyConnectedRequest(ipAddress);
-            var response = (CheckIfLocallyConnectedResponse)SendRequest(MessageType.CheckIfLocallyConnectedRequestType, message);
+            var response = (CheckIfLocallyConnectedResponse)SendRequest(MessageType.CHECK_IF_LOCALLY_CONNECTED_REQ, message);
             return response.result;
         }
 
@@ -94,7 +96,7 @@ namespace PrinterServiceAPI
                     includeOffline: includeOffline,
                     printerQueueHistoryLimit: printerQueueHistoryLimit,
                     deniedPrinters: deniedPrinters);
-            var response = (GetPrintersResponse)SendRequest(MessageType.GetPrintersRequestType, message);
+            var response = (GetPrintersResponse)SendRequest(MessageType.GET_PRINTERS_REQ, message);
 
             return response.printers;
         }
@@ -102,7 +104,7 @@ namespace PrinterServiceAPI
         public string GetProtocolVersion()
         {
             ProtocolVersionRequest message = MessageBuilder.BuildProtocolVersionRequest();
-            var response = (ProtocolVersionResponse)SendRequest(MessageType.ProtocolVersionRequestType, message);
+            var response = (ProtocolVersionResponse)SendRequest(MessageType.PROTOCOL_VERSION_REQ, message);
 
             return response.protocol_version;
         }
@@ -110,7 +112,7 @@ namespace PrinterServiceAPI
         public string GetJobLog(string printerId)
         {
             JobLogRequest message = MessageBuilder.BuildJobLogRequest(printerId);
-            var response = (JobLogResponse)SendRequest(MessageType.JobLogRequestType, message);
+            var response = (JobLogResponse)SendRequest(MessageType.JOB_LOG_REQ, message);
 
             return response.filename;
         }
@@ -118,7 +120,7 @@ namespace PrinterServiceAPI
         public string GetJobHistoryFile(string printerId, string jobDetailsId)
         {
             JobHistoryFileRequest message = MessageBuilder.BuildJobDetailedHistoryRequest(printerId, jobDetailsId);
-            var response = (JobHistoryFileResponse)SendRequest(MessageType.JobHistoryFileRequestType, message);
+            var response = (JobHistoryFileResponse)SendRequest(MessageType.JOB_HISTORY_FILE_REQ, message);
 
             return response.filename;
         }
@@ -126,7 +128,7 @@ namespace PrinterServiceAPI
         public string GetConfiguration(string printerId, string filePath)
         {
             GetConfigRequest message = MessageBuilder.BuildGetConfigRequest(printerId, filePath);
-            var response = (GetConfigResponse)SendRequest(MessageType.GetConfigRequestType, message);
+            var response = (GetConfigResponse)SendRequest(MessageType.GET_CONFIG_REQ, message);
 
             return response.filename;
         }
@@ -148,7 +150,7 @@ namespace PrinterServiceAPI
         public string GetStatusFile(string printerId, string filePath)
         {
             GetStatusFileRequest message = MessageBuilder.BuildGetStatusFileRequest(printerId, filePath);
-            var response = (GetStatusFileResponse)SendRequest(MessageType.GetStatusFileRequestType, message);
+            var response = (GetStatusFileResponse)SendRequest(MessageType.GET_STATUS_FILE_REQ, message);
 
             return response.filename;
         }
@@ -156,7 +158,7 @@ namespace PrinterServiceAPI
         public string GetSupportFiles(string printerId)
         {
             SupportFilesRequest message = MessageBuilder.BuildSupportFilesRequest(printerId);
-            var response = (SupportFilesResponse)SendRequest(MessageType.SupportFilesRequestType, message);
+            var response = (SupportFilesResponse)SendRequest(MessageType.SUPPORT_FILES_REQ, message);
 
             return response.filename;
         }
@@ -164,7 +166,7 @@ namespace PrinterServiceAPI
         public PrinterStatus GetPrinterStatus(string printerId)
         {
             PrinterStatusRequest message = MessageBuilder.BuildGetPrinterStatusRequest(printerId);
-            var response = (PrinterStatusResponse)SendRequest(MessageType.GetPrinterStatusRequestType, message);
+            var response = (PrinterStatusResponse)SendRequest(MessageType.PRINTER_STATUS_REQ, message);
 
             return response.printer_status;
         }
@@ -172,14 +174,14 @@ namespace PrinterServiceAPI
         public string GetCameraImage(string printerId)
         {
             var message = MessageBuilder.BuildCameraImageRequest(printerId);
-            var response = (CameraImageResponse)SendRequest(MessageType.CameraImageRequestType, message);
+            var response = (CameraImageResponse)SendRequest(MessageType.CAMERA_IMAGE_REQ, message);
             return response.image_filepath;
         }
 
         public string[] GetCameraImages(string printerId)
         {
             MultiCameraImageRequest message = MessageBuilder.BuildCameraImagesRequest(printerId);
-            var response = (MultiCameraImageResponse)SendRequest(MessageType.MultiCameraImageRequestType, message);
+            var response = (MultiCameraImageResponse)SendRequest(MessageType.MULTI_CAMERA_IMAGE_REQ, message);
 
             // Always returns exactly two entries, in the response's field order. An entry may be
             // null or empty if the service leaves that field unset.
@@ -222,7 +224,7 @@ namespace PrinterServiceAPI
             Dictionary<string, string> printerSpecificOptions)
         {
             SubmitPrintJobRequest message = MessageBuilder.BuildSubmitPrintJobRequest(printerId, filePath, owner, jobName, printerSpecificOptions);
-            var response = (SubmitPrintJobResponse)SendRequest(MessageType.SubmitPrintJobRequestType, message);
+            var response = (SubmitPrintJobResponse)SendRequest(MessageType.SUBMIT_PRINT_JOB_REQ, message);
 
             return response.print_job;
         }
@@ -230,7 +232,7 @@ namespace PrinterServiceAPI
         public PrinterQueue ReorderPrinterQueue(string printerId, string jobId, int oldPosition, int newPosition)
         {
             ReorderPrinterQueueRequest message = MessageBuilder.BuildReorderPrinterQueueRequest(printerId, jobId, oldPosition, newPosition);
-            var response = (ReorderPrinterQueueResponse)SendRequest(MessageType.ReorderPrinterQueueRequestType, message);
+            var response = (ReorderPrinterQueueResponse)SendRequest(MessageType.REORDER_PRINTER_QUEUE_REQ, message);
 
             return response.resulting_queue;
         }
@@ -238,7 +240,7 @@ namespace PrinterServiceAPI
         public PrinterQueue DeleteQueuedJob(string printerId, string jobId)
         {
             DeleteQueuedJobRequest message = MessageBuilder.BuildDeleteQueuedJobRequest(printerId, jobId);
-            var response = (DeleteQueuedJobResponse)SendRequest(MessageType.DeleteQueuedJobRequestType, message);
+            var response = (DeleteQueuedJobResponse)SendRequest(MessageType.DELETE_QUEUED_JOB_REQ, message);
 
             return response.resulting_queue;
         }
@@ -246,7 +248,7 @@ namespace PrinterServiceAPI
         public Tuple<bool, PrinterStatus> PausePrinter(string printerId, string user)
         {
             PausePrinterRequest message = MessageBuilder.BuildPausePrinterRequest(printerId, user);
-            var response = (PrinterStatusCommandResponse)SendRequest(MessageType.PausePrinterRequestType, message);
+            var response = (PrinterStatusCommandResponse)SendRequest(MessageType.PAUSE_PRINTER_REQ, message);
 
             // The result flag and the status are returned together, so a caller can see the
             // printer state even when the command reports false.
@@ -256,7 +258,7 @@ namespace PrinterServiceAPI
         public Tuple<bool, PrinterStatus> DeleteJobHistory(string printerId, string user)
         {
             DeleteJobHistoryRequest message = MessageBuilder.BuildDeleteJobHistoryRequest(printerId, user);
-            var response = (PrinterStatusCommandResponse)SendRequest(MessageType.DeleteJobHistoryRequestType, message);
+            var response = (PrinterStatusCommandResponse)SendRequest(MessageType.DELETE_JOB_HISTORY_REQ, message);
 
             return new Tuple<bool, PrinterStatus>(response.result, response.printer_status);
         }
@@ -264,7 +266,7 @@ namespace PrinterServiceAPI
         public Tuple<bool, PrinterStatus> StandByMode(string printerId, string user, StandByMode mode)
         {
             StandByModeRequest message = MessageBuilder.BuildStandByModeRequest(printerId, user, mode);
-            var response = (PrinterStatusCommandResponse)SendRequest(MessageType.StandByModeRequestType, message);
+            var response = (PrinterStatusCommandResponse)SendRequest(MessageType.STAND_BY_MODE_REQ, message);
 
             return new Tuple<bool, PrinterStatus>(response.result, response.printer_status);
         }
@@ -272,7 +274,7 @@ namespace PrinterServiceAPI
         public string ThreadsDump()
         {
             ThreadsRequest message = MessageBuilder.BuildThreadDumpRequest();
-            var response = (ThreadsResponse)SendRequest(MessageType.ThreadsRequestType, message);
+            var response = (ThreadsResponse)SendRequest(MessageType.THREADS_REQ, message);
 
             return response.threads;
         }
@@ -280,7 +282,7 @@ namespace PrinterServiceAPI
         public string GetMetrics()
         {
             MetricsRequest message = MessageBuilder.BuildMetricsRequest();
-            var response = (MetricsResponse)SendRequest(MessageType.MetricsRequestType, message);
+            var response = (MetricsResponse)SendRequest(MessageType.METRICS_REQ, message);
 
             return response.metrics_data;
         }
@@ -288,7 +290,7 @@ namespace PrinterServiceAPI
         public string DumpStats()
         {
             DumpStatsRequest message = MessageBuilder.BuildDumpStatsRequest();
-            var response = (DumpStatsResponse)SendRequest(MessageType.DumpStatsRequestType, message);
+            var response = (DumpStatsResponse)SendRequest(MessageType.DUMP_STATS_REQ, message);
 
             return response.stats_data;
         }
@@ -296,7 +298,7 @@ namespace PrinterServiceAPI
         public string GetVersion()
         {
             GetVersionRequest message = MessageBuilder.BuildGetVersionRequest();
-            var response = (GetVersionResponse)SendRequest(MessageType.GetVersionRequestType, message);
+            var response = (GetVersionResponse)SendRequest(MessageType.GET_VERSION_REQ, message);
 
             return response.version;
         }
@@ -304,7 +306,7 @@ namespace PrinterServiceAPI
         public string HealthCheck()
         {
             HealthCheckRequest message = MessageBuilder.BuildHealthCheckRequest();
-            var response = (HealthCheckResponse)SendRequest(MessageType.HealthCheckRequestType, message);
+            var response = (HealthCheckResponse)SendRequest(MessageType.HEALTHCHECK_REQ, message);
 
             return response.healthcheck_data;
         }
@@ -312,7 +314,7 @@ namespace PrinterServiceAPI
         public PrinterStatus SendFirmwareFile(string printerId, string filePath, string username)
         {
             SendFirmwareFileRequest message = MessageBuilder.BuildSendFirmwareFileRequest(printerId, filePath, username);
-            var response = (SendFirmwareFileResponse)SendRequest(MessageType.SendFirmwareFileRequestType, message);
+            var response = (SendFirmwareFileResponse)SendRequest(MessageType.SEND_FIRMWARE_FILE_REQ, message);
 
             return response.printer_status;
         }
@@ -320,7 +322,7 @@ namespace PrinterServiceAPI
         public PrinterStatus SendLicenseFile(string printerId, string filePath, string username)
         {
             SendLicenseFileRequest message = MessageBuilder.BuildSendLicenseFileRequest(printerId, filePath, username);
-            var response = (SendLicenseFileResponse)SendRequest(MessageType.SendLicenseFileRequestType, message);
+            var response = (SendLicenseFileResponse)SendRequest(MessageType.SEND_LICENSE_FILE_REQ, message);
 
             return response.printer_status;
         }
@@ -328,7 +330,7 @@ namespace PrinterServiceAPI
         public PrinterStatus SendSetupCode(string printerId, string setupCode, string username)
         {
             SendSetupCodeRequest message = MessageBuilder.BuildSendSetupCodeRequest(printerId, setupCode, username);
-            var response = (SendSetupCodeResponse)SendRequest(MessageType.SendSetupCodeRequestType, message);
+            var response = (SendSetupCodeResponse)SendRequest(MessageType.SEND_SETUP_CODE_REQ, message);
 
             return response.printer_status;
         }
@@ -336,7 +338,7 @@ namespace PrinterServiceAPI
         public PrinterHistory GetPrinterHistory(string printerId, int maxJobCount, string watermark)
         {
             PrinterHistoryRequest message = MessageBuilder.BuildPrinterHistoryRequest(printerId, maxJobCount, watermark);
-            var response = (PrinterHistoryResponse)SendRequest(MessageType.PrinterHistoryRequestType, message);
+            var response = (PrinterHistoryResponse)SendRequest(MessageType.PRINTER_HISTORY_REQ, message);
 
             return response.history;
         }
@@ -344,7 +346,7 @@ namespace PrinterServiceAPI
         public PrinterQueue PauseJob(string printerId, string jobId)
         {
             PauseJobRequest message = MessageBuilder.BuildPauseJobRequest(printerId, jobId);
-            var response = (PauseJobResponse)SendRequest(MessageType.PauseJobRequestType, message);
+            var response = (PauseJobResponse)SendRequest(MessageType.PAUSE_JOB_REQ, message);
 
             return response.resulting_queue;
         }
@@ -352,7 +354,7 @@ namespace PrinterServiceAPI
         public PrinterQueue ResumeJob(string printerId, string jobId, uint sliceNumber)
         {
             ResumeJobRequest message = MessageBuilder.BuildResumeJobRequest(printerId, jobId, sliceNumber);
-            var response = (ResumeJobResponse)SendRequest(MessageType.ResumeJobRequestType, message);
+            var response = (ResumeJobResponse)SendRequest(MessageType.RESUME_JOB_REQ, message);
 
             return response.resulting_queue;
         }
@@ -360,7 +362,7 @@ namespace PrinterServiceAPI
         public PrinterQueue RestartJob(string printerId, string jobId, string owner)
         {
             RestartJobRequest message = MessageBuilder.BuildRestartJobRequest(printerId, jobId, owner);
-            var response = (RestartJobResponse)SendRequest(MessageType.RestartJobRequestType, message);
+            var response = (RestartJobResponse)SendRequest(MessageType.RESTART_JOB_REQ, message);
 
             return response.resulting_queue;
         }
@@ -387,14 +389,14 @@ namespace PrinterServiceAPI
             }
 
             var message = MessageBuilder.BuildAddPrinterRequest(validatedIpAddress, technology);
-            var response = (AddPrinterResponse)SendRequest(MessageType.AddPrinterRequestType, message);
+            var response = (AddPrinterResponse)SendRequest(MessageType.ADD_PRINTER_REQ, message);
 
             return response;
         }
 
         private SanitizedLogsResponse GetSanitizedLogsResponse(SanitizedLogsRequest message)
         {
-            var response = (SanitizedLogsResponse)SendRequest(MessageType.SanitizedLogsRequestType, message);
+            var response = (SanitizedLogsResponse)SendRequest(MessageType.GET_SANITIZED_LOGS_REQ, message);
 
             return response;
         }
@@ -416,7 +418,7 @@ namespace PrinterServiceAPI
                 // An error reply comes back as an ordinary response carrying the error type. It is
                 // turned into an exception here, so no caller ever receives an ErrorResponse as a
                 // result.
-                if (reply.MessageType == MessageType.ErrorReplyType)
+                if (reply.MessageType == MessageType.ERROR)
                 {
                     var errorReply = (ErrorResponse)reply.Message;
                     throw new PrinterServiceException(errorReply.error_message, errorReply.user_message_code);
@@ -439,7 +441,7 @@ namespace PrinterServiceAPI
             // SendRequest reports this exception to listeners like any other.
             if (!_api.IsConnected)
             {
-                throw new PrinterServiceException("Api is not connected!", null);
+                throw new PrinterServiceException("Api is not connected!");
             }
 
             // A new GUID is made for each call so the response can be matched to this request, and

@@ -1,4 +1,5 @@
 using AlveRia.Config;
+using FX.Configuration;
 using System.Collections.Generic;
 
 namespace PrinterService.Config
@@ -36,7 +37,7 @@ namespace PrinterService.Config
             set;
         }
 
-        [ConfigProperty(Key = "DriverDirectory", DefaultValue = "")]
+        [ConfigProperty(Key = "DriversDirectory", DefaultValue = "")]
         public string DriversDirectory
         {
             get;
@@ -65,9 +66,9 @@ namespace PrinterService.Config
         }
 
         /// <summary>
-        /// Drivers are listed by name separated by a pipe character.
+        /// Drivers are listed by DLL name as a JSON array, for example "['PrinterDriverFDM']".
         /// </summary>
-        [ConfigProperty(Key = "DriverLoadList", DefaultValue = "Essentials|Atlas")]
+        [ConfigProperty(Key = "DriverLoadList", DefaultValue = "[]")]
         public string DriverLoadList
         {
             get;

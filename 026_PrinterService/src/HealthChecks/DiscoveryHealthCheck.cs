@@ -17,7 +17,7 @@ namespace PrinterService.HealthChecks
         public DiscoveryHealthCheck(IPrinterDriver driver) : base(driver.Name + "DiscoveryHealthCheck")
         {
             _driver = driver;
-            HealthChecks.RegisterHealthCheck(this);
+            global::Metrics.HealthChecks.RegisterHealthCheck(this);
         }
             
         protected override HealthCheckResult Check()

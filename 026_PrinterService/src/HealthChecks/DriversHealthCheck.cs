@@ -21,7 +21,7 @@ namespace PrinterService.HealthChecks
             {
                 _driverNames.Add(manager.Name);
             }
-            HealthChecks.RegisterHealthCheck(this);
+            global::Metrics.HealthChecks.RegisterHealthCheck(this);
         }
             
         protected override HealthCheckResult Check()

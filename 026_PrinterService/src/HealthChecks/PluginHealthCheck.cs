@@ -16,7 +16,7 @@ namespace PrinterService.HealthChecks
 
         public PluginHealthCheck(string plugin) : base(plugin + "HealthCheck")
         {
-            HealthChecks.RegisterHealthCheck(this);
+            global::Metrics.HealthChecks.RegisterHealthCheck(this);
         }
 
         public bool Healthy => _count < MaxAttempts;

@@ -8,7 +8,6 @@ using AlveRia;
 using NLog;
 using PrinterService.Config;
 using PrinterService.Exceptions;
-using PrinterService.EaglePlugin.Extensions;
 using PrinterService.Facade;
 using PrinterService.Protobuf;
 

@@ -420,7 +420,7 @@ namespace PrinterService.Protobuf
                     bay = loadedMat.Bay,
                     name = loadedMat.Name,
                     display_name = loadedMat.DisplayName,
-                    dimension = (loadedMat.Dimension == Dimension.Volume ? MaterialDimension.Volume : MaterialDimension.Mass),
+                    dimension = (loadedMat.Dimension == MaterialDimensionType.VOLUME ? MaterialDimension.VOLUME : MaterialDimension.WEIGHT),
                     display_unit = loadedMat.DisplayUnit,
                     remaining_amount = loadedMat.RemainingAmount,
                     original_amount = loadedMat.OriginalAmount,
@@ -489,7 +489,7 @@ namespace PrinterService.Protobuf
                 {
                     name = jobMat.Name,
                     display_name = jobMat.DisplayName,
-                    dimension = (jobMat.Dimension == Dimension.Volume ? MaterialDimension.Volume : MaterialDimension.Mass),
+                    dimension = (jobMat.Dimension == MaterialDimensionType.VOLUME ? MaterialDimension.VOLUME : MaterialDimension.WEIGHT),
                     display_unit = jobMat.DisplayUnit,
                     estimated_amount = jobMat.EstimatedAmount,
                     consumed_amount = jobMat.ConsumedAmount,
@@ -547,7 +547,7 @@ namespace PrinterService.Protobuf
                     {
                         name                          = materialEstimate.Name,
                         display_name                  = materialEstimate.DisplayName,
-                        dimension                     = (materialEstimate.Dimension == Dimension.Volume ? MaterialDimension.Volume : MaterialDimension.Mass),
+                        dimension                     = (materialEstimate.Dimension == MaterialDimensionType.VOLUME ? MaterialDimension.VOLUME : MaterialDimension.WEIGHT),
                         color                         = BuildMaterialColor(materialEstimate.Color),
                         bay                           = materialEstimate.Bay,
                         material_will_deplete         = materialEstimate.WillMaterialDeplete,
@@ -976,7 +976,7 @@ namespace PrinterService.Protobuf
             resulting_queue = printerQueue
         };
 
-        private List<JobStatus> BuildProtobufJobStatuses(List<Shared.PrintJobStatus> jobStatuses)
+        private List<JobStatus> BuildProtobufJobStatuses(List<PrintJobStatus> jobStatuses)
         {
             if (jobStatuses == null) return new List<JobStatus>();
 

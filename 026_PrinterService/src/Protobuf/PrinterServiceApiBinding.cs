@@ -347,7 +347,7 @@ namespace PrinterService.Protobuf
         {
             var message = (PrinterStatusRequest)request.GetMessage();
             return _api
-                .GetPrinterStatus(message.printer_id, request: request.GetToken())
+                .GetPrinterStatus(message.printer_id, cancellationToken: request.GetToken())
                 .ContinueWith(task =>
                 {
                     // Result rethrows if the status lookup faulted, which faults this
@@ -371,7 +371,7 @@ namespace PrinterService.Protobuf
         {
             var message = (JobLogRequest)request.GetMessage();
             return _api
-                .GetJobLog(message.printer_id, request: request.GetToken())
+                .GetJobLog(message.printer_id, cancellationToken: request.GetToken())
                 .ContinueWith(task =>
                 {
                     // Result rethrows if the lookup faulted. A null or missing path makes
@@ -395,7 +395,7 @@ namespace PrinterService.Protobuf
         {
             var message = (JobHistoryFileRequest)request.GetMessage();
             return _api
-                .GetJobHistoryFile(message.printer_id, message.job_detailed_history_id, request: request.GetToken())
+                .GetJobHistoryFile(message.printer_id, message.job_detailed_history_id, cancellationToken: request.GetToken())
                 .ContinueWith(task =>
                 {
                     // if there's a valid result, return job history file
@@ -415,7 +415,7 @@ namespace PrinterService.Protobuf
         {
             var message = (SupportFilesRequest)request.GetMessage();
             return _api
-                .GetSupportFiles(message.printer_id, request: request.GetToken())
+                .GetSupportFiles(message.printer_id, cancellationToken: request.GetToken())
                 .ContinueWith(task =>
                 {
                     // Result rethrows if the lookup faulted. The file must pass the ZIP check, not
@@ -541,7 +541,7 @@ namespace PrinterService.Protobuf
         {
             var message = (CheckIfLocallyConnectedRequest)request.GetMessage();
             return _api
-                .AddPrinter(message.ip_address, technology: "", request.GetToken())
+                .AddPrinter(message.ip_address, driver: "", request.GetToken())
                 .ContinueWith(task =>
                 {
                     // Result rethrows AddPrinter's failure as an AggregateException. It is caught
@@ -551,12 +551,12 @@ namespace PrinterService.Protobuf
                         if (task.Result.ConnectedLocally)
                         {
                             return new Response<MessageType>(request, MessageType.CHECK_IF_LOCALLY_CONNECTED_RESP,
-                            _messageBuilder.BuildCheckIfLocallyConnectedResponse(isConnectedLocally: true));
+                            _messageBuilder.BuildCheckIfLocallyConnectedResponse(result: true));
                         }
                         else
                         {
                             return new Response<MessageType>(request, MessageType.CHECK_IF_LOCALLY_CONNECTED_RESP,
-                            _messageBuilder.BuildCheckIfLocallyConnectedResponse(isConnectedLocally: false));
+                            _messageBuilder.BuildCheckIfLocallyConnectedResponse(result: false));
                         }
                     }
                     catch(Exception e)
@@ -653,7 +653,7 @@ namespace PrinterService.Protobuf
         }
 
         /// <summary>
-        /// The API result is sent unchanged as the response message.
+        /// The API result is sent as the response's result.
         /// </summary>
         private Task<Response<MessageType>> HandleVendorAuthRequest(Request<MessageType> request)
         {
@@ -666,7 +666,7 @@ namespace PrinterService.Protobuf
                         try
                         {
                             var result = task.Result;
-                            return new Response<MessageType>(request, MessageType.SEND_VENDOR_AUTH_RESP, result);
+                            return new Response<MessageType>(request, MessageType.SEND_VENDOR_AUTH_RESP, new SendVendorAuthResponse { result = result });
                         }
                         catch (Exception e)
                         {
@@ -1106,7 +1106,7 @@ namespace PrinterService.Protobuf
             var message = (PausePrinterRequest)request.GetMessage();
             return HandlePrinterCommand(
                 request,
-                _api.Pause(message.printer_id, message.user, request: request.GetToken()),
+                _api.Pause(message.printer_id, message.user, cancellationToken: request.GetToken()),
                 message.printer_id,
                 "Failed to pause printer ",
                 MessageType.PAUSE_PRINTER_RESP);
@@ -1117,7 +1117,7 @@ namespace PrinterService.Protobuf
             var message = (DeleteJobHistoryRequest)request.GetMessage();
             return HandlePrinterCommand(
                 request,
-                _api.DeleteJobHistory(message.printer_id, message.user, request: request.GetToken()),
+                _api.DeleteJobHistory(message.printer_id, message.user, cancellationToken: request.GetToken()),
                 message.printer_id,
                 "Failed to delete job history ",
                 MessageType.DELETE_JOB_HISTORY_RESP);
@@ -1128,7 +1128,7 @@ namespace PrinterService.Protobuf
             var message = (StandByModeRequest)request.GetMessage();
             return HandlePrinterCommand(
                 request,
-                _api.SetStandByMode(message.printer_id, message.user, message.mode, request: request.GetToken()),
+                _api.SetStandByMode(message.printer_id, message.user, message.mode, cancellationToken: request.GetToken()),
                 message.printer_id,
                 "Failed to change stand by mode",
                 MessageType.STAND_BY_MODE_RESP);

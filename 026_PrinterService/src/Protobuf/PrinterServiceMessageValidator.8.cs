@@ -2,7 +2,7 @@ using System;
 
 namespace PrinterService.Protobuf
 {
-    public class PrinterServiceMessageValidator :
+    public partial class PrinterServiceMessageValidator :
         AlveRia.Protobuf.MessageValidator<MessageType>
     {
         public static bool ValidateMultiCameraImageRequest(dynamic message)

@@ -53,9 +53,8 @@ namespace PrinterService.VirtualPrinter
 		public bool Reachable => Connected;
 
 		/// <summary>
-		/// Rebuilds a printer from cached data. It starts disconnected, and neither _currentQueue
-		/// nor _currentStatus is assigned here, so JobQueue() and Status() return null for such an
-		/// instance.
+		/// Rebuilds a printer from cached data. It starts disconnected with a "Disconnected" status,
+		/// and _currentQueue is not assigned here, so JobQueue() returns null for such an instance.
 		/// </summary>
 		public VirtualPrinter(PrinterData data)
 		{
@@ -79,6 +78,7 @@ namespace PrinterService.VirtualPrinter
 			DeserializeData(data.Data);
 			ApiVersion = DriverVersion.Value;
 			Capabilities = new ReadOnlyDictionary<PrinterCapability, bool>(new Dictionary<PrinterCapability, bool>());
+			_currentStatus = new PrinterStatus { State = "Disconnected" };
 		}
 
 		private static string GetVersion()
@@ -154,6 +154,7 @@ namespace PrinterService.VirtualPrinter
 			ConnectedLocally = false;
 			Authenticated = false;
 			PrinterProperties = new PropertyCollection();
+			Capabilities = new ReadOnlyDictionary<PrinterCapability, bool>(new Dictionary<PrinterCapability, bool>());
 			_printerQueue = new VirtualPrinterQueue();
 
 			// A printer loaded from a file reports "Disconnected" in its status even though

@@ -1,0 +1,167 @@
+using System.IO;
+using System.Linq;
+using PrinterService.Protobuf;
+using Xunit;
+
+namespace PrinterServiceAPI.Tests
+{
+    public class PrinterServiceApiTests
+    {
+        private const string Id = VirtualPrinterService.PrinterId;
+
+        private static void AddVirtualPrinter(VirtualPrinterService service)
+        {
+            var reply = service.Client.Raw(MessageType.ADD_PRINTER_REQ, new AddPrinterRequest { printer_ip_address = service.PrinterUrl });
+            Assert.Equal(MessageType.ADD_PRINTER_RESP, reply.MessageType);
+            Assert.Equal(Id, ((AddPrinterResponse)reply.Message).printer.id);
+        }
+
+        private static void AssertError(MessageBody reply) => Assert.Equal(MessageType.ERROR, reply.MessageType);
+
+        [Fact]
+        public void AddsChecksListsAndRemovesPrinters()
+        {
+            using (var service = new VirtualPrinterService())
+            {
+                // Checking a URL adds the printer it names; the virtual printer is not connected locally.
+                Assert.False(service.Client.CheckIfLocallyConnected(service.PrinterUrl));
+                var listed = service.Client.GetPrinters(includeOffline: true).Single();
+                Assert.Equal(Id, listed.id);
+                Assert.Equal("Virtual One", listed.name);
+
+                // An online printer is not removed.
+                Assert.Throws<PrinterServiceException>(() => service.Client.RemoveOfflinePrinter(Id));
+                Assert.Throws<System.ArgumentException>(() => service.Client.AddPrinter(service.PrinterUrl));
+            }
+        }
+
+        [Fact]
+        public void PrintersKnownBeforeARestartComeBackOffline()
+        {
+            using (var service = new VirtualPrinterService())
+            {
+                AddVirtualPrinter(service);
+                service.Client.Teardown();
+                Assert.Contains(Id, File.ReadAllText(Path.Combine(service.Folder, "printers.json")));
+
+                service.Start();
+                Assert.Empty(service.Client.GetPrinters(includeOffline: false));
+                Assert.Equal(Id, service.Client.GetPrinters(includeOffline: true).Single().id);
+                Assert.Contains("is offline", Assert.Throws<PrinterServiceException>(() => service.Client.GetPrinterStatus(Id)).Message);
+                Assert.True(service.Client.RemoveOfflinePrinter(Id));
+                Assert.Empty(service.Client.GetPrinters(includeOffline: true));
+            }
+        }
+
+        [Fact]
+        public void AnswersStatusAndFileRequests()
+        {
+            using (var service = new VirtualPrinterService())
+            {
+                AddVirtualPrinter(service);
+                var client = service.Client;
+                var statusFile = Path.Combine(service.Folder, "status.xml");
+                File.WriteAllText(statusFile, "<status/>");
+
+                Assert.Equal("Disconnected", client.GetPrinterStatus(Id).state);
+                Assert.True(File.Exists(client.GetJobLog(Id)));
+                Assert.True(File.Exists(client.GetConfiguration(Id, null)));
+                Assert.Equal(statusFile, client.GetStatusFile(Id, statusFile));
+                Assert.True(File.Exists(client.GetCameraImage(Id)));
+                var jobImage = client.Raw(MessageType.JOB_IMAGE_REQ, new JobImageRequest { printer_id = Id, job_id = "j" });
+                Assert.True(File.Exists(((JobImageResponse)jobImage.Message).image_filepath));
+
+                // The virtual driver has no support files, sanitized logs or history.
+                Assert.Throws<PrinterServiceException>(() => client.GetSupportFiles(Id));
+                Assert.Throws<PrinterServiceException>(() => client.GetSanitizedLogs(Id, "", PrinterServiceModels.RequestType.OnDemand));
+                Assert.Throws<PrinterServiceException>(() => client.GetPrinterHistory(Id, 0, ""));
+            }
+        }
+
+        [Fact]
+        public void RunsQueueCommandsAsTheVirtualDriverDoes()
+        {
+            using (var service = new VirtualPrinterService())
+            {
+                AddVirtualPrinter(service);
+                var client = service.Client;
+
+                var job = client.SubmitPrintJob(Id, "/jobs/part.stl", "ann");
+                Assert.Equal("/jobs/part.stl", job.filename);
+                Assert.Equal("ann", job.owner);
+                Assert.NotNull(client.ReorderPrinterQueue(Id, job.job_id, 0, 0));
+                Assert.NotNull(client.DeleteQueuedJob(Id, job.job_id));
+                var cleared = client.Raw(MessageType.CLEAR_QUEUE_REQ, new ClearQueueRequest { printer_id = Id });
+                Assert.Equal(MessageType.CLEAR_QUEUE_RESP, cleared.MessageType);
+
+                // Moving a job in the empty queue, pausing, resuming, restarting and rescheduling are refused.
+                Assert.Throws<PrinterServiceException>(() => client.ReorderPrinterQueue(Id, job.job_id, 0, 1));
+                Assert.Throws<PrinterServiceException>(() => client.PauseJob(Id, job.job_id));
+                Assert.Throws<PrinterServiceException>(() => client.ResumeJob(Id, job.job_id, 3));
+                Assert.Throws<PrinterServiceException>(() => client.RestartJob(Id, job.job_id, "ann"));
+                AssertError(client.Raw(MessageType.RESCHEDULE_JOB_START_REQ,
+                    new RescheduleJobStartRequest { printer_id = Id, job_id = job.job_id, start_delay_seconds = 60 }));
+            }
+        }
+
+        [Fact]
+        public void ControlCommandsAnswerAsTheVirtualDriverDoes()
+        {
+            using (var service = new VirtualPrinterService())
+            {
+                AddVirtualPrinter(service);
+                var client = service.Client;
+
+                var vendorAuth = client.Raw(MessageType.SEND_VENDOR_AUTH_REQ, new SendVendorAuthRequest { user_auth = "token" });
+                Assert.Equal(MessageType.SEND_VENDOR_AUTH_RESP, vendorAuth.MessageType);
+                Assert.False(((SendVendorAuthResponse)vendorAuth.Message).result);
+
+                Assert.Contains("Failed to send firmware file", Assert.Throws<PrinterServiceException>(() => client.SendFirmwareFile(Id, "fw.bin", "ann")).Message);
+                Assert.Throws<PrinterServiceException>(() => client.SendLicenseFile(Id, "licence.lic", "ann"));
+                Assert.Throws<PrinterServiceException>(() => client.SendSetupCode(Id, "1234", "ann"));
+                Assert.Throws<PrinterServiceException>(() => client.PausePrinter(Id, "ann"));
+                Assert.Throws<PrinterServiceException>(() => client.DeleteJobHistory(Id, "ann"));
+                Assert.Throws<PrinterServiceException>(() => client.StandByMode(Id, "ann", StandByMode.EnergySaver));
+                AssertError(client.Raw(MessageType.UPLOAD_FILE_REQ, new UploadFileRequest { printer_id = Id, filename = "f" }));
+                AssertError(client.Raw(MessageType.SEND_LICENSE_STATUS_REQ, new SetLicenseRequest { printer_id = Id, licenseName = "l", licenseStatus = true }));
+                AssertError(client.Raw(MessageType.SEND_NEUTRAL_PRINTER_FIRMWARE_FILE_REQ,
+                    new SendNeutralPrinterFirmwareFileRequest { printer_ip_address = service.PrinterUrl, technology = "virtual", filename = "fw.bin" }));
+            }
+        }
+
+        [Fact]
+        public void AnswersDiagnostics()
+        {
+            using (var service = new VirtualPrinterService())
+            {
+                var client = service.Client;
+                Assert.Equal("16", client.GetProtocolVersion());
+                Assert.False(string.IsNullOrEmpty(client.GetVersion()));
+                Assert.Contains("PSAPI", client.GetMetrics());
+                Assert.Contains("1 printer drivers successfully loaded", client.HealthCheck());
+                Assert.Contains("virtual", client.DumpStats());
+                Assert.Throws<PrinterServiceException>(() => client.ThreadsDump());
+            }
+        }
+
+        [Fact]
+        public void UnknownPrinterIdAnswersError()
+        {
+            using (var service = new VirtualPrinterService())
+            {
+                var error = Assert.Throws<PrinterServiceException>(() => service.Client.GetPrinterStatus("nobody"));
+                Assert.Contains("Printer with ID \"nobody\" not recognized.", error.Message);
+            }
+        }
+
+        [Fact]
+        public void ADriverThatFailsToLoadLeavesNoPluginToList()
+        {
+            using (var service = new VirtualPrinterService("['NoSuchDriver']"))
+            {
+                Assert.Contains("All plugins are blacklisted!", Assert.Throws<PrinterServiceException>(() => service.Client.GetPrinters()).Message);
+                Assert.Contains("No printer drivers were loaded.", service.Client.HealthCheck());
+            }
+        }
+    }
+}
