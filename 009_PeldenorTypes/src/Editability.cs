@@ -13,6 +13,15 @@ namespace Peldenor.Types
         Hidden,
         Development,
         PartTuning,
-        EndUse
+        EndUse,
+
+        // The names the parameter catalogues use, same values.
+        Locked = Hidden,
+        UpdatableInExit = Hidden,
+        Technician = Development,
+        Service = PartTuning,
+        IndirectlyControllable = PartTuning,
+        User = EndUse,
+        Controllable = EndUse
     };
 }

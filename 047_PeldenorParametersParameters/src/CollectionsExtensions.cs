@@ -9,7 +9,7 @@ namespace Peldenor.Parameters.Parameters
         /// <summary>
         /// Lets callers treat a null sequence as empty instead of checking for null first.
         /// </summary>
-        public static T[] ToArrayNotNull<T>(IEnumerable<T> seq)
+        public static T[] ToArrayNotNull<T>(this IEnumerable<T> seq)
         {
             return seq == null ? new T[0] : seq.ToArray();
         }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using NLog;
-using Peldenor.Telnedex.Structs;
+using Telnedex.Structs;
 
 namespace Peldenor.Parameters.Parameters
 {

@@ -10,7 +10,7 @@ namespace Peldenor.Parameters.Parameters
     public class ParametersUtils
     {
         /// <summary>
-        /// Maps setting paths to categories. Two keys are literal strings, not metadata paths.
+        /// Maps setting paths to categories. Some keys are literal strings, not metadata paths.
         /// Every key must be unique, and because the reverse map is built from this one, every
         /// category must be too.
         /// </summary>
@@ -103,7 +103,16 @@ namespace Peldenor.Parameters.Parameters
                 { MetadataDefinitions.Instance.MainPartRasterWidth.Path, ParameterCategory.INFILL_WIDTH },
                 { MetadataDefinitions.Instance.MainPartCCAir.Path, ParameterCategory.INFILL_SURFACE_AIR},
                 { MetadataDefinitions.Instance.MainPartCRAirGap.Path, ParameterCategory.RASTER_AIR_GAP},
-                { MetadataDefinitions.Instance.MainPartRasterAir.Path, ParameterCategory.INFILL_RASTER_AIR_GAP }
+                { MetadataDefinitions.Instance.MainPartRasterAir.Path, ParameterCategory.INFILL_RASTER_AIR_GAP },
+                { "sourceFile", ParameterCategory.SOURCE_FILE },
+                { "addSupportXAxis", ParameterCategory.AddSupportXAxis },
+                { "disableSupportXAxis", ParameterCategory.DisableSupportXAxis },
+                { "disableSupportYAxis", ParameterCategory.DisableSupportYAxis },
+                { "disableSupportZAxis", ParameterCategory.DisableSupportZAxis },
+                { "buildEnvelopeSizeZ", ParameterCategory.BuildEnvelopeSizeZ },
+                { "moldIsEvaporationAllowed", ParameterCategory.MoldIsEvaporationAllowed },
+                { "advanceThicknessMultiplyFactor", ParameterCategory.AdvanceThicknessMultiplyFactor },
+                { "purgePartDistanceFromModel", ParameterCategory.PurgePartDistanceFromModel }
             };
 
         /// <summary>

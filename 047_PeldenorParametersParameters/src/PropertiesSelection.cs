@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json;
-using Peldenor.Rules.Rules;
 using Peldenor.Types.Parameter;
 using Telnedex.Model;
+using ParameterCategory = Telnedex.Model.ParameterCategory;
 
 namespace Peldenor.Parameters.Parameters
 {

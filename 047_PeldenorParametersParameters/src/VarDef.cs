@@ -1,4 +1,3 @@
-using Peldenor.Shared.Extensions;
 using Telnedex.Model;
 using System;
 using System.Globalization;
@@ -24,10 +23,10 @@ namespace Peldenor.Parameters.Parameters
         public string id => _def.id;
 
         public bool isNumber => _def.type.IsNumeric();
-        public bool isInteger => _def.type == InsightVariable.INTEGER;
-        public bool isBoolean => _def.type == InsightVariable.BOOLEAN;
-        public bool isString => _def.type == InsightVariable.STRING;
-        public bool isMode => _def.type == InsightVariable.MODE;
+        public bool isInteger => _def.type == InsightVariable.Int;
+        public bool isBoolean => _def.type == InsightVariable.Boolean;
+        public bool isString => _def.type == InsightVariable.String;
+        public bool isMode => _def.type == InsightVariable.Mode;
 
         public InsightVariable type => _def.type;
 
@@ -49,13 +48,13 @@ namespace Peldenor.Parameters.Parameters
         {
             switch (_def.type)
             {
-                case InsightVariable.INTEGER:
+                case InsightVariable.Int:
                     return int.Parse(value, CultureInfo.InvariantCulture);
-                case InsightVariable.ARRAY2:
-                case InsightVariable.FLOAT:
-                case InsightVariable.DOUBLE:
-                case InsightVariable.REAL:
-                    // Floating values, including ARRAY2, are rounded to 4 decimal places, e.g.
+                case InsightVariable.Length:
+                case InsightVariable.Angle:
+                case InsightVariable.Area:
+                case InsightVariable.Real:
+                    // Floating values are rounded to 4 decimal places, e.g.
                     // 0.123456 becomes 0.1235.
                     return Math.Round(double.Parse(value, CultureInfo.InvariantCulture), 4);
                 default:

@@ -2,7 +2,8 @@ using Telnedex.Model;
 using Peldenor.Types.Parameter;
 using System;
 using System.Collections.Generic;
-using Peldenor.Types.TypesConversions;
+using static Peldenor.Types.TypesConversions;
+using ParameterCategory = Telnedex.Model.ParameterCategory;
 
 namespace Peldenor.Parameters.Parameters
 {
@@ -13,7 +14,7 @@ namespace Peldenor.Parameters.Parameters
     public class VariableOverrides
     {
 
-        private static readonly Peldenor.Shared.Mapping.MetadataDefinitions Defs;
+        private static readonly MetadataDefinitions Defs;
         private static readonly Dictionary<string, Action<PropertiesSelection, VariableOverrides>> Rules;
 
         /// <summary>
@@ -22,7 +23,7 @@ namespace Peldenor.Parameters.Parameters
         /// </summary>
         static VariableOverrides()
         {
-            Defs = Shared.Mapping.MetadataDefinitions.Instance;
+            Defs = MetadataDefinitions.Instance;
             Rules = new Dictionary<string, Action<PropertiesSelection, VariableOverrides>>();
             Rules[Defs.CurrentInfillDensity.Path] = UpdateInfillDensity;
             Rules[Defs.CurrentBodyThickness.Path] = UpdateBodyThickness;
@@ -291,7 +292,7 @@ namespace Peldenor.Parameters.Parameters
             {
                 var def = _variables.DefinitionForId(key);
                 var val = _variables.ValueOf(def);
-                if (def.type != InsightVariable.ARRAY3) {
+                if (def.type != InsightVariable.Array) {
                     target[key] = val.value;
                 } else {
                     // Conform "ARRAY3 points type" with "points[i][:]" type

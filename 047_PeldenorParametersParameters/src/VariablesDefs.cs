@@ -1,5 +1,4 @@
 using MoreLinq;
-using Peldenor.Shared.Extensions;
 using Peldenor.Types.Parameter;
 using Telnedex.Model;
 using System;

@@ -1,3 +1,5 @@
+using StlUtilities.Mathematics;
+
 namespace StlUtilities
 {
 	/// <summary>

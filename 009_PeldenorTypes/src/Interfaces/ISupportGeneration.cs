@@ -3,10 +3,9 @@ using System.Linq;
 
 namespace Peldenor.Types.Interfaces {
    /// <summary>
-   /// The attribute ties this interface to the SupportGeneration parameter class by name, so
-   /// renaming that class through nameof keeps the link, while a string literal would not.
+   /// The attribute ties this interface to the SupportGeneration parameter class by name.
    /// </summary>
-   [PeldenorInterface(nameof(SupportGeneration))]
+   [PeldenorInterface("SupportGeneration")]
    public interface ISupportGeneration : IParameterClass {
       /// <summary>
       /// [Peldenor Level] Support type (SolidBasic, SolidSparse, Convex, Surround). Describes the type of support to be generated 

@@ -5,7 +5,7 @@ namespace Peldenor.Types.Interfaces {
    /// <summary>
    /// The attribute binds this interface to the SupportStyleOptions class by name.
    /// </summary>
-   [PeldenorInterface(nameof(SupportStyleOptions))]
+   [PeldenorInterface("SupportStyleOptions")]
    public interface ISupportStyleOptions : IParameterOptionsClass<SupportType, ISupportFillStyle>, IParameterChoicesClass {
       /// <summary>
       /// Type of support to be generated when Generate support is selected.

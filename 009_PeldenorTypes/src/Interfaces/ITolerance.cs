@@ -4,7 +4,7 @@ namespace Peldenor.Types.Interfaces {
    /// <summary>
    /// The attribute binds this interface to the Tolerance class by name.
    /// </summary>
-   [PeldenorInterface(nameof(Tolerance))]
+   [PeldenorInterface("Tolerance")]
    public interface ITolerance : IParameterClass {
       /// <summary>
       /// A: Open Curve Error

@@ -3,7 +3,7 @@ namespace Peldenor.Types.Interfaces {
    /// The attribute binds this interface to the Toolpath class by name. Raster, AirGap and Contour
    /// are nested parameter objects, not scalar values.
    /// </summary>
-   [PeldenorInterface(nameof(Toolpath))]
+   [PeldenorInterface("Toolpath")]
    public interface IToolpath : IParameterClass {
 
       /// <summary>

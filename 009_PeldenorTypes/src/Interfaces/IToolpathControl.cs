@@ -6,7 +6,7 @@ namespace Peldenor.Types.Interfaces {
    /// below are described as deprecated but are still in the interface, so implementers must keep
    /// supplying them.
    /// </summary>
-   [PeldenorInterface(nameof(ToolpathControl))]
+   [PeldenorInterface("ToolpathControl")]
    public interface IToolpathControl : IParameterClass {
 
       /// <summary>

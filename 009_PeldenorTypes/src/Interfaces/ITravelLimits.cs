@@ -3,7 +3,7 @@ namespace Peldenor.Types.Interfaces {
    /// The attribute binds this interface to the TravelLimits class by name. Each member is a
    /// length, and a path, raster or vertex spacing below its minimum is filtered out.
    /// </summary>
-   [PeldenorInterface(nameof(TravelLimits))]
+   [PeldenorInterface("TravelLimits")]
    public interface ITravelLimits : IParameterClass {
       /// <summary>
       /// A: AirTravelMin

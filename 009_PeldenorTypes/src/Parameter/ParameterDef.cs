@@ -19,7 +19,7 @@ namespace Peldenor.Types.Parameter {
       /// </summary>
       void Update(IContainer container, D source);
       IParameterDef Def { get; }
-      void Apply(D d, IVarValue val);
+      void Apply(D d, Telnedex.Model.VarValue val);
    }
 
    /// <summary>
@@ -49,6 +49,12 @@ namespace Peldenor.Types.Parameter {
       Support = 2,
       Toolpath = 4,
       Cmb = 8,
+
+      // The names the parameter catalogues use, same values.
+      Process = Slice,
+      Sintering = Support,
+      Toolpaths = Toolpath,
+      PrintAttributes = Cmb,
    }
 
    /// <summary>

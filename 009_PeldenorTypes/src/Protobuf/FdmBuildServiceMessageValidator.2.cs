@@ -16,122 +16,122 @@ namespace Peldenor.Types.Protobuf
         {
             MessageValidationMapper = new Dictionary<MessageType, Func<object, bool>>
                 {
-                    {MessageType.GenerateCmbRequest, ValidateGenerateCmbRequest},
-                    {MessageType.GenerateCmbResponse, ValidateGenerateCmbResponse},
-                    {MessageType.GetPrinterTypeInfoRequest, ValidateGetPrinterTypeInfoRequest},
-                    {MessageType.GetPrinterTypeInfoResponse, ValidateGetPrinterTypeInfoResponse},
+                    {MessageType.GENERATE_CMB_REQ_NEW, ValidateGenerateCmbRequest},
+                    {MessageType.GENERATE_CMB_RESP, ValidateGenerateCmbResponse},
+                    {MessageType.GET_PRINTER_TYPE_INFO_REQ, ValidateGetPrinterTypeInfoRequest},
+                    {MessageType.GET_PRINTER_TYPE_INFO_RESP, ValidateGetPrinterTypeInfoResponse},
                     {
-                        MessageType.ClearTaskRequest,
+                        MessageType.HEALTHCHECK_REQ,
                         m => (m != null)
                     },
                     {
-                        MessageType.ClearTaskResponse,
+                        MessageType.METRICS_REQ,
                         m => (m != null)
                     },
                     {
-                        MessageType.GetVersionRequest,
+                        MessageType.GET_VERSION_REQ,
                         m => (m != null)
                     },
                     {
-                        MessageType.GetVersionResponse,
+                        MessageType.METRICS_RESP,
                         (dynamic m) => (m != null) && (!string.IsNullOrEmpty(m.metrics_data))
                     },
                     {
-                        MessageType.HealthCheckRequest,
+                        MessageType.HEALTHCHECK_RESP,
                         (dynamic m) => (m != null) && (!string.IsNullOrEmpty(m.healthcheck_data))
                     },
                     {
-                        MessageType.HealthCheckResponse,
+                        MessageType.THREADS_RESP,
                         (dynamic m) => (m != null) && (!string.IsNullOrEmpty(m.threads))
                     },
-                    {MessageType.ErrorNotification, ValidateError},
-                    {MessageType.GetCmbInfoRequest, ValidateGetCmbInfoRequest},
-                    {MessageType.GetCmbInfoResponse, ValidateGetCmbInfoResponse},
-                    {MessageType.MergeCmbsRequest, ValidateMergeCmbsRequest},
-                    {MessageType.MergeCmbsResponse, ValidateMergeCmbsResponse},
-                    {MessageType.ValidateSilhouettesRequest, ValidateValidateSilhouettesRequest},
-                    {MessageType.ValidateSilhouettesResponse, ValidateValidateSilhouettesResponse},
+                    {MessageType.ERROR, ValidateError},
+                    {MessageType.GET_CMB_INFO_REQ, ValidateGetCmbInfoRequest},
+                    {MessageType.GET_CMB_INFO_RESP, ValidateGetCmbInfoResponse},
+                    {MessageType.MERGE_CMBS_REQ, ValidateMergeCmbsRequest},
+                    {MessageType.MERGE_CMBS_RESP, ValidateMergeCmbsResponse},
+                    {MessageType.VALIDATE_SILHOUETTES_REQ, ValidateValidateSilhouettesRequest},
+                    {MessageType.VALIDATE_SILHOUETTES_RESP, ValidateValidateSilhouettesResponse},
                     {
-                        MessageType.BarChart1Request,
+                        MessageType.THREADS_REQ,
                         m => (m != null)
                     },
                     {
-                        MessageType.BarChart1Response,
+                        MessageType.GET_VERSION_RESP,
                         m => (m != null)
                     },
                     {
-                        MessageType.BarChart2Request,
+                        MessageType.CANCEL_OPERATION_RESP,
                         m => (m != null)
                     },
                     {
-                        MessageType.BarChart2Response,
+                        MessageType.GET_INSIGHT_VERSION_REQ,
                         m => (m != null)
                     },
                     {
-                        MessageType.BarChart3Request,
+                        MessageType.GET_INSIGHT_VERSION_RESP,
                         m => (m != null)
                     },
                     {
-                        MessageType.BarChart3Response,
+                        MessageType.SET_TCL_LOG_RESP,
                         m => (m != null)
                     },
-                    {MessageType.GenerateTowerRequest, ValidateGenerateTowerRequest},
-                    {MessageType.GenerateTowerResponse, ValidateGenerateTowerResponse},
+                    {MessageType.GENERATE_PURGE_PART_REQ, ValidateGenerateTowerRequest},
+                    {MessageType.GENERATE_PURGE_PART_RESP, ValidateGenerateTowerResponse},
                     {
-                        MessageType.StartTCLRequest,
+                        MessageType.SET_TCL_LOG_REQ,
                         (dynamic m) => (m != null) && (m.tclLogPath != null)
                     },
                     {
-                        MessageType.GetHardDriveVolumeSerialNumberRequest,
+                        MessageType.GET_UPDATE_PASSWORD_REQ,
                         m => (m != null)
                     },
                     {
-                        MessageType.GetHardDriveVolumeSerialNumberResponse,
+                        MessageType.GET_UPDATE_PASSWORD_RESP,
                         m => (m != null)
                     },
                     {
-                        MessageType.CloudBackupRequest,
-                        (dynamic m) => (m != null) && (m.password != null)
-                    },
-                    {
-                        MessageType.CloudBackupResponse,
+                        MessageType.GET_TIME_ZONES_REQ,
                         m => (m != null)
                     },
                     {
-                        MessageType.CloudReleaseRequest,
+                        MessageType.GET_TIME_ZONES_RESP,
                         m => (m != null)
                     },
                     {
-                        MessageType.CloudReleaseResponse,
+                        MessageType.SET_PRINTER_TIME_RESP,
                         m => (m != null)
                     },
-                    {MessageType.GetPrinterTimeRequest, ValidatePrinterTime},
-                    {MessageType.GetPrinterTimeResponse, ValidatePrinterTime},
-                    {MessageType.SetPrinterTimeRequest, m => (m != null)},
-                    {MessageType.MergeStlsRequest, ValidateMergeStlsRequest},
-                    {MessageType.MergeStlsRequest2, ValidateMergeStlsRequest2},
-                    {MessageType.MergeStlsResponse, ValidateMergeStlsResponse},
-                    {MessageType.TransferImageRequest, m => (m != null)},
-                    {MessageType.TransferImageResponse, m => (m != null)},
-                    {MessageType.DownloadImageRequest, m => (m != null)},
-                    {MessageType.DownloadImageResponse, m => (m != null)},
-                    {MessageType.GenerateTraceLenghFileRequest, m => (m != null)},
-                    {MessageType.GenerateTraceLenghFileResponse, m => (m != null)},
-                    {MessageType.CancelTaskRequest, m => (m != null)},
-                    {MessageType.GetDiagnosticsRequest, m => (m != null)},
-                    {MessageType.GetDiagnosticsResponse, m => (m != null)},
-                    {MessageType.GeneratePurgePartRepresentationRequest, ValidateGeneratePurgePartRepresentationRequest},
-                    {MessageType.GeneratePurgePartRepresentationResponse, ValidateGeneratePurgePartRepresentationResponse},
-                    {MessageType.ExportSimulationDataRequest, ValidateExportSimulationDataRequest},
-                    {MessageType.ExportSimulationDataResponse, ValidateExportSimulationDataResponse},
-                    {MessageType.GetAllMaterialsJsonRequest, ValidateGetAllMaterialsJsonRequest},
-                    {MessageType.GetAllMaterialsJsonResponse, ValidateGetAllMaterialsJsonResponse},
-                    {MessageType.PrinterFamiliesJsonRequest, ValidatePrinterFamiliesJsonRequest},
-                    {MessageType.PrinterFamiliesJsonResponse, ValidatePrinterFamiliesJsonResponse},
-                    {MessageType.StartSessionRequest, ValidateStartSessionRequest},
-                    {MessageType.StartSessionResponse, ValidateStartSessionResponse},
-                    {MessageType.EndSessionRequest, ValidateEndSessionRequest},
-                    {MessageType.EndSessionResponse, ValidateEndSessionResponse}
+                    {
+                        MessageType.GET_ALL_GENDERS_REQ,
+                        m => (m != null)
+                    },
+                    {MessageType.GET_PRINTER_TIME_REQ, m => (m != null)},
+                    {MessageType.GET_PRINTER_TIME_RESP, ValidatePrinterTime},
+                    {MessageType.SET_PRINTER_TIME_REQ, ValidatePrinterTime},
+                    {MessageType.MERGE_STLS_REQ, ValidateMergeStlsRequest},
+                    {MessageType.MERGE_STLS_REQ2, ValidateMergeStlsRequest2},
+                    {MessageType.MERGE_STLS_RESP, ValidateMergeStlsResponse},
+                    {MessageType.GET_ALL_GENDERS_RESP, m => (m != null)},
+                    {MessageType.AUTO_ORIENT_STL_REQ, m => (m != null)},
+                    {MessageType.AUTO_ORIENT_STL_RESP, m => (m != null)},
+                    {MessageType.ROTATE_CMB_REQ, m => (m != null)},
+                    {MessageType.ROTATE_CMB_RESP, m => (m != null)},
+                    {MessageType.GENERATE_SLICES_RESP, m => (m != null)},
+                    {MessageType.CANCEL_OPERATION_REQ, m => (m != null)},
+                    {MessageType.GENERATE_REQ, m => (m != null)},
+                    {MessageType.GENERATE_SLICES_REQ_EXT, m => (m != null)},
+                    {MessageType.GENERATE_PURGE_PART_REPRESENTATION_REQ, ValidateGeneratePurgePartRepresentationRequest},
+                    {MessageType.GENERATE_PURGE_PART_REPRESENTATION_RESP, ValidateGeneratePurgePartRepresentationResponse},
+                    {MessageType.EXPORT_SIMULATION_DATA_REQ, ValidateExportSimulationDataRequest},
+                    {MessageType.EXPORT_SIMULATION_DATA_RESP, ValidateExportSimulationDataResponse},
+                    {MessageType.GET_ALL_MATERIALS_JSON_REQ, ValidateGetAllMaterialsJsonRequest},
+                    {MessageType.GET_ALL_MATERIALS_JSON_RESP, ValidateGetAllMaterialsJsonResponse},
+                    {MessageType.GET_PRINTER_FAMILIES_JSON_REQ, ValidatePrinterFamiliesJsonRequest},
+                    {MessageType.GET_PRINTER_FAMILIES_JSON_RESP, ValidatePrinterFamiliesJsonResponse},
+                    {MessageType.START_SESSION_REQ, ValidateStartSessionRequest},
+                    {MessageType.START_SESSION_RESP, ValidateStartSessionResponse},
+                    {MessageType.END_SESSION_REQ, ValidateEndSessionRequest},
+                    {MessageType.END_SESSION_RESP, ValidateEndSessionResponse}
                 };
         }
     }

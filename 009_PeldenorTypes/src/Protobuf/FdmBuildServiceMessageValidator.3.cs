@@ -5,10 +5,6 @@ namespace Peldenor.Types.Protobuf
     
     public partial class FdmBuildServiceMessageValidator : MessageValidator<MessageType>
     {
-        /// <summary>
-        /// Single shared instance created at type load.
-        /// </summary>
-        private static readonly FdmBuildServiceMessageValidator instance = new FdmBuildServiceMessageValidator();
         public static FdmBuildServiceMessageValidator Instance => instance;
     
         public static bool ValidateValidateSilhouettesRequest(dynamic message)

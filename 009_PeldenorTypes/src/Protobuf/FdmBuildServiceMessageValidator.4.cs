@@ -1,10 +1,10 @@
 using System;
 using Telnedex.Model;
-using Peldenor.Telnedex;
+using Telnedex;
 
 namespace Peldenor.Types.Protobuf
 {
-	public class FdmBuildServiceMessageValidator : AlveRia.Protobuf.MessageValidator<MessageType>
+	public partial class FdmBuildServiceMessageValidator : AlveRia.Protobuf.MessageValidator<MessageType>
 	{
 		// Request
 		public static bool ValidateGenerateCmbRequest(dynamic message)

@@ -3,7 +3,7 @@ using Telnedex.Model;
 
 namespace Peldenor.Types.Protobuf
 {
-    public class FdmBuildServiceMessageValidator : MessageValidator<MessageType>
+    public partial class FdmBuildServiceMessageValidator : MessageValidator<MessageType>
     {
         /// <summary>
         /// Members are bound at run time, so a message lacking one of these members throws instead

@@ -3,7 +3,7 @@ using Telnedex.Model;
 
 namespace Peldenor.Types.Protobuf
 {
-    public class FdmBuildServiceMessageValidator : MessageValidator<MessageType>
+    public partial class FdmBuildServiceMessageValidator : MessageValidator<MessageType>
     {
         /// <summary>
         /// Returns false at the first failed rule and true only if all pass. Because the message is

@@ -18,14 +18,14 @@ namespace Peldenor.Types.Protobuf
         {
             // Creating a mesh starts a session and releasing it ends one; changing these types
             // changes how the broker routes and binds sessions.
-            this.StartSessionRequestMsgType = MessageType.CreateMeshRequest;
-            this.StartSessionResponseMsgType = MessageType.CreateMeshResponse;
-            this.EndSessionRequestMsgType = MessageType.ReleaseMeshRequest;
-            this.BrokerCancelOperationRequestMsgType = MessageType.CancelOperationRequest;
+            this.StartSessionRequestMsgType = MessageType.START_SESSION_REQ;
+            this.StartSessionResponseMsgType = MessageType.START_SESSION_RESP;
+            this.EndSessionRequestMsgType = MessageType.END_SESSION_REQ;
+            this.BrokerCancelOperationRequestMsgType = MessageType.CANCEL_OPERATION_REQ;
             // The same cancel message type is used both from client to broker and from broker to
             // worker.
-            this.WorkerCancelOperationRequestMsgType = MessageType.CancelOperationRequest;
-            this.CancelOperationResponseMsgType = MessageType.CancelOperationResponse;
+            this.WorkerCancelOperationRequestMsgType = MessageType.CANCEL_OPERATION_REQ;
+            this.CancelOperationResponseMsgType = MessageType.CANCEL_OPERATION_RESP;
         }
         public override object BuildStartSessionResponse(string workerID)
         {
@@ -45,27 +45,27 @@ namespace Peldenor.Types.Protobuf
 
             switch (msgType)
             {
-                case MessageType.CreateMeshRequest:
+                case MessageType.START_SESSION_REQ:
                     // The cast throws if the message object does not match its declared type.
                     sessionID = ((StartSessionRequest)(message)).sessionID;
                     break;
 
-                case MessageType.ReleaseMeshRequest:
+                case MessageType.END_SESSION_REQ:
                     sessionID = ((EndSessionRequest)(message)).sessionID;
                     break;
 
-                case MessageType.CreateMeshFromSparseFillRequest:
+                case MessageType.GENERATE_CMB_REQ_NEW:
                     sessionID = ((GenerateCmbRequestNew)message).sessionID;
                     break;
 
-                case MessageType.HealthCheckRequest:
+                case MessageType.HEALTHCHECK_REQ:
                     sessionID = ((HealthCheckRequest)message).sessionID;
                     break;
 
-                case MessageType.CreateMeshFromSparseFillListRequest:
+                case MessageType.MERGE_CMBS_REQ:
                     sessionID = ((MergeCmbsRequest)message).sessionID;
                     break;
-                case MessageType.AutoOrientStlRequest:
+                case MessageType.AUTO_ORIENT_STL_REQ:
                     sessionID = ((AutoOrientStlRequest)message).sessionID;
                     break;
             }

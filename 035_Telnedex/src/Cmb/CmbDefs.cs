@@ -101,7 +101,9 @@ namespace Telnedex.Cmb {
     /// </summary>
     public enum SlicerType {
         slicerConst = 0,
-        slicerAdaptive = 1
+        slicerAdaptive = 1,
+        Adaptive = slicerAdaptive,
+        BuildTray = slicerConst
     };
 
 } /* namespace Telnedex.Cmb */

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Poly2Tri.Triangulation.Delaunay;
 using Poly2Tri.Triangulation.Polygon;
 using StlUtilities;
+using StlUtilities.Mathematics;
 using Poly2Tri.Utility;
 
 namespace Telnedex.Cmb

@@ -5,6 +5,7 @@ namespace Telnedex.Enumerations {
     /// </summary>
     public enum CmbImageType {
         Unknown = -1,
+        UNKNOWN = Unknown,
         CmbImgPbgra32 = 0,     // raw PBGRA32 type
         CmbImgPng,             // bitmap in Portable Network Graphics (PNG) format
         CmbImgJpg              // bitmap in Joint Photographic Experts Group (JPEG) format

@@ -11,6 +11,10 @@ namespace Telnedex.Model {
         area = 2,
         accuracy = 3,
         surface = 4,
+        MinimumSupport = support,
+        MinimumFillTime = area,
+        MaximumDimensionalAccuracy = accuracy,
+        MaximumPartFinish = surface,
     } /* enum AutoOrientType */
 
 } /* namespace Telnedex.Model */

@@ -19,7 +19,14 @@ namespace Telnedex.Model
         ERROR_CATEGORY_ANCHOR = 7,
         ERROR_CATEGORY_TOWER = 8,
         ERROR_CATEGORY_ESTIMATOR = 9,
-        ERROR_CATEGORY_CMB_MERGE = 10
+        ERROR_CATEGORY_CMB_MERGE = 10,
+        none = ERROR_CATEGORY_NONE,
+        DIEC_MODELER = ERROR_CATEGORY_MODELER,
+        MACHINE_CONDITION_ERROR = ERROR_CATEGORY_MODELER,
+        materialymodeler = ERROR_CATEGORY_MODELER,
+        cmb = ERROR_CATEGORY_CMB,
+        tower = ERROR_CATEGORY_TOWER,
+        decoration = ERROR_CATEGORY_CMB_MERGE
     } /* DiagnosticInfoErrorCategory */
 
 } /* namespace Telnedex.Model */

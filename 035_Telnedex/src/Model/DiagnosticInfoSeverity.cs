@@ -12,7 +12,9 @@ namespace Telnedex.Model
         SEVERITY_UNDEFINED = 0,
         SEVERITY_INFORMATION = 1,
         SEVERITY_WARNING = 2,
-        SEVERITY_ERROR = 3
+        SEVERITY_ERROR = 3,
+        diagnostic_info = SEVERITY_INFORMATION,
+        diagnostic_error = SEVERITY_ERROR
     } /* DiagnosticInfoSeverity */
 
 } /* namespace Telnedex.Model */

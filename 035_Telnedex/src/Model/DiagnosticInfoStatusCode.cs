@@ -185,7 +185,23 @@ namespace Telnedex.Model {
         ANCHOR_NO_PRIOR_SLICES            = 5007,
         ANCHOR_NO_LEVEL_FOUND             = 5008,
         ANCHOR_NO_CIRCLE_POINTS           = 5009,
-        ANCHOR_OVERLAP                    = 5010
+        ANCHOR_OVERLAP                    = 5010,
+
+        // Names the build service uses, same values.
+        no_error                          = SUCCESS,
+        DISC_MERGE_ERROR                  = MERGE_CMB_FAILED,
+        GENERAL_MERGE_CMB_ERROR           = MERGE_CMB_FAILED,
+        peldenor_merge_failed             = MERGE_CMB_FILE_WAS_NOT_CREATED,
+        peldenor_empty_cmb                = CMB_FILE_EMPTY,
+        peldenor_invalid_cmb              = CMB_INFO_FAILED,
+        peldenor_file_not_found           = STL_NOT_FOUND,
+        peldenor_invalid_output_filename  = CMB_OUTPUT_NO_NAME,
+        peldenor_missing_parameter        = MISSING_PARAMS,
+        peldenor_invalid_tower_height     = TOWER_INVALID_HEIGHT,
+        peldenor_multiple_oven_temp_offsets = TOWER_MULTIPLE_OVEN_TEMP,
+        peldenor_invalid_output_cmb       = MERGE_CMB_INVALID_EXTENSION,
+        peldenor_invalid_tower_type       = TOWER_SHOULD_NOT_BE_GENERATED,
+        peldenor_tower_creation_failed    = TOWER_UNABLE_CREATE_CMB
     }
 
 } /* namespace Telnedex.Model */

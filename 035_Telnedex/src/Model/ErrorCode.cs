@@ -29,7 +29,20 @@ namespace Telnedex.Model
         NOT_INSTALLED_PRINTER_TYPE = 10,
         NOT_SUPPORTED_PARAMETERS_COMBINATION = 11,
         PROGRAM_DATA_ACCESS_ERROR = 12,
-        FATAL_ERROR = 13
+        FATAL_ERROR = 13,
+
+        // Names the build service and its broker use, same values.
+        GeneralErr = GENERAL,
+        FatalErr = FATAL_ERROR,
+        FatalError = FATAL_ERROR,
+        PrinterTypeNotInstalled = NOT_INSTALLED_PRINTER_TYPE,
+        NotSupportedParamCombo = NOT_SUPPORTED_PARAMETERS_COMBINATION,
+        ProgramDataAccessErr = PROGRAM_DATA_ACCESS_ERROR,
+        GenCmbInputErr = INVALID_OPERATION,
+        Unsupported = INVALID_OPERATION,
+        GenCmbRecoverableErr = INVALID_RECOVERABLE,
+        GenCmbStoppedErr = CANCELLED,
+        NoWorkersAvailable = FAILED_REQUEST
     } /* ErrorCode */
 
 } /* namespace Telnedex.Model */

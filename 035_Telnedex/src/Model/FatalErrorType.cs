@@ -16,7 +16,13 @@ namespace Telnedex.Model
         /// can tell which kind they got.
         /// </summary>
         OPERATION_CANCELLED = 1,
-        OTHER_FATAL_ERROR = 2
+        OTHER_FATAL_ERROR = 2,
+        /// <summary>
+        /// Sent by no worker of this suite; the broker answers it with NoWorkersAvailable.
+        /// </summary>
+        FetchGreyWiki = 3,
+        CancelOperation = OPERATION_CANCELLED,
+        CloseApplication = OTHER_FATAL_ERROR
     } /* FatalErrorType */
 
 } /* namespace Telnedex.Model */

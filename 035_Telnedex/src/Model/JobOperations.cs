@@ -27,6 +27,26 @@ namespace Telnedex.Model {
         SearchOrient         = 10,
         RotateCMB            = 11,
         SaveSGMFile          = 12,
+
+        // The engine's stage names the build service reports progress under, same codes; stages
+        // of other engines count as UNKNOWN.
+        None                 = UNKNOWN,
+        JobOperations_NotSet = UNKNOWN,
+        S_Jo_Init            = UNKNOWN,
+        S_Jo_LoadPartFile    = MergeSTLs,
+        S_Jo_GenerateSlices  = Slice,
+        S_Jo_GenerateSupports = GenerateSupports,
+        S_Jo_GenerateSurfaces = FindInteriorArea,
+        S_Jo_GenerateRoad    = GenerateToolpaths,
+        S_Jo_PackPlacement   = MergeCMB,
+        S_Jo_OrientParts     = SearchOrient,
+        JobOperations_read_web = UNKNOWN,
+        JobOperations_convert = UNKNOWN,
+        JobOperations_map_seed = UNKNOWN,
+        JobOperations_solve  = UNKNOWN,
+        JobOperations_track  = UNKNOWN,
+        JobOperations_solve_geom = UNKNOWN,
+        JobOperations_spherical = UNKNOWN,
     } /* enum JobOperations */
 
 } /* namespace Telnedex.Model */

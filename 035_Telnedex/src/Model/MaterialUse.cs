@@ -9,6 +9,8 @@ namespace Telnedex.Model {
         /// </summary>
         UNKNOWN_USE = 0,
         MODEL_USE = 1,
-        SUPPORT_USE = 2
+        SUPPORT_USE = 2,
+        model = MODEL_USE,
+        support = SUPPORT_USE
     }
 } /* namespace Telnedex.Model */

@@ -12,7 +12,14 @@ namespace Telnedex.Model
         OperationSupport = 2,
         OperationToolpath = 3,
         OperationCmb = 4,
-        OperationInfillToolpaths = 5
+        OperationInfillToolpaths = 5,
+
+        // Names the build service uses, in the same order.
+        generateSlices = OperationSlice,
+        slices = OperationSupport,
+        stlExport = OperationToolpath,
+        cmb = OperationCmb,
+        prm = OperationInfillToolpaths
     } /* enum OperationType */
 
 } /* namespace Telnedex.Model */

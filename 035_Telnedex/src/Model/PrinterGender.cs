@@ -76,8 +76,7 @@ namespace Telnedex.Model
             this.purgePartInfo = purgePartInfo;
             this.cameraSupported = isCameraSupported;
             this.overrides = envelopeOverrides;
-            // materials has no setter, so this assignment cannot compile as written.
-            this.materials = materialDefinitions;
+            this.materials.AddRange(materialDefinitions);
             this.supportsVariableWidthRemnantFill = supportsVWRF;
             this.vars = variables;
             this.hasDynamicConfigurations = supportsDDM;

@@ -10,7 +10,11 @@ namespace Telnedex.Model
         /// </summary>
         TOOLPATH = 1,
         SUPPORTS = 2,
-        SLICE = 4
+        SLICE = 4,
+        /// <summary>
+        /// Full processing, from slicing on.
+        /// </summary>
+        basic = SLICE
     } /* ProcessingStageType */
 
 } /* namespace Telnedex.Model */

@@ -22,7 +22,7 @@ namespace Telnedex.Model
 
         /// <summary>
         /// heightLimits is copied element by element, so later changes to the caller's array do not
-        /// affect this instance; towers takes the caller's list as given.
+        /// affect this instance; towers gets the caller's entries.
         /// </summary>
         public PurgePartInfo(bool sepBaseSupported, double[] purgePartHeightLimits, List<PurgePartData> towerInfoList)
         {
@@ -34,7 +34,7 @@ namespace Telnedex.Model
             {
                 heightLimits[i++] = h;
             }
-            towers = towerInfoList;
+            towers.AddRange(towerInfoList);
         }
 
         public PurgePartInfo()
