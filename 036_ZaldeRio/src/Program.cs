@@ -18,7 +18,6 @@ using ZaldeRio.Interfaces;
 using Autofac.Core;
 using System.ServiceModel;
 using System.Net.Http.Headers;
-using ZaldeRio.Controllers.Operations;
 using System.Net.Http.Formatting;
 
 namespace ZaldeRio

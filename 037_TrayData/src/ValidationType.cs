@@ -7,6 +7,9 @@ namespace TrayData
     {
         Valid,
         OutOfTray,
-        IntersectWithOther
+        IntersectWithOther,
+        IntersectPlatform,
+        OutOfTrayBoundsInXZPlane,
+        OutOfTrayBoundsInYAxis
     }
 }

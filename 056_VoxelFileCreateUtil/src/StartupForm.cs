@@ -85,6 +85,8 @@ namespace VoxelFileCreateUtil
       buttonNext.Text = "Next";
       buttonNext.Visible = true;
       creationForm.Show();
+      // Under Mono a child form shown before its MDI parent stays hidden, so it is shown again with the wizard.
+      Shown += (sender, e) => creationForm.Show();
     }
 
     private void insertPngToolStripMenuItem_Click(object sender, EventArgs e)
@@ -161,6 +163,13 @@ namespace VoxelFileCreateUtil
 
     private void FinalizeVoxelFile()
     {
+      // The generator writes the GCVF file from the slices and the materials mapped to their colours.
+      if (!new VoxelPrintGenerator(creatorReporter).CreateFromParams(materialMapForm.GetCreationParams()))
+      {
+        ShowErrorMessage("Error creating GCVF file", "Error");
+        return;
+      }
+
       // The mapping form is removed from the panel as well as hidden, so a later
       // RunMaterialSelection can add a new one without old forms piling up.
       materialMapForm.Hide();

@@ -90,7 +90,13 @@ namespace Common.LoggerWrapper
                 return;
             }
 
-            string message = args == null || args.Length == 0 ? format : string.Format(CultureInfo.InvariantCulture, format, args);
+            string message = format;
+            if (args != null && args.Length > 0)
+            {
+                // Callers also pass text that holds braces (queries, JSON) with trailing args.
+                try { message = string.Format(CultureInfo.InvariantCulture, format, args); }
+                catch (FormatException) { message = format + " " + string.Join(" ", args); }
+            }
             nlog.Log(new LogEventInfo(level, nlog.Name, CultureInfo.InvariantCulture, message, null, exception));
 
             if (level >= LogLevel.Error && raygunErrors.Count < maxNumOfRaygunErrors)

@@ -29,7 +29,7 @@ namespace ZaldeRio.Controllers
         {
             // The enum's default value counts as "not set", so a request that omits Type is
             // rejected before any backend call.
-            if (request.Type == default(OriginCollestionType))
+            if (request.Type == default(OriginCollectionType))
             {
                 return BadRequest("Origin Collection type is mandatory parameter.");
             }
@@ -56,7 +56,7 @@ namespace ZaldeRio.Controllers
         [ValidateModel]
         public async Task<IHttpActionResult> Create([FromBody] CreateCollection model)
         {
-            if (model.Type == default(OriginCollestionType))
+            if (model.Type == default(OriginCollectionType))
             {
                 return BadRequest("OriginCollestionType is mandatory parameter.");
             }
@@ -77,7 +77,7 @@ namespace ZaldeRio.Controllers
 
             // If the service returned null, this line throws a NullReferenceException instead of
             // logging.
-            Common.LoggerWrapper.Logger.Instance.Error(
+            global::Common.LoggerWrapper.Logger.Instance.Error(
                 $"Failed at {nameof(_collectionService.CreateAsync)} Ex:{originCollectiontGenericResponse.Errors}");
 
             return InternalServerError();
@@ -98,7 +98,7 @@ namespace ZaldeRio.Controllers
                     data = response.Data
                 });
             }
-            Common.LoggerWrapper.Logger.Instance.Error(
+            global::Common.LoggerWrapper.Logger.Instance.Error(
                 $"Failed at {nameof(_collectionService.MoveToCollection)} Ex:{response.Errors}");
 
             return InternalServerError();
@@ -108,7 +108,7 @@ namespace ZaldeRio.Controllers
         [ValidateModel]
         public async Task<IHttpActionResult> Delete([FromBody]DeleteCollection model)
         {
-            if (model.Type == default(OriginCollestionType))
+            if (model.Type == default(OriginCollectionType))
             {
                 return BadRequest("OriginCollestionType is mandatory parameter.");
             }
@@ -119,7 +119,7 @@ namespace ZaldeRio.Controllers
             // and a null response logs nothing.
             if (originCollectiontGenericResponse?.IsSuccess == false)
             {
-                Common.LoggerWrapper.Logger.Instance.Error(
+                global::Common.LoggerWrapper.Logger.Instance.Error(
                 $"Failed at {nameof(_collectionService.DeleteAsync)} Ex:{originCollectiontGenericResponse.Errors}");
             }
 

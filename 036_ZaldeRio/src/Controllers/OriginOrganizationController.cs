@@ -35,7 +35,7 @@ namespace ZaldeRio.Controllers
 
             // A null response also lands here, and reading Errors on it throws before the 500 is
             // returned.
-            Common.LoggerWrapper.Logger.Instance.Error(
+            global::Common.LoggerWrapper.Logger.Instance.Error(
                 $"Failed at {nameof(_organizationService.GetAsync)} Ex:{originOrgGenericResponse.Errors}");
 
             return InternalServerError();

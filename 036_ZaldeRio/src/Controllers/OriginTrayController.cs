@@ -35,7 +35,7 @@ namespace ZaldeRio.Controllers
             }
             // Reached on a null response too, in which case reading Errors throws before the 500
             // is returned.
-            Common.LoggerWrapper.Logger.Instance.Error(
+            global::Common.LoggerWrapper.Logger.Instance.Error(
                 $"Failed at {nameof(_trayService.GetAllAsync)} Ex:{response.Errors}");
 
             return InternalServerError();

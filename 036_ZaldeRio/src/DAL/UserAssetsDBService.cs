@@ -105,11 +105,12 @@ namespace ZaldeRio.DAL
             }
 
             var defaultKey = _defaultsMap[defaultType];
+            var userAssets = UserAssets;
 
             var defaultsDictionary = issuer switch
             {
-                ConnectivityIssuer.P3 => UserAssets.P3.Defaults,
-                ConnectivityIssuer.SLA => UserAssets.SLA.Defaults,
+                ConnectivityIssuer.P3 => userAssets.P3.Defaults,
+                ConnectivityIssuer.SLA => userAssets.SLA.Defaults,
                 _ => null
             };
 
@@ -162,7 +163,7 @@ namespace ZaldeRio.DAL
                 }
             }
 
-            _dbService.SaveChanges(MIVOVEXUserId, UserAssets);
+            _dbService.SaveChanges(MIVOVEXUserId, userAssets);
         }
 
         public void SetValmemexMaterials(List<ValmemexMaterial> materials)

@@ -10,7 +10,7 @@ namespace ZaldeRio.Ioc
     {
         protected override void Load(ContainerBuilder builder)
         {
-            builder.RegisterType<ValmemexServiceWrapper>().As<IServiceWrapper<TrayData.ValmemexTraySpecification, TrayData.ValmemexSliceRequestSpecification>>();
+            builder.RegisterType<ValmemexServiceWrapper>().As<IServiceWrapper<TrayData.ValmemexTraySpecification, TrayData.ValmemexSliceRequestSpecification>>().SingleInstance();
 
             builder.RegisterType<ValmemexMaterialService>().As<IValmemexMaterialService>();
             builder.RegisterType<ValmemexPrintProfileService>().As<IValmemexPrintProfileService>();

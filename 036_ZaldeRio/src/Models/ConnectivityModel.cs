@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Spatial.Common.Printer.Connectivity;
 
 namespace ZaldeRio.Models
 {

@@ -35,5 +35,16 @@ namespace ZaldeRio.Models
     {
       return new GenericAPIResponse<T>() { Data = result, Errors = null };
     }
+
+    /// <summary>
+    /// Error codes of the failures, as the API reports them (OriginConsts.OriginApiErrors).
+    /// </summary>
+    public static class ErrorCodes
+    {
+      public const int ModelUploadFailed = Common.OriginConsts.OriginApiErrors.UnableToUploadSliceStackFileToServer;
+      public const int ModelProcessingErrored = Common.OriginConsts.OriginApiErrors.UnableToProcessModel;
+      public const int MaterialCopyFailed = Common.OriginConsts.OriginApiErrors.UnableToCopyMaterial;
+      public const int UnableToClearMaterialOverride = Common.OriginConsts.OriginApiErrors.UnableToClearMaterialLayerSettings;
+    }
   }
 }

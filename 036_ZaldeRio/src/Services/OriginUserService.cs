@@ -54,13 +54,13 @@ namespace ZaldeRio.Services
         public async Task<string> LoginToLocalCloudAsync(string email, string password)
         {
             // Sign-in happens before any user token exists, so a fixed placeholder string is sent
-            // as the token argument. The useLocalCloudUrl argument is passed as false.
+            // as the token argument, and no auth header is added.
             var result = await _graphqlService.SendQueryAsync<GetLocalCloudUserToken>(@"mutation SignIn($email: String!, $password: String!) 
             {
                 signIn(email: $email, password: $password) {
                     token
                 }
-            }", new { email = email, password = password }, "dummy-token", useLocalCloudUrl: false);
+            }", new { email = email, password = password }, "dummy-token", addAuth: false);
 
             // Returns null when sign-in yields no token, so a null return is the only failure
             // signal.

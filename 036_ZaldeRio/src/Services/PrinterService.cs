@@ -57,7 +57,7 @@ namespace ZaldeRio.Services
 
             // Only Id and PrinterConfig are sent, matching the $id and $config variables; any
             // other fields on UpdatePrinter are not sent.
-            var response = await _graphqlService.SendQueryAsync<UpdatePrinterResponse>(query, new { printer.Id, printer.PrinterConfig }, accessToken);
+            var response = await _graphqlService.SendQueryAsync<UpdatePrinterResponse>(query, new { id = printer.Id, config = printer.PrinterConfig }, accessToken);
             if (!response.IsSuccess)
             {
                 return GenericAPIResponse<UpdatedPrinter>.Failed($"PrinterService failed at updatedPrinter. Ex: {response?.Errors}");

@@ -7,7 +7,6 @@ namespace ZaldeRio.Controllers.Origin
     using System.Web;
     using System.Web.Http;
     using global::Common.LoggerWrapper;
-    using Exceptions;
     using Filters;
     using Interfaces;
     using Models.Origin.CureUnit;

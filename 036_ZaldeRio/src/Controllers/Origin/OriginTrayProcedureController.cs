@@ -1,6 +1,5 @@
 namespace ZaldeRio.Controllers.Origin
 {
-    using ZaldeRio.Exceptions;
     using ZaldeRio.Filters;
     using ZaldeRio.Messages;
     using System.Net.Http;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Web.Http;
 using Common.LoggerWrapper;
-using ZaldeRio.Attributes;
 using ZaldeRio.Filters;
 using ZaldeRio.Interfaces;
 using ZaldeRio.Models.VALMEMEX;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Web.Http;
 using Common.LoggerWrapper;
-using ZaldeRio.Attributes;
 using ZaldeRio.Filters;
 using ZaldeRio.Interfaces.VALMEMEX;
 using ZaldeRio.Models.VALMEMEX;

@@ -62,8 +62,8 @@ namespace ZaldeRio.Controllers.VALMEMEX
                     Envelopes = envelopes?.Data?.Envelops,
                     PrintProfiles = profiles?.Data?.Profiles,
                     SupportProfiles = supportProfiles?.Data,
-                    PrintSetups = printSetups?.Data.PrintSetups,
-                    Printers = printers?.Data.Printers
+                    PrintSetups = printSetups?.Data?.PrintSetups,
+                    Printers = printers?.Data?.Printers
                 }));
             }
 

@@ -15,7 +15,7 @@ namespace ZaldeRio.Interfaces.VALMEMEX
         /// <summary>
         /// includeLinked has no default here, so callers must choose it.
         /// </summary>
-        GenericAPIResponse<GetPrintProfilesResponse> DeleteProfiles(string[] profileIds, bool includeLinked);
+        GenericAPIResponse<GetPrintProfilesResponse> DeleteProfiles(string[] profileIds, bool includeLinked = true);
         GenericAPIResponse<bool> SetAsDefault(string id);
         PrintProfile FindPrintProfileById(string id);
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using TrayData.Protobuf;
 
 namespace ZaldeRio.Models.Origin
 {
@@ -45,7 +44,7 @@ namespace ZaldeRio.Models.Origin
         [JsonProperty("fileName")]
         public string FileName { get; set; }
 
-        [JsonProperty("canDelete")]
+        [JsonProperty("andDelete")]
         public bool CanDelete { get; set; }
     }
 

@@ -2,8 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using System.ComponentModel.DataAnnotations;
 using Newtonsoft.Json;
-using Spatial.Common.Printer;
-using Spatial.Common.Printer.Connectivity;
 using TrayData;
 
 namespace ZaldeRio.Models.Support {

@@ -14,6 +14,8 @@ using ZaldeRio.Messages;
 
 namespace ZaldeRio.Wrapper.Support
 {
+    using Common = global::Common;
+
     /// <summary>
     /// Service wrapper for Support algorithms - AutoRotation, Anchor Points, SupportCore
     /// </summary>
@@ -138,8 +140,8 @@ namespace ZaldeRio.Wrapper.Support
 
             // compute expected progress according to planned requests
             taskHelper.NumProgressSteps = comboReqData.RequestsList.Contains(PossibleRequests.AutoRotation) ? AutoRotationNumProgressSteps : 0;
-            taskHelper.NumProgressSteps += comboReqData.RequestsList.Contains(PossibleRequests.Anchors) ? AnchorsNumProgressSteps : 0;
-            taskHelper.NumProgressSteps += comboReqData.RequestsList.Contains(PossibleRequests.Support) ? SupportNumProgressSteps : 0;
+            taskHelper.NumProgressSteps += comboReqData.RequestsList.Contains(PossibleRequests.GenAnchors) ? AnchorsNumProgressSteps : 0;
+            taskHelper.NumProgressSteps += comboReqData.RequestsList.Contains(PossibleRequests.GenSupport) ? SupportNumProgressSteps : 0;
             taskHelper.NumProgressSteps += comboReqData.RequestsList.Contains(PossibleRequests.Placement) ? PlacementNumProgressSteps : 0;
             // One builder is shared by every step of the chain and is passed with a combo list, so
             // no step releases it before the chain ends.
@@ -185,7 +187,7 @@ namespace ZaldeRio.Wrapper.Support
             #endregion
 
             #region Get Anchor Points, ComboOperation
-            if (comboReqData.RequestsList.Contains(PossibleRequests.Anchors))
+            if (comboReqData.RequestsList.Contains(PossibleRequests.GenAnchors))
             {
                 // Renames the shared task helper so progress and logs name the step currently
                 // running.
@@ -212,7 +214,7 @@ namespace ZaldeRio.Wrapper.Support
             #endregion
 
             #region Get Support Structs, ComboOperation
-            if (comboReqData.RequestsList.Contains(PossibleRequests.Support))
+            if (comboReqData.RequestsList.Contains(PossibleRequests.GenSupport))
             {
                 taskHelper.OperationName = "SupportGen";
                 var SupportResult = GetSupportStruct(taskHelper, trayDescription, comboReqData.SupportReqData
@@ -238,7 +240,7 @@ namespace ZaldeRio.Wrapper.Support
                 taskHelper.OperationName = "AutoPlacement";
                 // Placement is only run when support was not requested in the same chain;
                 // otherwise it is skipped with an error log and PlacementResults stays unset.
-                if (!comboReqData.RequestsList.Contains(PossibleRequests.Support))
+                if (!comboReqData.RequestsList.Contains(PossibleRequests.GenSupport))
                 {
                     var PlacementResult = AutoPlacement(taskHelper, trayDescription, false, ref builder,
                         comboReqData.RequestsList);
@@ -322,7 +324,7 @@ namespace ZaldeRio.Wrapper.Support
             Common.LoggerWrapper.Logger.Instance.Info("Starting tray get anchor points .");
             // The scene is rebuilt from the tray description only when an earlier step in the
             // chain may have changed it, that is when anchors are not the first request.
-            if (comboRequests != null && comboRequests[0] != PossibleRequests.Anchors && !sceneBuilder.UpdateScene(trayDescription, taskHelper))
+            if (comboRequests != null && comboRequests[0] != PossibleRequests.GenAnchors && !sceneBuilder.UpdateScene(trayDescription, taskHelper))
             {
                 Common.LoggerWrapper.Logger.Instance.Error("GetAnchorPoints: scene cannot be updated");
                 return result;
@@ -378,7 +380,7 @@ namespace ZaldeRio.Wrapper.Support
                 Common.LoggerWrapper.Logger.Instance.Info("Starting tray get support structure .");
                 // As with anchors, the scene is refreshed only when support is not the first
                 // requested operation.
-                if (comboRequests != null && comboRequests[0] != PossibleRequests.Support && !sceneBuilder.UpdateScene(trayDescription, taskHelper))
+                if (comboRequests != null && comboRequests[0] != PossibleRequests.GenSupport && !sceneBuilder.UpdateScene(trayDescription, taskHelper))
                 {
                     Common.LoggerWrapper.Logger.Instance.Error("GetSupportStruct: scene cannot be updated");
                     return result;

@@ -59,7 +59,7 @@ namespace ZaldeRio.Wrapper.VALMEMEX
             }
             catch (Exception ex)
             {
-                Common.LoggerWrapper.Logger.Instance.Error("Failed to build scene: " + ex);
+                global::Common.LoggerWrapper.Logger.Instance.Error("Failed to build scene: " + ex);
                 Dispose();
             }
             return isOk;
@@ -82,12 +82,27 @@ namespace ZaldeRio.Wrapper.VALMEMEX
             }
             catch (Exception ex)
             {
-                Common.LoggerWrapper.Logger.Instance.Error("Failed to update scene: " + ex);
+                global::Common.LoggerWrapper.Logger.Instance.Error("Failed to update scene: " + ex);
                 // A failed update also disposes the builder, so callers such as the combo flow
                 // must stop when this returns false.
                 Dispose();
             }
             return isOk;
+        }
+
+        protected override Tuple<int, IReadOnlyDictionary<string, string>> GetRaft(TaskHelper taskHelper, CreateRaftRequest request, Description trayDescription)
+        {
+            return Tuple.Create(scene.GetRaft(out IReadOnlyDictionary<string, string> raftStructures, taskHelper, request, trayDescription), raftStructures);
+        }
+
+        protected override Tuple<int, IReadOnlyDictionary<string, string>> GetBrim(TaskHelper taskHelper, CreateBrimRequest request, Description trayDescription)
+        {
+            return Tuple.Create(scene.GetBrim(out IReadOnlyDictionary<string, string> brimStructures, taskHelper, request, trayDescription), brimStructures);
+        }
+
+        protected override Tuple<int, IReadOnlyDictionary<string, string>> GetSkirt(TaskHelper taskHelper, CreateSkirtRequest request, Description trayDescription)
+        {
+            return Tuple.Create(scene.GetSkirt(out IReadOnlyDictionary<string, string> skirtStructures, taskHelper, request, trayDescription), skirtStructures);
         }
     }
 }

@@ -10,11 +10,11 @@ namespace ZaldeRio.Wrapper.VALMEMEX
     /// </summary>
     public class ValmemexServiceWrapper : ServiceWrapper<ValmemexTraySpecification, ValmemexSliceRequestSpecification>
     {
-        protected override SliceableSceneBuilder<ValmemexTraySpecification, ValmemexSliceRequestSpecification> CreateSceneBuilder(ValmemexTraySpecification traySpecification, Common.Shared.TaskHelper taskHelper)
+        protected override SliceableSceneBuilder<ValmemexTraySpecification, ValmemexSliceRequestSpecification> CreateSceneBuilder(ValmemexTraySpecification traySpecification, global::Common.Shared.TaskHelper taskHelper)
         {
             return new ValmemexSceneBuilder(traySpecification, taskHelper);
         }
-        protected override ValidateAndSliceResult Slice(Common.Shared.TaskHelper taskHelper,ValmemexTraySpecification trayDescription, ValmemexSliceRequestSpecification ReqData)
+        protected override ValidateAndSliceResult Slice(global::Common.Shared.TaskHelper taskHelper,ValmemexTraySpecification trayDescription, ValmemexSliceRequestSpecification ReqData)
         {
             // Sets the operation name before the base slice runs, so the slice's progress and logs
             // carry this name.

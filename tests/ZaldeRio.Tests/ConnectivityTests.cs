@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace ZaldeRio.Tests
+{
+    [Collection("ZaldeRio")]
+    public class ConnectivityTests
+    {
+        private readonly ZaldeRioHost host;
+
+        public ConnectivityTests(ZaldeRioHost host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public void GetIsReady_AnswersOk()
+        {
+            Assert.Equal("OK", (string)host.Json(HttpMethod.Get, "Connectivity/GetIsReady"));
+        }
+
+        [Fact]
+        public void Connect_StoresTheIssuerUrls()
+        {
+            var settings = File.ReadAllText(Path.Combine(host.SettingsFolder, "environment_settings.json"));
+
+            Assert.Contains(host.CloudUrl + "graphql", settings);
+            Assert.Contains(host.CloudUrl + "report", settings);
+        }
+
+        [Fact]
+        public void CancelOperation_OfAnUnknownInitiatorFails()
+        {
+            Assert.False(host.Send(HttpMethod.Get, "Connectivity/printer/CancelOperation/x").IsSuccessStatusCode);
+        }
+
+        [Fact]
+        public async Task AskApiToReleaseResources_ClosesTheService()
+        {
+            var port = ZaldeRioHost.FreePort();
+            var process = host.Start(port);
+            try
+            {
+                using (var client = new HttpClient { BaseAddress = new Uri($"http://localhost:{port}/") })
+                {
+                    ZaldeRioHost.WaitUntilReady(client);
+
+                    Assert.True((await client.PutAsync("Connectivity/AskApiToReleaseResources", new StringContent(string.Empty))).IsSuccessStatusCode);
+
+                    await Task.Delay(1000);
+                    await Assert.ThrowsAnyAsync<Exception>(() => client.GetAsync("Connectivity/GetIsReady"));
+                }
+            }
+            finally
+            {
+                ZaldeRioHost.Stop(process);
+            }
+        }
+    }
+}
