@@ -255,9 +255,9 @@ namespace PolyJetService
                     Logger.Instance.Info("API Version: " + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString());
 
                     // We don't want show the console in silent mode
-                    if (Environment.UserInteractive)
+                    if (Environment.UserInteractive || Type.GetType("Mono.Runtime") != null)
                     {
-                        if (arguments.Contains("/silent"))
+                        if (arguments.Contains("/silent") && Type.GetType("Mono.Runtime") == null)
                         {
                             Win32.ShowWindow(Win32.GetConsoleWindow(), Win32.ShowCommand.SW_HIDE);
                         }

@@ -2,8 +2,6 @@ namespace PJService.Data.Materials
 {
     using System.Collections.Generic;
     using System.Linq;
-    using Common.Utils;
-    using Utils.Extensions;
 
     /// <summary>
     /// A snapshot of one printer rule: its name, whether it is enabled for the given tray

@@ -1,4 +1,4 @@
-using RGBAColor = PJService.Data.Common.RGBAColor;
+using RGBAColor = PJService.Data.RGBAColor;
 
 namespace PJService.Data.Messages
 {

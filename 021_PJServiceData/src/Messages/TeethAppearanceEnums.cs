@@ -23,6 +23,17 @@ namespace PJService.Data.Messages
         Molar,
         Incisor,
         Canine,
-        Bridge
+        Bridge,
+        None
+    }
+
+    /// <summary>
+    /// The class codes the teeth classifier gives a tray object; any other code reads as a molar.
+    /// </summary>
+    public enum TrayObjectsClassification
+    {
+        Incisor = 1,
+        Canine = 2,
+        Bridge = 3
     }
 }

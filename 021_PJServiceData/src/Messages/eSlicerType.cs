@@ -7,6 +7,8 @@ namespace PJService.Data.Messages
         /// </summary>
         eUnknown = 0,
         eOriginal,
-        eKatana
+        eKatana,
+        CLASSIC = eOriginal,
+        Katana = eKatana
     }
 }

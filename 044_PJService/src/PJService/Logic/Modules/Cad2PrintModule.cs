@@ -2,7 +2,6 @@ using Nancy;
 using Nancy.ModelBinding;
 using Nancy.Responses;
 using PJService.Logic.Wrapper;
-using PJService.Utils.LoggingHelpers;
 
 namespace PJService.Logic.Modules
 {

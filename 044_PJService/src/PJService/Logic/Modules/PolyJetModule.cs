@@ -9,7 +9,6 @@ using System.IO;
 using Common.Shared;
 using Newtonsoft.Json;
 using PJService.Data.Nodes;
-using PJService.Utils.LoggingHelpers;
 using Common.Data;
 using System.Threading.Tasks;
 

@@ -4,18 +4,12 @@ using Nancy;
 using Nancy.ModelBinding;
 using PJService.Data;
 using PJService.Data.Nodes;
-using PJService.Logic.ExceptionHandling;
-using PJService.Logic.Handlers;
-using PJService.Logic.Manager;
 using PJService.Utils;
 using Common.Shared;
 using Common.LoggerWrapper;
 using Common.LoggerWrapper.Attributes;
 using PJService.Data.Messages;
-using PJService.Data.Nodes.Constraints;
 using PJService.Logic.Wrapper;
-using ExternalTools;
-using PJService.Logic.ExternalTools.Fdvt.NS;
 
 namespace PJService.Logic.Modules
 {

@@ -1,17 +1,11 @@
 using AssemblyMapClient;
 using AssemblyMapClient.SvcAssemblyMap;
 using Common.Data;
-using Common.Data.Management;
-using Common.Data.Scene;
-using Common.Data.Tasks;
 using Common.Data.Enums;
 using Common.Data.Helpers.Database;
-using Common.Data.RPC;
-using Common.DbDalClr;
 using Common.Shared;
 using Common.Transformations;
 using Ionic.Zip;
-using Katana.Common;
 using MailKit;
 using MailKit.Net.Smtp;
 using MimeKit;
@@ -20,20 +14,14 @@ using Newtonsoft.Json.Linq;
 using Nancy;
 using OpenTK;
 using PJService.Data;
-using PJService.Data.Attachments;
-using PJService.Data.Bundles;
 using PJService.Data.Cad2Print;
 using PJService.Data.Estimations;
 using PJService.Data.Materials;
 using PJService.Data.Messages;
 using PJService.Data.Nodes;
 using PJService.Data.Printers;
-using PJService.Data.SimulatedPrint;
-using PJService.Data.Svc;
 using PJService.Utils;
 using SceneCLR;
-using SceneCLR.CoreData;
-using SceneCLR.Export;
 using StlUtilities;
 using System;
 using System.Collections.Generic;
@@ -131,7 +119,7 @@ namespace PJService.Logic.Wrapper
 
             var fileName = Path.GetFileName(calibrationParams.PatternImagePath);
             string fileExtension = Path.GetExtension(calibrationParams.PatternImagePath);
-            var destinationFolder = "\\\\fileserver.example\\r&d\\MIVOVEXMachineLearning";
+            var destinationFolder = (ConfigurationManager.AppSettings["TavorCalibrationPatternFolder"] ?? "\\\\fileserver.example\\r&d\\MIVOVEXMachineLearning").ResolvePath();
             if (string.IsNullOrEmpty(fileName))
             {
                 Common.LoggerWrapper.Logger.Instance.Warn("Error copying calibration pattern: file name is empty or null");
@@ -290,7 +278,7 @@ namespace PJService.Logic.Wrapper
             Common.LoggerWrapper.Logger.Instance.StampStart();
             try
             {
-                trayDescription.TrayItems.Where(x => x.Type == eTrayItemType.Assembly && x.NeedsTransformation).ForEach(assembly =>
+                trayDescription.TrayItems.Where(x => x.Type == eTrayItemType.eAssembly && x.NeedsTransformation).ForEach(assembly =>
                 {
                     Parallel.ForEach(assembly.Children, child =>
                     {
@@ -736,8 +724,8 @@ namespace PJService.Logic.Wrapper
                 {
                     Common.LoggerWrapper.Logger.Instance.Fatal("Server exception: missing files", ae);
                     string ErrorMsg = "Missing files|" + importTask.Result.MissingFiles.Count() + "|" + importTask.Result.MissingFiles.ElementAt(0);
-                    JsonError error = JsonError.Create(HttpStatusCode.NotFound, ErrorMsg);
-                    throw new WebFaultException<JsonError>(error, error.Error.Code);
+                    JsonError error = JsonError.Create(System.Net.HttpStatusCode.NotFound, ErrorMsg);
+                    throw CreateWebFault(error);
                 }
                 PJServiceErrorHelper.HandleException(ae, "Import");
 
@@ -755,6 +743,14 @@ namespace PJService.Logic.Wrapper
             }
             Common.LoggerWrapper.Logger.Instance.StampEnd();
             return trayData;
+        }
+
+        /// <summary>
+        /// Kept out of Import: Mono has no WebFaultException, and a method naming it can't be compiled there.
+        /// </summary>
+        private static Exception CreateWebFault(JsonError error)
+        {
+            return new WebFaultException<JsonError>(error, error.Error.Code);
         }
 
         public RGBAColor ActualColor(TrayDescription trayDescription, string color)
@@ -1841,7 +1837,7 @@ namespace PJService.Logic.Wrapper
 
         public GingivaVsTeethResult IsGingivaOrTeeth(string stlLoc1, string stlLoc2)
         {
-            var res = GingivaVsTeethResult.Teeth;
+            var res = GingivaVsTeethResult.TeethIsModel1;
             try
             {
                 Common.LoggerWrapper.Logger.Instance.Info("Will figure out if the first given model is a teeth or a gingiva...");
@@ -2092,7 +2088,7 @@ namespace PJService.Logic.Wrapper
                 {
                     Common.LoggerWrapper.Logger.Instance.Info("Gender: {0}", printerGender.PrinterName);
 
-                    if (!TrayMaterialsInfo.TryGetInfo(trayDescription, ref trayMaterialsInfo))
+                    if (!TrayMaterialsInfo.TryGetInfo(trayDescription, out trayMaterialsInfo))
                     {
                         var printerSupports = printerGender.Supports.Select(sup => sup.Value.Name);
                         var printerResins = printerGender.Resins.Select(resin => resin.Value.Name);
