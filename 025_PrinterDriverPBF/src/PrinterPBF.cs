@@ -89,9 +89,9 @@ namespace PrinterDriverPBF
             bool supportsSanitizedLogs = ApiVersion != "1" && System.Version.Parse(ApiVersion) >= System.Version.Parse("0.0.30");
             Capabilities = new ReadOnlyDictionary<PrinterCapability, bool>(new Dictionary<PrinterCapability, bool>
             {
-                { PrinterCapability.SubmitPrintJob, true },
-                { PrinterCapability.PrinterHistory, true },
-                { PrinterCapability.SanitizedLogs, supportsSanitizedLogs }
+                { PrinterCapability.CanPrint, true },
+                { PrinterCapability.CanProvideHistory, true },
+                { PrinterCapability.CanProvideSanitizedLogs, supportsSanitizedLogs }
             });
         }
         public static async Task<PrinterPBF> CreateFromIpAddress(string ipAddress, IPrinterServiceWrapperPBF printerServiceWrapper = null)

@@ -39,7 +39,7 @@ namespace PrinterDriverPBF
             // A default token never cancels, so a poll cycle always runs until every printer is
             // done.
             CancellationToken token = new CancellationToken();
-            foreach (var printer in await _printerList.GetPrinters(refresh: true, cancellationToken: token))
+            foreach (var printer in await _printerList.GetPrinters(true, token))
             {
                 // Printers are processed one at a time, so one slow printer delays the whole
                 // cycle.

@@ -201,11 +201,11 @@ namespace PrinterDriverPBF
             switch (result)
             {
                 case X3DAPIv2.Model.PrintJobPBF.ResultEnum.FAILENUM:
-                    return PrintJobResultStatus.Fail;
+                    return PrintJobResultStatus.Failed;
                 case X3DAPIv2.Model.PrintJobPBF.ResultEnum.CANCELENUM:
-                    return PrintJobResultStatus.Cancel;
+                    return PrintJobResultStatus.Cancelled;
                 case X3DAPIv2.Model.PrintJobPBF.ResultEnum.SUCCEEDEDENUM:
-                    return PrintJobResultStatus.Succeeded;
+                    return PrintJobResultStatus.Success;
             }
 
             throw new ApplicationException($"Unrecognized PrintJobPBF Result: '{result}'");
@@ -219,11 +219,11 @@ namespace PrinterDriverPBF
 
             var capabilitiesDict = new Dictionary<JobCapability, bool>
             {
-                {JobCapability.Cancel, capabilities.CanCancel ?? false},
-                {JobCapability.Stop, capabilities.CanStop ?? false},
-                {JobCapability.Resume, capabilities.CanResume ?? false},
-                {JobCapability.Reprint, capabilities.CanReprint ?? false},
-                {JobCapability.JobExport, capabilities.CanExportJobHistory ?? false}
+                {JobCapability.CanCancel, capabilities.CanCancel ?? false},
+                {JobCapability.CanStop, capabilities.CanStop ?? false},
+                {JobCapability.CanResume, capabilities.CanResume ?? false},
+                {JobCapability.CanReprint, capabilities.CanReprint ?? false},
+                {JobCapability.CanExportJobHistory, capabilities.CanExportJobHistory ?? false}
             };
 
             return new ReadOnlyDictionary<JobCapability, bool>(capabilitiesDict);

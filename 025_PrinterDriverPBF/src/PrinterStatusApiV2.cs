@@ -41,7 +41,7 @@ namespace PrinterDriverPBF
                     JobId = pbfStatus.CurrentJob.JobId,
                     Progress = pbfStatus.CurrentJob.Progress ?? 0,
                     Owner = pbfStatus.CurrentJob.Owner,
-                    JobMaterialEstimateInfo = new MaterialRemainingCalculator(materialInfo).Calculate(jobMaterialInfo, zeroNegatives: false),
+                    JobMaterialEstimateInfo = new MaterialRemainingCalculator(materialInfo).Calculate(jobMaterialInfo, false),
                     ElapsedBuildTimeInMins = (ulong)(pbfStatus.CurrentJob.ElapsedBuildTime ?? 0) / 60,
                     EstimatedBuildTimeInMins = (ulong)(pbfStatus.CurrentJob.EstimatedBuildTime ?? 0) / 60,
                     GeneratedUniqueId = pbfStatus.CurrentJob.GeneratedUniqueId,

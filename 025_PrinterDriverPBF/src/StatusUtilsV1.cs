@@ -135,13 +135,13 @@ namespace PrinterDriverPBF
             switch (result)
             {
                 case GALSATO.Model.PrintJobPBF.ResultEnum.Success:
-                    return PrintJobResultStatus.SUCCESS;
+                    return PrintJobResultStatus.Success;
 
                 case GALSATO.Model.PrintJobPBF.ResultEnum.Error:
-                    return PrintJobResultStatus.ERROR;
+                    return PrintJobResultStatus.Error;
 
                 case GALSATO.Model.PrintJobPBF.ResultEnum.Stopped:
-                    return PrintJobResultStatus.STOPPED;
+                    return PrintJobResultStatus.Stopped;
 
                 default:
                     throw new ApplicationException($"Unrecognized {nameof(GALSATO.Model.PrintJobPBF)} {nameof(GALSATO.Model.PrintJobPBF.Result)}: '{result}'");
@@ -159,11 +159,11 @@ namespace PrinterDriverPBF
             // Unset flags default to not allowed.
             var dict = new Dictionary<JobCapability, bool>
             {
-                { JobCapability.CAN_CANCEL, capabilities.CanCancel ?? false },
-                { JobCapability.CAN_STOP, capabilities.CanStop ?? false },
-                { JobCapability.CAN_RESUME, capabilities.CanResume ?? false },
-                { JobCapability.CAN_REPRINT, capabilities.CanReprint ?? false },
-                { JobCapability.CAN_EXPORT_HISTORY, capabilities.CanExportJobHistory ?? false },
+                { JobCapability.CanCancel, capabilities.CanCancel ?? false },
+                { JobCapability.CanStop, capabilities.CanStop ?? false },
+                { JobCapability.CanResume, capabilities.CanResume ?? false },
+                { JobCapability.CanReprint, capabilities.CanReprint ?? false },
+                { JobCapability.CanExportJobHistory, capabilities.CanExportJobHistory ?? false },
             };
 
             return new System.Collections.ObjectModel.ReadOnlyDictionary<JobCapability, bool>(dict);
@@ -177,46 +177,46 @@ namespace PrinterDriverPBF
             switch (genericState)
             {
                 case GALSATO.Model.PrinterStatusPBF.GenericStateEnum.Initializing:
-                    return GenericPrinterState.INITIALIZING;
+                    return GenericPrinterState.Initializing;
 
                 case GALSATO.Model.PrinterStatusPBF.GenericStateEnum.ServiceReady:
-                    return GenericPrinterState.SERVICE_READY;
+                    return GenericPrinterState.ServiceReady;
 
                 case GALSATO.Model.PrinterStatusPBF.GenericStateEnum.Error:
-                    return GenericPrinterState.ERROR;
+                    return GenericPrinterState.Error;
 
                 case GALSATO.Model.PrinterStatusPBF.GenericStateEnum.Printing:
-                    return GenericPrinterState.PRINTING;
+                    return GenericPrinterState.Printing;
 
                 case GALSATO.Model.PrinterStatusPBF.GenericStateEnum.Pausing:
-                    return GenericPrinterState.PAUSING;
+                    return GenericPrinterState.Pausing;
 
                 case GALSATO.Model.PrinterStatusPBF.GenericStateEnum.Resuming:
-                    return GenericPrinterState.RESUMING;
+                    return GenericPrinterState.Resuming;
 
                 case GALSATO.Model.PrinterStatusPBF.GenericStateEnum.Paused:
-                    return GenericPrinterState.PAUSED;
+                    return GenericPrinterState.Paused;
 
                 case GALSATO.Model.PrinterStatusPBF.GenericStateEnum.Canceling:
-                    return GenericPrinterState.CANCELING;
+                    return GenericPrinterState.Canceling;
 
                 case GALSATO.Model.PrinterStatusPBF.GenericStateEnum.Stopping:
-                    return GenericPrinterState.STOPPING;
+                    return GenericPrinterState.Stopping;
 
                 case GALSATO.Model.PrinterStatusPBF.GenericStateEnum.Cleaning:
-                    return GenericPrinterState.CLEANING;
+                    return GenericPrinterState.Cleaning;
 
                 case GALSATO.Model.PrinterStatusPBF.GenericStateEnum.Shutdown:
-                    return GenericPrinterState.SHUTDOWN;
+                    return GenericPrinterState.Shutdown;
 
                 case GALSATO.Model.PrinterStatusPBF.GenericStateEnum.Maintenance:
-                    return GenericPrinterState.MAINTENANCE;
+                    return GenericPrinterState.Maintenance;
 
                 case GALSATO.Model.PrinterStatusPBF.GenericStateEnum.Loading:
-                    return GenericPrinterState.LOADING;
+                    return GenericPrinterState.Loading;
 
                 case GALSATO.Model.PrinterStatusPBF.GenericStateEnum.Unloading:
-                    return GenericPrinterState.UNLOADING;
+                    return GenericPrinterState.Unloading;
 
                 default:
                     throw new ApplicationException($"Unrecognized {nameof(GALSATO.Model.PrinterStatusPBF)} {nameof(GALSATO.Model.PrinterStatusPBF.GenericState)}: '{genericState}'");

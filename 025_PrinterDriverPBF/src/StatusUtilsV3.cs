@@ -144,13 +144,13 @@ namespace PrinterDriverPBF
             switch (result)
             {
                 case PrintJobPBF.ResultEnum.Success:
-                    return PrintJobResultStatus.SUCCESS;
+                    return PrintJobResultStatus.Success;
 
                 case PrintJobPBF.ResultEnum.Error:
-                    return PrintJobResultStatus.ERROR;
+                    return PrintJobResultStatus.Error;
 
                 case PrintJobPBF.ResultEnum.Stopped:
-                    return PrintJobResultStatus.STOPPED;
+                    return PrintJobResultStatus.Stopped;
 
                 default:
                     throw new ApplicationException($"Unrecognized {nameof(PrintJobPBF)} {nameof(PrintJobPBF.Result)}: '{result}'");
@@ -169,11 +169,11 @@ namespace PrinterDriverPBF
             // Each capability the service leaves unset is treated as not allowed.
             var dict = new Dictionary<JobCapability, bool>
             {
-                { JobCapability.CAN_CANCEL, capabilities.CanCancel ?? false },
-                { JobCapability.CAN_STOP, capabilities.CanStop ?? false },
-                { JobCapability.CAN_RESUME, capabilities.CanResume ?? false },
-                { JobCapability.CAN_REPRINT, capabilities.CanReprint ?? false },
-                { JobCapability.CAN_EXPORT_HISTORY, capabilities.CanExportJobHistory ?? false },
+                { JobCapability.CanCancel, capabilities.CanCancel ?? false },
+                { JobCapability.CanStop, capabilities.CanStop ?? false },
+                { JobCapability.CanResume, capabilities.CanResume ?? false },
+                { JobCapability.CanReprint, capabilities.CanReprint ?? false },
+                { JobCapability.CanExportJobHistory, capabilities.CanExportJobHistory ?? false },
             };
 
             return new System.Collections.ObjectModel.ReadOnlyDictionary<JobCapability, bool>(dict);
@@ -188,46 +188,46 @@ namespace PrinterDriverPBF
             switch (genericState)
             {
                 case PrinterStatusPBF.GenericStateEnum.Initializing:
-                    return GenericPrinterState.INITIALIZING;
+                    return GenericPrinterState.Initializing;
 
                 case PrinterStatusPBF.GenericStateEnum.ServiceReady:
-                    return GenericPrinterState.SERVICE_READY;
+                    return GenericPrinterState.ServiceReady;
 
                 case PrinterStatusPBF.GenericStateEnum.Error:
-                    return GenericPrinterState.ERROR;
+                    return GenericPrinterState.Error;
 
                 case PrinterStatusPBF.GenericStateEnum.Printing:
-                    return GenericPrinterState.PRINTING;
+                    return GenericPrinterState.Printing;
 
                 case PrinterStatusPBF.GenericStateEnum.Pausing:
-                    return GenericPrinterState.PAUSING;
+                    return GenericPrinterState.Pausing;
 
                 case PrinterStatusPBF.GenericStateEnum.Resuming:
-                    return GenericPrinterState.RESUMING;
+                    return GenericPrinterState.Resuming;
 
                 case PrinterStatusPBF.GenericStateEnum.Paused:
-                    return GenericPrinterState.PAUSED;
+                    return GenericPrinterState.Paused;
 
                 case PrinterStatusPBF.GenericStateEnum.Canceling:
-                    return GenericPrinterState.CANCELING;
+                    return GenericPrinterState.Canceling;
 
                 case PrinterStatusPBF.GenericStateEnum.Stopping:
-                    return GenericPrinterState.STOPPING;
+                    return GenericPrinterState.Stopping;
 
                 case PrinterStatusPBF.GenericStateEnum.Cleaning:
-                    return GenericPrinterState.CLEANING;
+                    return GenericPrinterState.Cleaning;
 
                 case PrinterStatusPBF.GenericStateEnum.Shutdown:
-                    return GenericPrinterState.SHUTDOWN;
+                    return GenericPrinterState.Shutdown;
 
                 case PrinterStatusPBF.GenericStateEnum.Maintenance:
-                    return GenericPrinterState.MAINTENANCE;
+                    return GenericPrinterState.Maintenance;
 
                 case PrinterStatusPBF.GenericStateEnum.Loading:
-                    return GenericPrinterState.LOADING;
+                    return GenericPrinterState.Loading;
 
                 case PrinterStatusPBF.GenericStateEnum.Unloading:
-                    return GenericPrinterState.UNLOADING;
+                    return GenericPrinterState.Unloading;
 
                 default:
                     throw new ApplicationException($"Unrecognized {nameof(PrinterStatusPBF)} {nameof(PrinterStatusPBF.GenericState)}: '{genericState}'");

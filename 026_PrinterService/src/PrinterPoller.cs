@@ -33,10 +33,10 @@ namespace PrinterService
         }
 
         /// <summary>
-        /// The wait is in seconds although the constructor argument is named in milliseconds. Zero
-        /// or less skips waiting and returns 0 instead of the count.
+        /// The wait is in milliseconds, as passed to the constructor. Zero or less skips waiting and
+        /// returns 0 instead of the count.
         /// </summary>
-        protected Task<int> RefreshAll(int waitForRefreshInSec) // waitInSec == 0 -> no wait at all
+        protected Task<int> RefreshAll(int waitForRefreshMs) // waitForRefreshMs == 0 -> no wait at all
         {
             IPrinterList printerList = PrinterList();
             if (_logger.IsDebugEnabled)
@@ -54,11 +54,11 @@ namespace PrinterService
                     tasks.Add(RefreshPrinter(printer, noCancellation));
                 }
                 int result = tasks.Count;
-                if (waitForRefreshInSec > NO_WAIT && result > 0)
+                if (waitForRefreshMs > NO_WAIT && result > 0)
                 {
                     // WaitAny returns when the first refresh finishes or the timeout passes, not
                     // when all of them finish.
-                    Task.WaitAny(tasks.ToArray(), TimeSpan.FromSeconds(waitForRefreshInSec));
+                    Task.WaitAny(tasks.ToArray(), TimeSpan.FromMilliseconds(waitForRefreshMs));
                     return result;
                 }
                 return NO_WAIT;

@@ -12,6 +12,7 @@ namespace PrinterService
         CanResume = 2,
         CanReprint = 3,
         CanExportJobHistory = 4,
+        MultimaterialPrinting = 5,
     }
 
     /// <summary>Event triggered when a PrinterManager's printers have changed</summary>
@@ -28,6 +29,10 @@ namespace PrinterService
         /// </summary>
         VOLUME = 0,
         WEIGHT = 1,
+        VOLUMETRIC = VOLUME,
+        Mass = WEIGHT,
+        Volume = VOLUME,
+        MASS = WEIGHT,
     }
 
     /// <summary>Job status</summary>
@@ -39,6 +44,9 @@ namespace PrinterService
         Success = 0,
         Failed = 1,
         Cancelled = 2,
+        Stopped = 3,
+        Error = 4,
+        Unknown = 5,
     }
 
     /// <summary>Event triggered when a printer has come back online</summary>
@@ -88,6 +96,27 @@ namespace PrinterService
         /// </summary>
         CanDisplayMultipleCameraImages = 25,
         CanOperateOffline = 26,
+        Status = 27,
+        LoadModel = 28,
+        SupportsFilament = 29,
+        SupportsLightControl = 30,
+        Ethernet = 31,
+        SupportsIdScan = 32,
+        SupportsOdometerInfo = 33,
+        SupportsToolheadTemperature = 34,
+        SupportsStatisticsInfo = 35,
+        SupportsLeft = 36,
+        SupportsRight = 37,
+        SupportsChamberStatus = 38,
+        SupportsDualZAxis = 39,
+        RGBColor = 40,
+        SupportsPositionRefresh = 41,
+        FileUploading = 42,
+        Ping = 43,
+        JobQueue = 44,
+        CancelPrint = 45,
+        SubmitPrint = 46,
+        CreateSupportStructures = 47,
     }
 
     /// <summary>Event triggered when a new printer is discovered</summary>

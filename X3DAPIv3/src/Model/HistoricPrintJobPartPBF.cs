@@ -1,0 +1,17 @@
+using System.Runtime.Serialization;
+
+namespace X3DAPIv3.Model
+{
+    /// <summary>
+    /// A part a finished job printed.
+    /// </summary>
+    [DataContract]
+    public partial class HistoricPrintJobPartPBF
+    {
+        [DataMember(Name = "name", EmitDefaultValue = false)]
+        public string Name { get; set; }
+
+        [DataMember(Name = "quantity", EmitDefaultValue = false)]
+        public int? Quantity { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Runtime.Serialization;
+
+namespace X3DAPIv3.Model
+{
+    /// <summary>
+    /// Shrinkage compensation factors of the printer, per axis.
+    /// </summary>
+    [DataContract]
+    public partial class ShrinkagePBF
+    {
+        public ShrinkagePBF(double? x = default(double?), double? y = default(double?), double? z = default(double?))
+        {
+            X = x;
+            Y = y;
+            Z = z;
+        }
+
+        [DataMember(Name = "x", EmitDefaultValue = false)]
+        public double? X { get; set; }
+
+        [DataMember(Name = "y", EmitDefaultValue = false)]
+        public double? Y { get; set; }
+
+        [DataMember(Name = "z", EmitDefaultValue = false)]
+        public double? Z { get; set; }
+    }
+}
