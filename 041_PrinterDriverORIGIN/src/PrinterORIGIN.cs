@@ -16,7 +16,9 @@ using PrinterService;
 using PrinterService.NetworkUtilities;
 using PrinterService.Protobuf;
 using PrinterService.PSUtil;
-using Packdata = PrinterDriverORIGIN.Models.Packdata;
+using Packdata = PrinterDriverORIGIN.Packdata;
+using PrinterStatus = PrinterService.PrinterStatus;
+using PrintJob = PrinterService.PrintJob;
 using PrinterDriverORIGIN.Interfaces;
 
 #endregion
@@ -389,11 +391,11 @@ namespace PrinterDriverORIGIN
 
             // A printer that was flagged as not connected is back online:
             // refresh the cached status before raising the back-online event
-            if (!Connected && PrinterBackOnline != null)
+            if (!Connected)
             {
                 Logger.Info("printer is back online refresh cache");
                 await AsyncBuildPrinterStatus();
-                PrinterBackOnline(this);
+                PrinterBackOnline?.Invoke(this);
             }
 
             return isOk;

@@ -45,7 +45,7 @@ namespace PrinterDriverORIGIN
 
             // The printer list is forced to reload (true) before the statuses are fetched, so
             // printers that were added or removed are picked up on the fast tick.
-            await _printerList.GetPrinters(true);
+            _printerList.GetPrinters(true);
             await _printerList.IteratePrinters(UpdatePrintersStatuses);
         }
 

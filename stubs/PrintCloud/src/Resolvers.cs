@@ -79,7 +79,9 @@ namespace PrintCloud
                 ["updatePrinterConfig"] = UpdatePrinterConfig,
                 ["deletePrinterJob"] = DeletePrinterJob,
                 ["bumpPrinterJob"] = BumpPrinterJob,
-                ["trays"] = (f, a, s) => state.All("trays")
+                ["trays"] = (f, a, s) => state.All("trays"),
+                ["printers"] = (f, a, s) => new JArray(Ids(a, "ids", "printers").Select(p => PrinterView(p, null))),
+                ["myPrints"] = MyPrints
             };
         }
 
@@ -495,6 +497,39 @@ namespace PrintCloud
             entry.Remove();
             queue.AddFirst(entry);
             return PrinterView(printer, null);
+        }
+
+        /// <summary>
+        /// The prints made on a printer, newest first, as a connection of at most first edges; each
+        /// print with its job, the job's model with its owner.
+        /// </summary>
+        private JToken MyPrints(Field field, JObject args, Session session)
+        {
+            var prints = state.All("prints").OfType<JObject>()
+                .Where(p => (string)p["printerId"] == Str(args, "printerId"))
+                .OrderByDescending(p => (long?)p["startTime"] ?? 0).ToList();
+            var page = args["first"] != null ? prints.Take((int)args["first"]) : prints;
+            return new JObject
+            {
+                ["totalCount"] = prints.Count,
+                ["edges"] = new JArray(page.Select(p =>
+                {
+                    var node = (JObject)p.DeepClone();
+                    var job = state.Find("jobs", (string)p["jobId"]);
+                    if (job != null)
+                    {
+                        var jobView = JobView(job);
+                        if (jobView["model"] is JObject model)
+                        {
+                            model["owner"] = Person((string)model["ownerId"]);
+                        }
+
+                        node["job"] = jobView;
+                    }
+
+                    return new JObject { ["node"] = node, ["cursor"] = p["id"] };
+                }))
+            };
         }
 
         private JObject UserView(JObject user)
