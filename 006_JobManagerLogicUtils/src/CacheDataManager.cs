@@ -642,7 +642,7 @@ namespace JobManager.Logic.Utils
         {
             int enableModes = 0;
             List<ResinTank> printerResinTanks = new List<ResinTank>();
-            var result = _printerSpooler.RefreshEmbeddedLimitedParameters(ref enableModes, ref printerResinTanks);
+            var result = _printerSpooler.RefreshEmbeddedLimitedParameters(out enableModes, out printerResinTanks);
 
             // When the limited refresh fails, the cached tanks and enable modes stay as they were.
             if (!result)

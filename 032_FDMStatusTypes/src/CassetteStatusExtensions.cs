@@ -4,7 +4,7 @@ namespace FDMStatusTypes
 {
     public static class CassetteStatusExtensions
     {
-        public static CassetteStatus Parse(string? status)
+        public static CassetteStatus Parse(this string? status)
         {
             if (status == null)
                 status = "";

@@ -6,7 +6,6 @@ using System.Net;
 
 using NLog;
 using Newtonsoft.Json;
-using PrinterService.Model;
 using FDMStatusTypes.StatusParsing.Utility;
 using FDMStatusTypes.StatusParsing.Generic;
 using FDMStatusTypes.StatusParsing;

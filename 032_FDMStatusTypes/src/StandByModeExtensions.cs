@@ -50,7 +50,7 @@ namespace FDMStatusTypes
         /// Null or empty input returns null without logging; an unknown name is logged as an error
         /// and also returns null, so callers cannot tell the two apart.
         /// </summary>
-        public static StandByMode? ToStandByMode(string? standByMode)
+        public static StandByMode? ToStandByMode(this string? standByMode)
         {
             if (string.IsNullOrEmpty(standByMode))
                 return null;

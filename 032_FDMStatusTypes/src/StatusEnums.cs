@@ -28,7 +28,17 @@ namespace FDMStatusTypes
         Maintenance,
         Error,
         NA,
-        UNKNOWN // yet this one is new for upstream only
+        UNKNOWN, // yet this one is new for upstream only
+        PRINTERNOTFOUND, Stopped, Purging, Purged, Exhausted, Starting, Offline,
+        WaitingForConsumableReplacementRemoval, WaitingForConsumableInstallation, WaitingForCleaningCompletion,
+
+        // The driver's names for the states above.
+        PRINTING = Building, PAUSED = Pause, Pausing = Pause, READY = Idle, REBOOTING = Rebooting,
+        OUT_OF_MATERIAL = OutOfMaterial, AUTO_CHANGEOVER = AutoChangeover, MAINTENANCE = Maintenance,
+        CALIBRATING = Calibrating, COOL_DOWN = CoolDown, PENDING_START = PendingStart,
+        WAITING_FOR_PART = WaitingForPart, PART_DONE = PartDone, ERROR = Error, SETUP_REQUIRED = ModelerNeedsSetup,
+        UPGRADE = Upgrade, UPGRADING = Upgrade, PrinterInUpgradeMode = Upgrade, DISCONNECTED = Disconnected,
+        ___THIS_PRINTER_STATUS_HAS_NEVER_BEEN_SET_BEFORE_DO_NOT_USE____ = NA
     }
 
     /// <summary>
@@ -55,7 +65,15 @@ namespace FDMStatusTypes
         PendingStart,
         Disconnected,
         BadStatus,
-        NA
+        NA,
+        PRINTERNOTFOUND, Purging, Purged, Exhausting, Exhausted, Offline,
+
+        // The driver's names for the states above.
+        PRINTING = Building, PAUSED = Pause, READY = Idle, OUT_OF_MATERIAL = OutOfMaterial, MAINTENANCE = Maintenance,
+        CALIBRATING = Calibrating, COOL_DOWN = Cooldown, PENDING_START = PendingStart, WAITING_FOR_PART = WaitingForPart,
+        WAITING_FOR_MATERIAL_TO_DRY = WaitingForMaterialToDry, PART_DONE = PartDone, ERROR = Error, UNKNOWN = UnknownType,
+        UPGRADE = Upgrade, UPGRADING = Upgrading, MULTIEXTRUDERUPGRADE = Upgrade, PrinterInUpgradeMode = Upgrade,
+        DISCONNECTED = Disconnected, BAD_STATUS = BadStatus
     }
 
     /// <summary>
@@ -69,7 +87,9 @@ namespace FDMStatusTypes
         fdm1650, fdm2000, fdm3000, fox, hana, kahuku, kaila, kapaa, kapalua,
         kona, lahaina, lanai, lffs, mariner, mc360, mc360l, mercury,
         molokai, oahu, paia, quantum, schooner, solo, spinnaker, sst1230,
-        titanti, tarpon1, vt2l, vt2s, waikiki, _200mc, UNKNOWN, f900, kula, neutral
+        titanti, tarpon1, vt2l, vt2s, waikiki, _200mc, UNKNOWN, f900, kula, neutral,
+        All, // any type, for the job log parser
+        FORTUS900MCEMEA, FORTUS450CR1, FORTUS380CR1, R900, R900PLUS, PT_ZCORP, PT_ABS2000R12
     }
 
     public enum ParameterCategory//not scored
@@ -97,7 +117,10 @@ namespace FDMStatusTypes
     {
         Internal, // Dimension printers
         SI,
-        English // FDM printers
+        English, // FDM printers
+
+        // The driver's names: FDM and volumetric figures are in the FDM printers' English units.
+        FDM = English, VOLUMETRIC = English, VOLUMETRIC_LENGTH_BASED = English
     }
 
     public enum MaterialBayConfiguration

@@ -65,7 +65,7 @@ namespace PrinterDriverFDM
             /// </summary>
             private static bool IsNeutralModel(string model)
             {
-                if (!string.IsNullOrEmpty(model) && !model.Equals(PrinterTypes.Neutral.ToPrinterTypeString()))
+                if (!string.IsNullOrEmpty(model) && !model.Equals(PrinterTypes.neutral.ToPrinterTypeString()))
                 {                    
                     // A valid gender model is accepted before any parsing is tried.
                     if (PrinterGender.IsModelValid(model))
@@ -73,7 +73,7 @@ namespace PrinterDriverFDM
                         return false;
                     }
 
-                    var printerType = model.Parse();
+                    var printerType = PrinterTypesExtensions.Parse(model);
                     if (!string.IsNullOrEmpty(printerType.ToPrinterTypeString()))
                     {
                         return false;
@@ -100,8 +100,8 @@ namespace PrinterDriverFDM
 
             public void GetCameraImage(string ipAddress, string cameraImageFilename)
             {
-                FDMPrinterAPI.GetCameraImage(ipAddress, cameraImageFilename, DefaultLongSocketTimeout,
-                    DefaultSocketTimeout);
+                FDMPrinterAPI.GetCameraImage(ipAddress, cameraImageFilename, receiveTimeoutInSec: DefaultLongSocketTimeout,
+                    sendTimeoutInSec: DefaultSocketTimeout);
             }
 
             public void GetCameraImage(string ipAddress, string cameraImageFilename, int camera)
@@ -208,7 +208,7 @@ namespace PrinterDriverFDM
                     var ip = IPAddress.Parse(ipAddress);
                     dynamic twoExtrData = GetStatusInternal(ipAddress, name);
                     string printerTypeName = twoExtrData.PrinterType;
-                    var type = printerTypeName.Parse();
+                    var type = PrinterTypesExtensions.Parse(printerTypeName);
 
                     // For this printer class the raw XML status is read through the dynamic
                     // _xmlStatus member and fed to the multi-extruder status builder instead of
@@ -220,7 +220,7 @@ namespace PrinterDriverFDM
                         // same value is passed when updating it.
                         var fileName = "";
                         var tempExtrData = MultiExtruderFDMStatusFile.CreatePrinterStatusItem(type, name, fileName, ip, false);
-                        MultiExtruderFDMStatusFile.UpdatePrinterStatusFromStatusSource(tempExtrData, xmlStatus, fileName);
+                        MultiExtruderFDMStatusFile.UpdatePrinterStatusFromStatusSource(tempExtrData, xmlStatus, fileName, true);
                         return tempExtrData;
                     }
 

@@ -1,4 +1,3 @@
-using PrinterDriverFDM.FdmStatus;
 using PrinterService;
 using System;
 using System.Collections.Generic;
@@ -261,7 +260,7 @@ namespace PrinterDriverFDM
         private static JobMaterialInfo ConstructJobMaterialInfo(dynamic jobItem)
         {
             //update supported material list
-            var materialsDict = PrinterLogParser.ParserUtils.FetchMaterialsData("materialsData.json");
+            var materialsDict = FDMStatusTypes.StatusParsing.Utility.ParseUtils.FetchMaterialsData("materialsData.json");
             // Extruder 0 is the model material. Entries 1 to 3 are marked as support. At least one
             // extruder entry is needed, or the index throws.
             if (jobItem.GetType() == typeof(MultiExtruderJobItem))

@@ -18,14 +18,14 @@ namespace PrinterDriverFDM
             MaterialInfo materialInfo = new MaterialInfo();
 
             //check for Gen1 and Gen2 materials
-            if (statusItem.GetType() == typeof(MultiExtruderStatusFile.MultiExtruderPrinterStatusItem))
+            if (statusItem.GetType() == typeof(FDMStatusTypes.MultiExtruderStatusFile.MultiExtruderPrinterStatusItem))
             {
                 // A status item with no bays list yields an empty MaterialInfo rather than
                 // failing.
                 if (statusItem.MaterialBays == null)
                     return materialInfo;
 
-                foreach (MultiExtruderStatusFile.MaterialBayItem matBay in statusItem.MaterialBays)
+                foreach (FDMStatusTypes.MultiExtruderStatusFile.MaterialBayItem matBay in statusItem.MaterialBays)
                 {
                     LoadedMaterial loadedMat = new LoadedMaterial();
                     loadedMat.Bay = (uint)matBay.BayNum;                        //BayNum is 1-indexed
@@ -43,8 +43,8 @@ namespace PrinterDriverFDM
                     // cassette path; null or negative readings become 0.
                     loadedMat.OriginalAmount = matBay.InitialMaterial == null || matBay.InitialMaterial < 0 ? 0f : (double)matBay.InitialMaterial;
                     loadedMat.RemainingAmount = matBay.RemainingMaterial == null || matBay.RemainingMaterial < 0 ? 0f : (double)matBay.RemainingMaterial;
-                    // A bay is active only when its status is Ok.
-                    loadedMat.Active = matBay.Status == MultiExtruderStatusFile.MaterialBayStatus.Ok;
+                    // A bay is active only when its status is Active.
+                    loadedMat.Active = matBay.Status == FDMStatusTypes.MultiExtruderStatusFile.MaterialBayStatus.Active;
                     loadedMat.DisplayUnit = "cm3";
                     loadedMat.IsSupport = matBay.MaterialType == MaterialTypes.Support;
 
@@ -94,9 +94,9 @@ namespace PrinterDriverFDM
                     if (servicedMaterial == null || servicedMaterial < 0)
                         servicedMaterial = 0d;
                     loadedMat.RemainingAmount = ConvertToSI(servicedMaterial, statusItem.UnitSystem);
-                    // Only ServicingPower counts as active for a cassette; every other status,
+                    // Only Active counts as active for a cassette; every other status,
                     // including none, is inactive.
-                    loadedMat.Active = defMatStat.Status == CassetteStatus.ServicingPower;
+                    loadedMat.Active = defMatStat.Status == CassetteStatus.Active;
                     loadedMat.DisplayUnit = "cm3";
                     loadedMat.IsSupport = defMatStat.MaterialType == MaterialTypes.Support;
 

@@ -1,6 +1,5 @@
 using NLog;
 using Polly;
-using PrinterDriverFDM.Extensions;
 using PrinterDriverFDM.Facade;
 using PrinterDriverFDM.Firmware;
 using PrinterService;
@@ -177,7 +176,7 @@ namespace PrinterDriverFDM
                     //Check if the extracted status is valid
                     if (extractedStatus != null && extractedStatus.Printer != null &&
                         extractedStatus.Printer.Gender != null && extractedStatus.Printer.Gender.Model != null &&
-                        FDMStatusTypes.PrinterTypesExtensions.Parse(extractedStatus.Printer.Gender.Model).Equals(FDMStatusTypes.PrinterTypes.Neutral))
+                        FDMStatusTypes.PrinterTypesExtensions.Parse(extractedStatus.Printer.Gender.Model).Equals(FDMStatusTypes.PrinterTypes.neutral))
                     {
                         // Only a printer whose model parses as Neutral is returned; a null status,
                         // a missing Gender or Model, or any other model throws instead.

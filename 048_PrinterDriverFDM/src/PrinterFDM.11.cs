@@ -6,15 +6,11 @@ using System.Threading.Tasks;
 using FDMStatusTypes;
 using NLog;
 using PrinterDriverFDM.Facade;
-using PrinterDriverFDM.Filters;
 using PrinterService;
 using PrinterService.Exceptions;
-using PrinterService.Models;
 using Metrics;
 using MemberInfo = System.Reflection.MemberInfo;
 using Type = System.Type;
-using PrinterService.Extensions;
-using dataDC = FDMStatusTypes.DataCollectionStatusFile;
 
 namespace PrinterDriverFDM
 {
@@ -54,8 +50,8 @@ namespace PrinterDriverFDM
                 // The printer status type decides which state enum applies: the multi-extruder
                 // item is compared against MultiExtruderPrinterStates, any other item against
                 // PrinterStates.
-                if ((bool) (_psi.GetType() == typeof(MultiExtruderStatusFile.MultiExtruderPrinterStatusItem) && _psi.Status != MultiExtruderPrinterStates.PrinterInUpgradeMode) || 
-                    (_psi.GetType() != typeof(MultiExtruderStatusFile.MultiExtruderPrinterStatusItem) && _psi.Status != PrinterStates.PrinterInUpgradeMode))
+                if ((bool) (_psi.GetType() == typeof(FDMStatusTypes.MultiExtruderStatusFile.MultiExtruderPrinterStatusItem) && _psi.Status != MultiExtruderPrinterStates.PrinterInUpgradeMode) || 
+                    (_psi.GetType() != typeof(FDMStatusTypes.MultiExtruderStatusFile.MultiExtruderPrinterStatusItem) && _psi.Status != PrinterStates.PrinterInUpgradeMode))
                 {
                     throw new PrinterNotInUpgradeStateException($"FDM printer {Name} is not in upgrade mode");
                 }
@@ -111,6 +107,23 @@ namespace PrinterDriverFDM
         }
         
         /// <summary>
+        /// Runs a firmware file operation with this printer as its executor.
+        /// </summary>
+        private PrinterStatus ExecuteUpdateFileOperation(Func<PrinterFDM, PrinterStatus> operation)
+        {
+            return operation(this);
+        }
+
+        /// <summary>
+        /// Sends the firmware file through Upgrade, which checks the upgrade mode and downloads the
+        /// firmware when no file is given.
+        /// </summary>
+        private void SendFirmwareFile(PrinterFDM printer, string filePath, string username)
+        {
+            printer.Upgrade(filePath, username).GetAwaiter().GetResult();
+        }
+
+        /// <summary>
         /// This printer type does not support file upload or license changes; both calls always
         /// throw.
         /// </summary>
@@ -120,6 +133,39 @@ namespace PrinterDriverFDM
         }
 
         public Task<bool> SetLicenseStatus(string licenseName, bool licenseStatus, CancellationToken cancellationToken)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// Job images, per-job control and on-demand log requests are not offered by FDM printers.
+        /// </summary>
+        public Task<ISanitizedLogs> GetSanitizedPrinterFiles(string watermark, string requestType, CancellationToken cancellationToken)
+        {
+            throw new NotSupportedException();
+        }
+
+        public Task<string> GetJobImage(string jobId, CancellationToken cancellationToken)
+        {
+            throw new NotSupportedException();
+        }
+
+        public Task<IPrinterQueue> PauseJob(string jobId, CancellationToken cancellationToken)
+        {
+            throw new NotSupportedException();
+        }
+
+        public Task<IPrinterQueue> ResumeJob(string jobId, uint sliceNumber, CancellationToken cancellationToken)
+        {
+            throw new NotSupportedException();
+        }
+
+        public Task<IPrinterQueue> SetNewJobStartDelay(string jobId, int startDelayInSeconds, CancellationToken cancellationToken)
+        {
+            throw new NotSupportedException();
+        }
+
+        public Task<IPrinterQueue> RestartJob(string jobId, string owner, CancellationToken cancellationToken)
         {
             throw new NotSupportedException();
         }

@@ -1,7 +1,6 @@
 using CommServerClient;
 using FDMStatusTypes;
 using FDMStatusTypes.MultiExtruderStatusFile;
-using PrinterDriverFDM.Helpers;
 using PrinterService;
 using System;
 using System.Collections.Concurrent;
@@ -36,14 +35,14 @@ namespace PrinterDriverFDM
             {
                 // This key exists only when a camera is reported, so callers must not assume it is
                 // present.
-                capDict.Add(PrinterCapability.SupportsVideo, psi.CameraEnabled && !_psi.Confidential);
+                capDict.Add(PrinterCapability.CanDisplayCameraImage, psi.CameraEnabled && !_psi.Confidential);
             }
             //Multi extruder printers status are different
             if (psi.GetType() == typeof(MultiExtruderPrinterStatusItem))
             {
                 capDict.Add(PrinterCapability.SupportsLeft, true);
                 capDict.Add(PrinterCapability.SupportsRight, true);
-                capDict.Add(PrinterCapability.SupportsVariableWidth, true);
+                capDict.Add(PrinterCapability.CanHaveVariableWidth, true);
 
                 if (psi.HasCamera == true)
                 {
@@ -55,11 +54,11 @@ namespace PrinterDriverFDM
                 // Left and Right are always present, either true or false.
                 capDict.Add(PrinterCapability.SupportsLeft, false);
                 capDict.Add(PrinterCapability.SupportsRight, false);
-                capDict.Add(PrinterCapability.SupportsVariableWidth, psi.SupportsVariableWidth);
+                capDict.Add(PrinterCapability.CanHaveVariableWidth, psi.SupportsVariableWidth);
             }
-            capDict.Add(PrinterCapability.SupportsPause, psi.SupportsPause);
-            capDict.Add(PrinterCapability.SupportsPowerManagement, psi.SupportsPowerManagement);
-            capDict.Add(PrinterCapability.SupportsLockedCmbs, psi.SupportsLockedCmbs);
+            capDict.Add(PrinterCapability.CanPause, psi.SupportsPause);
+            capDict.Add(PrinterCapability.CanSupportPowerManagement, psi.SupportsPowerManagement);
+            capDict.Add(PrinterCapability.CanHaveLockedJobs, psi.SupportsLockedCmbs);
             capDict.Add(PrinterCapability.SupportsDualZAxis, true);
 
             // Equals is ordinal and case-sensitive. Add throws on a duplicate key, so these model
@@ -77,12 +76,12 @@ namespace PrinterDriverFDM
             // Licence upload and setup codes are only ever added as true, never as false.
             if (CanAcceptLicenseFiles())
             {
-                capDict.Add(PrinterCapability.SupportsLicenseUpload, true);
+                capDict.Add(PrinterCapability.CanAcceptLicenseFiles, true);
             }
 
             if (CanAcceptSetupCodes())
             {
-                capDict.Add(PrinterCapability.SupportsSetupCodes, true);
+                capDict.Add(PrinterCapability.CanAcceptSetupCodes, true);
             }
 
             return new ReadOnlyDictionary<PrinterCapability, bool>(capDict);

@@ -8,10 +8,7 @@ using NLog;
 using Polly;
 using Polly.CircuitBreaker;
 using PrinterService;
-using PrinterService.Enumerations;
 using PrinterService.Exceptions;
-using PrinterService.TypedObjects;
-using FileNotFoundException = PrinterService.Exceptions.FileNotFoundException;
 
 namespace PrinterDriverFDM
 {

@@ -6,6 +6,7 @@ using PrinterDriverFDM.Facade;
 using PrinterService;
 using PrinterService.Protobuf;
 using StandByMode = PrinterService.Protobuf.StandByMode;
+using PrinterStatus = PrinterService.PrinterStatus;
 
 namespace PrinterDriverFDM
 {
@@ -36,7 +37,7 @@ namespace PrinterDriverFDM
             (
                 () => _printerDriverFdm.SetStandByMode(this, userName, mode),
                 psi => psi.SupportsPowerManagement,
-                psi => psi.StandByMode.HasValue && psi.StandByMode.Value == mode,
+                psi => psi.StandByMode == mode,
                 _printerDriverFdm.PrinterStatusUpdateDelay
             );
         }

@@ -8,19 +8,11 @@ using NLog;
 using PrinterDriverFDM.Facade;
 
 using PrinterService;
-using PrinterService.Email;
-using PrinterService.Types;
 using PrinterService.Exceptions;
-using PrinterService.Types.Extensions;
-using PrinterService.Services;
-using PrinterService.Services.Configuration;
 
 using FDMStatusTypes;
 using FDMStatusTypes.MultiExtruderStatusFile;
-using FDMStatusTypes.Exceptions;
 using CommServerClient;
-using CommServerClient.Exceptions;
-using WinFDMUPnP;
 
 
 namespace PrinterDriverFDM
@@ -167,10 +159,10 @@ namespace PrinterDriverFDM
 
         bool CanAcceptLicenseFiles()
         {
-            if (ModelType == FDMStatusTypes.PrinterTypes.FORTUS450MC ||
-                ModelType == FDMStatusTypes.PrinterTypes.FORTUS900MC ||
-                ModelType == FDMStatusTypes.PrinterTypes.FORTUS380MC ||
-                ModelType == FDMStatusTypes.PrinterTypes.FORTUS250MC ||
+            if (ModelType == FDMStatusTypes.PrinterTypes.waikiki ||
+                ModelType == FDMStatusTypes.PrinterTypes.lffs ||
+                ModelType == FDMStatusTypes.PrinterTypes.kahuku ||
+                ModelType == FDMStatusTypes.PrinterTypes.kapaa ||
                 ModelType == FDMStatusTypes.PrinterTypes.FORTUS900MCEMEA)
                 return true;
 
@@ -237,7 +229,7 @@ namespace PrinterDriverFDM
                 ModelType == FDMStatusTypes.PrinterTypes.R900PLUS ||
                 ModelType == FDMStatusTypes.PrinterTypes.FORTUS450CR1 ||
                 ModelType == FDMStatusTypes.PrinterTypes.FORTUS380CR1 ||
-                ModelType == FDMStatusTypes.PrinterTypes.FORTUS900MC)
+                ModelType == FDMStatusTypes.PrinterTypes.lffs)
                 return true;
 
             return false;

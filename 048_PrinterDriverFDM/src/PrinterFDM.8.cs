@@ -5,27 +5,12 @@ using System.Threading;
 using System.Threading.Tasks;
 using FDMStatusTypes;
 using FDMStatusTypes.MultiExtruderStatusFile;
-using FDMStatusTypes.PrinterStatusFile;
 using PrinterService;
 using PrinterService.Exceptions;
 using NLog;
-using PrinterService.OnDemandMaterialFdm;
-using PrinterService.GpcMaterialFdm;
-using PrinterService.Exceptions.NotFound;
 using PrinterDriverFDM.Facade;
-using PrinterService.Exceptions.AlreadyExists;
 using Polly;
-using PrinterService.Metrics;
-using DriverRetry;
-using Stats.Counters;
-using Stats.Gauges;
-using PrinterService.PrinterFile;
-using PrinterService.Exceptions.ExternalServiceExceptions;
-using PrinterService.StatsHelpers;
-using Stats;
-using FDMPageReader;
 using System.Collections.Concurrent;
-using MultiExtruderMaterialList = PrinterService.MultiExtruderMaterialFdm.MultiExtruderMaterialList;
 
 namespace PrinterDriverFDM
 {
@@ -103,7 +88,7 @@ namespace PrinterDriverFDM
         {
             var printJob = JobConverter.ConvertCurrentJob(statusItem.Printer.UniqueID, statusItem.CurrentJob, materialRemainingCalculator, printerTimeoffset);
 
-            var warnings = WarningConverter.CreatePrinterWarnings(typeof(PrinterFDM), statusItem);
+            var warnings = CreatePrinterWarnings(statusItem);
             if (printJob != null)
             {
                 printJob.Warnings.AddRange(warnings);

@@ -106,7 +106,7 @@ namespace PrinterDriverFDM
             Logger.Warn("Exception when sending request to printer " + Name + " (" + IpAddress + ") : " + ex.Message);
             // The status is replaced with a fresh stopped item of a fixed printer type, with an
             // empty third argument, discarding the last reported details.
-            _psi = new PrinterStatusItem(PrinterTypes.Uprint_SE_Plus, Name, "", IpAddress)
+            _psi = new PrinterStatusItem(PrinterTypes.molokai, Name, "", IpAddress)
             {
                 Status = PrinterStates.Stopped
             };

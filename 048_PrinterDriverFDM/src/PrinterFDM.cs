@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.Net.NetworkInformation;
 using PrinterService;
 using System.Xml.Serialization;
-using CommClient;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Collections.Generic;
@@ -26,7 +25,7 @@ namespace PrinterDriverFDM
         /// </summary>
         private volatile bool _connected = false;
 
-        private object _psi;
+        private dynamic _psi;
 
         private PrinterService.PrinterStatus _currentStatus;
 
@@ -38,7 +37,7 @@ namespace PrinterDriverFDM
 
         private readonly ILogParser _logParser;
         private readonly IFilesystem _filesystem;
-        private PrinterDriverFDM.LogSanitizer.ILogSanitizer _jobLogSanitizer;
+        private global::PrinterDriverFDM.LogSanitizer.ILogSanitizer _jobLogSanitizer;
         private IFdmPrinterConfigParser _configParser;
         private const Int32 DefaultMaxRetryAttempts = 2;
         /// <summary>

@@ -45,35 +45,35 @@ namespace PrinterDriverFDM
 
         /// <summary>
         /// Maps each state to the shared state set, and several states share a target:
-        /// AUTO_CHANGEOVER, MAINTENANCE and UPGRADE become rebooting, CALIBRATING becomes printing,
-        /// and PART_DONE becomes cooling. ERROR and SETUP_REQUIRED map to unknown, while the
-        /// never-set state maps to not_set.
+        /// REBOOTING, AUTO_CHANGEOVER, MAINTENANCE and UPGRADE become Maintenance, CALIBRATING becomes
+        /// Printing, and COOL_DOWN and PART_DONE become Cooldown. ERROR, SETUP_REQUIRED and the
+        /// never-set state map to Unknown.
         /// </summary>
         public static readonly IReadOnlyDictionary<FDMStatusTypes.PrinterStates, GenericPrinterState> PrinterStatesToGenericPrinterStates = new Dictionary<FDMStatusTypes.PrinterStates, GenericPrinterState>
         {
-            { FDMStatusTypes.PrinterStates.PRINTING, GenericPrinterState.printing },
-            { FDMStatusTypes.PrinterStates.PAUSED, GenericPrinterState.paused },
-            { FDMStatusTypes.PrinterStates.REBOOTING, GenericPrinterState.rebooting },
-            { FDMStatusTypes.PrinterStates.OUT_OF_MATERIAL, GenericPrinterState.out_of_material },
-            { FDMStatusTypes.PrinterStates.AUTO_CHANGEOVER, GenericPrinterState.rebooting },
-            { FDMStatusTypes.PrinterStates.MAINTENANCE, GenericPrinterState.rebooting },
-            { FDMStatusTypes.PrinterStates.CALIBRATING, GenericPrinterState.printing },
-            { FDMStatusTypes.PrinterStates.READY, GenericPrinterState.idle },
-            { FDMStatusTypes.PrinterStates.COOL_DOWN, GenericPrinterState.cooling },
-            { FDMStatusTypes.PrinterStates.PENDING_START, GenericPrinterState.printer_blocked },
-            { FDMStatusTypes.PrinterStates.WAITING_FOR_PART, GenericPrinterState.idle },
-            { FDMStatusTypes.PrinterStates.PART_DONE, GenericPrinterState.cooling },
-            { FDMStatusTypes.PrinterStates.UNKNOWN, GenericPrinterState.unknown },
+            { FDMStatusTypes.PrinterStates.PRINTING, GenericPrinterState.Printing },
+            { FDMStatusTypes.PrinterStates.PAUSED, GenericPrinterState.Paused },
+            { FDMStatusTypes.PrinterStates.REBOOTING, GenericPrinterState.Maintenance },
+            { FDMStatusTypes.PrinterStates.OUT_OF_MATERIAL, GenericPrinterState.OutOfMaterial },
+            { FDMStatusTypes.PrinterStates.AUTO_CHANGEOVER, GenericPrinterState.Maintenance },
+            { FDMStatusTypes.PrinterStates.MAINTENANCE, GenericPrinterState.Maintenance },
+            { FDMStatusTypes.PrinterStates.CALIBRATING, GenericPrinterState.Printing },
+            { FDMStatusTypes.PrinterStates.READY, GenericPrinterState.Idle },
+            { FDMStatusTypes.PrinterStates.COOL_DOWN, GenericPrinterState.Cooldown },
+            { FDMStatusTypes.PrinterStates.PENDING_START, GenericPrinterState.PendingStart },
+            { FDMStatusTypes.PrinterStates.WAITING_FOR_PART, GenericPrinterState.Idle },
+            { FDMStatusTypes.PrinterStates.PART_DONE, GenericPrinterState.Cooldown },
+            { FDMStatusTypes.PrinterStates.UNKNOWN, GenericPrinterState.Unknown },
 
-            { FDMStatusTypes.PrinterStates.___THIS_PRINTER_STATUS_HAS_NEVER_BEEN_SET_BEFORE_DO_NOT_USE____, GenericPrinterState.not_set },
+            { FDMStatusTypes.PrinterStates.___THIS_PRINTER_STATUS_HAS_NEVER_BEEN_SET_BEFORE_DO_NOT_USE____, GenericPrinterState.Unknown },
 
-            { FDMStatusTypes.PrinterStates.ERROR, GenericPrinterState.unknown },
-            { FDMStatusTypes.PrinterStates.SETUP_REQUIRED, GenericPrinterState.unknown },
+            { FDMStatusTypes.PrinterStates.ERROR, GenericPrinterState.Unknown },
+            { FDMStatusTypes.PrinterStates.SETUP_REQUIRED, GenericPrinterState.Unknown },
 
-            { FDMStatusTypes.PrinterStates.UPGRADE, GenericPrinterState.rebooting },
+            { FDMStatusTypes.PrinterStates.UPGRADE, GenericPrinterState.Maintenance },
 
             // Used by the station drivers, deprecated for the printer driver
-            { FDMStatusTypes.PrinterStates.DISCONNECTED, GenericPrinterState.missing },
+            { FDMStatusTypes.PrinterStates.DISCONNECTED, GenericPrinterState.Disconnected },
         };
 
         public static string Convert(FDMStatusTypes.PrinterStates printerState)
@@ -89,16 +89,16 @@ namespace PrinterDriverFDM
         public static GenericPrinterState ConvertToGenericStatus(dynamic printerState)
         {
             // The abort check runs before the table lookup, so an ERROR or PART_DONE status caused
-            // by a user abort reports aborted rather than unknown or cooling.
+            // by a user abort reports Cancelled rather than Unknown or Cooldown.
             if (IsCancelled(printerState))
-                return GenericPrinterState.aborted;
+                return GenericPrinterState.Cancelled;
 
             // Because printerState is dynamic, ContainsKey and the indexer are bound at runtime; a
             // Status that is not a PrinterStates value throws a binder exception instead of
-            // falling through to not_set.
+            // falling through to Unknown.
             return PrinterStatesToGenericPrinterStates.ContainsKey(printerState.Status)
                 ? PrinterStatesToGenericPrinterStates[printerState.Status]
-                : GenericPrinterState.not_set;
+                : GenericPrinterState.Unknown;
         }
 
         /// <summary>
@@ -128,29 +128,29 @@ namespace PrinterDriverFDM
         };
 
         /// <summary>
-        /// Unlike the single-extruder table, UNKNOWN maps to not_set here rather than unknown, and
-        /// BAD_STATUS maps to configuration_failed.
+        /// UNKNOWN maps to Unknown, as in the single-extruder table, and BAD_STATUS maps to
+        /// BadStatus.
         /// </summary>
         public static readonly IReadOnlyDictionary<FDMStatusTypes.MultiExtruderPrinterStates, GenericPrinterState> MultiExtruderPrinterStatesToGenericPrinterStates = new Dictionary<FDMStatusTypes.MultiExtruderPrinterStates, GenericPrinterState>
         {
-            { FDMStatusTypes.MultiExtruderPrinterStates.PRINTING, GenericPrinterState.printing },
-            { FDMStatusTypes.MultiExtruderPrinterStates.PAUSED, GenericPrinterState.paused },
-            { FDMStatusTypes.MultiExtruderPrinterStates.OUT_OF_MATERIAL, GenericPrinterState.out_of_material },
-            { FDMStatusTypes.MultiExtruderPrinterStates.MAINTENANCE, GenericPrinterState.rebooting },
-            { FDMStatusTypes.MultiExtruderPrinterStates.CALIBRATING, GenericPrinterState.printing },
-            { FDMStatusTypes.MultiExtruderPrinterStates.READY, GenericPrinterState.idle },
-            { FDMStatusTypes.MultiExtruderPrinterStates.COOL_DOWN, GenericPrinterState.cooling },
-            { FDMStatusTypes.MultiExtruderPrinterStates.PENDING_START, GenericPrinterState.printer_blocked },
-            { FDMStatusTypes.MultiExtruderPrinterStates.WAITING_FOR_PART, GenericPrinterState.idle },
-            { FDMStatusTypes.MultiExtruderPrinterStates.WAITING_FOR_MATERIAL_TO_DRY, GenericPrinterState.idle },
-            { FDMStatusTypes.MultiExtruderPrinterStates.PART_DONE, GenericPrinterState.cooling },
-            { FDMStatusTypes.MultiExtruderPrinterStates.UNKNOWN, GenericPrinterState.not_set },
-            { FDMStatusTypes.MultiExtruderPrinterStates.ERROR, GenericPrinterState.unknown },
-            { FDMStatusTypes.MultiExtruderPrinterStates.UPGRADE, GenericPrinterState.rebooting },
+            { FDMStatusTypes.MultiExtruderPrinterStates.PRINTING, GenericPrinterState.Printing },
+            { FDMStatusTypes.MultiExtruderPrinterStates.PAUSED, GenericPrinterState.Paused },
+            { FDMStatusTypes.MultiExtruderPrinterStates.OUT_OF_MATERIAL, GenericPrinterState.OutOfMaterial },
+            { FDMStatusTypes.MultiExtruderPrinterStates.MAINTENANCE, GenericPrinterState.Maintenance },
+            { FDMStatusTypes.MultiExtruderPrinterStates.CALIBRATING, GenericPrinterState.Printing },
+            { FDMStatusTypes.MultiExtruderPrinterStates.READY, GenericPrinterState.Idle },
+            { FDMStatusTypes.MultiExtruderPrinterStates.COOL_DOWN, GenericPrinterState.Cooldown },
+            { FDMStatusTypes.MultiExtruderPrinterStates.PENDING_START, GenericPrinterState.PendingStart },
+            { FDMStatusTypes.MultiExtruderPrinterStates.WAITING_FOR_PART, GenericPrinterState.Idle },
+            { FDMStatusTypes.MultiExtruderPrinterStates.WAITING_FOR_MATERIAL_TO_DRY, GenericPrinterState.Idle },
+            { FDMStatusTypes.MultiExtruderPrinterStates.PART_DONE, GenericPrinterState.Cooldown },
+            { FDMStatusTypes.MultiExtruderPrinterStates.UNKNOWN, GenericPrinterState.Unknown },
+            { FDMStatusTypes.MultiExtruderPrinterStates.ERROR, GenericPrinterState.Unknown },
+            { FDMStatusTypes.MultiExtruderPrinterStates.UPGRADE, GenericPrinterState.Maintenance },
 
             // Used by the station drivers, deprecated for the printer driver
-            { FDMStatusTypes.MultiExtruderPrinterStates.DISCONNECTED, GenericPrinterState.missing },
-            { FDMStatusTypes.MultiExtruderPrinterStates.BAD_STATUS, GenericPrinterState.configuration_failed }
+            { FDMStatusTypes.MultiExtruderPrinterStates.DISCONNECTED, GenericPrinterState.Disconnected },
+            { FDMStatusTypes.MultiExtruderPrinterStates.BAD_STATUS, GenericPrinterState.BadStatus }
         };
 
         public static string ConvertMulti(FDMStatusTypes.MultiExtruderPrinterStates printerState)
@@ -167,13 +167,13 @@ namespace PrinterDriverFDM
         {
             // Checked first so that a user abort wins over the ERROR or PART_DONE table entries.
             if (IsCancelled(printerState))
-                return GenericPrinterState.aborted;
+                return GenericPrinterState.Cancelled;
 
             // Bound at runtime like the single-extruder version: the Status must be a
-            // MultiExtruderPrinterStates value, or the lookup throws instead of returning not_set.
+            // MultiExtruderPrinterStates value, or the lookup throws instead of returning Unknown.
             return MultiExtruderPrinterStatesToGenericPrinterStates.ContainsKey(printerState.Status)
                 ? MultiExtruderPrinterStatesToGenericPrinterStates[printerState.Status]
-                : GenericPrinterState.not_set;
+                : GenericPrinterState.Unknown;
         }
 
         public static HealthCheckResult ConvertToHealthCheckResult(FDMStatusTypes.PrinterStates printerState)

@@ -8,7 +8,7 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
     public static class BayStatusExtensions
     {
         // parses the string of enum and builds the status out of it. 
-        public static MaterialBayStatus Parse(string status)
+        public static MaterialBayStatus Parse(this string status)
         {
             // Null is treated as "", which maps to NotLoaded.
             if (status == null) { status = ""; }

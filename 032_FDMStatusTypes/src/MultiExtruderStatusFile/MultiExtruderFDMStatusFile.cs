@@ -8,12 +8,9 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Xml;
 
-using FDMStatusTypes.JobQueue;
 using FDMStatusTypes.StatusParsing.Generic;
-using FDMStatusTypes.StatusParsing.StatusRows;
 using FDMStatusTypes.StatusParsing.Utility;
 using NLog;
-using Brisavia.PrinterService;
 
 namespace FDMStatusTypes.MultiExtruderStatusFile
 {
@@ -75,7 +72,7 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
                     // The material table is keyed by printer type string, then searched by
                     // material ID. A type missing from the table, or a bay material ID missing
                     // from its list, throws at the lookups below and aborts the update.
-                    Dictionary<string, IList<MaterialRepresentation>> data = ParseUtils.FetchMaterialsData(path:path1);
+                    Dictionary<string, IList<MaterialRepresentation>> data = ParseUtils.FetchMaterialsData(file:path1);
                     
                     String printerTypeString = psi.Printer.Gender.Type.ToPrinterTypeString();
                     String hasCamera = xmlDoc.SelectSingleNode("Status/General").Attributes["hasCamera"].Value;

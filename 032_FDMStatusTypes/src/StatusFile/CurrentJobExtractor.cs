@@ -1,8 +1,6 @@
 using System;
-using FDMStatusTypes.MachineStatus.Item;
 using FDMStatusTypes.StatusParsing.Generic;
 using FDMStatusTypes.StatusParsing.Utility;
-using PrinterStatusService;
 
 namespace FDMStatusTypes.StatusFile
 {

@@ -1,5 +1,4 @@
 using System;
-using FDMStatusTypes.MachineStatus.Item;
 using FDMStatusTypes.StatusParsing.Generic;
 using FDMStatusTypes.StatusParsing.Utility;
 

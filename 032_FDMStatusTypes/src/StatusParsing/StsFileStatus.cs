@@ -19,5 +19,10 @@ namespace FDMStatusTypes.StatusParsing
         /// There was an error while parsing the status file.
         /// </summary>
         ParsingError,
+
+        /// <summary>
+        /// The comm-server client's name for ParsingError.
+        /// </summary>
+        GarbledOrInvalid = ParsingError,
     }
 }

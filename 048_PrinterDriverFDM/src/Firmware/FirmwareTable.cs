@@ -52,7 +52,7 @@ namespace PrinterDriverFDM.Firmware
         /// <summary>
         /// Models on the server that we handle differently because they have the same gender.
         /// </summary>
-        private static readonly PrinterTypes[] mc360mc400Exception;
+        private static readonly PrinterTypes[] mc360mc400Exception = { PrinterTypes.mc360, PrinterTypes.mc360l, PrinterTypes.vt2s, PrinterTypes.vt2l };
 
         /// <summary>
         /// Key gender names off of model type trivially by turning the value into a string.
@@ -72,9 +72,9 @@ namespace PrinterDriverFDM.Firmware
 
         private readonly XmlDocument savedDoc;
         private readonly XmlNode realRoot;
-        private static readonly string firstTwoDigits;
+        private static readonly string firstTwoDigits = @"^\d+\.\d+";
 
-        private static readonly object readLock;
+        private static readonly object readLock = new object();
 
         public static string GetMajorMinorVersion(string firmwareVersion)
         {

@@ -47,7 +47,7 @@ namespace PrinterDriverFDM.LogSanitizer
             using (var sw = new StreamWriter(resultFile))
             {
                 string line;
-                uint lineNumber = 0;
+                uint lineNumber = 1;
                 while ((line = sr.ReadLine()) != null)
                 {
                     if (!inWatermark.IsFreshLine(lineNumber))
@@ -62,10 +62,10 @@ namespace PrinterDriverFDM.LogSanitizer
 
                     sw.WriteLine(line);
 
-                    lineNumber++;
-
                     // update outWatermark for current line using its content
                     outWatermark = WaterMark.Create(line, lineNumber);
+
+                    lineNumber++;
 
                     var match = jobNumberRegex.Match(line);
                     if (match.Success)

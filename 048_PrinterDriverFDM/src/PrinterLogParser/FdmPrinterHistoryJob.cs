@@ -455,7 +455,7 @@ namespace PrinterDriverFDM.PrinterLogParser
                 },
                 JobCapabilities = new ReadOnlyDictionary<JobCapability, bool>(new Dictionary<JobCapability, bool>
                 {
-                    { JobCapability.JOB_REPORT, !String.IsNullOrWhiteSpace(ReportName) }
+                    { JobCapability.CanExportJobHistory, !String.IsNullOrWhiteSpace(ReportName) }
                 })
             };
         }

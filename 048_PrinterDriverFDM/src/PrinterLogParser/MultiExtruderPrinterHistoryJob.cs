@@ -513,7 +513,7 @@ namespace PrinterDriverFDM.PrinterLogParser
             List<HistoricPrintJobMaterial> historicPrintJobMaterialList = new List<HistoricPrintJobMaterial>();
 
             // This is used to convert file number to Material Display Names.
-            var materialData = ParserUtils.FetchMaterialsData("materialsData.json");
+            var materialData = FDMStatusTypes.StatusParsing.Utility.ParseUtils.FetchMaterialsData("materialsData.json");
             // Without material data there is nothing to map ids to names, so no materials are
             // reported.
             if (materialData == null || !materialData.Any())
@@ -588,7 +588,7 @@ namespace PrinterDriverFDM.PrinterLogParser
 
         private void SetModelAndSupportTipsAtJobStart(List<MultiExtruderMaterial> materialsObjAtJobStart, PrinterTypes type)
         {
-            var materialData = ParserUtils.FetchMaterialsData("materialsData.json");
+            var materialData = FDMStatusTypes.StatusParsing.Utility.ParseUtils.FetchMaterialsData("materialsData.json");
             ModelMaterialNozzles = new List<string>();
             SupportMaterialNozzles = new List<string>();
             // Materials whose use is neither model nor support go into neither list.
@@ -673,7 +673,7 @@ namespace PrinterDriverFDM.PrinterLogParser
                                         { "slice_heights_mm",  string.Join(",", sliceHeightsMm.ToArray().Distinct().ToArray()) }
                                     },
                        JobCapabilities = new ReadOnlyDictionary<JobCapability, bool>(new Dictionary<JobCapability, bool>
-                                                                                     { { JobCapability.DownloadableJobReport, !String.IsNullOrWhiteSpace(ReportName) } })
+                                                                                     { { JobCapability.CanExportJobHistory, !String.IsNullOrWhiteSpace(ReportName) } })
                    };
         }
 

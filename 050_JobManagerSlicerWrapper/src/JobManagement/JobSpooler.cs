@@ -1121,9 +1121,9 @@ namespace JobManager.SlicerWrapper.JobManagement
         private IEnumerable<string> GetValues(ZipArchive objzfFile, string keyToSearch)
         {
             var values = new List<string>();
-            // Reads the first entry whose extension is the OBJZF tray type, as UTF-16 text. A
+            // Reads the first entry whose extension is the OBJTF tray file, as UTF-16 text. A
             // missing entry makes First throw.
-            using (StreamReader reader = new StreamReader(objzfFile.Entries.First(x => "." + eFileTrayType.OBJZF.ToString() == Path.GetExtension(x.Name)).Open(), System.Text.Encoding.Unicode))
+            using (StreamReader reader = new StreamReader(objzfFile.Entries.First(x => "." + eFileTrayType.OBJTF.ToString() == Path.GetExtension(x.Name)).Open(), System.Text.Encoding.Unicode))
             {
                 while (!reader.EndOfStream)
                 {

@@ -869,7 +869,7 @@ namespace JobManager.SlicerWrapper.Spoolers
 
         public eErrorCode JobSetNewStartDelay(JobSpecificRescheduleParameters parameters)
         {
-            _jobSpoolerInstance.Execute(JobOpCode.Reschedule, parameters.Token, parameters.MacAddress, parameters.NewStartDelayInSeconds);
+            _jobSpoolerInstance.Execute(JobOpCode.SetNewStartDelay, parameters.Token, parameters.MacAddress, parameters.NewStartDelayInSeconds);
             return eErrorCode.Success;
         }
 

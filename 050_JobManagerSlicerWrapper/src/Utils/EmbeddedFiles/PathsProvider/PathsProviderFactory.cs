@@ -1,8 +1,5 @@
 using System;
 
-using Fenletor.PrinterManager.PolyJetPrinterDetailsProvider;
-using Brisavia.PrinterType;
-
 namespace JobManager.SlicerWrapper.Utils.EmbeddedFiles.PathsProvider
 {
     /// <summary>
