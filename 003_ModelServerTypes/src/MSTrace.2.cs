@@ -588,6 +588,11 @@ namespace ModelServerTypes
         /// </summary>
         public static Version GetOSMajorMinorVersion()
         {
+            // netapi32 is Windows-only; under Mono the version is "unknown".
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                return new Version(0, 0);
+            }
             IntPtr ptr = IntPtr.Zero;
 
             // Call the native function NetWkstaGetInfo passing in the parameters

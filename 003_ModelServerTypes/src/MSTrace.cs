@@ -895,7 +895,7 @@ namespace ModelServerTypes
 		/// <summary>
 		/// size of our struct
 		/// </summary>
-		public int OSVersionInfoSize;
+		public int dwOSVersionInfoSize;
 		/// <summary>
 		/// version
 		/// </summary>
@@ -915,7 +915,8 @@ namespace ModelServerTypes
 		/// <summary>
 		/// comment
 		/// </summary>
-		public byte[] CSDVersion=new Byte[128];
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 128)]
+		public string szCSDVersion;
 	}
 	#endregion End of OSVERSIONINFO class defintion
 }// end namespace ModelServerTypes

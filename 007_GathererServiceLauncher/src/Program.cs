@@ -8,6 +8,20 @@ namespace GathererServiceLauncher
     {
         const string GcPrintDataServiceProcessName = "gc_print_data_service";
         const string GcPrintDataServiceExe = "gc_print_data_service.exe";
+        // Under Mono a managed exe's process is named after mono (mono-sgen), so the data service is
+        // found by the exe its command line runs.
+        static bool RunsExe(Process process, string exe)
+        {
+            try
+            {
+                return System.IO.File.ReadAllText($"/proc/{process.Id}/cmdline").Split('\0').Any(arg => System.IO.Path.GetFileName(arg) == exe);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
         static void Main(string[] args)
         {
             var config = new Gatherer.ZalneVikConfig();
@@ -27,7 +41,7 @@ namespace GathererServiceLauncher
                 // Only copies in this launcher's own session are stopped, so copies running for
                 // other users on the same machine are left alone. The filter is applied before the
                 // loop, so an empty match simply skips the loop.
-                foreach (var p in Process.GetProcessesByName(name)
+                foreach (var p in (Type.GetType("Mono.Runtime") == null ? Process.GetProcessesByName(name) : Process.GetProcesses().Where(q => RunsExe(q, exe)).ToArray())
                     .Where(p => p.SessionId == Process.GetCurrentProcess().SessionId)
                     .ToArray())
                 {
@@ -41,7 +55,7 @@ namespace GathererServiceLauncher
                 {
                     logger.Info($"Launching {exe}");
                     var process = new Process();
-                    process.StartInfo.FileName = GcPrintDataServiceExe;
+                    process.StartInfo.FileName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, GcPrintDataServiceExe);
                     process.StartInfo.CreateNoWindow = true;
                     process.StartInfo.UseShellExecute = false;
                     process.StartInfo.Arguments = argumentString;

@@ -80,7 +80,8 @@ namespace PrinterDriverSLA
                 {
                     _logger.Info("DiscoverPrinterByUrl started at: {0}", url.Host);
 
-                    var neoSDK = new APIClient(url.Host);
+                    // Host and port, so a printer serving its API on a port other than 80 can be added.
+                    var neoSDK = new APIClient(url.Authority);
 
                     if (!neoSDK.IsAlive())
                     {

@@ -31,14 +31,14 @@ namespace PrinterDriverSLA
             // Printing is checked before paused, so a job that reports both comes out as PRINTING.
             if (neoStatus.IsOkay && neoStatus.IsBusy)
             {
-                if (neoCurrentJob?.IsPrinting == true) { return GenericPrinterState.PRINTING; }
-                if (neoCurrentJob?.IsPaused == true) { return GenericPrinterState.PAUSED; }
-                return GenericPrinterState.BUSY;
+                if (neoCurrentJob?.IsPrinting == true) { return GenericPrinterState.Printing; }
+                if (neoCurrentJob?.IsPaused == true) { return GenericPrinterState.Paused; }
+                return GenericPrinterState.Busy;
             }
 
             if (neoStatus.IsOkay && !neoStatus.IsBusy && neoStatus.Activity == NEO_PRINTER_STATUS_READY)
             {
-                return GenericPrinterState.READY;
+                return GenericPrinterState.Idle;
             }
 
             // Faults are checked before warnings, so when both levels are present the result is
@@ -46,15 +46,15 @@ namespace PrinterDriverSLA
             if (neoCurrentJob?.IsStuckWarning == true ||
                 neoStatus.Categories?.Select(category => category.Level.Trim().ToLower()).Any(level => level == NOTIFICATION_LEVEL_ERROR) == true)
             {
-                return GenericPrinterState.ERROR;
+                return GenericPrinterState.Error;
             }
 
             if (neoStatus.Categories?.Select(category => category.Level.Trim().ToLower()).Any(level => level == NOTIFICATION_LEVEL_WARNING) == true)
             {
-                return GenericPrinterState.WARNING;
+                return GenericPrinterState.Warning;
             }
 
-            return GenericPrinterState.UNKNOWN;
+            return GenericPrinterState.Unknown;
         }
 
         /// <summary>
@@ -65,15 +65,15 @@ namespace PrinterDriverSLA
         {
             if (!neoJob.IsNotStarted && neoJob.IsComplete)
             {
-                return PrintJobResultStatus.COMPLETED_OK;
+                return PrintJobResultStatus.Success;
             }
 
             if (neoJob.IsCancelled)
             {
-                return PrintJobResultStatus.CANCELED;
+                return PrintJobResultStatus.Cancelled;
             }
 
-            return PrintJobResultStatus.COMPLETED_ERROR;
+            return PrintJobResultStatus.Failed;
         }
 
         /// <summary>
@@ -99,7 +99,8 @@ namespace PrinterDriverSLA
                 Progress = neoJob.ProgressPercent,
                 GeneratedUniqueId = neoJob.JobId.ToString(),
 
-                CurrentSliceNumber = Convert.ToUInt64(neoJob.CurrentLayer),
+                // The Neo reports -1 until the first layer is done.
+                CurrentSliceNumber = Convert.ToUInt64(Math.Max(neoJob.CurrentLayer, 0)),
                 TotalNumberOfSlices = Convert.ToUInt64(neoJob.TotalLayers),
                 PrintResultStatus = ToJobStatus(neoJob),
                 JobStatuses = GetJobStatuses(neoJob),
@@ -189,7 +190,7 @@ namespace PrinterDriverSLA
                     Filename = jobRecord.JobName,
                     EstimatedBuildTimeInMins = Convert.ToUInt64(jobRecord.EstimatedDuration),
                     Progress = (jobRecord.TotalLayers > 0)
-                                            ? (jobRecord.CompletedLayers / jobRecord.TotalLayers) * 100
+                                            ? jobRecord.CompletedLayers * 100d / jobRecord.TotalLayers
                                             : 0,
                     TotalNumberOfSlices = Convert.ToUInt64(jobRecord.TotalLayers),
                     CurrentSliceNumber = Convert.ToUInt64(jobRecord.CompletedLayers)

@@ -1,6 +1,5 @@
 using System.Security.Cryptography.X509Certificates;
 using PrinterDriverSLA.API;
-using PrinterDriverSLA.Model;
 using PrinterService;
 using PrinterService.Config;
 using PrinterService.Exceptions;
@@ -8,7 +7,6 @@ using PrinterService.Facade;
 using PrinterService.Factory;
 using PrinterService.Manager;
 using PrinterService.PSUtil;
-using PrinterService.UDA;
 
 namespace PrinterDriverSLA
 {

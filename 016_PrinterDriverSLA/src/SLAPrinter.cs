@@ -9,14 +9,12 @@ using NLog;
 using PrinterService;
 using PrinterService.Facade;
 using PrinterService.Protobuf;
+using PrinterStatus = PrinterService.PrinterStatus;
 using PrinterService.PSUtil;
 using PrinterDriverSLA.API;
 using PrinterDriverSLA.Interfaces;
 using PrinterService.NetworkUtilities;
 using System.Collections.ObjectModel;
-using PrinterService.FileAccessor;
-using PrinterService.GCodeParser;
-using PrinterService.PrinterServiceAPI.Logs;
 
 namespace PrinterDriverSLA
 {
@@ -185,7 +183,7 @@ namespace PrinterDriverSLA
             _currentStatus = new PrinterStatus()
             {
                 State = "Disconnected",
-                GenericState = GenericPrinterState.Disconnected,
+                GenericState = GenericPrinterState.Offline,
                 CurrentPrintJob = null
             };
             PrinterProperties = new PropertyCollection();
@@ -395,7 +393,7 @@ namespace PrinterDriverSLA
 
                 // A Disconnected state raises PrinterOffline, yet the ping still counts as a
                 // success below.
-                if (_currentStatus.GenericState == GenericPrinterState.Disconnected)
+                if (_currentStatus.GenericState == GenericPrinterState.Offline)
                 {
                     HandleOfflinePrinter();
                 }

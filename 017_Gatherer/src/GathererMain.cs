@@ -1,7 +1,6 @@
 using Autofac;
 using ModelServerTypes;
 using Gatherer.Facade;
-using GathererMetricsQueue;
 using GathererRefactor;
 using GathererRefactor.Configuration;
 using GathererRefactor.ReportingApi;

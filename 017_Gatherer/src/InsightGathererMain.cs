@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Gatherer.Events;
 using Gatherer.Facade;
 using Gatherer.Model;
+using GathererRefactor.Models;
 using GathererRefactor.Configuration;
 using GathererRefactor.ReportingApi;
 using log4net;

@@ -7,6 +7,7 @@ using GathererRefactor.Configuration;
 using log4net;
 using Sentry;
 using Sentry.Extensibility;
+using User = Sentry.SentryUser;
 
 namespace Gatherer
 {

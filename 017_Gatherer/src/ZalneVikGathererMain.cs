@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Gatherer.Events;
 using Gatherer.Facade;
 using Gatherer.Model;
+using GathererRefactor.Models;
 using GathererRefactor.Configuration;
 using GathererRefactor.ReportingApi;
 using log4net;
@@ -42,7 +42,7 @@ namespace Gatherer
                 SessionService.UpdateSession();
 
                 // The -1 argument is handed to ConnectToPrinterService as it stands.
-                var printerService = ConnectToPrinterService(-1);
+                using var printerService = ConnectToPrinterService(-1);
 
                 log.Info("Fetching printers");
                 List<GathererPrinter> gathererPrinters = printerService.GetPrinters();
