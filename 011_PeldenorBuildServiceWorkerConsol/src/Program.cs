@@ -106,7 +106,7 @@ namespace PeldenorBuildServiceWorkerConsole
 
             try
             {
-                DirectoryStructure.ProductDirectory.EnsureProgramDataStructure(true);
+                Telnedex.DirectoryStructure.ProductDirectory.EnsureProgramDataStructure(true);
                 if (options.InitOnly)
                 {
                     // Kill ends the process immediately, so the return is never reached and the

@@ -26,3 +26,10 @@ namespace PeldenorAPI
         public int Percent { get; }
     }
 }
+
+namespace PeldenorAPI
+{
+    public delegate void MessageEventHandler(object sender, MessageEventArgs e);
+
+    public delegate void ProgressEventHandler(object sender, ProgressEventArgs e);
+}

@@ -170,7 +170,12 @@ namespace PeldenorAPI
             Slice = 1,
             Support = 2,
             Toolpath = 4,
-            Cmb = 8
+            Cmb = 8,
+            // Names the build service uses, in the same order.
+            GENERATE_SLICES = Slice,
+            SLICE = Support,
+            EXPORT = Toolpath,
+            GENERATE_CMB = Cmb
         }
         
         /// <summary>

@@ -34,16 +34,16 @@ namespace PeldenorAPI
 
         internal PeldenorOperation(
             PeldenorApi api,
-            Func<TResult> apiCall,
+            Func<TResult> action,
             Action<OperationMessage> notify,
             Action<OperationProgress> progress,
-            IEnumerable<JobOperations> operations,
-            JobOperations startOperations, bool debug,
+            IEnumerable<JobOperations> operationsCompleted,
+            JobOperations finalOperation, bool debugStages,
             uint progressReportInterval)
         {
             _api = api;
-            _apiCall = apiCall;
-            _debug = debug;
+            _apiCall = action;
+            _debug = debugStages;
 
             // Wrapped so a null notify callback still yields a valid block that simply drops
             // messages.
@@ -58,11 +58,11 @@ namespace PeldenorAPI
             _messageBlock = new ActionBlock<OperationMessage>(updateConsoleMessage, messageOptions);
 
 
-            _progressReporter = new ProgressReport.ProgressReporter(progress, progressReportInterval, operations, _source.Token, Logger);
+            _progressReporter = new ProgressReport.ProgressReporter(progress, progressReportInterval, operationsCompleted, _source.Token, Logger);
 
             // The posted value is ignored; the work always starts from the operations given to the
             // constructor.
-            Func<JobOperations, TResult> startWorkFunc = (op) => execute(startOperations);
+            Func<JobOperations, TResult> startWorkFunc = (op) => execute(finalOperation);
             var startWorkOptions =
                  new ExecutionDataflowBlockOptions
                  {

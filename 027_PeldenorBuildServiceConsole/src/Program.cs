@@ -485,7 +485,7 @@ namespace PeldenorBuildServiceConsole
             startInfo.RedirectStandardError = true;
             startInfo.RedirectStandardOutput = true;
             startInfo.WorkingDirectory = Directory.GetCurrentDirectory();
-            startInfo.FileName = WorkerExecutablePath;
+            startInfo.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, WorkerExecutablePath);
 
             var ntOption = NtOption(options.InsightDirectory);
             var raygunOption = RaygunOption(options.NoRaygun);
@@ -587,7 +587,9 @@ namespace PeldenorBuildServiceConsole
                     }
 
                     // The same Process object is started again, so its id changes but it stays in
-                    // _availableWorkers. StartWorker records a fresh stopwatch for the new id.
+                    // _availableWorkers. StartWorker records a fresh stopwatch for the new id. The
+                    // broker knows a worker by its identity once, so the new process gets a new one.
+                    workerProcess.StartInfo.Arguments = System.Text.RegularExpressions.Regex.Replace(workerProcess.StartInfo.Arguments, @"--identity \S+", "--identity " + Guid.NewGuid());
                     StartWorker(workerProcess);
 
                     return;

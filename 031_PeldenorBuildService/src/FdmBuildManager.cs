@@ -3,28 +3,18 @@ using Microsoft.Diagnostics.Runtime;
 using Newtonsoft.Json;
 using NLog;
 using Peldenor.Admin;
-using Peldenor.ImageProcessing.Tools;
-using Peldenor.Parameters.MessageMapping;
-using Peldenor.Parameters.MessageMapping.Parameters;
 using Peldenor.Parameters.Parameters;
 using Peldenor.Shared.Mapping;
-using Peldenor.Telnedex.PropertiesCalc;
 using Peldenor.Types.Parameter;
 using PeldenorBuildService.BSUtil;
 using PeldenorAPI;
 using PeldenorAPI.Interop;
 using Telnedex;
 using Telnedex.Cmb;
-using Telnedex.Common;
 using Telnedex.DirectoryStructure;
-using Telnedex.File;
-using Telnedex.KueDuplicator;
-using Telnedex.Mad;
 using Telnedex.Model;
-using Telnedex.Protobufs;
 using Telnedex.Structs;
 using StlUtilities;
-using Telnedex.Settings;
 using Telnedex.Utils;
 using System;
 using System.Collections.Generic;
@@ -40,6 +30,8 @@ using System.Threading.Tasks;
 using static NORVEVEX.Utils.SanitizerUtil;
 using AlveRia;
 using AlveRia.Transports;
+using CmbInfo = Telnedex.Model.CmbInfo;
+using ParameterCategory = Telnedex.Model.ParameterCategory;
 
 namespace PeldenorBuildService
 {
@@ -270,7 +262,7 @@ namespace PeldenorBuildService
 			var gender = FromPrinterType(printerType);
 			var env = gender.envelope;
 
-			return placementInfo.ZipWithCopiedFilepaths(info => info.cmbFilePath,
+			return ZipWithCopiedFilepaths(placementInfo, info => info.cmbFilePath,
 				(info, safeCmbPath) => new PlacementInfo
 				{
 					cmbFilePath = safeCmbPath,
@@ -445,10 +437,10 @@ namespace PeldenorBuildService
 
 			// Capture the diagnostic info
 			// Avoid the file name is non-ascii character, else the C++ InsightInterface can't support it.
-			return outputFilename.OutputToSafePath(safeOutputFilename =>
+			return OutputToSafePath(outputFilename, safeOutputFilename =>
 			{
 				// Make a list of CMB files' name.
-				return placementInfo.ZipWithCopiedFilepaths(placement => placement.cmbFilePath,
+				return ZipWithCopiedFilepaths(placementInfo, placement => placement.cmbFilePath,
 					(placement, safeCmbPath) => new PlacementInfo
 					{
 						cmbFilePath = safeCmbPath,
@@ -462,12 +454,12 @@ namespace PeldenorBuildService
 						// path is also copied to a safe path and passed as pickBottom.
 						if (purgePart == null)
 						{
-							response = Api.PackAndMergeCMBs(printerType, envelope, version, supportsVariableWidthRemnantFill, input, partGutter, pickBottom: null, outputVersion: outputVersion,
+							response = Api.PackAndMergeCMBs(printerType, envelope, version, supportsVariableWidthRemnantFill, input, partGutter, ppInput: null, outputVersion: outputVersion,
 							safeOutputFilename, imageData, zPauses, confidential, userId, cmbLock, modellerSerialNumber, controllerSWVersion, variableWidth, simulationInfo);
 						}
 						else
 						{
-							purgePart.cmbFilePath.DoWithCopiedFilepath(safePurgePartPath =>
+							DoWithCopiedFilepath(purgePart.cmbFilePath, safePurgePartPath =>
 							{
 								PlacementInfo pickBottom = new PlacementInfo
 								{
@@ -590,7 +582,7 @@ namespace PeldenorBuildService
 
 			// Avoid the file name is non-ascii character, else the InsightInterface can't support it.
 			// Note that we need the scoping variables in this case, since the cmbInfo will be used in the returned Tuple
-			return inputCmbFileName.DoWithCopiedFilepath(safeCmbPath =>
+			return DoWithCopiedFilepath(inputCmbFileName, safeCmbPath =>
 			{
 				// Get the cmb info.
 				CmbInfo cmbInfo = GetCmbInfo(safeCmbPath, null, true).cmbInfo;
@@ -683,7 +675,7 @@ namespace PeldenorBuildService
 			// Each placement's offset is shifted by the cmb's bounding box minimum before the API
 			// call. An offset of (10,5) with a box minimum of (2,1) becomes (8,4), so the offset
 			// refers to the cmb origin rather than the box corner.
-			return placementInfo.ZipWithCopiedFilepaths(placement => placement.cmbFilePath, (safePlacementInfo, safeCmbPath) =>
+			return ZipWithCopiedFilepaths(placementInfo, placement => placement.cmbFilePath, (safePlacementInfo, safeCmbPath) =>
 			{
 				// Create a BoundingBox
 				var boundingBox = GetCmbInfo(safeCmbPath).cmbInfo.boundingBox;
@@ -709,7 +701,7 @@ namespace PeldenorBuildService
 		/// </summary>
 		public virtual GeneratePurgePartResponse GeneratePurgePart(PrinterType printerType, List<string> cmbFileSources, string purgePartHeight, PurgePartType purgePartType)
 		{
-			if(printerType == PrinterType.SAC) {
+			if(printerType == PrinterType.tarpon1) {
 				return GenerateTarponPurgePart(printerType, cmbFileSources, purgePartHeight, purgePartType);
             }
 
@@ -1043,7 +1035,7 @@ namespace PeldenorBuildService
 			}
 
 			// Avoid the file name is non-ascii character, else the C++ InsightInterface can't support it.
-			return cmbFilePath.DoWithCopiedFilepath(fixedCmbPath =>
+			return DoWithCopiedFilepath(cmbFilePath, fixedCmbPath =>
 			{
 
 				var cmbInfo = Api.GetCmbInfo(fixedCmbPath, true);
@@ -2259,7 +2251,7 @@ namespace PeldenorBuildService
 				jobFolderDI, // Job folder
 				jobName, // Job name
 				ProcessingStageType.basic,
-				generateResult: () =>
+				result: () =>
 				{
 					// Remove the bmp image, since it is no longer necessary. This avoids illegal characters on MCPC
 					// which have produced fatal errors on MCPC side when writing the multi cmb file.
@@ -2282,13 +2274,12 @@ namespace PeldenorBuildService
 					return null;
 				},
 				operation: apiType,
-				captureOutput: true,
-				fail: message => { OperationMessage(this, new FdmBuildServiceMessageArgs(message, request)); },
+				notify: message => { OperationMessage(this, new FdmBuildServiceMessageArgs(message, request)); },
 				progress: message =>
 				{
 					OperationProgress(this, new FdmBuildServiceEventArgs(message, request));
 				},
-				maxMessages: 10);
+				progressReportInterval: 10);
 		}
 
 		/// <summary>
@@ -2473,7 +2464,7 @@ namespace PeldenorBuildService
 				var safeStlPath = this.RenameUnsafeFiles(stlPath);
 
 				// Run GenerateCmbTask on a separate task so we don't block
-				return outputFilePath.OutputToSafePath(safeOutputFile =>
+				return OutputToSafePath(outputFilePath, safeOutputFile =>
 				GenerateCmbTask(request, user, safeOutputFile, safeStlPath, printerMetadata, fullSelection, compressed, image, validatedInitialProcessingStage).Await());
 			}, cancellationToken);
 		}
@@ -2576,11 +2567,11 @@ namespace PeldenorBuildService
 			return Api.GenerateCmbTask(
 				user,
 				cmbPrmAbsoluteFilepath,
-				cmbAbsoluteFile.FullName,
+				stlFile.FullName,
 				directory,
 				jobName,
 				initialProcessingStage,
-				generateResult: (response) =>
+				result: (response) =>
 				{
 					// The cache is cleared first, so any return below leaves it empty. Only a
 					// fully successful read of the new cmb refills it. A stateful request cannot
@@ -2637,13 +2628,12 @@ namespace PeldenorBuildService
 					return response;
 				},
 				operation: PeldenorApi.OperationType.GENERATE_CMB,
-				captureOutput: true,
-				fail: ((message) => OperationMessage(this, new FdmBuildServiceMessageArgs(message, request))),
+				notify: ((message) => OperationMessage(this, new FdmBuildServiceMessageArgs(message, request))),
 				progress: (message) =>
 				{
 					OperationProgress(this, new FdmBuildServiceEventArgs(message, request));
 				},
-				maxMessages: 10);
+				progressReportInterval: 10);
 		}
 
 		private void SaveJobImage(DataUrl imageData, string currentJob, string currentJobBmp)
@@ -2751,7 +2741,7 @@ namespace PeldenorBuildService
 				}
 
 				// Run GenerateSlicesTask on a separate task so we don't block
-				return stlPath.OutputToSafePath(safeOutputFile => stlPath.DoWithRenamedFilepath(
+				return OutputToSafePath(stlPath, safeOutputFile => DoWithRenamedFilepath(stlPath,
 					GenerateSlicesAction(request, user, safeOutputFile, printerMetadata, fullSelection, operationsToSkip)));
 
 			}, cancellationToken);
@@ -2804,10 +2794,9 @@ namespace PeldenorBuildService
 				cmbAbsoluteFile.FullName,
 				directory,
 				jobName,
-				captureOutput: true,
-				fail: ((message) => OperationMessage(this, new FdmBuildServiceMessageArgs(message, request))),
+				notify: ((message) => OperationMessage(this, new FdmBuildServiceMessageArgs(message, request))),
 				progress: (message) => OperationProgress(this, new FdmBuildServiceEventArgs(message, request)),
-				maxMessages: 10
+				progressReportInterval: 10
 				);
 		}
 
@@ -2886,7 +2875,7 @@ namespace PeldenorBuildService
 					throw new Exception("Missing following parameters:" + string.Join(",", missingKeys));
 				}
 
-				return outputFilePath.OutputToSafePath(safeOutputFile =>
+				return OutputToSafePath(outputFilePath, safeOutputFile =>
 					GeneratePurgePartRepresentationAction(printerMetadata, fullSelection, height, safeOutputFile));
 			});
 		}

@@ -10,6 +10,7 @@ using Peldenor.Types.Protobuf;
 using Peldenor.Types.Serializers;
 using Peldenor.Types.Transports;
 using Telnedex.Model;
+using ErrorCode = Telnedex.Model.ErrorCode;
 
 namespace PeldenorBuildServiceBroker
 {
@@ -83,7 +84,7 @@ namespace PeldenorBuildServiceBroker
 
           if (msgType.Equals(MessageType.ErrorResponse))
           {
-            ErrorResponse error = ProtobufSerializer<MessageType, EventType>.DeserializeMessage(
+            ErrorResponse error = (ErrorResponse)ProtobufSerializer<MessageType, EventType>.DeserializeMessage(
               MessageType.ErrorResponse,
               workerMessage[4].ToByteArray(false)
             );

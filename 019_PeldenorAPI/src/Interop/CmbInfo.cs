@@ -3,9 +3,7 @@ using Telnedex;
 using Telnedex.Cmb;
 using Telnedex.Enumerations;
 using Telnedex.Exceptions;
-using Telnedex.Interop;
 using Telnedex.Model;
-using Telnedex.TelnedexLogger;
 using Telnedex.Structs;
 using System;
 using System.Collections.Generic;
@@ -253,7 +251,7 @@ namespace PeldenorAPI.Interop
 		{
 			get
 			{
-				return _machineType.Value.Parse();
+				return Telnedex.PrinterTypeExtensions.Parse(_machineType.Value);
 			}
 		}
 

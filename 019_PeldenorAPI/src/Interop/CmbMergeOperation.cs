@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
 using Telnedex.Model;
-using Telnedex.TelnedexLogger;
 using Telnedex.Cmb;
+using Telnedex.Enumerations;
 
 namespace PeldenorAPI.Interop
 {

@@ -7,7 +7,7 @@ namespace PeldenorAPI.Interop
     /// <summary>
     /// Errors are carried in the first diagnostic entry; later entries are never examined.
     /// </summary>
-    public class ErrorUtils
+    public static class ErrorUtils
     {
         /** \brief Fill in an error into the diagnostic info
          * 
@@ -22,7 +22,7 @@ namespace PeldenorAPI.Interop
          * should be set if param2 is not set.
          * \param[in] param3 A string to put into the optional_param3 of the error message.
          */
-        public static void setProtoError(List<DiagnosticInfo> diagnosticInfo, DiagnosticInfoErrorCategory category,
+        public static void setProtoError(this List<DiagnosticInfo> diagnosticInfo, DiagnosticInfoErrorCategory category,
                                          DiagnosticInfoStatusCode errorCode, string statusDescription = "", string param1 = "", string param2 = "", string param3 = "")
         {
             // A null list is ignored, and an existing first error is kept rather than overwritten.
@@ -64,7 +64,7 @@ namespace PeldenorAPI.Interop
             }
         }
 
-        public static bool hasDiagnosticError(List<DiagnosticInfo> diagnosticInfo)
+        public static bool hasDiagnosticError(this List<DiagnosticInfo> diagnosticInfo)
         {
             // Null or empty lists count as error-free.
             if (diagnosticInfo == null || diagnosticInfo.Count <= 0)

@@ -254,7 +254,7 @@ namespace PeldenorAPI.Interop
                                 mergeOp.AddImage(imageData);
                             }
 
-                            var mergeCmbsResponse = mergeOp.Merge(_strataDir, logState: false);
+                            var mergeCmbsResponse = mergeOp.Merge(_strataDir, directConfig: false);
 
                             // With simulation info, success is judged by the metrics output file
                             // instead of the cmb.

@@ -11,10 +11,12 @@ namespace PeldenorAPI.ProgressReport
         static readonly double DefaultTimeWeight = 10.0;
 
         /// <summary>
-        /// Every enum value starts with weight 10, so any stage not tuned below still counts.
+        /// Every enum value starts with weight 10, so any stage not tuned below still counts; names
+        /// that share a value share one stage.
         /// </summary>
         static readonly Dictionary<JobOperations, PeldenorStage> OperationStageMap = Enum.GetValues(typeof(JobOperations))
                                             .Cast<JobOperations>()
+                                            .Distinct()
                                             .ToDictionary(op => op, op => new PeldenorStage(op, DefaultTimeWeight));
 
         /// <summary>
@@ -36,7 +38,7 @@ namespace PeldenorAPI.ProgressReport
         }
 
         /// <summary>
-        /// Duplicates in the input keep duplicate entries; lookups then find only the first.
+        /// Each stage is listed once, even when the input names it twice or names the catch-all.
         /// </summary>
         public static OperationStages GetOperationStages(IEnumerable<JobOperations> operations)
         {
@@ -45,7 +47,7 @@ namespace PeldenorAPI.ProgressReport
             // add the 'unknown category' which is not a particular job operation
             oStages.Add(OperationStageMap[JobOperations.JobOperations_NotSet]);
 
-            return new OperationStages(oStages);
+            return new OperationStages(oStages.Distinct());
         }
 
 

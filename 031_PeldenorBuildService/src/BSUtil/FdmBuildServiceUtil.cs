@@ -33,7 +33,7 @@ namespace PeldenorBuildService.BSUtil
         }
     }
 
-    public class InsightTask
+    public static class InsightTask
     {
         /// <summary>
         /// Runs the function synchronously on the calling thread; the returned task is already
@@ -64,7 +64,7 @@ namespace PeldenorBuildService.BSUtil
         /// Blocks until the task finishes, and rethrows the first inner exception instead of the
         /// AggregateException.
         /// </summary>
-        public static TResult Await<TResult>(Task<TResult> insightTask)
+        public static TResult Await<TResult>(this Task<TResult> insightTask)
         {
             try
             {
@@ -328,6 +328,29 @@ namespace PeldenorBuildService.BSUtil
                 };
                 progress(progressEvent);
             };
+        }
+    }
+}
+
+namespace PeldenorBuildService.BSUtil
+{
+    public static class FileCheckExtensions
+    {
+        /// <summary>
+        /// Throws unless the file exists and holds data; description names the file in the
+        /// message.
+        /// </summary>
+        public static void TestFileExistenceAndSize(this string filePath, string description)
+        {
+            var file = new System.IO.FileInfo(filePath);
+            if (!file.Exists)
+            {
+                throw new System.IO.FileNotFoundException(description + " not found", filePath);
+            }
+            if (file.Length <= 0)
+            {
+                throw new System.IO.IOException(description + " is empty: " + filePath);
+            }
         }
     }
 }

@@ -240,9 +240,9 @@ namespace Peldenor.Admin.interop
             // These three models are always treated as zone-capable without asking; for any other
             // model the flag is read after connecting, and only a case-insensitive "true" counts.
             return
-                printerType == PrinterType.Fortus900Mc
-                || printerType == PrinterType.UPrint
-                || printerType == PrinterType.UPrintPlus
+                printerType == PrinterType.f900
+                || printerType == PrinterType.hana
+                || printerType == PrinterType.paia
                 || DoAdminCommand("set usesTimeZone", CmdResultLen).ToLower() == "true"; // 31730 - New field need to reconnect to get this state
         }
 
