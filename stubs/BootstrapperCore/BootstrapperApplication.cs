@@ -1,6 +1,9 @@
 // Stand-in for WiX v3 BootstrapperCore's BootstrapperApplication: the base class Burn loads, with the engine,
 // the launch command and the engine's events.
 using System;
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("BootstrapperApp.Tests")]
 
 namespace Microsoft.Tools.WindowsInstallerXml.Bootstrapper
 {
