@@ -1,185 +1,160 @@
 namespace PrinterServiceProxy.SvcPrinter {
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3761.0")]
-    [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlRootAttribute("KeepAlive", Namespace="http://tempuri.org/", IsNullable=false)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="KeepAliveParameters", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class KeepAliveParameters {
         
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public bool KeepPrintingInBackground;
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public string macAddress;
         
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public bool SetPrinterToIdleIfCrash;
+        public KeepAliveParameters() {
+        }
         
-        [System.Xml.Serialization.XmlElementAttribute(Order=2)]
-        public int ToolNumber;
+        public KeepAliveParameters(string macAddress) {
+            this.macAddress = macAddress;
+        }
     }
     
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3761.0")]
-    [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlRootAttribute("KeepAliveResponse", Namespace="http://tempuri.org/", IsNullable=false)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="KeepAliveResult", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class KeepAliveResult {
         
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public bool IsSuccessfull;
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public bool isAlive;
+        
+        public KeepAliveResult() {
+        }
+        
+        public KeepAliveResult(bool isAlive) {
+            this.isAlive = isAlive;
+        }
     }
     
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3761.0")]
-    [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlRootAttribute("GetPrinterUniqueId", Namespace="http://tempuri.org/", IsNullable=false)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetPrinterUniqueId", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class GetPrinterUniqueIdRequest {
+        
+        public GetPrinterUniqueIdRequest() {
+        }
     }
     
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3761.0")]
-    [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlRootAttribute("GetPrinterUniqueIdResponse", Namespace="http://tempuri.org/", IsNullable=false)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetPrinterUniqueIdResult", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class GetPrinterUniqueIdResult {
         
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public long PrinterUniqueId;
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public string uniqueId;
+        
+        public GetPrinterUniqueIdResult() {
+        }
+        
+        public GetPrinterUniqueIdResult(string uniqueId) {
+            this.uniqueId = uniqueId;
+        }
     }
     
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3761.0")]
-    [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlRootAttribute("GetPrinterTypeId", Namespace="http://tempuri.org/", IsNullable=false)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetPrinterTypeId", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class GetPrinterTypeIdRequest {
+        
+        public GetPrinterTypeIdRequest() {
+        }
     }
     
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3761.0")]
-    [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlRootAttribute("GetPrinterTypeIdResponse", Namespace="http://tempuri.org/", IsNullable=false)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetPrinterTypeIdResult", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class GetPrinterTypeIdResult {
         
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public int PrinterTypeId;
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public int typeId;
+        
+        public GetPrinterTypeIdResult() {
+        }
+        
+        public GetPrinterTypeIdResult(int typeId) {
+            this.typeId = typeId;
+        }
     }
     
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3761.0")]
-    [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlRootAttribute("GetPrinterName", Namespace="http://tempuri.org/", IsNullable=false)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetPrinterName", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class GetPrinterNameRequest {
-    }
-    
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3761.0")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlRootAttribute("GetPrinterNameResponse", Namespace="http://tempuri.org/", IsNullable=false)]
-    public partial class GetPrinterNameResult {
         
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public string PrinterName;
+        public GetPrinterNameRequest() {
+        }
     }
     
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3761.0")]
-    [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlRootAttribute("GetSupportFiles", Namespace="http://tempuri.org/", IsNullable=false)]
-    public partial class GetSupportFilesRequest {
-    }
-    
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3761.0")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlRootAttribute("GetPrinterFilesZipped", Namespace="http://tempuri.org/", IsNullable=false)]
-    public partial class GetPrinterFilesZippedParameters {
-        
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public bool TranslateUnits;
-        
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public eScaleValues ChangeUnit;
-    }
-    
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3761.0")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlRootAttribute("GetPrinterFilesZippedResponse", Namespace="http://tempuri.org/", IsNullable=false)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetPrinterFilesZippedResult", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class GetPrinterFilesZippedResult {
         
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public System.IO.Stream GetPrinterFilesZippedResult1;
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public System.IO.Stream zippedResult;
+        
+        public GetPrinterFilesZippedResult() {
+        }
+        
+        public GetPrinterFilesZippedResult(System.IO.Stream zippedResult) {
+            this.zippedResult = zippedResult;
+        }
     }
     
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3761.0")]
-    [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlRootAttribute("GetEmbeddedParametersFilesZipped", Namespace="http://tempuri.org/", IsNullable=false)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetEmbeddedFilesParameters", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class GetEmbeddedFilesParameters {
         
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public bool TranslateUnits;
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public ulong watermark;
         
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public eScaleValues ChangeUnit;
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
+        public int numOfFiles;
         
-        [System.Xml.Serialization.XmlElementAttribute(Order=2)]
-        public byte TrayNum;
+        public GetEmbeddedFilesParameters() {
+        }
         
-        [System.Xml.Serialization.XmlElementAttribute(Order=3)]
-        public bool ContinueFileEmbedding;
+        public GetEmbeddedFilesParameters(ulong watermark, int numOfFiles) {
+            this.watermark = watermark;
+            this.numOfFiles = numOfFiles;
+        }
     }
     
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3761.0")]
-    [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlRootAttribute("GetEmbeddedParametersFilesZippedResponse", Namespace="http://tempuri.org/", IsNullable=false)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetEmbeddedFilesZippedResult", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class GetEmbeddedFilesZippedResult {
         
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public System.IO.Stream GetEmbeddedParametersFilesZippedResult;
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
+        public System.IO.Stream zippedResult;
+        
+        public GetEmbeddedFilesZippedResult() {
+        }
+        
+        public GetEmbeddedFilesZippedResult(System.IO.Stream zippedResult) {
+            this.zippedResult = zippedResult;
+        }
     }
     
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3761.0")]
-    [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlRootAttribute("GetTrayImage", Namespace="http://tempuri.org/", IsNullable=false)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetTrayImage", WrapperNamespace="http://tempuri.org/", IsWrapped=true)]
     public partial class GetTrayImageRequest {
         
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public byte TrayNum;
-    }
-    
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3761.0")]
-    [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlRootAttribute("GetTrayImageResponse", Namespace="http://tempuri.org/", IsNullable=false)]
-    public partial class TrayImageResult {
+        public GetTrayImageRequest() {
+        }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]

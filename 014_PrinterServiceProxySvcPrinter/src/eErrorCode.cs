@@ -8,33 +8,36 @@ namespace PrinterServiceProxy.SvcPrinter
     public enum eErrorCode : int {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        NoError = 0,
+        Success = 0,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        NotFound = 1,
+        Failure = 1,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        OutOfBoundary = 2,
+        InternalError = 2,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Invalid = 3,
+        NoSuchError = 3,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        AccessDenied = 4,
+        JobNotFound = 4,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Unsupported = 5,
+        JobOperationFailure = 5,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        LockTimeout = 6,
+        JobFuncNotImplemented = 6,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Unknown = 7,
+        CurrentJobIsDeleted = 7,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Valid = 8,
+        SpecifiedJobIdNotFoundErrorMessage = 8,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Failed = 9,
+        OnlyWhenStatusIsNotStartedErrorMessage = 9,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        QueueEmptyErrorMessage = 10,
     }
 }

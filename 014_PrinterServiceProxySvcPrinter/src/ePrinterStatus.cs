@@ -8,51 +8,79 @@ namespace PrinterServiceProxy.SvcPrinter
     public enum ePrinterStatus : int {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Print = 0,
+        Disconnected = 0,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Queue = 1,
+        GettingConnectedToPrinter = 1,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Edit = 2,
+        Opened = 2,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Stop = 3,
+        Prepareing = 3,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Stopping = 4,
+        Prepared = 4,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Finish = 5,
+        Printing = 5,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Error = 6,
+        Pausing = 6,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Archive = 7,
+        Paused = 7,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Processing = 8,
+        Aborting = 8,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Spooling = 9,
+        Aborted = 9,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Ready = 10,
+        Completing = 10,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Scheduled = 11,
+        Completed = 11,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Disconnected = 12,
+        CompletionSuccessfulConditional = 12,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Idle = 13,
+        Error = 13,
         
+        // Printer states this driver names beside the ones the job manager sends.
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Update = 14,
-        
+        PRINTER_IDLE = 14,
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        OutOfMaterial = 15,
+        PRINTER_INITIALIZING = 15,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        STATUS_IDLE = 16,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        STATUS_PRODUCTION_ON_HOLD = 17,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        STATUS_LOADING_BUILD_MODULE = 18,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        STATUS_UNLOADING_BUILD_MODULE = 19,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        STATUS_CLEANING_BUILD_MODULE = 20,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        STATUS_DOOR_OPENED = 21,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        STATUS_VACUUMING = 22,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        STATUS_EJECTING = 23,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        STATUS_PREPARING_FOR_MAINTENANCE = 24,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        STATUS_MAINTENANCE = 25,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        STATUS_OPERATOR_INTERVENTION_REQUIRED = 26,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        STATUS_ERROR_RECOVERY = 27,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        STATUS_FILLING_MATERIAL = 28,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        STATUS_EJECTING_MATERIAL = 29,
     }
 }

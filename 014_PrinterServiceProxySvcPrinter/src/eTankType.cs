@@ -8,12 +8,21 @@ namespace PrinterServiceProxy.SvcPrinter
     public enum eTankType : int {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Material = 0,
+        Model = 0,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         Support = 1,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         Waste = 2,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Flush = 3,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Adjuster = 4,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Resins = 5,
     }
 }

@@ -8,39 +8,74 @@ namespace PrinterServiceProxy.SvcPrinter
     public enum eTrayState : int {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Print = 0,
+        NotStarted = 0,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Queue = 1,
+        Queued = 1,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Edit = 2,
+        Delayed = 2,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Stop = 3,
+        Waiting = 3,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Stopping = 4,
+        Running = 4,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Finish = 5,
+        PrintingInProgress = 5,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Error = 6,
+        PrintingFinished = 6,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Archive = 7,
+        Stopping = 7,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Processing = 8,
+        Stopped = 8,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Spooling = 9,
+        Error = 9,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Ready = 10,
+        Opened = 10,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Scheduled = 11,
+        Prepareing = 11,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Prepared = 12,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Printing = 13,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Pausing = 14,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Paused = 15,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Aborting = 16,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Aborted = 17,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Completing = 18,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Completed = 19,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        CompletionSuccessfulConditional = 20,
+        
+        // Printer states this driver names beside the ones the job manager sends.
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Idle = 21,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        PartiallyPrinted = 22,
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Cleaning = 23,
     }
 }

@@ -8,24 +8,21 @@ namespace PrinterServiceProxy.SvcPrinter
     public enum eUploadFileError : int {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        NoError = 0,
+        Success = 0,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        GeneralError = 1,
+        InsufficientSpace = 1,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        InsufficientSpace = 2,
+        FailedToSaveTemporaryFile = 2,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        MetadataFileMissing = 3,
+        MetadataFileIsMissing = 3,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        MetadataInvalidVersion = 4,
+        WrongMachineId = 4,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        MetadataInvalidPrinter = 5,
-        
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        BadRequstParameters = 6,
+        WrongVersion = 5,
     }
 }

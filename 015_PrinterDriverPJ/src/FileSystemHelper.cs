@@ -1,7 +1,7 @@
 namespace PrinterDriverPJ
 {
     using System.Diagnostics;
-    using PrinterDriverPJ.Interfaces;
+    using global::PrinterDriverPJ.Interfaces;
     using System.IO;
     using System.Security.Cryptography.X509Certificates;
 
@@ -16,7 +16,7 @@ namespace PrinterDriverPJ
             {
                 try
                 {
-                    result = FileVersionInfo.GetVersionInfo(filePath).CompanyName.ToLower().Equals(BRISAVIA);
+                    result = FileVersionInfo.GetVersionInfo(filePath).CompanyName?.ToLower().Equals(BRISAVIA) == true;
                     result = X509Certificate.CreateFromSignedFile(filePath).Subject.ToLower().Contains(BRISAVIA);
                 }
                 catch

@@ -115,7 +115,7 @@ namespace PrinterDriverPJ
         {
             if (Enum.TryParse(rawCompletionStatus, true, out eTrayState convertedStatus))
             {
-                return convertedStatus == eTrayState.Canceled ? PrintJobResultStatus.Cancelled.ToString() : convertedStatus.ToString();
+                return convertedStatus == eTrayState.Aborted ? PrintJobResultStatus.Cancelled.ToString() : convertedStatus.ToString();
             }
 
             return rawCompletionStatus;
@@ -177,22 +177,22 @@ namespace PrinterDriverPJ
             {
                 switch (job.Status)
                 {
-                    case eTrayState.PreparingToPrint:
+                    case eTrayState.Prepareing:
                     case eTrayState.Cleaning:
                         jobCapabilities = new Dictionary<JobCapability, bool>
                         {
-                            { JobCapability.CANCEL, true },
+                            { JobCapability.CanCancel, true },
                             { JobCapability.EDIT, false },
-                            { JobCapability.REPRINT, false },
+                            { JobCapability.CanReprint, false },
                             { JobCapability.START, false },
                         };
                         break;
                     case eTrayState.Idle:
                         jobCapabilities = new Dictionary<JobCapability, bool>
                         {
-                            { JobCapability.CANCEL, false },
+                            { JobCapability.CanCancel, false },
                             { JobCapability.EDIT, false },
-                            { JobCapability.REPRINT, false },
+                            { JobCapability.CanReprint, false },
                             { JobCapability.START, true },
                         };
                         break;
@@ -200,18 +200,18 @@ namespace PrinterDriverPJ
                     case eTrayState.PartiallyPrinted:
                         jobCapabilities = new Dictionary<JobCapability, bool>
                         {
-                            { JobCapability.CANCEL, true },
+                            { JobCapability.CanCancel, true },
                             { JobCapability.EDIT, !jobCantBeOpened && !job.IsMissingJobFile},
-                            { JobCapability.REPRINT, !jobCantBeOpened && !job.IsMissingJobFile},
+                            { JobCapability.CanReprint, !jobCantBeOpened && !job.IsMissingJobFile},
                             { JobCapability.START, false },
                         };
                         break;
                     default:
                         jobCapabilities = new Dictionary<JobCapability, bool>
                         {
-                            { JobCapability.CANCEL, false },
+                            { JobCapability.CanCancel, false },
                             { JobCapability.EDIT, false },
-                            { JobCapability.REPRINT, false },
+                            { JobCapability.CanReprint, false },
                             { JobCapability.START, false },
                         };
                         break;
@@ -314,7 +314,7 @@ namespace PrinterDriverPJ
                 var materialName = consumption.Item1;
                 var jobMaterial = new JobMaterial
                 {
-                    Dimension = MaterialDimensionType.Length,
+                    Dimension = MaterialDimensionType.Mass,
                     Name = materialName,
                     EstimatedAmount = consumption.Item2,
                     DisplayName = consumption.Item3 ?? materialName,
@@ -453,7 +453,7 @@ namespace PrinterDriverPJ
 
         private static List<string> ConvertResinsToWarnings(JobDescriptorExtern job, IEnumerable<ResinTank> printerResinStatus)
         {
-            var tankResin = printerResinStatus.Where(tank => tank.Type == eTankType.WasteBin).ToArray();
+            var tankResin = printerResinStatus.Where(tank => tank.Type == eTankType.Waste).ToArray();
             List<string> additionalErrors = new List<string>();
             
             if (tankResin.Length > 0)

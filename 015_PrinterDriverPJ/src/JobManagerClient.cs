@@ -34,6 +34,9 @@ namespace PrinterDriverPJ
         private readonly string _ipAddress;
         private readonly string _localMacAddress;
         private readonly PjLogger _logger;
+        // Mono's WCF client does not match a reply to its request on a shared net.tcp session, so the
+        // poller's and the requests' calls to the job manager are made one at a time.
+        private readonly object _callLock = new object();
 
         public JobManagerClient(string ipAddress)
         {
@@ -47,14 +50,16 @@ namespace PrinterDriverPJ
 
         public PrinterServiceProxy.SvcPrinter.PrinterHistoryParameters GetPrinterHistory(int maxJobCount, ref string watermark)
         {
-            return _printerServiceWrapper.Data.ReadPrinterHistoryData(ref watermark, maxJobCount, _localMacAddress);
+            lock (_callLock)
+                return _printerServiceWrapper.Data.ReadPrinterHistoryData(ref watermark, maxJobCount, _localMacAddress);
         }
 
         public string GetPrinterUniqueId()
         {
             try
             {
-                return _printerServiceWrapper.Data.GetPrinterUniqueId();
+                lock (_callLock)
+                    return _printerServiceWrapper.Data.GetPrinterUniqueId();
             }
             catch (Exception ex)
             {
@@ -67,7 +72,8 @@ namespace PrinterDriverPJ
         {
             try
             {
-                return _printerServiceWrapper.Data.ReadEmbeddedParameters(_localMacAddress, DefaultJobType);
+                lock (_callLock)
+                    return _printerServiceWrapper.Data.ReadEmbeddedParameters(_localMacAddress, DefaultJobType);
             }
             catch (Exception ex)
             {
@@ -82,7 +88,8 @@ namespace PrinterDriverPJ
 
             try
             {
-                errorMessages = JobConverter.ConvertPrinterErrors(_printerServiceWrapper.Connectivity.GetPrinterErrors());
+                lock (_callLock)
+                    errorMessages = JobConverter.ConvertPrinterErrors(_printerServiceWrapper.Connectivity.GetPrinterErrors());
             }
             catch (Exception ex)
             {
@@ -105,7 +112,8 @@ namespace PrinterDriverPJ
             {
                 if (embeddedParams == null)
                 {
-                    embeddedParams = _printerServiceWrapper.Data.ReadEmbeddedParameters(_localMacAddress, DefaultJobType);
+                    lock (_callLock)
+                        embeddedParams = _printerServiceWrapper.Data.ReadEmbeddedParameters(_localMacAddress, DefaultJobType);
                 }
 
                 // Throws a NullReferenceException when the read returns no parameters, which the
@@ -125,7 +133,8 @@ namespace PrinterDriverPJ
             {
                 if (embeddedParams == null)
                 {
-                    embeddedParams = _printerServiceWrapper.Data.ReadEmbeddedParameters(_localMacAddress, DefaultJobType);
+                    lock (_callLock)
+                        embeddedParams = _printerServiceWrapper.Data.ReadEmbeddedParameters(_localMacAddress, DefaultJobType);
                 }
                 // An empty serial code maps to the default code, while a failed read maps to
                 // "Unknown", so callers can tell the two apart.
@@ -146,7 +155,8 @@ namespace PrinterDriverPJ
             {
                 if (embeddedParams == null)
                 {
-                    embeddedParams = _printerServiceWrapper.Data.ReadEmbeddedParameters(_localMacAddress, DefaultJobType);
+                    lock (_callLock)
+                        embeddedParams = _printerServiceWrapper.Data.ReadEmbeddedParameters(_localMacAddress, DefaultJobType);
                 }
 
                 // An empty HASP serial maps to an empty string; only an exception gives "Unknown".
@@ -169,7 +179,8 @@ namespace PrinterDriverPJ
         {
             if (embeddedParams == null)
             {
-                embeddedParams = _printerServiceWrapper.Data.ReadEmbeddedParameters(_localMacAddress, DefaultJobType);
+                lock (_callLock)
+                    embeddedParams = _printerServiceWrapper.Data.ReadEmbeddedParameters(_localMacAddress, DefaultJobType);
             }
 
             return embeddedParams.EmbeddedIpAddress.ToString(CultureInfo.CurrentCulture);
@@ -179,7 +190,8 @@ namespace PrinterDriverPJ
         {
             if (embeddedParams == null)
             {
-                embeddedParams = _printerServiceWrapper.Data.ReadEmbeddedParameters(_localMacAddress, DefaultJobType);
+                lock (_callLock)
+                    embeddedParams = _printerServiceWrapper.Data.ReadEmbeddedParameters(_localMacAddress, DefaultJobType);
             }
 
             return embeddedParams.DeadZoneParams;
@@ -189,7 +201,8 @@ namespace PrinterDriverPJ
         {
             if (embeddedParams == null)
             {
-                embeddedParams = _printerServiceWrapper.Data.ReadEmbeddedParameters(_localMacAddress, DefaultJobType);
+                lock (_callLock)
+                    embeddedParams = _printerServiceWrapper.Data.ReadEmbeddedParameters(_localMacAddress, DefaultJobType);
             }
 
             return embeddedParams.TrayDimensions;
@@ -199,7 +212,8 @@ namespace PrinterDriverPJ
         {
             try
             {
-                _printerServiceWrapper.Data.GetPrinterName(out name, out displayName);
+                lock (_callLock)
+                    _printerServiceWrapper.Data.GetPrinterName(out name, out displayName);
             }
             catch (Exception ex)
             {
@@ -215,11 +229,18 @@ namespace PrinterDriverPJ
 
         public bool IsAlive()
         {
-            return _printerServiceWrapper.Connectivity.IsAlive();
+            lock (_callLock)
+                return _printerServiceWrapper.Connectivity.IsAlive();
         }
 
         public Task<bool> IsAliveAsync()
         {
+            // Mono's WCF client names a Task operation after its method (IsAliveAsync), which the
+            // job manager does not serve; there the call is made on a task instead.
+            if (AlveRia.Util.Util.IsRunningOnMono())
+            {
+                return Task.Run(() => IsAlive());
+            }
             return _printerServiceWrapper.Connectivity.IsAliveAsync();
         }
 
@@ -227,7 +248,8 @@ namespace PrinterDriverPJ
         {
             try
             {
-                return _printerServiceWrapper.Connectivity.GetResinTanksStatus(_localMacAddress);
+                lock (_callLock)
+                    return _printerServiceWrapper.Connectivity.GetResinTanksStatus(_localMacAddress);
             }
             catch (Exception ex)
             {
@@ -258,30 +280,33 @@ namespace PrinterDriverPJ
             // Fixed job type for jobs submitted through this path, unlike the -1 used for embedded
             // parameter reads.
             var jobType = 5;
-            submitResult = _printerServiceWrapper.Connectivity.BuildTrayFromFile(
-                _localMacAddress,
-                fileCheckSum,
-                GetPrintModeOptionValue(options),
-                owner,
-                jobName,
-                jobType,
-                GetStartTimeDelay(options),
-                GetEstimatedWasteInGrams(options),
-                GetNumberOfCopies(options),
-                out jobId,
-                out message);
+            lock (_callLock)
+                submitResult = _printerServiceWrapper.Connectivity.BuildTrayFromFile(
+                    _localMacAddress,
+                    fileCheckSum,
+                    GetPrintModeOptionValue(options),
+                    owner,
+                    jobName,
+                    jobType,
+                    GetStartTimeDelay(options),
+                    GetEstimatedWasteInGrams(options),
+                    GetNumberOfCopies(options),
+                    out jobId,
+                    out message);
 
             return submitResult;
         }
 
         public JobStatusExtern GetJobStatus(string jobId)
         {
-            return _printerServiceWrapper.Queue.GetJobStatus(jobId, _localMacAddress);
+            lock (_callLock)
+                return _printerServiceWrapper.Queue.GetJobStatus(jobId, _localMacAddress);
         }
 
         public ePrinterStatus GetPrinterStatus()
         {
-            return _printerServiceWrapper.Connectivity.GetPrinterStatus();
+            lock (_callLock)
+                return _printerServiceWrapper.Connectivity.GetPrinterStatus();
         }
 
         public IEnumerable<JobDescriptorExtern> GetJobList(int archivedJobsToRetrieve)
@@ -289,7 +314,8 @@ namespace PrinterDriverPJ
             var result = new List<JobDescriptorExtern>();
             try
             {
-                result = _printerServiceWrapper.Queue.GetJobList(_localMacAddress, archivedJobsToRetrieve, false);
+                lock (_callLock)
+                    result = _printerServiceWrapper.Queue.GetJobList(_localMacAddress, archivedJobsToRetrieve, false);
             }
             catch (Exception e)
             {
@@ -300,27 +326,32 @@ namespace PrinterDriverPJ
 
         public void JobMoveDown(string jobId)
         {
-            ParseError(_printerServiceWrapper.Queue.JobMoveDown(jobId, _localMacAddress));
+            lock (_callLock)
+                ParseError(_printerServiceWrapper.Queue.JobMoveDown(jobId, _localMacAddress));
         }
 
         public void JobMoveUp(string jobId)
         {
-            ParseError(_printerServiceWrapper.Queue.JobMoveUp(jobId, _localMacAddress));
+            lock (_callLock)
+                ParseError(_printerServiceWrapper.Queue.JobMoveUp(jobId, _localMacAddress));
         }
 
         public void JobDelete(string jobId)
         {
-            ParseError(_printerServiceWrapper.Queue.JobDelete(_localMacAddress, jobId));
+            lock (_callLock)
+                ParseError(_printerServiceWrapper.Queue.JobDelete(_localMacAddress, jobId));
         }
 
         public void ClearQueue()
         {
-            ParseError(_printerServiceWrapper.Queue.ClearQueue(_localMacAddress));
+            lock (_callLock)
+                ParseError(_printerServiceWrapper.Queue.ClearQueue(_localMacAddress));
         }
 
         public string GetJobManagerApiVersion()
         {
-            return _printerServiceWrapper.General.GetApiVersion();
+            lock (_callLock)
+                return _printerServiceWrapper.General.GetApiVersion();
         }
 
         public Version GetJobManagerInstalledVersion()
@@ -329,7 +360,8 @@ namespace PrinterDriverPJ
             {
                 // Throws when the server string is not a valid version (for example "31" alone or
                 // letters); the catch then returns 0.0, which compares below every real version.
-                return new Version(_printerServiceWrapper.General.GetServerInstalledVersion());
+                lock (_callLock)
+                    return new Version(_printerServiceWrapper.General.GetServerInstalledVersion());
             }
             catch (Exception ex)
             {
@@ -340,12 +372,14 @@ namespace PrinterDriverPJ
 
         public int GetPrinterTypeId()
         {
-            return _printerServiceWrapper.General.GetPrinterTypeId();
+            lock (_callLock)
+                return _printerServiceWrapper.General.GetPrinterTypeId();
         }
 
         public LicenseInfoClass GetLicenseInfo()
         {
-            return _printerServiceWrapper.Data.ReadLicenseInfo(_localMacAddress);
+            lock (_callLock)
+                return _printerServiceWrapper.Data.ReadLicenseInfo(_localMacAddress);
         }
 
         public OnlineMachine GetMachineOnlineData(string printerUniqueId, string apiServiceVersion, string serverInstalledVersion)
@@ -355,7 +389,8 @@ namespace PrinterDriverPJ
 
         public bool KeepPrinterAlive()
         {
-            return _printerServiceWrapper.General.KeepAlive(_localMacAddress);
+            lock (_callLock)
+                return _printerServiceWrapper.General.KeepAlive(_localMacAddress);
         }
 
         public IEnumerable<CustomValuesTable> GetPrinterCustomValues(out string valuesZipJSON)
@@ -365,7 +400,8 @@ namespace PrinterDriverPJ
 
             try
             {
-                result = _printerServiceWrapper.Data.GetPrinterCustomValues(out valuesZipJSON);
+                lock (_callLock)
+                    result = _printerServiceWrapper.Data.GetPrinterCustomValues(out valuesZipJSON);
             }
             catch (Exception ex)
             {
@@ -377,42 +413,51 @@ namespace PrinterDriverPJ
 
         public JobSnapshotStream GetJobSnapshot(string jobId)
         {
-            return this._printerServiceWrapper.Queue.GetJobSnapshot(jobId, _localMacAddress);
+            lock (_callLock)
+                return this._printerServiceWrapper.Queue.GetJobSnapshot(jobId, _localMacAddress);
         }
 
         public void PauseJob(string jobId)
         {
-            ParseError(_printerServiceWrapper.Queue.JobStop(jobId, _localMacAddress));
+            lock (_callLock)
+                ParseError(_printerServiceWrapper.Queue.JobStop(jobId, _localMacAddress));
         }
 
         public void ResumeJob(string jobId, uint sliceNumber)
         {
-            ParseError(_printerServiceWrapper.Queue.JobResume(jobId, sliceNumber, _localMacAddress));
+            lock (_callLock)
+                ParseError(_printerServiceWrapper.Queue.JobResume(jobId, sliceNumber, _localMacAddress));
         }
 
         public void SetNewJobStartDelay(string jobId, int startDelayInSeconds)
         {
-            ParseError(_printerServiceWrapper.Queue.JobSetNewStartDelay(jobId, startDelayInSeconds, _localMacAddress));
+            lock (_callLock)
+                ParseError(_printerServiceWrapper.Queue.JobSetNewStartDelay(jobId, startDelayInSeconds, _localMacAddress));
         }
 
         public void RestartJob(string jobId, string owner)
         {
-            ParseError(_printerServiceWrapper.Queue.JobRestart(owner, jobId, _localMacAddress));
+            lock (_callLock)
+                ParseError(_printerServiceWrapper.Queue.JobRestart(owner, jobId, _localMacAddress));
         }
 
         public void UpgradeJobManager(string fileToken)
         {
-            _printerServiceWrapper.Connectivity.UpgradeJMVersion(fileToken);
+            lock (_callLock)
+                _printerServiceWrapper.Connectivity.UpgradeJMVersion(fileToken);
         }
 
         public void SetTimedLicense(bool isTimedLicense)
         {
-            _printerServiceWrapper.Connectivity.SetTimedLicense(isTimedLicense);
+            lock (_callLock)
+                _printerServiceWrapper.Connectivity.SetTimedLicense(isTimedLicense);
         }
 
         public string GetSupportFiles()
         {
-            Stream fileStream = _printerServiceWrapper.General.GetSupportFiles();
+            Stream fileStream;
+            lock (_callLock)
+                fileStream = _printerServiceWrapper.General.GetSupportFiles();
             return CreateFileFromStream(fileStream);
         }
 
@@ -439,7 +484,9 @@ namespace PrinterDriverPJ
             if (jmVersion >= GetZippedPrinterFileVersion)
             {
                 List<string> printerRelativePaths = GetCollectablePrinterFiles().ToList();
-                Stream fileStream = _printerServiceWrapper.General.GetPrinterFilesZipped(printerRelativePaths, unixTimestamp);
+                Stream fileStream;
+                lock (_callLock)
+                    fileStream = _printerServiceWrapper.General.GetPrinterFilesZipped(printerRelativePaths, unixTimestamp);
                 filePath = CreateFileFromStream(fileStream);
             }
             else
@@ -453,7 +500,9 @@ namespace PrinterDriverPJ
         public string GetEmbeddedBackupFilesZippedPath(int numOfFiles, ulong unixTimestamp)
         {
             _logger.Info("Sending request GetEmbeddedBackupFilesZippedPath to Job manager");
-            Stream zippedStream = _printerServiceWrapper.General.GetEmbeddedParametersFilesZipped(numOfFiles, unixTimestamp);
+            Stream zippedStream;
+            lock (_callLock)
+                zippedStream = _printerServiceWrapper.General.GetEmbeddedParametersFilesZipped(numOfFiles, unixTimestamp);
 
             // An empty string return means either no stream or a failed write; callers must check
             // for it.
@@ -492,9 +541,10 @@ namespace PrinterDriverPJ
                 string jmToken;
                 // The file's MD5 hex string is sent as the unique id, so identical file contents
                 // produce the same id.
-                errorCode = _printerServiceWrapper.Connectivity.UploadFile(jobUniqueId, Path.GetFileName(fullFileName), fileInfo.Length,
-                                                                            jobManagerFileTypeKey, _localMacAddress,
-                                                                            stream, out jmToken, out operationSucceeded);
+                lock (_callLock)
+                    errorCode = _printerServiceWrapper.Connectivity.UploadFile(jobUniqueId, Path.GetFileName(fullFileName), fileInfo.Length,
+                                                                                jobManagerFileTypeKey, _localMacAddress,
+                                                                                stream, out jmToken, out operationSucceeded);
 
                 return jmToken;
             }
@@ -514,9 +564,10 @@ namespace PrinterDriverPJ
                 bool unused;
                 // This overload discards both the error code and the success flag; a failed upload
                 // is only visible through the returned token.
-                _printerServiceWrapper.Connectivity.UploadFile(jobUniqueId, Path.GetFileName(fullFileName), fileInfo.Length,
-                                                                            jobManagerFileTypeKey, _localMacAddress,
-                                                                            stream, out jmToken, out unused);
+                lock (_callLock)
+                    _printerServiceWrapper.Connectivity.UploadFile(jobUniqueId, Path.GetFileName(fullFileName), fileInfo.Length,
+                                                                                jobManagerFileTypeKey, _localMacAddress,
+                                                                                stream, out jmToken, out unused);
 
                 return jmToken;
             }
@@ -533,7 +584,10 @@ namespace PrinterDriverPJ
             string errorMsg = String.Empty;
             // Any failure reported by the service is raised as a plain Exception carrying the
             // service's message.
-            if (!_printerServiceWrapper.Data.ReadPrinetrProperties(ref errorMsg, ref result))
+            bool read;
+            lock (_callLock)
+                read = _printerServiceWrapper.Data.ReadPrinetrProperties(out errorMsg, out result);
+            if (!read)
             {
                 throw new Exception(errorMsg);
             }
@@ -572,7 +626,7 @@ namespace PrinterDriverPJ
         /// </summary>
         private static void ParseError(eErrorCode errorCode)
         {
-            if (errorCode != eErrorCode.OK)
+            if (errorCode != eErrorCode.Success)
             {
                 throw new Exception(errorCode.ToString());
             }
@@ -686,14 +740,15 @@ namespace PrinterDriverPJ
 
             // A single round trip fills the jobs, errors, status and resin tanks, so they describe
             // the same moment.
-            rc.jobs = _printerServiceWrapper.Connectivity.GetPrinterStatusAndQueue(
-                _localMacAddress,
-                archivedJobsToRetrieve,
-                false,
-                out rc.printerErrors,
-                out rc.printerStatus,
-                out rc.raygunErrors,
-                out rc.resinTanks);
+            lock (_callLock)
+                rc.jobs = _printerServiceWrapper.Connectivity.GetPrinterStatusAndQueue(
+                    _localMacAddress,
+                    archivedJobsToRetrieve,
+                    false,
+                    out rc.printerErrors,
+                    out rc.printerStatus,
+                    out rc.raygunErrors,
+                    out rc.resinTanks);
 
             return rc;
         }

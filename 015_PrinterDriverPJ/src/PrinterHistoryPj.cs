@@ -85,7 +85,7 @@ namespace PrinterDriverPJ
                 })
                 : new List<HistoricPrintJobMaterial>();
             // A job can be printed again only while its job file is still present.
-            historicPrintJob.JobCapabilities = new ReadOnlyDictionary<JobCapability, bool>(new Dictionary<JobCapability, bool>() {{JobCapability.PrintAgain, !job.IsMissingJobFile}});
+            historicPrintJob.JobCapabilities = new ReadOnlyDictionary<JobCapability, bool>(new Dictionary<JobCapability, bool>() {{JobCapability.CanReprint, !job.IsMissingJobFile}});
             // Stays null when the job has no model list; quantities of zero or less count as 1.
             historicPrintJob.Parts = job.jobModels?.Select(jobModel => new HistoricPrintJobPart
             {

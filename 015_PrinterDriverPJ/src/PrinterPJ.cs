@@ -3,10 +3,10 @@ using PrinterDriverPJ.Interfaces;
 using PrinterService;
 using PrinterService.Exceptions;
 using PrinterService.Facade;
-using PrinterService.Notifications;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
@@ -18,6 +18,10 @@ using System.Threading.Tasks;
 using System.Web.Script.Serialization;
 using System.Collections.Generic;
 using PrinterService.Protobuf;
+using PrintJob = PrinterService.PrintJob;
+using PrinterStatus = PrinterService.PrinterStatus;
+using MaterialColor = PrinterService.MaterialColor;
+using MaterialDetails = PrinterService.MaterialDetails;
 using LicenseInfoClass = PrinterServiceProxy.SvcPrinter.LicenseInfoClass;
 using eTankType = PrinterServiceProxy.SvcPrinter.eTankType;
 using PrinterFileSanitizer = PrinterDriverPJ.PrinterFileSanitizer;
@@ -228,7 +232,7 @@ namespace PrinterDriverPJ
 				    true
 			    },
 			    {
-				    PrinterCapability.SupportsGetJobQueue,
+				    PrinterCapability.CanProvideQueuedJobs,
 				    true
 			    },
 			    {
@@ -240,11 +244,11 @@ namespace PrinterDriverPJ
 				    true
 			    },
 			    {
-				    PrinterCapability.SupportsGetPrinterHistory,
+				    PrinterCapability.CanProvideHistory,
 				    true
 			    },
 			    {
-				    PrinterCapability.SupportsGetPrinterState,
+				    PrinterCapability.Status,
 				    true
 			    },
 			    {
@@ -252,23 +256,23 @@ namespace PrinterDriverPJ
 				    true
 			    },
 			    {
-				    PrinterCapability.SupportsPauseJob,
+				    PrinterCapability.CanPause,
 				    true
 			    },
 			    {
-				    PrinterCapability.SupportsResumeJob,
+				    PrinterCapability.CanResume,
 				    true
 			    },
 			    {
-				    PrinterCapability.SupportsReorderQueue,
+				    PrinterCapability.CanReorderQueuedJobs,
 				    true
 			    },
 			    {
-				    PrinterCapability.SupportsSendFile,
+				    PrinterCapability.FileUploading,
 				    true
 			    },
 			    {
-				    PrinterCapability.SupportsSubmitPrintJob,
+				    PrinterCapability.SubmitPrint,
 				    true
 			    }
 		    };
@@ -703,7 +707,7 @@ namespace PrinterDriverPJ
 
 			// When the printer is disconnected, the last known materials and current job are kept,
 			// and the queue is not rebuilt.
-			if (lastPrinterStatus == PrinterServiceProxy.SvcPrinter.ePrinterStatus.PRINTER_DISCONNECTED)
+			if (lastPrinterStatus == PrinterServiceProxy.SvcPrinter.ePrinterStatus.Disconnected)
 			{
 				if (_currentStatus != null)
 				{
@@ -785,7 +789,7 @@ namespace PrinterDriverPJ
 		    status.Warnings = warnings;
 
 		    // If we haven't initialized yet, there is no point in getting history or materials
-		    if (status.State == PrinterServiceProxy.SvcPrinter.ePrinterStatus.PRINTER_DISCONNECTED.ToString())
+		    if (status.State == PrinterServiceProxy.SvcPrinter.ePrinterStatus.Disconnected.ToString())
 		    {
 			    return status;
 		    }
@@ -819,25 +823,25 @@ namespace PrinterDriverPJ
 		    if (printerStatus == PrinterServiceProxy.SvcPrinter.ePrinterStatus.PRINTER_IDLE)
 		    {
 			    currentPrintJob.JobCapabilities = new ReadOnlyDictionary<JobCapability, bool>(new Dictionary<JobCapability, bool>{
-				    { JobCapability.JobCanBeResumed, true },
+				    { JobCapability.CanResume, true },
 				    { JobCapability.JobCanBeStarted, true },
 				    { JobCapability.JobIsRunning, true },
 				    { JobCapability.JobIsAForceStopJob, false }
 			    });
-		    } else if (printerStatus == PrinterServiceProxy.SvcPrinter.ePrinterStatus.PRINTER_CONNECTING
+		    } else if (printerStatus == PrinterServiceProxy.SvcPrinter.ePrinterStatus.GettingConnectedToPrinter
 		               || printerStatus == PrinterServiceProxy.SvcPrinter.ePrinterStatus.PRINTER_INITIALIZING)
 		    {
 			    currentPrintJob.JobCapabilities = new ReadOnlyDictionary<JobCapability, bool>(new Dictionary<JobCapability, bool>{
-				    { JobCapability.JobCanBeResumed, false },
+				    { JobCapability.CanResume, false },
 				    { JobCapability.JobCanBeStarted, false },
 				    { JobCapability.JobIsRunning, false },
 				    { JobCapability.JobIsAForceStopJob, true }
 			    });
 		    }
-		    else if (printerStatus == PrinterServiceProxy.SvcPrinter.ePrinterStatus.PRINTER_PAUSED)
+		    else if (printerStatus == PrinterServiceProxy.SvcPrinter.ePrinterStatus.Paused)
 		    {
 			    currentPrintJob.JobCapabilities = new ReadOnlyDictionary<JobCapability, bool>(new Dictionary<JobCapability, bool>{
-				    { JobCapability.JobCanBeResumed, true },
+				    { JobCapability.CanResume, true },
 				    { JobCapability.JobCanBeStarted, false },
 				    { JobCapability.JobIsRunning, false },
 				    { JobCapability.JobIsAForceStopJob, false }
@@ -1521,7 +1525,7 @@ namespace PrinterDriverPJ
 				Alpha = (uint) resin.Color.Alpha
 			};
 
-			if (resin.Type == eTankType.TANK_SUPPORT)
+			if (resin.Type == eTankType.Support)
 			{
 				// A support tank with an all-black or all-white color is shown in a fixed pale
 				// yellow (255, 255, 189, 255), so it stands apart from the background.
@@ -1550,7 +1554,7 @@ namespace PrinterDriverPJ
 				DisplayUnit = DisplayUnit,
 				IsRunningOut = resin.IsRunningOut,
 				Active = resin.IsInPlace,
-				IsSupport = resin.Type == eTankType.TANK_SUPPORT
+				IsSupport = resin.Type == eTankType.Support
 			};
 
 			var materialDetails = new MaterialDetails("PolyJet");

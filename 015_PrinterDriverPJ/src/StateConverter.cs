@@ -11,12 +11,12 @@ namespace PrinterDriverPJ
         /// <summary>
         /// Several printer states deliberately collapse into one generic state. For example,
         /// loading, idle and production-on-hold all map to Idle, and maintenance maps to Paused,
-        /// not Maintenance. Statuses missing from this table become Undefined.
+        /// not Maintenance. Statuses missing from this table become Unknown.
         /// </summary>
         private static readonly IReadOnlyDictionary<PrinterServiceProxy.SvcPrinter.ePrinterStatus, GenericPrinterState> PrinterStatesToGenericPrinterStates =
             new Dictionary<PrinterServiceProxy.SvcPrinter.ePrinterStatus, GenericPrinterState>
             {
-                [PrinterServiceProxy.SvcPrinter.ePrinterStatus.STATUS_PRINTING] = GenericPrinterState.Printing,
+                [PrinterServiceProxy.SvcPrinter.ePrinterStatus.Printing] = GenericPrinterState.Printing,
                 [PrinterServiceProxy.SvcPrinter.ePrinterStatus.STATUS_UNLOADING_BUILD_MODULE] = GenericPrinterState.Unloading,
                 [PrinterServiceProxy.SvcPrinter.ePrinterStatus.STATUS_PRODUCTION_ON_HOLD] = GenericPrinterState.Idle,
                 [PrinterServiceProxy.SvcPrinter.ePrinterStatus.STATUS_IDLE] = GenericPrinterState.Idle,
@@ -27,11 +27,11 @@ namespace PrinterDriverPJ
                 [PrinterServiceProxy.SvcPrinter.ePrinterStatus.STATUS_EJECTING] = GenericPrinterState.Waste1,
                 [PrinterServiceProxy.SvcPrinter.ePrinterStatus.STATUS_PREPARING_FOR_MAINTENANCE] = GenericPrinterState.Maintenance,
                 [PrinterServiceProxy.SvcPrinter.ePrinterStatus.STATUS_MAINTENANCE] = GenericPrinterState.Paused,
-                [PrinterServiceProxy.SvcPrinter.ePrinterStatus.STATUS_OPERATOR_INTERVENTION_REQUIRED] = GenericPrinterState.ErrorState,
+                [PrinterServiceProxy.SvcPrinter.ePrinterStatus.STATUS_OPERATOR_INTERVENTION_REQUIRED] = GenericPrinterState.Error,
                 [PrinterServiceProxy.SvcPrinter.ePrinterStatus.STATUS_ERROR_RECOVERY] = GenericPrinterState.ErrorRecovery,
                 [PrinterServiceProxy.SvcPrinter.ePrinterStatus.STATUS_FILLING_MATERIAL] = GenericPrinterState.Paused,
                 [PrinterServiceProxy.SvcPrinter.ePrinterStatus.STATUS_EJECTING_MATERIAL] = GenericPrinterState.Removing_Material,
-                [PrinterServiceProxy.SvcPrinter.ePrinterStatus.STATUS_PAUSED] = GenericPrinterState.Paused
+                [PrinterServiceProxy.SvcPrinter.ePrinterStatus.Paused] = GenericPrinterState.Paused
             };
 
         /// <summary>
@@ -46,10 +46,10 @@ namespace PrinterDriverPJ
         public static GenericPrinterState Convert(PrinterServiceProxy.SvcPrinter.ePrinterStatus printerState)
         {
             // The explicit lookup keeps any new printer status from throwing; it falls back to
-            // Undefined instead.
+            // Unknown instead.
             if (!PrinterStatesToGenericPrinterStates.ContainsKey(printerState))
             {
-                return GenericPrinterState.Undefined;
+                return GenericPrinterState.Unknown;
             }
 
             return PrinterStatesToGenericPrinterStates[printerState];

@@ -45,6 +45,10 @@ namespace PrinterService
         Ready,
         Completed,
         UserActionNeeded,
-        NotOperational
+        NotOperational,
+        Waste1,
+        ErrorRecovery,
+        Removing_Material,
+        ConnectionInProgress
     }
 }

@@ -13,6 +13,11 @@ namespace PrinterService
         CanReprint = 3,
         CanExportJobHistory = 4,
         MultimaterialPrinting = 5,
+        EDIT = 6,
+        START = 7,
+        JobIsRunning = 8,
+        JobIsAForceStopJob = 9,
+        JobCanBeStarted = 10,
     }
 
     /// <summary>Event triggered when a PrinterManager's printers have changed</summary>
@@ -117,6 +122,10 @@ namespace PrinterService
         CancelPrint = 45,
         SubmitPrint = 46,
         CreateSupportStructures = 47,
+        SupportsGetContainerStatus = 48,
+        SupportsGetFile = 49,
+        SupportsGetMaterialState = 50,
+        SupportsGetPrinterWarnings = 51,
     }
 
     /// <summary>Event triggered when a new printer is discovered</summary>

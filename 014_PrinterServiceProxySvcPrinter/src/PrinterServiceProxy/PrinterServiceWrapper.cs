@@ -9,6 +9,7 @@ using System.Reflection;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Configuration;
+using System.Xml.Linq;
 using NLog;
 using PrinterServiceProxy.SvcPrinter;
 
@@ -454,7 +455,13 @@ namespace PrinterServiceProxy
                 return;
             }
 
-            var partialAddress = partialAddressHeader.GetValue<string>();
+            // Mono reads configured address headers but cannot write them out again (GetValue
+            // throws NotImplementedException there), so under Mono the value is read from the file.
+            var partialAddress = Type.GetType("Mono.Runtime") == null
+                ? partialAddressHeader.GetValue<string>()
+                : XDocument.Load(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), PrinterServiceConfigFileName))
+                    .Descendants("endpoint").First(x => (string)x.Attribute("name") == endpointName)
+                    .Element("headers").Element("partialAddress").Value;
 
             if (String.IsNullOrWhiteSpace(partialAddress))
             {
