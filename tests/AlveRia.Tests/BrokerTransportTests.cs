@@ -73,6 +73,14 @@ namespace AlveRia.Tests
                     // The worker's event is published again on the broker's event socket.
                     var evt = subscriber.ReceiveMessage(Wait);
                     Assert.Equal(new[] { "client-b", "req-1" }, new[] { evt[0].ConvertToString(), evt[1].ConvertToString() });
+
+                    // An invalid request is answered once, with the error, and reaches no worker.
+                    SendEcho(client, "req-bad", null);
+                    var (type, text) = Read(client.ReceiveMessage(Wait), 1);
+                    Assert.Equal(EchoMessageType.ERROR, type);
+                    Assert.StartsWith("InvalidRequest:", text);
+                    NetMQMessage workerEvent = null;
+                    Assert.False(subscriber.TryReceiveMultipartMessage(TimeSpan.FromSeconds(1), ref workerEvent));
                 }
             }
             finally

@@ -150,7 +150,7 @@ namespace AlveRia.Transports
             return outgoingMessage;
         }
 
-        private string extractSessionId(IncomingClientMessage clientMessage)
+        private string extractSessionId(IncomingClientMessage clientMessage, out bool isValid)
         {
             var messageType = ProtobufSerializer<TMessageType, TEventType>.DeserializeMessageType(clientMessage.MessageType);
             dynamic structuredMessage = ProtobufSerializer<TMessageType, TEventType>.DeserializeMessage(messageType, clientMessage.Message);
@@ -161,8 +161,10 @@ namespace AlveRia.Transports
                 var errorMessage = String.Format("(AlveRia Broker) An invalid protobuf request message of ID {0} and type {1} was received from client {2}", Encoding.UTF8.GetString(clientMessage.RequestId), messageType, Encoding.UTF8.GetString(clientMessage.ClientId));
                 Logger.Error(errorMessage);
                 _clientSendQueue.Add(MakeErrorForIncomingClientRequest(clientMessage, TransportErrorType.InvalidRequest, errorMessage));
+                isValid = false;
                 return null;
             }
+            isValid = true;
             return _sessionApiBinding.SessionIdOfMessage(messageType, structuredMessage);
         }
 
@@ -310,7 +312,12 @@ namespace AlveRia.Transports
                     return;
                 }
 
-                var sessionId = extractSessionId(clientMessage);
+                var sessionId = extractSessionId(clientMessage, out bool isValid);
+                if (!isValid)
+                {
+                    // The error reply is already queued; an invalid request goes to no worker.
+                    return;
+                }
                 // Handle requests outside of a session
                 if (string.IsNullOrEmpty(sessionId))
                 {
