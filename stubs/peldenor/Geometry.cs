@@ -29,52 +29,17 @@ namespace StandIn
 
         public static Mesh Read(string path, double scale)
         {
-            var bytes = File.ReadAllBytes(path);
+            // Binary and ASCII STL are read by the build service's own STL utilities.
             var mesh = new Mesh();
-            // A binary file is exactly its header, count and 50 bytes per facet long.
-            if (bytes.Length >= 84 && 84 + 50L * BitConverter.ToUInt32(bytes, 80) == bytes.Length)
+            foreach (var facet in StlUtilities.STL.StlFile.Read(path))
             {
-                var count = BitConverter.ToUInt32(bytes, 80);
-                for (var i = 0; i < count; i++)
-                {
-                    var offset = 84 + i * 50 + 12;
-                    var triangle = new Point3[3];
-                    for (var v = 0; v < 3; v++)
-                    {
-                        triangle[v] = new Point3(BitConverter.ToSingle(bytes, offset) * scale,
-                            BitConverter.ToSingle(bytes, offset + 4) * scale, BitConverter.ToSingle(bytes, offset + 8) * scale);
-                        offset += 12;
-                    }
-                    mesh.Triangles.Add(triangle);
-                }
-            }
-            else
-            {
-                var vertices = new List<Point3>();
-                foreach (var line in Encoding.ASCII.GetString(bytes).Split('\n'))
-                {
-                    var words = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-                    if (words.Length == 4 && words[0] == "vertex")
-                    {
-                        vertices.Add(new Point3(Parse(words[1]) * scale, Parse(words[2]) * scale, Parse(words[3]) * scale));
-                        if (vertices.Count == 3)
-                        {
-                            mesh.Triangles.Add(vertices.ToArray());
-                            vertices.Clear();
-                        }
-                    }
-                }
+                mesh.Triangles.Add(facet.Vertices.Select(v => new Point3(v.X * scale, v.Y * scale, v.Z * scale)).ToArray());
             }
             if (mesh.Triangles.Count == 0)
             {
                 throw new InvalidDataException("No facets in " + path);
             }
             return mesh;
-        }
-
-        private static double Parse(string word)
-        {
-            return double.Parse(word, NumberStyles.Float, CultureInfo.InvariantCulture);
         }
 
         public IEnumerable<Point3> Vertices => Triangles.SelectMany(t => t);
