@@ -74,60 +74,12 @@ namespace OriginSceneClr
 
     internal static class Stl
     {
+        // Binary and ASCII STL are read by the suite's own STL utilities (054).
         public static List<Vec3[]> Read(string path)
         {
-            var bytes = File.ReadAllBytes(path);
-            if (bytes.Length >= 84)
-            {
-                var count = BitConverter.ToUInt32(bytes, 80);
-                if (84 + 50L * count == bytes.Length)
-                {
-                    var triangles = new List<Vec3[]>((int)count);
-                    for (int i = 0; i < count; i++)
-                    {
-                        int at = 84 + 50 * i + 12;
-                        triangles.Add(new[] { ReadVertex(bytes, at), ReadVertex(bytes, at + 12), ReadVertex(bytes, at + 24) });
-                    }
-
-                    return triangles;
-                }
-            }
-
-            return ReadAscii(Encoding.ASCII.GetString(bytes), path);
-        }
-
-        private static Vec3 ReadVertex(byte[] bytes, int at)
-        {
-            return new Vec3(BitConverter.ToSingle(bytes, at), BitConverter.ToSingle(bytes, at + 4), BitConverter.ToSingle(bytes, at + 8));
-        }
-
-        private static List<Vec3[]> ReadAscii(string text, string path)
-        {
-            var vertices = new List<Vec3>();
-            foreach (var line in text.Split('\n'))
-            {
-                var parts = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-                if (parts.Length == 4 && parts[0] == "vertex")
-                {
-                    vertices.Add(new Vec3(
-                        double.Parse(parts[1], CultureInfo.InvariantCulture),
-                        double.Parse(parts[2], CultureInfo.InvariantCulture),
-                        double.Parse(parts[3], CultureInfo.InvariantCulture)));
-                }
-            }
-
-            if (vertices.Count == 0 || vertices.Count % 3 != 0)
-            {
-                throw new InvalidDataException("Not an STL file: " + path);
-            }
-
-            var triangles = new List<Vec3[]>(vertices.Count / 3);
-            for (int i = 0; i < vertices.Count; i += 3)
-            {
-                triangles.Add(new[] { vertices[i], vertices[i + 1], vertices[i + 2] });
-            }
-
-            return triangles;
+            return StlUtilities.STL.StlFile.Read(path)
+                .Select(facet => facet.Vertices.Select(v => new Vec3(v.X, v.Y, v.Z)).ToArray())
+                .ToList();
         }
 
         public static void Write(string path, IEnumerable<Vec3[]> triangles)
