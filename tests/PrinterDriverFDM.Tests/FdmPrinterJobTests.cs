@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using PrinterService.Protobuf;
+using PrinterServiceServerConsole.Tests;
 using Xunit;
 
 namespace PrinterDriverFDM.Tests

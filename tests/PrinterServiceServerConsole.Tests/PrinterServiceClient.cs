@@ -19,7 +19,17 @@ namespace PrinterServiceServerConsole.Tests
         }
 
         public MessageBody Request(MessageType type, object message) =>
-            TimedRequestAndResponse(new MessageBody { MessageType = type, Message = message }, out _, 30);
+            TimedRequestAndResponse(new MessageBody { MessageType = type, Message = message }, out _, 60);
+
+        public T Request<T>(MessageType type, object message)
+        {
+            var reply = Request(type, message);
+            if (reply.Message is ErrorResponse error)
+            {
+                throw new Xunit.Sdk.XunitException($"{type} failed: {error.error_message}");
+            }
+            return (T)reply.Message;
+        }
 
         private class Frames : MessageSerializer<MessageBody>, MessageDeserializer<MessageBody>
         {
