@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
@@ -10,6 +9,7 @@ using System.Threading.Tasks;
 using System.Web.Script.Serialization;
 using NotificationService;
 using Xunit;
+using static Tests.Shared.TestPorts;
 
 namespace Common.Shared.Tests
 {
@@ -60,15 +60,6 @@ namespace Common.Shared.Tests
             var buffer = new byte[4096];
             WebSocketReceiveResult result = await client.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
             return Encoding.UTF8.GetString(buffer, 0, result.Count);
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         /// <summary>A tracker over the singleton NotificationManager, in an AppDomain whose app settings name the port.</summary>

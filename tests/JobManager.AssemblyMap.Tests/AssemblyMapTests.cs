@@ -2,12 +2,11 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
-using System.Net;
-using System.Net.Sockets;
 using System.ServiceModel;
 using AssemblyMapClient.SvcAssemblyMap;
 using JobManager.AssemblyMapWcf;
 using Xunit;
+using static Tests.Shared.TestPorts;
 
 namespace JobManager.AssemblyMap.Tests
 {
@@ -51,10 +50,7 @@ namespace JobManager.AssemblyMap.Tests
                 writer.Write("Job Type\n3");
             }
 
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = FreePort();
 
             var binding = new NetTcpBinding(SecurityMode.None);
             var address = new EndpointAddress($"net.tcp://127.0.0.1:{port}/JobManager.AssemblyMapWcf/AssemblyMap");

@@ -9,6 +9,7 @@ using System.ServiceModel;
 using System.Threading;
 using System.Xml.Linq;
 using JobManager.Logic.Interfaces;
+using static Tests.Shared.TestPorts;
 
 namespace JobManager.Tests
 {
@@ -99,15 +100,6 @@ namespace JobManager.Tests
             }
             _process.Dispose();
             try { Directory.Delete(Folder, true); } catch (IOException) { }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 

@@ -1,13 +1,13 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web.Script.Serialization;
 using Xunit;
+using static Tests.Shared.TestPorts;
 
 namespace NotificationService.Tests
 {
@@ -44,15 +44,6 @@ namespace NotificationService.Tests
             var buffer = new byte[4096];
             WebSocketReceiveResult result = await client.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
             return Encoding.UTF8.GetString(buffer, 0, result.Count);
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         /// <summary>The singleton NotificationManager in its own AppDomain, whose app settings name the port.</summary>

@@ -6,6 +6,7 @@ using System.Threading;
 using PrinterService.Protobuf;
 using PrinterServiceAPI;
 using Xunit;
+using static Tests.Shared.TestPorts;
 
 namespace PrinterDriverPBF.Tests
 {
@@ -152,7 +153,7 @@ namespace PrinterDriverPBF.Tests
         [Fact]
         public void AnAddressWithNoPrinterIsNotAdded()
         {
-            var address = "127.0.0.1:" + PBFPrinterFixture.FreePort();
+            var address = "127.0.0.1:" + FreePort();
             var added = Request(MessageType.ADD_PRINTER_REQ, new AddPrinterRequest { printer_ip_address = address });
             Assert.Equal(MessageType.ERROR, added.MessageType);
             var all = ((GetPrintersResponse)Request(MessageType.GET_PRINTERS_REQ, new GetPrintersRequest { include_offline = true }).Message).printers;

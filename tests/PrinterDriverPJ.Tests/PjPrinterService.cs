@@ -11,6 +11,7 @@ using System.Xml.Linq;
 using AlveRiaClient;
 using Newtonsoft.Json.Linq;
 using PrinterServiceServerConsole.Tests;
+using static Tests.Shared.TestPorts;
 
 namespace PrinterDriverPJ.Tests
 {
@@ -170,15 +171,6 @@ namespace PrinterDriverPJ.Tests
                 _jobManager.Kill();
             }
             try { Directory.Delete(_root, true); } catch (IOException) { }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Net;
-using System.Net.Sockets;
 using NeoApiHelper.API1;
 using NeoPrinter;
+using static Tests.Shared.TestPorts;
 
 namespace PrinterDriverSLA.Tests
 {
@@ -11,15 +11,6 @@ namespace PrinterDriverSLA.Tests
     /// </summary>
     internal static class NeoStandIn
     {
-        public static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         public static NeoPrinterServer Start(int port, int layerMilliseconds, int layers)
         {
             var state = new NeoPrinterState

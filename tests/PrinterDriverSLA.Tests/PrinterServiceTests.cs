@@ -9,6 +9,7 @@ using Newtonsoft.Json.Linq;
 using PrinterService.Protobuf;
 using PrinterServiceServerConsole.Tests;
 using Xunit;
+using static Tests.Shared.TestPorts;
 
 namespace PrinterDriverSLA.Tests
 {
@@ -19,7 +20,7 @@ namespace PrinterDriverSLA.Tests
     public sealed class PrinterServiceTests : IDisposable
     {
         private readonly string _home = Path.Combine(Path.GetTempPath(), "sla-home-" + Guid.NewGuid().ToString("N"));
-        private readonly int _neoPort = NeoStandIn.FreePort();
+        private readonly int _neoPort = FreePort();
         private readonly NeoPrinterServer _neo;
         private readonly Process _process;
         private readonly PrinterServiceClient _client;
@@ -105,7 +106,7 @@ namespace PrinterDriverSLA.Tests
         [Fact]
         public void AnAddressWithNoPrinterIsNotAdded()
         {
-            var added = _client.Request(MessageType.ADD_PRINTER_REQ, new AddPrinterRequest { printer_ip_address = "127.0.0.1:" + NeoStandIn.FreePort() });
+            var added = _client.Request(MessageType.ADD_PRINTER_REQ, new AddPrinterRequest { printer_ip_address = "127.0.0.1:" + FreePort() });
 
             Assert.Equal(MessageType.ERROR, added.MessageType);
             var all = (GetPrintersResponse)_client.Request(MessageType.GET_PRINTERS_REQ, new GetPrintersRequest { include_offline = true }).Message;

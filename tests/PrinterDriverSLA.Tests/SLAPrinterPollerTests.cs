@@ -5,6 +5,7 @@ using PrinterService;
 using PrinterService.Facade;
 using Xunit;
 using Timer = PrinterService.PSUtil.Timer;
+using static Tests.Shared.TestPorts;
 
 namespace PrinterDriverSLA.Tests
 {
@@ -27,7 +28,7 @@ namespace PrinterDriverSLA.Tests
         [Fact]
         public void RefreshesStatusAndJobsAsThePrinterWorksThroughItsQueue()
         {
-            var port = NeoStandIn.FreePort();
+            var port = FreePort();
             using (NeoStandIn.Start(port, 200, 20))
             {
                 var printer = new SLAPrinter("127.0.0.1:" + port);

@@ -3,6 +3,7 @@ using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Xunit;
+using static Tests.Shared.TestPorts;
 
 namespace ZaldeRio.Tests
 {
@@ -40,7 +41,7 @@ namespace ZaldeRio.Tests
         [Fact]
         public async Task AskApiToReleaseResources_ClosesTheService()
         {
-            var port = ZaldeRioHost.FreePort();
+            var port = FreePort();
             var process = host.Start(port);
             try
             {

@@ -3,13 +3,13 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PrintCloud;
 using Xunit;
+using static Tests.Shared.TestPorts;
 
 namespace ZaldeRio.Tests
 {
@@ -178,15 +178,6 @@ namespace ZaldeRio.Tests
             catch (IOException)
             {
             }
-        }
-
-        public static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 

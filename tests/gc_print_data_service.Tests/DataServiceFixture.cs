@@ -4,12 +4,12 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using GathererRefactor.Configuration;
 using Newtonsoft.Json;
 using PrinterService.Config;
 using PrinterServiceAPI;
 using Sentry.Extensibility;
+using static Tests.Shared.TestPorts;
 
 namespace Gatherer.Tests
 {
@@ -144,15 +144,6 @@ namespace Gatherer.Tests
                 client.AddPrinter(PrinterAddress);
                 client.Teardown();
             }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         public void Dispose()

@@ -1,10 +1,9 @@
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using log4net.Appender;
 using log4net.Config;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Tests.Shared.TestPorts;
 
 namespace Gatherer.Tests
 {
@@ -77,10 +76,7 @@ namespace Gatherer.Tests
         [Fact]
         public void AnUnreachableReportingServerIsLoggedAndTheRunEndsWithoutUploading()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var closedPort = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var closedPort = FreePort();
             var log = new MemoryAppender();
             BasicConfigurator.Configure(log);
             var received = _service.Received().Count;
