@@ -5,6 +5,7 @@ using System.Text;
 using System.Threading.Tasks;
 using NeoApiHelper.API1;
 using Newtonsoft.Json;
+using StandInServers;
 
 namespace NeoPrinter
 {
@@ -27,33 +28,12 @@ namespace NeoPrinter
         public void Start()
         {
             _listener.Start();
-            Task.Run(Accept);
+            Task.Run(() => ListenerLoop.Accept(_listener, context => Handle(context)));
         }
 
         public void Dispose()
         {
             _listener.Close();
-        }
-
-        private async Task Accept()
-        {
-            while (_listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = await _listener.GetContextAsync().ConfigureAwait(false);
-                }
-                catch (Exception) when (!_listener.IsListening)
-                {
-                    return;
-                }
-                catch (HttpListenerException)
-                {
-                    continue;
-                }
-                var ignored = Task.Run(() => Handle(context));
-            }
         }
 
         private void Handle(HttpListenerContext context)

@@ -10,6 +10,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using StandInServers;
 
 namespace PBFPrinter
 {
@@ -34,34 +35,12 @@ namespace PBFPrinter
         public void Start()
         {
             listener.Start();
-            Task.Run(Accept);
+            Task.Run(() => ListenerLoop.Accept(listener, context => Handle(context)));
         }
 
         public void Dispose()
         {
             listener.Close();
-        }
-
-        private async Task Accept()
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = await listener.GetContextAsync().ConfigureAwait(false);
-                }
-                catch (Exception) when (!listener.IsListening)
-                {
-                    return;
-                }
-                catch (HttpListenerException)
-                {
-                    continue;
-                }
-
-                var ignored = Task.Run(() => Handle(context));
-            }
         }
 
         private async Task Handle(HttpListenerContext context)

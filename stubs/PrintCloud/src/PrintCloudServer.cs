@@ -10,6 +10,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using StandInServers;
 
 namespace PrintCloud
 {
@@ -41,34 +42,12 @@ namespace PrintCloud
         public void Start()
         {
             listener.Start();
-            Task.Run(Accept);
+            Task.Run(() => ListenerLoop.Accept(listener, context => Handle(context)));
         }
 
         public void Dispose()
         {
             listener.Close();
-        }
-
-        private async Task Accept()
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = await listener.GetContextAsync().ConfigureAwait(false);
-                }
-                catch (Exception) when (!listener.IsListening)
-                {
-                    return;
-                }
-                catch (HttpListenerException)
-                {
-                    continue;
-                }
-
-                var ignored = Task.Run(() => Handle(context));
-            }
         }
 
         private async Task Handle(HttpListenerContext context)

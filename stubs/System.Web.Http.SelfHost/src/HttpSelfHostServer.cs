@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
+using StandInServers;
 
 namespace System.Web.Http.SelfHost
 {
@@ -25,7 +26,8 @@ namespace System.Web.Http.SelfHost
             listener = new HttpListener();
             listener.Prefixes.Add(Prefix());
             listener.Start();
-            Task.Run(AcceptLoop);
+            var current = listener;
+            Task.Run(() => ListenerLoop.Accept(current, context => Handle(context)));
             return Task.FromResult(0);
         }
 
@@ -69,29 +71,6 @@ namespace System.Web.Http.SelfHost
 
             var path = address.AbsolutePath.EndsWith("/") ? address.AbsolutePath : address.AbsolutePath + "/";
             return address.Scheme + "://" + host + ":" + address.Port + path;
-        }
-
-        private async Task AcceptLoop()
-        {
-            var current = listener;
-            while (current != null && current.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = await current.GetContextAsync().ConfigureAwait(false);
-                }
-                catch (Exception) when (!current.IsListening)
-                {
-                    return;
-                }
-                catch (HttpListenerException)
-                {
-                    continue;
-                }
-
-                var ignored = Task.Run(() => Handle(context));
-            }
         }
 
         private async Task Handle(HttpListenerContext context)
