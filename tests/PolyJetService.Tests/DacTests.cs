@@ -25,9 +25,13 @@ namespace PolyJetService.Tests
             this.service = service;
         }
 
-        private JObject Request(JObject tray, int sessionId, uint from, uint to, string output = null)
+        // One spheres painting: RigidBlack spheres covering 30 % of RigidWhite.
+        private const string Spheres = "{\"id\":\"anatomy2\",\"Layers\":[{\"Name\":\"bone\",\"Position\":{\"start\":0,\"end\":10},\"Blending\":{\"topLayer\":0,\"bottomLayer\":0}," +
+            "\"NoiseFunction\":{\"FunctionType\":\"SPHERE\",\"NoiseModulationEnabled\":\"false\",\"SphereMaterial\":\"RigidBlack\",\"BackgroundMaterial\":\"RigidWhite\",\"NumberSpheresPerCell\":1,\"SphereCoveragePercentage\":30,\"Rotation\":\"{\\\"x\\\":0,\\\"y\\\":0,\\\"z\\\":0}\"}}],\"SavedDigitalMaterials\":[]}";
+
+        private JObject Request(JObject tray, int sessionId, uint from, uint to, string output = null, string painting = Painting)
         {
-            return JObject.FromObject(new { TrayDescription = tray, SessionId = sessionId, DacInputJSON = Painting, ResolutionX = 1, ResolutionY = 1, ResolutionZ = 1, FromSlice = from, ToSlice = to, ModelDepth = 10, SlicesOutputPath = output, JsonOutputPath = service.File("all.json") });
+            return JObject.FromObject(new { TrayDescription = tray, SessionId = sessionId, DacInputJSON = painting, ResolutionX = 1, ResolutionY = 1, ResolutionZ = 1, FromSlice = from, ToSlice = to, ModelDepth = 10, SlicesOutputPath = output, JsonOutputPath = service.File("all.json") });
         }
 
         [Fact]
@@ -63,6 +67,21 @@ namespace PolyJetService.Tests
 
             Assert.Equal(0, (int)service.Call("DAC/CloseSession/dac6", Request(tray, session, 0, 0))["DacErrorCode"]);
             Assert.Equal(1, (int)service.Call("DAC/CloseSession/dac7", Request(tray, session, 0, 0))["DacErrorCode"]);
+        }
+
+        [Fact]
+        public void SphereLimitationsSplitTheResinsByTheCoverage()
+        {
+            var bone = JObject.FromObject(service.Box("bone", 20, 10, 4));
+            bone["ModelDepth"] = 10;
+            var tray = service.Tray(bone);
+            tray["LoadedMaterials"]["TrayMaterials"] = new JArray("RigidWhite", "RigidBlack");
+            int session = (int)service.Call("DAC/OpenSession/dac8", Request(tray, 0, 0, 0, painting: Spheres))["SessionId"];
+
+            var limitations = service.Call("DAC/DacLimitations/dac9", Request(tray, session, 0, 0, painting: Spheres));
+            Assert.Equal(0.3, (double)limitations.SelectTokens("$..['2']").First(), 3);
+            Assert.Equal(0.7, (double)limitations.SelectTokens("$..['1']").First(), 3);
+            service.Call("DAC/CloseSession/dac10", Request(tray, session, 0, 0));
         }
 
         [Fact]

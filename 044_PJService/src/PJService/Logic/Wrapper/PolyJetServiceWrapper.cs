@@ -1502,7 +1502,7 @@ namespace PJService.Logic.Wrapper
             {
                 AddResin(translator, trayMaterialsInfo, layer.NoiseFunction.SphereMaterial, resins);
                 AddResin(translator, trayMaterialsInfo, layer.NoiseFunction.BackgroundMaterial, resins);
-                materialDistribution = DacSceneBuilder.GetResinDistributionSpheres(layer.NoiseFunction.SphereCoveragePercentage / 100, (short)layer.NoiseFunction.NumberSpheresPerCell, resins);
+                materialDistribution = DacSceneBuilder.GetResinDistributionSpheres(layer.NoiseFunction.SphereCoveragePercentage / 100f, (short)layer.NoiseFunction.NumberSpheresPerCell, resins);
                 Common.LoggerWrapper.Logger.Instance.Info(string.Join(Environment.NewLine, materialDistribution.AsEnumerable()));
             }
             else if (existingDistributionType == Translation.GcPaintingTypes.DIGITAL_MATERIAL.ToString())
