@@ -7,11 +7,12 @@ using static Tests.Shared.TestPorts;
 namespace PrinterDriverSLA.Tests
 {
     /// <summary>
-    /// Starts the Neo printer stand-in on a free port of 127.0.0.1 with two queued jobs.
+    /// Starts the Neo printer stand-in on a free port of 127.0.0.1 with two queued jobs, or the first
+    /// <paramref name="jobs"/> of them.
     /// </summary>
     internal static class NeoStandIn
     {
-        public static NeoPrinterServer Start(int port, int layerMilliseconds, int layers)
+        public static NeoPrinterServer Start(int port, int layerMilliseconds, int layers, int jobs = 2)
         {
             var state = new NeoPrinterState
             {
@@ -25,7 +26,7 @@ namespace PrinterDriverSLA.Tests
                 {
                     new Api1_TD_JobRecord { JobId = 101, BuildFile = @"C:\Jobs\bracket.neo", Owner = "ana", TotalLayers = layers },
                     new Api1_TD_JobRecord { JobId = 102, BuildFile = @"C:\Jobs\housing.neo", Owner = "ben", TotalLayers = layers }
-                }
+                }.GetRange(0, jobs)
             };
             var server = new NeoPrinterServer(port, state);
             server.Start();

@@ -89,6 +89,20 @@ namespace PrinterDriverSLA.Tests
         }
 
         [Fact]
+        public void AnIdleNeoThatHasBuiltNoJobShowsNoCurrentJob()
+        {
+            var port = FreePort();
+            using (NeoStandIn.Start(port, 1000, 3600, 0))
+            {
+                var added = (AddPrinterResponse)_client.Request(MessageType.ADD_PRINTER_REQ, new AddPrinterRequest { printer_ip_address = "127.0.0.1:" + port }).Message;
+                var status = ((PrinterStatusResponse)_client.Request(MessageType.PRINTER_STATUS_REQ, new PrinterStatusRequest { printer_id = added.printer.id }).Message).printer_status;
+
+                Assert.Equal("Idle", status.generic_state);
+                Assert.Null(status.current_print_job);
+            }
+        }
+
+        [Fact]
         public void AuthenticatesAndAnswersTheOperationsTheNeoApiLacksWithAnError()
         {
             var id = AddNeo().id;

@@ -13,7 +13,7 @@ namespace NeoPrinter
     /// Loaded from a JSON file: Info (the printer's neo record), Categories (its status entries),
     /// Queue (jobs waiting, first printed first) and LayerMilliseconds (time per layer). The printer
     /// builds the queued jobs one after the other, a layer every LayerMilliseconds, and keeps the
-    /// last job it built as its current job.
+    /// last job it built as its current job (a finished record with JobId 0 before it has built any).
     /// </summary>
     public class NeoPrinterState
     {
@@ -90,7 +90,7 @@ namespace NeoPrinter
             Advance(now);
             if (_current == null)
             {
-                return new Api1_T_BuildStatus { Status = "None" };
+                return new Api1_T_BuildStatus { Status = "Complete", JobId = 0, ProgressPercent = 100 };
             }
             return new Api1_T_BuildStatus
             {
