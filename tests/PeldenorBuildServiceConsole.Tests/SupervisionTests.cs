@@ -113,6 +113,16 @@ namespace PeldenorBuildServiceConsole.Tests
         }
 
         [Fact]
+        public void NoRaygunTakesTheRaygunTargetFromTheBrokerAndItsWorkers()
+        {
+            using (var service = new BuildService())
+            {
+                Assert.Contains("Raygun is disabled", service.Output);
+                Assert.Contains("Raygun is disabled", File.ReadAllText(Path.Combine(service.Root, "data", "Brisavia", "FDMBuildService", "Logs", "Worker.log")));
+            }
+        }
+
+        [Fact]
         public void InitOnlySetsUpTheProgramDataFoldersAndEnds()
         {
             using (var service = new BuildService(false))
