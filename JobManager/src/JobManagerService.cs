@@ -12,6 +12,7 @@ using Common.Data.Helpers;
 using Common.Data.Helpers.General;
 using Common.Data.Messages;
 using Common.Shared.Compression;
+using Common.Shared.Files;
 using JobManager.Logic;
 using JobManager.Logic.Interfaces;
 using JobManager.Logic.Utils;
@@ -172,6 +173,7 @@ namespace JobManager
 
         public CreateTrayResult CreateTray(CreateTrayParameters parameters)
         {
+            new FileSystem().SafeDeleteDirectory(_printerSpooler.DirToUnzip, true);
             _printerSpooler.UnpackTrayFromFile(SecurePath.Combine(_printerSpooler.MacAddressPath, parameters.TrayToken),
                                                _printerSpooler.DirToUnzip, parameters.TrayName, out var tray);
             return new CreateTrayResult { Tray = tray };
@@ -216,6 +218,7 @@ namespace JobManager
                 {
                     FileName = Path.GetFileName(parameters.ObjzfPath),
                     FileStream = fileStream,
+                    FileCheckSum = new FileSystem().CalulateMD5ForFile(new FileInfo(parameters.ObjzfPath)),
                     FileTypeKey = PrinterSpooler.OBJZF_FILE,
                     FileSize = fileStream.Length
                 }, CurrentSetupMetadata());

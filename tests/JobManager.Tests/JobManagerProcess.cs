@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
+using System.ServiceModel.Description;
 using System.Threading;
 using System.Xml.Linq;
 using JobManager.Logic.Interfaces;
@@ -88,7 +89,11 @@ namespace JobManager.Tests
             };
             binding.ReaderQuotas.MaxArrayLength = int.MaxValue;
             binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
-            return ChannelFactory<T>.CreateChannel(binding, new EndpointAddress(_addresses[typeof(T).Name]));
+            var factory = new ChannelFactory<T>(binding, new EndpointAddress(_addresses[typeof(T).Name]));
+            var createTray = factory.Endpoint.Contract.Operations.Find("CreateTray");
+            createTray?.Behaviors.Remove<DataContractSerializerOperationBehavior>();
+            createTray?.Behaviors.Add(new JobManagerServiceHost.NodeSerializerBehavior(createTray));
+            return factory.CreateChannel();
         }
 
         public void Dispose()

@@ -50,6 +50,33 @@ namespace JobManager.Tests
         }
 
         [Fact]
+        public void UploadedTrayIsCreatedOnThePrinterEachTimeItIsAskedFor()
+        {
+            using (var jobManager = new JobManagerProcess())
+            {
+                var connectivity = jobManager.Open<IPrinterConnectivity>();
+                var token = Trays.Upload(connectivity, Trays.Create(jobManager.Folder, "Gear", 2)).FileToken;
+
+                Assert.Equal("Gear", connectivity.CreateTray(new CreateTrayParameters { TrayToken = token, TrayName = "Gear" }).Tray.Name);
+                Assert.Equal("Gear", connectivity.CreateTray(new CreateTrayParameters { TrayToken = token, TrayName = "Gear" }).Tray.Name);
+            }
+        }
+
+        [Fact]
+        public void TrayOnThisMachineIsUploadedFromUsbAndQueued()
+        {
+            using (var jobManager = new JobManagerProcess())
+            {
+                var connectivity = jobManager.Open<IPrinterConnectivity>();
+                var upload = connectivity.UploadFromUSB(new UploadFromUSBParameters { ObjzfPath = Trays.Create(jobManager.Folder, "Usb", 2) });
+
+                Assert.NotNull(Trays.AddJob(connectivity, upload.FileToken, "Usb"));
+                var missing = new UploadFromUSBParameters { ObjzfPath = Path.Combine(jobManager.Folder, "Missing.objzf") };
+                Assert.Throws<FaultException>(() => connectivity.UploadFromUSB(missing));
+            }
+        }
+
+        [Fact]
         public void TraysAndInstallersThatDoNotFitThePrinterAreRefused()
         {
             using (var jobManager = new JobManagerProcess())
