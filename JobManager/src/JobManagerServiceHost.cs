@@ -1,14 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
-using System.Linq;
-using System.Runtime.Serialization;
 using System.ServiceModel;
-using System.ServiceModel.Description;
 using System.Threading;
 using Common.Data.Enums;
-using Common.Data.Nodes;
 using Common.LoggerWrapper;
 using Common.Shared;
 using Common.Shared.Files;
@@ -79,9 +74,6 @@ namespace JobManager
 
             _serviceHost = new ServiceHost(new JobManagerService(_printerSpooler, _jobSpooler, _cacheDataManager, embeddedFilesHandler,
                                                                  new PrinterDetailsProvider(printerFactory)));
-            var createTray = _serviceHost.Description.Endpoints.Find(typeof(IPrinterConnectivity)).Contract.Operations.Find("CreateTray");
-            createTray.Behaviors.Remove<DataContractSerializerOperationBehavior>();
-            createTray.Behaviors.Add(new NodeSerializerBehavior(createTray));
             _serviceHost.Open();
             foreach (var endpoint in _serviceHost.Description.Endpoints)
             {
@@ -129,21 +121,6 @@ namespace JobManager
                 {
                     Logger.Instance.Error("Failed to report the printing job's progress.", ex);
                 }
-            }
-        }
-
-        /// <summary>
-        /// A node's Children and a tray's FlatChildren are declared as interfaces, so the serializer is
-        /// told their types (Mono's formatter leaves an operation's KnownTypes out). A client reads
-        /// CreateTray's answer with it too.
-        /// </summary>
-        public class NodeSerializerBehavior : DataContractSerializerOperationBehavior
-        {
-            public NodeSerializerBehavior(OperationDescription operation) : base(operation) { }
-
-            public override XmlObjectSerializer CreateSerializer(Type type, string name, string ns, IList<Type> knownTypes)
-            {
-                return base.CreateSerializer(type, name, ns, knownTypes.Concat(new[] { typeof(ConcurrentList<BaseNode>), typeof(ConcurrentDictionaryExtension<string, TrayItemNode>) }).ToList());
             }
         }
     }

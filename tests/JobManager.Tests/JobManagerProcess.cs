@@ -6,7 +6,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
-using System.ServiceModel.Description;
 using System.Threading;
 using System.Xml.Linq;
 using JobManager.Logic.Interfaces;
@@ -89,11 +88,7 @@ namespace JobManager.Tests
             };
             binding.ReaderQuotas.MaxArrayLength = int.MaxValue;
             binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
-            var factory = new ChannelFactory<T>(binding, new EndpointAddress(_addresses[typeof(T).Name]));
-            var createTray = factory.Endpoint.Contract.Operations.Find("CreateTray");
-            createTray?.Behaviors.Remove<DataContractSerializerOperationBehavior>();
-            createTray?.Behaviors.Add(new JobManagerServiceHost.NodeSerializerBehavior(createTray));
-            return factory.CreateChannel();
+            return ChannelFactory<T>.CreateChannel(binding, new EndpointAddress(_addresses[typeof(T).Name]));
         }
 
         public void Dispose()

@@ -14,6 +14,7 @@ namespace Common.Data.Nodes
     /// compare equal even if every other field differs.
     /// </summary>
     [DataContract]
+    [KnownType(typeof(ConcurrentList<BaseNode>))]
     public abstract class BaseNode : IDisposable, IFlatItem
     {
         #region Fields

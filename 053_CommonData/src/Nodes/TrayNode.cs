@@ -18,6 +18,7 @@ namespace Common.Data.Nodes
     /// Tray node, that contains other TrayItemNodes
     /// </summary>
     [DataContract]
+    [KnownType(typeof(ConcurrentDictionaryExtension<string, TrayItemNode>))]
     public class TrayNode : BaseNode
     {
         #region Fields
