@@ -10,6 +10,7 @@ using System.Threading;
 using System.Xml.Linq;
 using JobManager.Logic.Interfaces;
 using static Tests.Shared.TestPorts;
+using Tests.Shared;
 
 namespace JobManager.Tests
 {
@@ -100,22 +101,6 @@ namespace JobManager.Tests
             }
             _process.Dispose();
             try { Directory.Delete(Folder, true); } catch (IOException) { }
-        }
-    }
-
-    internal static class Wait
-    {
-        public static void Until(Func<bool> condition, TimeSpan timeout)
-        {
-            var end = DateTime.UtcNow + timeout;
-            while (!condition())
-            {
-                if (DateTime.UtcNow > end)
-                {
-                    throw new TimeoutException("The job manager did not reach the expected state in time.");
-                }
-                Thread.Sleep(100);
-            }
         }
     }
 }

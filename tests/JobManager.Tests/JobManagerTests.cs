@@ -10,6 +10,7 @@ using Common.Data.Messages;
 using Common.Shared;
 using JobManager.Logic.Interfaces;
 using Xunit;
+using Tests.Shared;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 

@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using PrinterService.Protobuf;
 using Xunit;
 using JobManagerService = JobManager.Logic.Interfaces.IPrinterService;
+using Tests.Shared;
 
 namespace PrinterDriverPJ.Tests
 {

@@ -12,6 +12,7 @@ using AlveRiaClient;
 using Newtonsoft.Json.Linq;
 using PrinterServiceServerConsole.Tests;
 using static Tests.Shared.TestPorts;
+using Tests.Shared;
 
 namespace PrinterDriverPJ.Tests
 {
@@ -171,22 +172,6 @@ namespace PrinterDriverPJ.Tests
                 _jobManager.Kill();
             }
             try { Directory.Delete(_root, true); } catch (IOException) { }
-        }
-    }
-
-    internal static class Wait
-    {
-        public static void Until(Func<bool> condition, TimeSpan timeout)
-        {
-            var end = DateTime.UtcNow + timeout;
-            while (!condition())
-            {
-                if (DateTime.UtcNow > end)
-                {
-                    throw new TimeoutException("The expected state was not reached in time.");
-                }
-                Thread.Sleep(200);
-            }
         }
     }
 }

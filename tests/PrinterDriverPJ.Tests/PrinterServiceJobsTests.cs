@@ -9,6 +9,7 @@ using PrinterService.Protobuf;
 using Xunit;
 using JobManagerConnectivity = JobManager.Logic.Interfaces.IPrinterConnectivity;
 using JobManagerQueue = JobManager.Logic.Interfaces.IPrinterQueue;
+using Tests.Shared;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
