@@ -222,6 +222,11 @@ namespace NotificationService
             else
             {
                 string ws = currentUrl.Replace("http", "ws");
+                Uri uri;
+                if (Uri.TryCreate(ws, UriKind.Absolute, out uri))
+                {
+                    ws = uri.Scheme + "://" + uri.Host + ":{0}" + uri.AbsolutePath;
+                }
 
                 this.url = string.Format("{0}{1}", ws, wsName);
             }
