@@ -380,6 +380,7 @@ namespace ModelServerTypes
                     StringBuilder sb = new StringBuilder();
                     foreach (JobInfo ji in jobList)
                     {
+                        sb.Length = 0;
                         // NumBays "0" selects the older single-spool layout, which uses the parsed
                         // (orig) serial number, job name and owner. The other layout uses the
                         // stored values.
@@ -707,6 +708,7 @@ namespace ModelServerTypes
         {
             if (fi.Exists)
             {
+                bool appended = false;
                 try
                 {
                     // The writer opens sFileOut in append mode and creates it if absent.
@@ -715,12 +717,13 @@ namespace ModelServerTypes
                         // write to file being appended to
                         writer.Write(reader.ReadToEnd());
                     }
+                    appended = true;
                 }
                 finally
                 {
-                    // The source is deleted even when the copy throws, so its contents are not
-                    // appended on a later call.
-                    File.Delete(sFileToAppend);
+                    // The source is deleted only after its contents were appended, so a failed
+                    // copy keeps it for a later call.
+                    if (appended) File.Delete(sFileToAppend);
                 }
             }
         }
