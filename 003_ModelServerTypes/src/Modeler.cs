@@ -90,6 +90,15 @@ namespace ModelServerTypes
 		void IDeserializationCallback.OnDeserialization(object sender)
 		{
 			_trace = new TraceSource("TraceMSStatus", SourceLevels.Error);
+			// As in Clone, the XML file is duplicated under a new temp name so that this instance
+			// deletes only its own file.
+			if (m_sXMLFile != "" && File.Exists(m_sXMLFile))
+			{
+				FileInfo fileInfo = new FileInfo(m_sXMLFile);
+				string sTempFile = Win32Util.GetTempFileName(fileInfo.DirectoryName, "ms9");
+				File.Copy(m_sXMLFile, sTempFile, true);
+				m_sXMLFile = sTempFile;
+			}
 		}
 
 		public string UDN
