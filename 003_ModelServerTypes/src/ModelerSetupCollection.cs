@@ -21,7 +21,7 @@ namespace ModelServerTypes
 
 		private ModelersByName _modelerList;
 		private bool _disposed;
-		private System.Threading.Mutex _mutModelerFile;
+		[NonSerializedAttribute()] private System.Threading.Mutex _mutModelerFile;
 
 		/// <summary>
 		/// list of supported modelers
@@ -65,6 +65,7 @@ namespace ModelServerTypes
 		void IDeserializationCallback.OnDeserialization(object sender)
 		{
 			_trace = new TraceSource("TraceMSStatus", SourceLevels.Error);
+			_mutModelerFile = new Mutex();
 		}
 
 		public override string ToString()
@@ -105,7 +106,7 @@ namespace ModelServerTypes
 					else
 					{
 						int nEnd = sTemp.IndexOf(" ");
-						if (nEnd >= 1) {
+						if (nEnd >= 0) {
 							sToken = sTemp.Substring(0, nEnd);
 							sTemp = sTemp.Substring(nEnd+1, sTemp.Length-nEnd-1);
 							if (sTemp.StartsWith(" ") && sTemp.Length>1)
@@ -175,6 +176,7 @@ namespace ModelServerTypes
 				// load only adds names that are not present yet.
 				while (sr.Peek() >= 0) {
 					string sLine = sr.ReadLine();
+					try {
 					// Lines shorter than five characters are skipped as blank or too short to hold
 					// a modeler.
 					if (sLine.Length >= 5) {
@@ -203,6 +205,9 @@ namespace ModelServerTypes
 							}
 						}
 					}
+					} catch (Exception exLine) {
+						MSTrace.WriteLine(_trace, TraceEventType.Error, String.Format("MSTypes: skipped line in ModelerSetupCollection.pvtDoPopulate: [{0}]", exLine.ToString()));
+					}
 				}
 			} catch (Exception ex) {
 				MSTrace.WriteLine(_trace, TraceEventType.Error, String.Format("MSTypes: suppressed exception in ModelerSetupCollection.pvtDoPopulate: [{0}]", ex.ToString()));
@@ -218,6 +223,8 @@ namespace ModelServerTypes
 		/// </summary>
 		public void MergeFrom(ModelerSetupCollection mergeSource)
 		{
+			this._mutModelerFile.WaitOne();
+			try {
 			for(int sourceIdx = 0; sourceIdx<mergeSource.ModelerList.Count; sourceIdx++) {
 				Modeler sourceModeler = mergeSource.ModelerList.GetByIndex(sourceIdx);
 				// check if we have a matching IP address
@@ -244,6 +251,9 @@ namespace ModelServerTypes
 
 		
 			} // for sourceIdx
+			} finally {
+				this._mutModelerFile.ReleaseMutex();
+			}
 		} // MergeFrom
 
 		/// <summary>
