@@ -397,7 +397,7 @@ namespace DicomToPrint.Services.Profiles
                     {
                         DescriptionOverride ov = _descriptionOverrides
                             .FirstOrDefault(o => IdComparer.Equals(o.ProfileId, clone.Id));
-                        clone.Description = ov?.Description;
+                        if (ov != null) clone.Description = ov.Description;
                     }
                     return new ProfileEntry(clone, e.Source, e.IsReadOnly);
                 })
