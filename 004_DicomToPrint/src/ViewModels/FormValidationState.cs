@@ -90,9 +90,9 @@ namespace DicomToPrint.ViewModels
             // A null list is treated as empty, which means a valid form with no message and no
             // flagged fields.
             var list = results ?? new System.Collections.Generic.List<ValidationResult>();
-            // Validity depends only on the count, so a list holding only warnings still makes the
-            // form invalid.
-            IsFormValid = list.Count == 0;
+            // Validity fails only when an error is present, so a list holding only warnings keeps
+            // the form valid.
+            IsFormValid = !list.Any(r => !r.IsValid);
             // Only the first message is shown; for example, with errors on the input folder and
             // the coating thickness, only the input folder message appears while both fields are
             // flagged.
