@@ -450,6 +450,12 @@ namespace DicomToPrint.ViewModels
                 return;
             }
 
+            if (SelectedMaterial == null)
+            {
+                Logger.Instance.Error("No material is selected.");
+                return;
+            }
+
             var scanPowerResult = _dicomService.GetScanPower(
                 InputFolderPath,
                 SelectedPlatform,
