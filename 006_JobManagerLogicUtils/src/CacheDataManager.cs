@@ -591,6 +591,7 @@ namespace JobManager.Logic.Utils
                             if (newResults.printerHistoryParameters != null && newResults.printerHistoryParameters.PrinterHistoryParametersSetData.Any())
                             {
                                 int count = 0;
+                                var historySets = cachedPrinterHistoryResult.printerHistoryParameters.PrinterHistoryParametersSetData.ToList();
                                 foreach (var set in newResults.printerHistoryParameters.PrinterHistoryParametersSetData)
                                 {
                                     // The Id set drops entries that have already been cached, so
@@ -598,16 +599,17 @@ namespace JobManager.Logic.Utils
                                     if (!_historyHashList.Contains(set.Id))
                                     {
                                         _historyHashList.Add(set.Id);
-                                        // The cached result object is changed in place, not
-                                        // replaced through AddOrUpdateData, so readers holding it
-                                        // see the new entries.
-                                        cachedPrinterHistoryResult.printerHistoryParameters.PrinterHistoryParametersSetData.Add(set);
+                                        // Entries go into a copy of the list, which then replaces
+                                        // the list on the cached result object, so readers holding
+                                        // that object see the new entries.
+                                        historySets.Add(set);
                                         count++;
                                     }
                                 }
 
                                 // The watermark only advances when entries were returned, so an
                                 // empty reply repeats the same request next cycle.
+                                cachedPrinterHistoryResult.printerHistoryParameters.PrinterHistoryParametersSetData = historySets;
                                 cachedPrinterHistoryResult.waterMark = newResults.waterMark;
 
                                 Logger.Instance.Info("Cache history found {0} new results", count.ToString());
