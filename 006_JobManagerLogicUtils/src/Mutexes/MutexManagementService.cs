@@ -137,7 +137,13 @@ namespace JobManager.Logic.Utils.Mutexes
                 // initiallyOwned is true so the creating thread holds the mutex; the mutex is kept
                 // in the dictionary so its handle stays open and the name stays visible to other
                 // processes.
-                var mutex = new Mutex(true, MutexGlobalPrefix + mutexName);
+                bool createdNew;
+                var mutex = new Mutex(true, MutexGlobalPrefix + mutexName, out createdNew);
+                if (!createdNew)
+                {
+                    mutex.Dispose();
+                    throw new MutexAlreadyRegisteredException(string.Format(@"The mutex '{0}' has already been registered by some other process.", mutexName));
+                }
                 // Keys are stored without the Global prefix, matching the names callers pass in.
                 OwnedMutexes.Add(mutexName, mutex);
                 _logger.Debug("Acquired ownership of mutex '{0}'", mutexName);
