@@ -38,7 +38,7 @@ namespace Peldenor.Types.Protobuf
             // TryParse uses the current culture, and the parsed value is discarded. A null or
             // unparseable date_time gives false. Because the argument is dynamic, the overload is
             // picked at run time, so date_time must be a string.
-            return DateTime.TryParse(message.date_time, out dateTime);
+            return message != null && DateTime.TryParse(message.date_time, out dateTime);
         }
 
 #endregion
