@@ -26,6 +26,8 @@ namespace PolyJetService
         #region static Members
         static NancyHost nancyHost { get; set; }
 
+        private static volatile bool exitRequested;
+
         private static string GetHelpText()
         {
             StringBuilder help = new StringBuilder();
@@ -162,6 +164,8 @@ namespace PolyJetService
             Logger.Instance.Debug("OnExit called, stopping Nancy host");
             nancyHost.Stop();
             nancyHost.Dispose();
+            nancyHost = null;
+            exitRequested = true;
             Logger.Instance.Debug("Stopped Nancy host");
         }
 
@@ -203,12 +207,14 @@ namespace PolyJetService
                     {
                         string customPort = null;
                         // Takes the first argument that starts with "/port" and strips the "/port
-                        // " prefix. For example, "/port 8080" yields "8080".
+                        // " prefix. For example, "/port 8080" yields "8080". A bare "/port" takes
+                        // the following argument.
                         string portParam = arguments.Where(x => x.StartsWith(@"/port")).FirstOrDefault();
 
                         if (portParam != null)
                         {
-                            customPort = portParam.Replace("/port ", "");
+                            int portIndex = arguments.IndexOf(portParam);
+                            customPort = (portParam == "/port" && portIndex + 1 < arguments.Count) ? arguments[portIndex + 1] : portParam.Replace("/port ", "");
 
                             Logger.Instance.Debug(@"Got custom port to use: " + customPort);
                         }
@@ -289,9 +295,9 @@ namespace PolyJetService
                             Logger.Instance.Debug("PolyJet service is ready.");
 
                             string cmd = String.Empty;
-                            // Typing -1 ends the loop. In silent mode cmd never changes, so the
-                            // loop only keeps the main thread alive.
-                            while (cmd != @"-1")
+                            // Typing -1 or an exit request ends the loop. In silent mode cmd never
+                            // changes, so the loop keeps the main thread alive until an exit request.
+                            while (cmd != @"-1" && !exitRequested)
                             {
                                 if (!arguments.Contains("/silent"))
                                 {
