@@ -109,10 +109,10 @@ namespace PeldenorBuildServiceWorkerConsole
                 Telnedex.DirectoryStructure.ProductDirectory.EnsureProgramDataStructure(true);
                 if (options.InitOnly)
                 {
-                    // Kill ends the process immediately, so the return is never reached and the
-                    // exit code is not the 0 shown. The directory setup is the only work done in
+                    // Exit ends the process immediately with code 0, so the return is never
+                    // reached. The directory setup is the only work done in
                     // init-only mode.
-                    Process.GetCurrentProcess().Kill();
+                    Environment.Exit(0);
                     return 0;
                 }
             }
