@@ -119,6 +119,7 @@ namespace AssemblyMapClient
                 if (!isServerUp)
                 {
                     Logger.Instance.Error("Could not connect to dummy server after process start.");
+                    this.Dispose();
                     throw new CommunicationFailedException();
                 }
             }
