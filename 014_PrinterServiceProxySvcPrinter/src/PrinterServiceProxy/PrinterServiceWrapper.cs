@@ -473,13 +473,27 @@ namespace PrinterServiceProxy
         }
 
         /// <summary>
-        /// Close runs before Dispose, so an exception in Close skips disposal of every client.
+        /// Each client is closed, or aborted when it is faulted or fails to close, before it is disposed.
         /// </summary>
         public void Dispose()
         {
-            Close();
             if (services != null)
-                services.ForEach(x => ((IDisposable)x).Dispose());
+                services.ForEach(x =>
+                {
+                    try
+                    {
+                        if (x.State == CommunicationState.Faulted)
+                            x.Abort();
+                        else
+                            x.Close();
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Warn(ex, "Failed to close printer service client.");
+                        x.Abort();
+                    }
+                    ((IDisposable)x).Dispose();
+                });
         }
     }
 }
