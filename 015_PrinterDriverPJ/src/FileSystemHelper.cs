@@ -21,7 +21,7 @@ namespace PrinterDriverPJ
                 }
                 catch
                 {
-                    return result;
+                    return false;
                 }
 
             }
