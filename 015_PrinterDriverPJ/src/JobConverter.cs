@@ -103,6 +103,7 @@ namespace PrinterDriverPJ
             {
                 case eTrayState.Paused:
                 case eTrayState.Stopped:
+                case eTrayState.Aborted:
                     return PrintJobResultStatus.Cancelled;
                 case eTrayState.PartiallyPrinted:
                     return PrintJobResultStatus.Failed;
