@@ -70,6 +70,11 @@ namespace PrinterDriverPJ
     {
       string IP4Address = String.Empty;
 
+      if (ipAdress.IsIPv4MappedToIPv6)
+      {
+        return ipAdress.MapToIPv4().ToString();
+      }
+
       // Resolves the host by name and keeps the first IPv4 address; returns empty when none
       // exists.
       foreach (IPAddress IPA in Dns.GetHostEntry(ipAdress.ToString()).AddressList)
