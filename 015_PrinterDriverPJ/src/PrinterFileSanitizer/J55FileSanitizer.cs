@@ -120,6 +120,7 @@ namespace PrinterDriverPJ.PrinterFileSanitizer
             catch (Exception e)
             {
                 Logger.Error(e, "Failed to sanitize log file '" + sourceFilePath + "'");
+                throw;
             }
 
             // RangeEnd is the timestamp of the last entry read, whether or not it was written. If
@@ -144,9 +145,8 @@ namespace PrinterDriverPJ.PrinterFileSanitizer
                 var match = item.Key.Match(line);
                 if (match.Success)
                 {
-                    // Parsing uses the current culture, unlike the invariant culture used in
-                    // PrinterFilesSanitizer.
-                    return DateTime.ParseExact(match.Groups[1].Value, item.Value, CultureInfo.CurrentCulture);
+                    // Parsing uses the invariant culture, like PrinterFilesSanitizer.
+                    return DateTime.ParseExact(match.Groups[1].Value, item.Value, CultureInfo.InvariantCulture);
                 }
             }
 
