@@ -25,7 +25,7 @@ namespace PrinterDriverPJ
       else
       {
         // Check if there's an offline printer with the same IP but later last seen time
-        IPrinterRemote offlinePrinter = PrinterList.GetOfflinePrinters().SingleOrDefault(x => x.IpAddress == printer.IpAddress);
+        IPrinterRemote offlinePrinter = PrinterList.GetOfflinePrinters().OrderByDescending(x => x.LastSeenOnline).FirstOrDefault(x => x.IpAddress == printer.IpAddress);
         if (offlinePrinter == null)
         {
           // No offline printer with same IP - add current one
