@@ -372,7 +372,7 @@ namespace PrinterDriverPJ
 			{
 				var embeddedData = new Dictionary<string, string>
 				{
-					{ "jobManagerVersion", JobManagerInstalledVersion.ToString() },
+					{ "jobManagerVersion", JobManagerInstalledVersion?.ToString() },
 					{ "embeddedVersion", FirmwareVersion },
 					{ "embeddedHaspSerial", HaspSerialNumber }
 				};  
@@ -1143,7 +1143,15 @@ namespace PrinterDriverPJ
 				if (!Connected && PrinterBackOnline != null)
 				{
 					// Probably came back online after connection lost, get the new relevant properties.
-					InitializePrinter();
+					try
+					{
+						InitializePrinter();
+					}
+					catch
+					{
+						Connected = false;
+						throw;
+					}
 					PrinterBackOnline(this);
 				}
 			}
