@@ -60,8 +60,8 @@ namespace PrinterDriverPJ
         }
 
         /// <summary>
-        /// Async void because it runs from timer callbacks; exceptions outside the per-printer try
-        /// are not observed by any caller.
+        /// Async void because it runs from timer callbacks, so a failure to get the list is logged
+        /// here like a failure of one printer.
         /// </summary>
         private async void RefreshPrinters(bool quickRefresh = false)
         {
@@ -71,18 +71,25 @@ namespace PrinterDriverPJ
                 _logger.Debug("Polling printer list {0}: ({1})[{2}]", _printerList.Name, printerIds.Length, string.Join(", ", printerIds));
             }
             CancellationToken token = new CancellationToken();
-            // Offline printers are included so that unreachable ones get pinged and marked
-            // offline.
-            foreach (var printer in (await _printerList.GetPrintersList(true, token)))
+            try
             {
-                try
+                // Offline printers are included so that unreachable ones get pinged and marked
+                // offline.
+                foreach (var printer in (await _printerList.GetPrintersList(true, token)))
                 {
-                    RefreshPrinter(printer, token, quickRefresh);
+                    try
+                    {
+                        RefreshPrinter(printer, token, quickRefresh);
+                    }
+                    catch (Exception e)
+                    {
+                        _logger.Error(e, "Unable to refresh printer status");
+                    }
                 }
-                catch (Exception e)
-                {
-                    _logger.Error(e, "Unable to refresh printer status");
-                }
+            }
+            catch (Exception e)
+            {
+                _logger.Error(e, "Unable to get printer list {0}", _printerList.Name);
             }
         }
 
