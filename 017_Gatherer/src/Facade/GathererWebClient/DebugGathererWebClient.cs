@@ -82,9 +82,8 @@ namespace Gatherer.Facade.GathererWebClient {
 
             var targetFilePath = Path.Combine(targetDirectoryPath, fileName);
             _logger.Info($"Call to StreamFile overridden. Saving file locally to \"{targetFilePath}\".");
-            // File.Copy without overwrite throws if the file already exists, and then the real
-            // upload never runs.
-            File.Copy(filePath, targetFilePath);
+            // A file saved earlier under the same name and URL path is overwritten.
+            File.Copy(filePath, targetFilePath, true);
         }
     }
 }
