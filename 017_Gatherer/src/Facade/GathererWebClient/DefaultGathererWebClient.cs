@@ -52,8 +52,9 @@ namespace Gatherer.Facade.GathererWebClient {
                 client.Headers.Add(PARENT_APP_TYPE_HEADER_NAME, _parentAppName);
                 client.Headers.Add(ACCOUNT_ID_HEADER_NAME, _config.AccountId);
 
-                // WebClient encodes the string using its Encoding property, which is left at its
-                // default here.
+                // WebClient encodes the string using its Encoding property, which is set to
+                // UTF-8 here.
+                client.Encoding = System.Text.Encoding.UTF8;
                 return client.UploadString(new Uri(url), method, data);
             }
         }
