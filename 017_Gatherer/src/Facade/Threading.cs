@@ -10,8 +10,8 @@ namespace Gatherer.Facade
     public class Threading : IThreading
     {
         /// <summary>
-        /// Holds a reference to each pending timer so it is not collected before it fires. The
-        /// dictionary is not synchronized, while callbacks remove entries from pool threads.
+        /// Holds a reference to each pending timer so it is not collected before it fires. Access
+        /// to the dictionary is locked, since callbacks remove entries from pool threads.
         /// </summary>
         private IDictionary<string, Timer> timers = new Dictionary<string, Timer>();
 
@@ -28,12 +28,18 @@ namespace Gatherer.Facade
                 Cleanup(timerId);
             }, null, dueTime, -1);
 
-            timers.Add(timerId, timer);
+            lock (timers)
+            {
+                timers.Add(timerId, timer);
+            }
         }
 
         private void Cleanup(string id)
         {
-            timers.Remove(id);
+            lock (timers)
+            {
+                timers.Remove(id);
+            }
         }
     }
 }
