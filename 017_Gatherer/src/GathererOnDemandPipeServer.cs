@@ -105,13 +105,14 @@ namespace Gatherer
                     _log.Error($"Requested a printer upload with malformed message: {message}");
                 }
             }
-            catch (OnDemandLogsProcessException e)
+            catch (Exception e)
             {
                 _log.Error("Failure when processing incoming pipe message", e);
                 WriteToPipe("ERROR", ref pipeServer);
             }
             finally
             {
+                pipeServer.Dispose();
                 // re-run listener
                 Listen();
             }
