@@ -54,7 +54,8 @@ namespace Gatherer
                     return;
                 }
 
-                var logArchive = Path.GetTempFileName() + ".zip";
+                var tempFile = Path.GetTempFileName();
+                var logArchive = tempFile + ".zip";
                 var modelServerTypesSettingsFile = (string) null;
 
                 try
@@ -70,6 +71,8 @@ namespace Gatherer
                     {
                         fileSystem.File.Delete(logArchive);
                     }
+
+                    fileSystem.File.Delete(tempFile);
                 }
             }
             catch (AggregateException ae)
