@@ -114,6 +114,7 @@ namespace Gatherer
         private void SubmitMetrics(string printerType)
         {
             var pendingMetricFiles = queue.GetEnqueuedFiles(printerType);
+            var uploadFailed = false;
                 
             foreach (var metricFilePath in pendingMetricFiles)
             {
@@ -136,6 +137,7 @@ namespace Gatherer
                         PrinterType = printerType,
                         FilePath = metricFilePath,
                     }).Wait();
+                    File.Delete(metricFilePath);
                 }
                 catch (AggregateException ae)
                 {
@@ -148,6 +150,7 @@ namespace Gatherer
 
                         log.Error("Failed to upload printer metrics", e);
                         errorTracker.Track(e);
+                        uploadFailed = true;
                         return true;
                     });
                 }
@@ -155,10 +158,14 @@ namespace Gatherer
                 {
                     log.Error("Failed to upload printer metrics", ex);
                     errorTracker.Track(ex);
+                    uploadFailed = true;
                 }
             }
 
-            queue.ClearQueue(printerType);
+            if (!uploadFailed)
+            {
+                queue.ClearQueue(printerType);
+            }
         }
         
         /// <summary>
