@@ -213,8 +213,9 @@ namespace Gatherer
                 }
 
                 // GetTempFileName creates an empty file, and a separate path is derived from it by
-                // adding ".zip"; only the ".zip" path is deleted below.
-                string logArchivePath = Path.GetTempFileName() + ".zip";
+                // adding ".zip"; both paths are deleted below.
+                string tempFilePath = Path.GetTempFileName();
+                string logArchivePath = tempFilePath + ".zip";
                 try
                 {
                     CreatePrinterLogsArchive(logArchivePath, logs);
@@ -229,6 +230,11 @@ namespace Gatherer
                     if (fileSystem.File.Exists(logArchivePath))
                     {
                         fileSystem.File.Delete(logArchivePath);
+                    }
+
+                    if (fileSystem.File.Exists(tempFilePath))
+                    {
+                        fileSystem.File.Delete(tempFilePath);
                     }
                 }
             }
