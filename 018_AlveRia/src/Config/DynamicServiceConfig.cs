@@ -112,6 +112,16 @@ namespace AlveRia.Config
             throw new Exception($"No Port available! start:{start} max:{portMax}");
         }
 
+        private static int AvailablePort(int start, int portIncrement, int portMax, params int[] taken)
+        {
+            var portn = AvailablePort(start, portIncrement, portMax);
+            while (portIncrement > 0 && portn > 0 && portn < 65535 && Array.IndexOf(taken, portn) >= 0)
+            {
+                portn = AvailablePort(portn + portIncrement, portIncrement, portMax);
+            }
+            return portn;
+        }
+
         public TC BaseConfig => _baseConfig;
 
         /// <summary>
@@ -135,14 +145,13 @@ namespace AlveRia.Config
             {
                 Logger.Error("Dynamic config is used for remote configuration:" + zmqBaseTransport.Host);
             }
-            // Each port is probed separately, so two of them can come out equal if the other one
-            // is free when probed.
+            // Each port is probed separately, skipping any port already chosen for another one.
             var port = AvailablePort(zmqBaseTransport.Port, baseConfig.PortIncrement,
                 baseConfig.PortMax);
             var wport = AvailablePort(zmqBaseTransport.WorkerPort, baseConfig.PortIncrement,
-                baseConfig.PortMax);
+                baseConfig.PortMax, port);
             var eport = AvailablePort(zmqBaseTransport.EventPort, baseConfig.PortIncrement,
-                baseConfig.PortMax);
+                baseConfig.PortMax, port, wport);
 
             _transportConfig = new ZmqTransportConfig
             {
@@ -160,8 +169,8 @@ namespace AlveRia.Config
 
                 if (File.Exists(userTransportConfigFilePath))
                 {
-                    // Only logged; the constructor below opens the existing file and writes over
-                    // its start.
+                    // Only logged; the constructor below opens the existing file and replaces
+                    // its content.
                     Logger.Error("transport Config file already exists at: {0}", userTransportConfigFilePath);
                 }
                 //convert config to json
