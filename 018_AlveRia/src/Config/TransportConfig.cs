@@ -34,6 +34,7 @@ namespace AlveRia.Config
             var deleteOnClose = Util.Util.IsRunningOnMono() ? FileOptions.None : FileOptions.DeleteOnClose;
             using (var fs = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read | FileShare.Write | FileShare.Delete, contentBytes.Length, FileOptions.WriteThrough | deleteOnClose | FileOptions.SequentialScan))
             {
+                fs.SetLength(0);
                 fs.Write(contentBytes, 0, contentBytes.Length);
                 _handle = fs.SafeFileHandle;
                 // The extra reference keeps the handle open after the using block disposes the
