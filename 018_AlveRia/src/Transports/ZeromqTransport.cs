@@ -288,6 +288,9 @@ namespace AlveRia.Transports
                 // stays false, so Start may be called again.
                 if (bindError)
                 {
+                    _eventBinding.APIEvent -= _eventBinding_APIEvent;
+                    _requestComputeToken.Cancel();
+                    _responseEncodeToken.Cancel();
                     throw new Exception("Transport failed to start due to binding errors");
                 }
             
