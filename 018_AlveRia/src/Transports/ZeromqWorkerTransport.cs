@@ -321,6 +321,7 @@ namespace AlveRia.Transports
                 {
                     Logger.Warn(e, "Tryign to stop poller in worker");
                 }
+                _eventBinding.APIEvent -= _eventBinding_APIEvent;
                 _requestComputeToken.Cancel();
                 _responseEncodeToken.Cancel();
                 // Waits at most TERMINATION_TIMEOUT; a poller task still running after that is
