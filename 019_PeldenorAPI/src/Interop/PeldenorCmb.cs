@@ -406,14 +406,18 @@ namespace PeldenorAPI.Interop
                 IntPtr cmbImage;
                 GetCmbImage(cmbPath, i, out sourceTotalImages, imageName, out imgType, out imgContent, out width, out height, out imageLength, out cmbImage);
 
-                // The index only advances when an image came back, so each call must return an
-                // image or report a total that ends the loop; the do-while always makes at least
-                // one call, even for a cmb with no images.
+                // The index advances after every call, so an image that comes back empty is
+                // skipped; the do-while always makes at least one call, even for a cmb with no
+                // images.
                 if (sourceTotalImages > 0 && imageLength > 0 && cmbImage != IntPtr.Zero)
                 {
                     imageList.Add(new CmbImage(imgType, imgContent, width, height, imageName.ToString(), imageLength, GetBytes(imageLength, cmbImage)));
-                    i++;
                 }
+                else if (cmbImage != IntPtr.Zero)
+                {
+                    Marshal.FreeCoTaskMem(cmbImage);
+                }
+                i++;
             } while (i < sourceTotalImages);
             return imageList;
         }
