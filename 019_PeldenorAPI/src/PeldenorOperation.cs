@@ -195,6 +195,8 @@ namespace PeldenorAPI
                 {
                     // Waits synchronously; calling this on the thread that runs the engine call
                     // would never return.
+                    try { _startWork.Completion.Wait(); } catch (AggregateException) { }
+                    _tcs.TrySetCanceled();
                     _tcs.Task.GetAwaiter().GetResult();
                 }
                 catch (OperationCanceledException)
