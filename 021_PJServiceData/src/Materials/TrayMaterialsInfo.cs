@@ -268,7 +268,7 @@ namespace PJService.Data.Materials
             {
                 // take available materials and make an intersection with the materials that the printer rule supports
                 // using the priority list provided in the config
-                shoreMaterialIds = availableMaterialIds.Intersect(printerRule.NeededMaterials.OrderByDescending(x => x.Priority).Select(x => x.MaterialId)).ToArray();
+                shoreMaterialIds = printerRule.NeededMaterials.OrderByDescending(x => x.Priority).Select(x => x.MaterialId).Intersect(availableMaterialIds).ToArray();
             }
 
             return shoreMaterialIds;
