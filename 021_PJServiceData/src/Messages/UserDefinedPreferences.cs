@@ -8,7 +8,7 @@ namespace PJService.Data.Messages
     {
         public UserDefinedPreferences()
         {
-            AllowGlossyThickening = true;
+            AllowGlossyThickening = false;
             IsGridShiftForEmbeddedEnabled = false;
             IsGridShiftForSlicerEnabled = false;
             IsWaveSmoothingEnabled = 0;
