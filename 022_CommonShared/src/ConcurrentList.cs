@@ -544,7 +544,7 @@ namespace Common.Shared
         /// <summary>
         /// Inserts the elements of a collection into the IEnumerable at the specified index.
         /// </summary>
-        /// <param name="index">Index to start inserting at. (Index is 1 based)</param>
+        /// <param name="index">Index to start inserting at. (Index is 0 based)</param>
         /// <param name="collection">The collection whose elements should be inserted into the IEnumerable`1.  The collection itself
         /// cannot be null, but it can contain elements that are null, if type <see cref="TValue"/> is a reference type.</param>
         public void InsertRange(int index, IEnumerable<T> collection)
@@ -554,7 +554,7 @@ namespace Common.Shared
                 throw new ArgumentNullException("collection", "Value cannot be null.");
             }
 
-            if (index < 1 || index > this.Count)
+            if (index < 0 || index > this.Count)
             {
                 throw new ArgumentOutOfRangeException("index", "Index must be within the bounds of the collection.");
             }
@@ -574,11 +574,11 @@ namespace Common.Shared
         /// <summary>
         /// Removes a range of elements from the IEnumerable`1.
         /// </summary>
-        /// <param name="index">Starting index for removal. (Index is 1 based)</param>
+        /// <param name="index">Starting index for removal. (Index is 0 based)</param>
         /// <param name="count">Number of elements to remove.</param>
         public void RemoveRange(int index, int count)
         {
-            if (index < 1)
+            if (index < 0)
             {
                 throw new ArgumentOutOfRangeException("index", "Index must be within the bounds of the collection.");
             }
@@ -608,12 +608,12 @@ namespace Common.Shared
         /// <summary>
         /// Gets a range of items in the IEnumerable`1.
         /// </summary>
-        /// <param name="index">Starting index. (Index is 1 based)</param>
+        /// <param name="index">Starting index. (Index is 0 based)</param>
         /// <param name="count">Number of items to get.</param>
         /// <returns>IEnumerable`1 of items.</returns>
         public ConcurrentList<T> GetRange(int index, int count)
         {
-            if (index < 1)
+            if (index < 0)
             {
                 throw new ArgumentOutOfRangeException("index", "Index must be within the bounds of the collection.");
             }
