@@ -45,7 +45,7 @@ namespace Common.Shared
             // Placeholders match case-insensitively and are replaced before environment variables
             // are expanded. This means %StudioDataFolder% is read from appSettings, not from the
             // environment.
-            value = Regex.Replace(value, @"%StudioDataFolder%", ConfigurationManager.AppSettings["StudioDataFolder"], RegexOptions.IgnoreCase);
+            value = Regex.Replace(value, @"%StudioDataFolder%", ConfigurationManager.AppSettings["StudioDataFolder"] ?? "$0", RegexOptions.IgnoreCase);
             value = Regex.Replace(value, @"%ApplicationStartup%", AppDomain.CurrentDomain.BaseDirectory, RegexOptions.IgnoreCase);
 
             value = Environment.ExpandEnvironmentVariables(value);
@@ -119,7 +119,12 @@ namespace Common.Shared
                 ms.Position = 0;
                 using (GZipStream zip = new GZipStream(ms, CompressionMode.Decompress))
                 {
-                    zip.Read(buffer, 0, buffer.Length);
+                    int offset = 0;
+                    int read;
+                    while (offset < buffer.Length && (read = zip.Read(buffer, offset, buffer.Length - offset)) > 0)
+                    {
+                        offset += read;
+                    }
                 }
 
                 return Encoding.UTF8.GetString(buffer);
