@@ -449,9 +449,9 @@ namespace Common.Shared.Files
                 LoggerWrapper.Logger.Instance.Error("Fail to get Exe version from file " + installerFile + ". Return 0.0.0.0", e);
             }
 
-            // The Version constructor can still throw when FileVersion is not a dotted numeric
-            // string.
-            return new Version(versionString);
+            // A FileVersion that is not a dotted numeric string gives 0.0.0.0.
+            Version version;
+            return Version.TryParse(versionString, out version) ? version : new Version(0, 0, 0, 0);
         }
 
         public string GetSanitizedFileName(string fileName)
