@@ -81,13 +81,19 @@ namespace Common.Shared
             this.waitingCancelHandles[operationID] = currOpCancelHandle;
 
             // Waiting until it's our operation's turn.
-            WaitHandle.WaitAny(new WaitHandle[] { currOpCancelHandle, this.cleanQueue });
+            int signaled = WaitHandle.WaitAny(new WaitHandle[] { currOpCancelHandle, this.cleanQueue });
 
             // Was canceled instead of being launched.
             if (this.waitingCancelHandles.ContainsKey(operationID) == false)
             {
                 // Cancel removes the handle before setting it. A missing key therefore means this
-                // wake-up came from cancellation, not from acquiring the mutex.
+                // wake-up came from cancellation. The mutex may still have been acquired at the
+                // same moment, in which case it is handed on before leaving.
+                if (signaled == 1)
+                {
+                    this.cleanQueue.ReleaseMutex();
+                }
+
                 throw new TaskCanceledException();
             }
 
@@ -154,6 +160,7 @@ namespace Common.Shared
                 // Wakes the queued LaunchExclusive call, which then finds its ID gone and throws
                 // TaskCanceledException.
                 currOpCancelHandle.Set();
+                return true;
             }
 
             // Current op might not be our operatoin, theoretically nothing would happen.
