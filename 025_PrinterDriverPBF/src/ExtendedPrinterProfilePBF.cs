@@ -52,9 +52,10 @@ namespace PrinterDriverPBF
             ModelType = printerProfilePBF.ModelType;
             Name = printerProfilePBF.Name;
             SerialNumber = printerProfilePBF.SerialNumber;
-            // The version 2 shrinkage factor is dereferenced without a null check, so a profile
-            // that lacks it throws here, unlike the version 1 path below.
-            ShrinkageCompensationFactor = new ShrinkagePBF(printerProfilePBF.ShrinkageCompensationFactor.X, printerProfilePBF.ShrinkageCompensationFactor.Y, printerProfilePBF.ShrinkageCompensationFactor.Z);
+            // The version 2 shrinkage factor is copied only when it is present, as in the
+            // version 1 path below.
+            if(printerProfilePBF.ShrinkageCompensationFactor != null)
+                ShrinkageCompensationFactor = new ShrinkagePBF(printerProfilePBF.ShrinkageCompensationFactor.X, printerProfilePBF.ShrinkageCompensationFactor.Y, printerProfilePBF.ShrinkageCompensationFactor.Z);
             Zsm = printerProfilePBF.Zsm;
             Zsmid = printerProfilePBF.Zsmid;
         }
