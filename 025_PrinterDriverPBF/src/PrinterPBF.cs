@@ -83,10 +83,11 @@ namespace PrinterDriverPBF
         }
         void UpdatePrinterCapabilities()
         {
-            // An ApiVersion of "1" is excluded before parsing. System.Version.Parse needs at least
-            // major.minor, so parsing "1" would throw. An empty ApiVersion, as set by
-            // CreateFromCache, would also throw here.
-            bool supportsSanitizedLogs = ApiVersion != "1" && System.Version.Parse(ApiVersion) >= System.Version.Parse("0.0.30");
+            // An ApiVersion of "1" is excluded before parsing. Another bare major number such as
+            // "2" is read as "2.0", as the wrapper does; an empty ApiVersion, as set by
+            // CreateFromCache, or any other unparsable value counts as not supporting sanitized logs.
+            System.Version parsedApiVersion;
+            bool supportsSanitizedLogs = ApiVersion != "1" && System.Version.TryParse(ApiVersion.Contains(".") ? ApiVersion : ApiVersion + ".0", out parsedApiVersion) && parsedApiVersion >= System.Version.Parse("0.0.30");
             Capabilities = new ReadOnlyDictionary<PrinterCapability, bool>(new Dictionary<PrinterCapability, bool>
             {
                 { PrinterCapability.CanPrint, true },
