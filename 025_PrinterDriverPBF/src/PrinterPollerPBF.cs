@@ -86,18 +86,32 @@ namespace PrinterDriverPBF
 
         /// <summary>
         /// As an async void event handler, an exception thrown outside RefreshPrinterCache's try,
-        /// such as from GetPrinters, cannot be caught by the timer.
+        /// such as from GetPrinters, cannot be caught by the timer, so it is logged here.
         /// </summary>
         private async void RefreshPrintersCacheOnTick(object sender, EventArgs e)
         {
-            await RefreshPrintersCache();
+            try
+            {
+                await RefreshPrintersCache();
+            }
+            catch (Exception ex)
+            {
+                _logger.Error(ex, "Refresh printers: {0} poll failed", _printerList.Name);
+            }
         }
 
         public async void Start()
         {
             // One poll completes before the timer starts, so the first refresh happens immediately
             // rather than after one interval.
-            await RefreshPrintersCache();
+            try
+            {
+                await RefreshPrintersCache();
+            }
+            catch (Exception ex)
+            {
+                _logger.Error(ex, "Refresh printers: {0} poll failed", _printerList.Name);
+            }
             _refreshPrintersCacheTimer.Start();
         }
 
