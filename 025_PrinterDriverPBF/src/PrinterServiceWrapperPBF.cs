@@ -205,7 +205,7 @@ namespace PrinterDriverPBF
         {
             // The file stays open until the upload task completes; FileMode.Open throws if the
             // path does not exist.
-            using (FileStream file = new FileStream(filepath, FileMode.Open))
+            using (FileStream file = new FileStream(filepath, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 // If the filename doesn't have the .safb extension, add it.
                 string safbJobName = (!jobName.EndsWith(".safb")) ? jobName + ".safb" : jobName;
@@ -300,12 +300,11 @@ namespace PrinterDriverPBF
             {
                 return 1;
             }
-            // A bare "1" is rewritten as "1.0.0" because Version needs at least a major and minor
-            // part; "1" alone would throw. Other single-number values such as "2" are not
-            // rewritten and still throw below.
-            if (PrinterApiVersion == "1")
+            // A bare major number such as "1" is rewritten as "1.0.0" because Version needs at
+            // least a major and minor part; "1" alone would throw.
+            if (!PrinterApiVersion.Contains("."))
             {
-                PrinterApiVersion = "1.0.0";
+                PrinterApiVersion = PrinterApiVersion + ".0.0";
             }
 
             Version clientApiVersion = new Version(ClientApiVersion);
