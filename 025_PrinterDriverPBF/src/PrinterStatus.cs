@@ -75,9 +75,9 @@ namespace PrinterDriverPBF
             else
                 status = await PrinterStatusApiV3.GetStatus(printerServiceWrapper);
 
-            // Index 0 throws when a current job has an empty material list. With no current job
+            // An empty material list yields null and the reorder is skipped. With no current job
             // the null-conditional yields null and the reorder is skipped.
-            var jobMaterialInfo = status.CurrentPrintJob?.JobMaterialInfo.JobMaterials[0];
+            var jobMaterialInfo = status.CurrentPrintJob?.JobMaterialInfo.JobMaterials.FirstOrDefault();
             // When the first job material is named "HAF", it is moved to the end of the list. The
             // order of the other materials is kept, so for example [HAF, A, B] becomes [A, B,
             // HAF].
