@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Threading;
 using System.Timers;
 
 namespace PrinterService.Cache
 {
     /// <summary>
-    /// Entries expire by absolute UTC tick time. A timer pass cleans up expired values but leaves
-    /// them in the dictionary; they are removed only when a later Get, Add or Set finds them
-    /// expired.
+    /// Entries expire by absolute UTC tick time. A timer pass removes and cleans up expired values;
+    /// a later Get, Add or Set that finds them expired also removes them.
     /// </summary>
     public class Cache<T> : IDisposable where T : ICacheItem
     {
@@ -386,9 +386,10 @@ namespace PrinterService.Cache
 
                 var expirationDate = item.ExpirationDate;
 
-                // Entries are cleaned up but not removed, so a later Get or Remove of the same key
-                // calls Cleanup a second time.
-                if (now > expirationDate)
+                // Only the pass that removes the entry calls Cleanup on it.
+                if (now > expirationDate &&
+                    ((ICollection<KeyValuePair<string, CacheItem<T>>>)_cache).Remove(
+                        new KeyValuePair<string, CacheItem<T>>(item.ToString(), item)))
                 {
                     OnItemRemoved(item, _callback);
                 }
