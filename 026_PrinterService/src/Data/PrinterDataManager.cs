@@ -136,9 +136,9 @@ namespace PrinterService.Data
             {
                 try
                 {
-                    // The file is read as ASCII but written with WriteAllText's default encoding.
+                    // The file is read as UTF-8, matching WriteAllText's default encoding.
                     // Missing or null fields are left unset.
-                    var deserializedPrinterData = JsonConvert.DeserializeObject<Dictionary<string, PrinterData>>(File.ReadAllText(_printerDataPath, Encoding.ASCII), serializerSettings);
+                    var deserializedPrinterData = JsonConvert.DeserializeObject<Dictionary<string, PrinterData>>(File.ReadAllText(_printerDataPath, Encoding.UTF8), serializerSettings);
                     if (deserializedPrinterData == null)
                     {
                         throw new ArgumentNullException(nameof(deserializedPrinterData), "Printer data is null"); 
