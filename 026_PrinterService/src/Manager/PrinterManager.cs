@@ -427,7 +427,7 @@ namespace PrinterService.Manager
 			var printerData = ToPrinterData(printer);
 			// Authentication is fire and forget. It runs through the printer's queue, and its
 			// completion raises its own data change.
-			if (_automaticallyAuthenticate && printerData.Authenticated)
+			if (_automaticallyAuthenticate && !printerData.Authenticated)
 			{
 				AuthenticatePrinter(printer, CancellationToken.None);
 			}
