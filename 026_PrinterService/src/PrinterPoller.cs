@@ -67,7 +67,7 @@ namespace PrinterService
 
         private Task RefreshPrinter(IPrinterRemote printer, CancellationToken token)
         {
-            return printer.Ping(token).ContinueWith(pingTask =>
+            Task refreshTask = printer.Ping(token).ContinueWith(pingTask =>
                 {
                     var isReachable = pingTask.Result;
                     if (isReachable)
@@ -85,6 +85,9 @@ namespace PrinterService
                     }
                     _logger.Info("Refresh: {0} Printer {1} (id={2}) at IP address {3} is {4}",Name, printer.Name, printer.UniqueId, printer.IpAddress, isReachable ? "reachable" : "not reachable");
                 }, token);
+            refreshTask.ContinueWith(t => _logger.Error("Refresh: Printer {0} failed: {1}", printer.UniqueId, t.Exception),
+                TaskContinuationOptions.OnlyOnFaulted);
+            return refreshTask;
         }
 
         #region Thread methods
@@ -96,7 +99,8 @@ namespace PrinterService
         protected override void PerformOperationOnList()
         {
             // Timer ticks never wait for refreshes, so a slow refresh can overlap the next tick.
-            RefreshAll(NO_WAIT);
+            RefreshAll(NO_WAIT).ContinueWith(t => _logger.Error("Polling printer list {0} failed: {1}", Name, t.Exception),
+                TaskContinuationOptions.OnlyOnFaulted);
         }
         #endregion
 
