@@ -248,10 +248,10 @@ namespace PrinterService.Protobuf
                 var id = taskIdPair.Value;
                 var task = taskIdPair.Key;
 
-                // IsCompleted is also true for faulted and cancelled tasks. Those plugins are
-                // marked healthy and removed from the waiting set, but only tasks that did not
-                // fault contribute printers.
-                if (task.IsCompleted)
+                // IsCompleted is also true for faulted tasks. Those plugins are marked healthy and
+                // removed from the waiting set, but only tasks that did not fault contribute
+                // printers. Cancelled tasks stay in the waiting set.
+                if (task.IsCompleted && !task.IsCanceled)
                 {
                     ReportDone(id);
                     waitingSet.Remove(id);
