@@ -483,7 +483,7 @@ namespace PeldenorBuildServiceConsole
             startInfo.UseShellExecute = false;
             startInfo.WindowStyle = ProcessWindowStyle.Hidden;
             startInfo.RedirectStandardError = true;
-            startInfo.RedirectStandardOutput = true;
+            startInfo.RedirectStandardOutput = false;
             startInfo.WorkingDirectory = Directory.GetCurrentDirectory();
             startInfo.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, WorkerExecutablePath);
 
@@ -595,8 +595,12 @@ namespace PeldenorBuildServiceConsole
                     return;
                 }
 
-                // This is also reached when _allowRespawn is false, so an exit event that arrives
-                // after shutdown has begun throws here too.
+                // An exit event that arrives after shutdown has begun is ignored.
+                if (!_allowRespawn)
+                {
+                    return;
+                }
+
                 throw new Exception("Getting worker exited event from non-Process object!");
             }
         }
