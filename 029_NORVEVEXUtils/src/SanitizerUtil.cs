@@ -174,6 +174,7 @@ namespace NORVEVEX.Utils {
 			string ext = GetFullExtensionAndName(ogpath, out _, MAX_EXT_DEPTH);
 			string tempPath;
 			T result;
+			bool succeeded = false;
 
 			// A safe name is handed straight to the action with no temporary file.
 			if (IsStringUnsafe(_)) {
@@ -181,9 +182,10 @@ namespace NORVEVEX.Utils {
 
 				try {
 					result = action(tempPath);
+					succeeded = true;
 				}
 				finally {
-					if (File.Exists(tempPath)) {
+					if (succeeded && File.Exists(tempPath)) {
 						if (File.Exists(ogpath)) {
 							File.Replace(tempPath, ogpath, null);
 						}
