@@ -323,6 +323,11 @@ namespace PeldenorBuildService
 			var response = DoMergeCMBs(printerType, placementInfo, partGutter, outputFilename, purgePart, outputVersion, imageData, 
 				zPauses, confidential, userId, cmbLock, modellerSerialNumber, controllerSWVersion, variableWidth);
 
+			if (!Path.IsPathRooted(outputFilename))
+			{
+				outputFilename = Path.Combine(Path.GetTempPath(), outputFilename);
+			}
+
 			if (!File.Exists(outputFilename))
 			{
 				response.diagnostic_info.setProtoError(DiagnosticInfoErrorCategory.decoration, DiagnosticInfoStatusCode.peldenor_merge_failed, "Merged cmb file was not created.");
