@@ -112,9 +112,8 @@ namespace FDMStatusTypes.FileIO
          */
         public Stream CreateOutputStream(int size)
         {
-            // OpenOrCreate does not truncate. Writing fewer bytes than an existing file holds
-            // leaves its old tail in place, and the size argument is ignored.
-            return new FileStream(_fullname, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None, _bufferSize);
+            // Create truncates an existing file, and the size argument is ignored.
+            return new FileStream(_fullname, FileMode.Create, FileAccess.Write, FileShare.None, _bufferSize);
         }
 
         public void Copy(string path)
