@@ -10,7 +10,7 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
     {
         public static void updateStatusItem(MultiExtruderPrinterStatusItem mpsi, XmlDocument statusXml, ObservableCollection<MaterialBayExtruderMapping> mappings)
         {
-            string jobName = statusXml.SelectSingleNode("Status/CurrentJob/QueueInformation").Attributes["jobName"].Value;
+            string jobName = statusXml.SelectSingleNode("Status/CurrentJob/QueueInformation")?.Attributes["jobName"].Value;
             if (statusXml.SelectSingleNode("//CurrentJob") != null && !string.IsNullOrEmpty(jobName))
             {
                 DateTime systemTime = DateTime.Now;
