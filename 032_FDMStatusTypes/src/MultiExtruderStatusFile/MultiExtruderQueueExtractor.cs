@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using FDMStatusTypes.StatusParsing.Utility;
@@ -39,8 +40,8 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
                     ObservableCollection<MaterialExtruderInfo> mei = new ObservableCollection<MaterialExtruderInfo>();
                     XmlNodeList materialExtruderList = queuedJobs[j].SelectSingleNode("PartDescription").ChildNodes;  
                     // There must be one offset for each child of PartDescription, or the indexing
-                    // below goes out of range. float.Parse uses the current culture.
-                    List<float> tempOffsets = queuedJobs[j].SelectSingleNode("PartDescription").Attributes["temperatureOffsets"].Value.Split(',').Select(float.Parse).ToList();
+                    // below goes out of range. float.Parse uses the invariant culture.
+                    List<float> tempOffsets = queuedJobs[j].SelectSingleNode("PartDescription").Attributes["temperatureOffsets"].Value.Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToList();
 
                     // The materials file is read once for every queued job.
                     Dictionary<string, IList<MaterialRepresentation>> materialsData = ParseUtils.FetchMaterialsData("materialsData.json");
@@ -79,10 +80,10 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
 
                     string queueId = queuedJobs[j].SelectSingleNode("QueueInformation").Attributes["queueGUID"].Value;
 
-                    // Confidential and oven offset are read from the current job, not the queued
-                    // one, so every queued job gets the same values. "1" parses as true and "0" as
+                    // Confidential and oven offset are read from the queued job's own
+                    // description. "1" parses as true and "0" as
                     // false.
-                    string confidential = statusXml.SelectSingleNode("Status/CurrentJob/PartDescription").Attributes["confidential"].Value;
+                    string confidential = jobNode.SelectSingleNode("PartDescription").Attributes["confidential"].Value;
                     bool confidentialBool = false;
                     if(!string.IsNullOrEmpty(confidential))
                     {
@@ -100,7 +101,7 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
 
                     queuedJob.PackList = jobNode.SelectSingleNode("PartDescription").Attributes["pack"].Value;
 
-                    string ovenTempOffset = statusXml.SelectSingleNode("Status/CurrentJob/PartDescription").Attributes["ovenTempOffset"].Value;
+                    string ovenTempOffset = jobNode.SelectSingleNode("PartDescription").Attributes["ovenTempOffset"].Value;
                     if (!string.IsNullOrEmpty(ovenTempOffset))
                     {
                         queuedJob.OvenTempOffset = float.Parse(ovenTempOffset);
