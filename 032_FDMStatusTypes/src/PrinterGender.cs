@@ -239,10 +239,11 @@ namespace FDMStatusTypes
             modelMaterial = modelMaterial.ToUpper(CultureInfo.InvariantCulture);
             jobMaterial = jobMaterial.ToUpper(CultureInfo.InvariantCulture);
             var jobMaterialBase = GetBaseMaterial(modelMaterial);
-            // When the model material has a recognised base and the job name is shorter, only the
-            // model's leading characters are compared. Example: job "P430" against model "P430XL"
-            // compares "P430" with "P430" and matches.
+            // When the model material has a recognised base that the job name does not equal and
+            // the job name is shorter, only the model's leading characters are compared. Example:
+            // job "P430" against model "P430XL" compares "P430" with "P430" and matches.
             if (!string.Equals(jobMaterialBase, modelMaterial, StringComparison.InvariantCulture) &&
+                !string.Equals(jobMaterial, jobMaterialBase, StringComparison.InvariantCulture) &&
                 jobMaterial.Length < modelMaterial.Length)
             {
                 jobMaterialBase = modelMaterial.Substring(0, jobMaterial.Length);
