@@ -37,7 +37,7 @@ namespace FDMStatusTypes.StatusParsing.Generic
             }
             // The cast requires the stored value to be a string; a typed column would throw here
             // rather than return "".
-            return (string)_row[column];
+            return _row.IsNull(column) ? "" : (string)_row[column];
         }
         
         public int? GetTimeInMinValue(string column)
@@ -126,7 +126,7 @@ namespace FDMStatusTypes.StatusParsing.Generic
             }
             // Unlike the numeric getters, nothing is caught here: the cell must already hold a
             // DateTime, otherwise the cast throws.
-            return (DateTime?)_row[column];
+            return _row.IsNull(column) ? null : (DateTime?)_row[column];
         }
 
         // similar to above but no exception.
@@ -137,7 +137,7 @@ namespace FDMStatusTypes.StatusParsing.Generic
                 return 0;
             }
             // The cell must already hold a float, because unboxing a double or a string throws.
-            return (float)_row[column];
+            return _row.IsNull(column) ? 0 : (float)_row[column];
         }
     }
 }
