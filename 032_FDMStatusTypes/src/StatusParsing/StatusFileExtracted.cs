@@ -136,7 +136,7 @@ namespace FDMStatusTypes.StatusParsing
                 if (!modelerExplanation.Equals("")) {
                     var colonIndex = modelerExplanation.IndexOf(':');
                     // A colon at index 0 to 3 cannot follow "ERROR" or "WARNING". The whole
-                    // message is then dropped and not shown as text. For example, "ERROR: no tray"
+                    // message is then kept and shown as text. For example, "ERROR: no tray"
                     // becomes type "ERROR:" and message "no tray". Any other prefix of four or
                     // more characters is also stripped, but the type stays INFO.
                     if (colonIndex >= 4) {
@@ -152,7 +152,7 @@ namespace FDMStatusTypes.StatusParsing
                         }
                     }
                     else {
-                        modelerExplanation = "";
+                        modelerExplanation = modelerExplanation.Trim();
                     }
                 }
                 Add("explanationType", explanationType); // INFO:/WARNING:/ERROR: (for some reason this uses : and not _)
