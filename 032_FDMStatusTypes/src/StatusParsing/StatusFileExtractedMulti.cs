@@ -402,14 +402,20 @@ namespace FDMStatusTypes.StatusParsing
 
                     dModelMatlRemain = 0.0;
                     dSupportMatlRemain = 0.0;
-                    // QueueInformation and JobInformation must exist whenever a part name is
-                    // present, or this throws.
-                    currentJobName = xmlQueueInfo.Attributes["jobName"].Value;
-                    currentJobOwner = xmlQueueInfo.Attributes["owner"].Value;
-                    currentJobStartTime = xmlJobInfo.Attributes["startTime"].Value;
-                    startTimeRaw = xmlJobInfo.Attributes["startTime"].Value;
-                    currentJobEndTime = xmlJobInfo.Attributes["endTime"].Value;
-                    currentJobSubmitTime = xmlQueueInfo.Attributes["submitTime"].Value;
+                    // QueueInformation and JobInformation are read only when present; a pending
+                    // start has no current job, so the defaults are kept.
+                    if (xmlQueueInfo != null)
+                    {
+                        currentJobName = xmlQueueInfo.Attributes["jobName"].Value;
+                        currentJobOwner = xmlQueueInfo.Attributes["owner"].Value;
+                        currentJobSubmitTime = xmlQueueInfo.Attributes["submitTime"].Value;
+                    }
+                    if (xmlJobInfo != null)
+                    {
+                        currentJobStartTime = xmlJobInfo.Attributes["startTime"].Value;
+                        startTimeRaw = xmlJobInfo.Attributes["startTime"].Value;
+                        currentJobEndTime = xmlJobInfo.Attributes["endTime"].Value;
+                    }
 
                 }
 
