@@ -96,17 +96,21 @@ namespace FDMStatusTypes.StatusParsing
                         {
                             statusXml.SelectSingleNode("Status/General").Attributes["modelerStatus"].Value =
                                 "PendingStart";
+                            modeStatus = "PendingStart";
                             if (partName.Equals(""))
                             {
                                 // Copies the first queued part into CurrentJob by position: child
                                 // 1 must be the QueueInformation slot and child 2 the
-                                // PartDescription slot. Assigning OuterXml to InnerXml nests the
-                                // copied element inside the existing one, and a changed element
+                                // PartDescription slot. Each slot is replaced by a copy of the
+                                // queued element, and a changed element
                                 // order writes into the wrong child.
-                                statusXml.SelectSingleNode("Status/CurrentJob").ChildNodes[1].InnerXml =
-                                    statusXml.SelectSingleNode("Status/Queue").FirstChild.SelectSingleNode("QueueInformation").OuterXml;
-                                statusXml.SelectSingleNode("Status/CurrentJob").ChildNodes[2].InnerXml =
-                                    statusXml.SelectSingleNode("Status/Queue").FirstChild.SelectSingleNode("PartDescription").OuterXml;
+                                var currentJob = statusXml.SelectSingleNode("Status/CurrentJob");
+                                currentJob.ReplaceChild(
+                                    statusXml.SelectSingleNode("Status/Queue").FirstChild.SelectSingleNode("QueueInformation").CloneNode(true),
+                                    currentJob.ChildNodes[1]);
+                                currentJob.ReplaceChild(
+                                    statusXml.SelectSingleNode("Status/Queue").FirstChild.SelectSingleNode("PartDescription").CloneNode(true),
+                                    currentJob.ChildNodes[2]);
                             }
                         }
                     }
@@ -164,10 +168,10 @@ namespace FDMStatusTypes.StatusParsing
                          !(partName.Equals("")))
                     {
                         var time = TimeSpan.Parse(strEstTotalTime);
-                        // TimeSpan.Seconds is only the 0..59 seconds part, not the total, so
-                        // "01:00:30" gives 30.
-                        var sec = time.Seconds;
-                        iEstTotalTime = Convert.ToInt32(strElapsedTime);
+                        // TimeSpan.TotalSeconds includes hours and minutes, so
+                        // "01:00:30" gives 3630.
+                        var sec = (int)time.TotalSeconds;
+                        int.TryParse(strElapsedTime, out iEstTotalTime);
                         iTimeElapsed = sec - iEstTotalTime;
                         if (iTimeElapsed < 0)
                             iTimeElapsed = 0;
