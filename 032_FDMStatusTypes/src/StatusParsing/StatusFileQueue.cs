@@ -98,6 +98,10 @@ namespace FDMStatusTypes.StatusParsing
                         {
                             secondsFromJobOneToStart = 1;
                         }
+
+                        // The first queued job starts when the current job ends and then needs
+                        // its own estimated build time.
+                        secondsFromJobOneToStart = secondsFromJobOneToStart + estimatedBuildTime;
                     }
                     else
                     {
