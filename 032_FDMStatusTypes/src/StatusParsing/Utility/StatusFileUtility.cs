@@ -43,7 +43,7 @@ namespace FDMStatusTypes.StatusParsing.Utility
                             break;
                         }
                     }
-                    printerType = values[keyLoc];
+                    printerType = keyLoc < values.Length ? values[keyLoc] : values[keyLoc - 1];
                     typeFound = true;
 
                     // some version of 8.7 doesn't have spaces between modelerType and Version, so process for that
