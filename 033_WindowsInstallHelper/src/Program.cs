@@ -73,21 +73,26 @@ Otherwise it will: -
 
                 var existingInstalls = installHelper.FindMatchingInstalledPrograms(o.AppName);
                 var installedVersions = new System.Collections.Generic.List<Version>(0);
+                bool unknownVersionFound = false;
                 foreach (var installedProgram in existingInstalls)
                 {
-                    // new Version throws on an empty or non-numeric DisplayVersion such as
-                    // "1.2-beta", which ends the whole run.
-                    installedVersions.Add(new Version(installedProgram.DisplayVersion));
+                    // An empty or non-numeric DisplayVersion such as "1.2-beta" cannot be
+                    // compared, so such a copy is marked for uninstall.
+                    if (Version.TryParse(installedProgram.DisplayVersion, out Version installedVersion))
+                        installedVersions.Add(installedVersion);
+                    else
+                        unknownVersionFound = true;
                     Log($"Found {o.AppName} v{installedProgram.DisplayVersion}");
                 }
-                // The installer's FileVersion must parse the same way. A null FileVersion throws
-                // here too.
-                Version installerVersion = new Version(
-                    System.Diagnostics.FileVersionInfo.GetVersionInfo(o.InstallerPath).FileVersion);
+                // A FileVersion that is missing or holds extra text is read from its numeric parts.
+                var installerInfo = System.Diagnostics.FileVersionInfo.GetVersionInfo(o.InstallerPath);
+                if (!Version.TryParse(installerInfo.FileVersion, out Version installerVersion))
+                    installerVersion = new Version(installerInfo.FileMajorPart, installerInfo.FileMinorPart,
+                        installerInfo.FileBuildPart, installerInfo.FilePrivatePart);
 
                 // The tool only does nothing when there is exactly one installed copy at the same
                 // version. With two copies it always uninstalls, even if one of them matches.
-                if (installedVersions.Count == 1 && installedVersions[0].CompareTo(installerVersion) == 0)
+                if (!unknownVersionFound && installedVersions.Count == 1 && installedVersions[0].CompareTo(installerVersion) == 0)
                 {
                     Log($"{o.AppName} v{installerVersion} is already installed - doing nothing");
                 } 
@@ -97,7 +102,7 @@ Otherwise it will: -
                     // newer copy (a downgrade) or duplicates are uninstalled first. For example,
                     // 2.0 installed with 1.5 offered gets uninstalled, while 1.0 installed does
                     // not.
-                    if (installedVersions.Count > 1 ||
+                    if (unknownVersionFound || installedVersions.Count > 1 ||
                         (installedVersions.Count == 1 && installedVersions[0].CompareTo(installerVersion) > 0))
                     {
                         Log($"Uninstalling existing versions of {o.AppName}");
