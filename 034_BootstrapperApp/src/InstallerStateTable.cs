@@ -92,7 +92,7 @@ namespace BootstrapperApp
                     break;
             }
             attemptingToDowngradeBundle = false;
-            Display = LaunchState.Display;
+            _display = LaunchState.Display;
            
             RegisterHandlers(view);
 
@@ -978,6 +978,10 @@ namespace BootstrapperApp
                     {
                         InstallerBootstrapper.BootstrapperEngine.Apply(IntPtr.Zero);
                     }
+                }
+                else
+                {
+                    throw new Win32Exception(e.Status);
                 }
             } catch (Exception ex) {
                 Log.Error(" Installation failed:", ex);
