@@ -35,7 +35,10 @@ namespace Telnedex.Model
         public static string FromFloat(this ParameterCategory category, float value)
         {
             // The builder is expecting a 5 char 0 - padded float
-            return FromFloat(category, "r", value).PadRight(5, '0');
+            var text = FromFloat(category, "r", value);
+            if (text.IndexOf('.') < 0 && text.IndexOf('E') < 0)
+                text += ".";
+            return text.PadRight(5, '0');
         }
 
         public static string FromDoubleAsFloat(this ParameterCategory category, double value)
