@@ -147,9 +147,9 @@ namespace Telnedex.Model
 
       public int GetHashCode(Vector obj)
       {
-        // The hash uses the exact double values. Two vectors that the tolerant Equals treats as
-        // equal can still get different hashes, which affects dictionary and set lookups.
-        return obj == null ? 0 : obj.x.GetHashCode() * 397 ^ obj.y.GetHashCode();
+        // The tolerant Equals cannot be matched by hashing the coordinates, so the hash depends
+        // only on the exact type; dictionary and set lookups then fall back to Equals.
+        return obj == null ? 0 : obj.GetType().GetHashCode();
       }
     }
   }
