@@ -170,9 +170,9 @@ namespace Telnedex.Model
 
       public int GetHashCode(Vector3 obj)
       {
-        // Each component is multiplied by 397 before the XOR. That means x and y are weighted the
-        // same, so swapping them gives the same hash.
-        return obj == null ? 0 : obj.x.GetHashCode() * 397 ^ obj.y.GetHashCode() * 397 ^ obj.z.GetHashCode() * 397;
+        // Points that are equal within the tolerance may differ in their coordinates, so the hash
+        // depends only on the runtime type.
+        return obj == null ? 0 : obj.GetType().GetHashCode();
       }
     }
   }
