@@ -29,9 +29,9 @@ namespace Telnedex
         {
             var dict = new Dictionary<string, PrinterType>();
 
-            foreach (PrinterType val in Enum.GetValues(typeof(PrinterType)))
+            foreach (string name in Enum.GetNames(typeof(PrinterType)))
             {
-                string name = GetName(val);
+                PrinterType val = (PrinterType)Enum.Parse(typeof(PrinterType), name);
                 dict[name] = val;
             }
 
