@@ -109,6 +109,14 @@ namespace ZaldeRio.Controllers.VALMEMEX
                 return BadRequest($"Print Profile id is mandatory.");
             }
 
+            var storedProfiles = _printProfileService.GetPrintProfiles(new[] { id }, ValmemexUserOwnedModel.GetUserEntriesFilter(IntUserId))
+                ?.Data?.Profiles;
+            if (storedProfiles == null || !storedProfiles.Any(profile => profile.Id == id))
+            {
+                Logger.Instance.Error($"Unauthorized Access Attempt. User Id - {IntUserId}");
+                return Unauthorized();
+            }
+
             var result = _printProfileService.SetAsDefault(id);
             if (result?.IsSuccess == true)
             {
