@@ -109,6 +109,14 @@ namespace ZaldeRio.Controllers.VALMEMEX
                 return BadRequest($"Print Setup id is mandatory.");
             }
 
+            var ownedSetups = _printSetupService.GetPrintSetups(new[] { id }, ValmemexUserOwnedModel.GetUserEntriesFilter(IntUserId))
+                ?.Data?.PrintSetups;
+            if (ownedSetups == null || !ownedSetups.Any(setup => setup.Id == id))
+            {
+                Logger.Instance.Error($"Unauthorized Access Attempt. User Id - {IntUserId}");
+                return Unauthorized();
+            }
+
             var result = _printSetupService.SetAsDefault(id);
             if (result?.IsSuccess == true)
             {
