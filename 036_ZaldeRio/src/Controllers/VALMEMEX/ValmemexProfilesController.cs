@@ -132,7 +132,8 @@ namespace ZaldeRio.Controllers.VALMEMEX
         [ValidateModel]
         public IHttpActionResult Update([FromBody]UpdateMaterial model)
         {
-            if (model.Material?.Owner != null && model.Material.Owner.UserId != IntUserId)
+            if ((model.Material?.Owner != null && model.Material.Owner.UserId != IntUserId)
+                || (model.Material != null && _materialService.GetMaterials(new[] { model.Material.Id }, ValmemexUserOwnedModel.GetUserEntriesFilter(IntUserId))?.Data?.Materials?.Any(x => x.Id == model.Material.Id) != true))
             {
                 Logger.Instance.Error($"Unauthorized Access Attempt. User Id - {IntUserId}");
                 return Unauthorized(new AuthenticationHeaderValue[0]);
@@ -198,6 +199,12 @@ namespace ZaldeRio.Controllers.VALMEMEX
             if (string.IsNullOrWhiteSpace(id))
             {
                 return BadRequest("Material id is mandatory.");
+            }
+            var userMaterials = _materialService.GetMaterials(new[] { id }, ValmemexUserOwnedModel.GetUserEntriesFilter(IntUserId));
+            if (userMaterials?.Data?.Materials?.Any(x => x.Id == id) != true)
+            {
+                Logger.Instance.Error($"Unauthorized Access Attempt. User Id - {IntUserId}");
+                return Unauthorized(new AuthenticationHeaderValue[0]);
             }
             var materialResult = _materialService.SetAsDefault(id);
             if (materialResult?.IsSuccess == true)
@@ -279,7 +286,8 @@ namespace ZaldeRio.Controllers.VALMEMEX
         [ValidateModel]
         public IHttpActionResult Update([FromBody]UpdatePrintEnvelope model)
         {
-            if (model.Envelope?.Owner.UserId != IntUserId)
+            if (model.Envelope?.Owner.UserId != IntUserId
+                || _printEnvelopeService.GetPrintEnvelops(new[] { model.Envelope.Id }, ValmemexUserOwnedModel.GetUserEntriesFilter(IntUserId))?.Data?.Envelops?.Any(x => x.Id == model.Envelope.Id) != true)
             {
                 Logger.Instance.Error($"Unauthorized Access Attempt. User Id - {IntUserId}");
                 return Unauthorized(new AuthenticationHeaderValue[0]);
@@ -345,6 +353,12 @@ namespace ZaldeRio.Controllers.VALMEMEX
             if (string.IsNullOrWhiteSpace(id))
             {
                 return BadRequest("Print Envelope id is mandatory.");
+            }
+            var userEnvelops = _printEnvelopeService.GetPrintEnvelops(new[] { id }, ValmemexUserOwnedModel.GetUserEntriesFilter(IntUserId));
+            if (userEnvelops?.Data?.Envelops?.Any(x => x.Id == id) != true)
+            {
+                Logger.Instance.Error($"Unauthorized Access Attempt. User Id - {IntUserId}");
+                return Unauthorized(new AuthenticationHeaderValue[0]);
             }
             var envelopsResult = _printEnvelopeService.SetAsDefault(id);
             if (envelopsResult?.IsSuccess == true)
