@@ -95,6 +95,7 @@ namespace ZaldeRio.DAL
             catch (Exception ex)
             {
                 Logger.Instance.Warn("Failed to load DB: " + ex.Message);
+                throw;
             }
 
             try
