@@ -67,7 +67,7 @@ namespace ZaldeRio.DAL
                 _ => null
             };
 
-            if (subGroupKey == null && defaultsDictionary.ContainsKey(defaultKey))
+            if (subGroupKey == null && defaultsDictionary?.ContainsKey(defaultKey) == true)
             {
                 var defaultActual = defaultsDictionary[defaultKey]?.ElementAtOrDefault(0);
 
@@ -113,6 +113,11 @@ namespace ZaldeRio.DAL
                 ConnectivityIssuer.SLA => userAssets.SLA.Defaults,
                 _ => null
             };
+
+            if (defaultsDictionary == null)
+            {
+                return;
+            }
 
             var keyDoesNotExist = defaultsDictionary
                 .Keys.Any(dicKey => dicKey == defaultKey) == false;
