@@ -134,8 +134,11 @@ public class LoggerHandler : DelegatingHandler
     /// </summary>
     private void Log(string message)
     {
-        logFile.WriteLine(message);
-        logFile.Flush();
+        lock (logFile)
+        {
+            logFile.WriteLine(message);
+            logFile.Flush();
+        }
     }
 
     protected override void Dispose(bool disposing)
