@@ -51,12 +51,15 @@ namespace ZaldeRio.Models.Support {
     public DateTime UpdatedAt { get; set; } = DateTime.UtcNow;
 
     /// <summary>
-    /// Runs after Json.NET fills the object; assumes Support and its AnchorSettings are present,
-    /// otherwise this throws a NullReferenceException.
+    /// Runs after Json.NET fills the object; if Support or its AnchorSettings is missing,
+    /// nothing is set.
     /// </summary>
     [OnDeserialized]
     internal void OnDeserializedMethod(StreamingContext context) {
 
+      if (this.Support == null || this.Support.AnchorSettings == null) {
+        return;
+      }
       // A nonzero spacing came from the JSON and is kept as it is, so only unset values (0) get a
       // default.
       if (this.Support.AnchorSettings.AnchorsCenterValleySpacingMM != 0) {
