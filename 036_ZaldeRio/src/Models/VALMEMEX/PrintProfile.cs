@@ -122,6 +122,11 @@ namespace ZaldeRio.Models.VALMEMEX
             Printer = printer;
         }
 
+        public PrintProfileFull()
+        {
+
+        }
+
         [JsonProperty("material")]
         public ValmemexMaterial Material { get; set; }
 
