@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Net.Http;
 using System.Net.Http.Headers;
 
@@ -18,10 +19,16 @@ namespace ZaldeRio
 
     public static class HttpMetadataProvider
     {
+        private static readonly AsyncLocal<HttpRequestMetadata> currentHttpRequest = new AsyncLocal<HttpRequestMetadata>();
+
         /// <summary>
-        /// A single static slot shared by all threads; with concurrent requests it holds whichever
-        /// request wrote it last.
+        /// Holds the request of the current asynchronous flow, so concurrent requests each see
+        /// their own.
         /// </summary>
-        public static HttpRequestMetadata CurrentHttpRequest { get; set; }
+        public static HttpRequestMetadata CurrentHttpRequest
+        {
+            get { return currentHttpRequest.Value; }
+            set { currentHttpRequest.Value = value; }
+        }
     }
 }
