@@ -72,11 +72,6 @@ namespace ZaldeRio
 					// InvalidCastException here.
 					result.TrayItems = (IList<TrayItem>)validationResult.Result.Item1;
 					result.IsTrayValid = validationResult.Result.Item2;
-
-					if (comboRequests == null)
-					{
-						ReleaseScene(sceneBuilder);
-					}
 				}
 				catch (AggregateException ex)
 				{
@@ -95,6 +90,13 @@ namespace ZaldeRio
 				{
 					string message = string.Format("Failed to execute function named: AutoPlacement, exception:", ex.Message);
 					Logger.Instance.Error(message, ex);
+				}
+				finally
+				{
+					if (comboRequests == null)
+					{
+						ReleaseScene(sceneBuilder);
+					}
 				}
 				Logger.Instance.StampEnd();
 				return result;
