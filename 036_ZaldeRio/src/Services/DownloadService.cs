@@ -85,10 +85,10 @@ namespace ZaldeRio.Services
                 {
                     httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer",
                         accessToken);
-                    // The response status is not checked, so an error body is written to the file
-                    // as if it were the CSV.
+                    // An error status throws before the file is opened, so an error body is never
+                    // written to the file as if it were the CSV.
                     using (var response = await httpClient.PostAsync(downloadCsvUrl, null))
-                    using (var stream = await response.Content.ReadAsStreamAsync())
+                    using (var stream = await response.EnsureSuccessStatusCode().Content.ReadAsStreamAsync())
                     using (var fileStream = new FileStream(downloadData.FilePath, FileMode.Create,
                         FileAccess.Write))
                     {
