@@ -131,8 +131,8 @@ namespace ZaldeRio.Services
         }
 
         /// <summary>
-        /// The outcome of the query is not checked here, and the result is always Success with
-        /// whatever MaterialShare holds.
+        /// A failed query returns Failed; otherwise the result is Success with whatever
+        /// MaterialShare holds.
         /// </summary>
         public async Task<GenericAPIResponse<OriginMateralShares>> GetSharesAsync(string id, string accessToken)
         {
@@ -152,8 +152,12 @@ namespace ZaldeRio.Services
                 }
               }";
             var response = await _graphqlService.SendQueryAsync<GetMaterialSharesResponse>(query, new { id }, accessToken);
-            // response.Data is dereferenced without a check, so a response with no data throws
-            // here instead of returning Failed.
+            // response.Data is only read after a successful query.
+            if (!response.IsSuccess)
+            {
+                return GenericAPIResponse<OriginMateralShares>.Failed($"MaterialService failed at GetSharesAsync. Ex: {response.Errors}");
+            }
+
             return GenericAPIResponse<OriginMateralShares>.Success(response.Data.MaterialShare);
         }
 
