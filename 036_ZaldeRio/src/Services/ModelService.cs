@@ -138,8 +138,7 @@ namespace ZaldeRio.Services
 
         try
         {
-          // The stream is not disposed anywhere in this method, so the file handle stays open
-          // after the upload finishes.
+          // The stream is disposed once the upload finishes, whether it succeeds or fails.
           ostream = System.IO.File.Open(filePath, FileMode.Open);
         }
         catch (Exception e)
@@ -188,6 +187,10 @@ namespace ZaldeRio.Services
         {
           Logger.Instance.Debug("ERROR: Upload slice-stack: " + filePath + " failed: " + e.Message);
           return GenericAPIResponse<string>.Failed("Unable to upload slice stack.", GenericAPIResponse<string>.ErrorCodes.ModelUploadFailed);
+        }
+        finally
+        {
+          ostream.Dispose();
         }
       }
 
