@@ -437,12 +437,12 @@ namespace ZaldeRio.Services
                 requestMessage.Headers.Authorization = new AuthenticationHeaderValue("Bearer", printReportTokenResult.Data.printReportToken);
                 using (var response = await client.SendAsync(requestMessage))
                 {
-                    if (response != null)
+                    if (response != null && response.IsSuccessStatusCode)
                     {
                         try
                         {
-                            // The HTTP status is never checked, so an error response body is also
-                            // written to filePath and reported as success.
+                            // Only a success status reaches here; an error status falls through
+                            // to the failed response below without touching filePath.
                             var responseData = await response.Content.ReadAsStreamAsync();
                             // File.Create overwrites any existing file at filePath. Any IO
                             // failure, such as a bad path or a locked file, is caught below and
