@@ -70,7 +70,7 @@ namespace ZaldeRio.Services
                 return GenericAPIResponse<Boolean>.Failed("Unable to open file: it is opened by another process.", 1);
             }
 
-            FileStream stream = File.Open(uploadData.FilePath, FileMode.Open);
+            FileStream stream = File.Open(uploadData.FilePath, FileMode.Open, FileAccess.Read);
             CancellationTokenSource cancellation = new CancellationTokenSource();
             FirebaseStorageTask task = storage.PutAsync(stream, cancellation.Token);
             // The storage task can raise ProgressChanged several times at the same percentage.
