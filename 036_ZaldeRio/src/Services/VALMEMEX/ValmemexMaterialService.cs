@@ -149,6 +149,7 @@ namespace ZaldeRio.Services.VALMEMEX
             }
 
             List<ValmemexMaterial> availableMaterials = this._dbService.UserAssets.SLA.Materials;
+            materialIds = materialIds.Where(id => availableMaterials.Any(m => m.Id == id && m.IsCustom)).ToArray();
 
             if (includeLinked)
             {
