@@ -39,7 +39,7 @@ namespace ZaldeRio.Services.VALMEMEX
 
             // Writes operate on UserAssets, not MergedUserAssets, so only the user's own setups
             // are added to and persisted.
-            var mainPrintSetups = _dbService.UserAssets.SLA?.PrintSetups;
+            var mainPrintSetups = _dbService.UserAssets.SLA?.PrintSetups ?? new List<ValmemexPrintSetup>();
 
             foreach (var printSetup in printSetupsData.PrintSetups)
             {
@@ -107,7 +107,7 @@ namespace ZaldeRio.Services.VALMEMEX
 
         public GenericAPIResponse<GetPrintSetupsFullResponse> GetPrintSetups(string[] printSetupIds = null, Predicate<ValmemexPrintSetupFull> filter = null)
         {
-            List<ValmemexPrintSetup> printSetupsOri = _dbService.MergedUserAssets.SLA?.PrintSetups;
+            List<ValmemexPrintSetup> printSetupsOri = _dbService.MergedUserAssets.SLA?.PrintSetups ?? new List<ValmemexPrintSetup>();
             // A null or empty id array means every setup, not none.
             var printSetups = printSetupIds != null && printSetupIds.Length > 0
                               ? printSetupsOri.FindAll(p => printSetupIds.Contains(p.Id))
