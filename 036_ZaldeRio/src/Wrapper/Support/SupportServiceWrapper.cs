@@ -165,7 +165,7 @@ namespace ZaldeRio.Wrapper.Support
 
                 // A value of 1 means the tray is invalid; the partial result is returned and the
                 // rest of the chain is skipped.
-                if (rotationResult.IsTrayValid == 1)
+                if (rotationResult.IsTrayValid == 1 || rotationResult.TrayItems == null)
                 {
                     Common.LoggerWrapper.Logger.Instance.Error("Auto Rotation is failed.");
                     return comboResult;
@@ -424,6 +424,7 @@ namespace ZaldeRio.Wrapper.Support
             catch (Exception ex)
             {
                 Common.LoggerWrapper.Logger.Instance.Error("GetSupportStruct was canceled: " + ex);
+                result.Status = 1;
             }
             Common.LoggerWrapper.Logger.Instance.StampEnd();
             return result;
@@ -497,12 +498,19 @@ namespace ZaldeRio.Wrapper.Support
         public CreateRaftResult CreateRaft(string operationId, Description trayDescription, CreateRaftRequest ReqData)
         {
             // Foundation operations share the "SupportGenTELNEDEX" operation name with support
-            // generation, and their builders are never released in this class.
+            // generation, and each releases its builder once its action returns.
             return operationLauncher.LaunchExclusive<CreateRaftResult>(
                 trayDescription, "SupportGenTELNEDEX", operationId, (th, trayDesc) =>
                 {
                     var builder = CreateSceneBuilder(trayDesc, th);
-                    return CreateRaftAction(th, trayDesc, ReqData, ref builder);
+                    try
+                    {
+                        return CreateRaftAction(th, trayDesc, ReqData, ref builder);
+                    }
+                    finally
+                    {
+                        ReleaseScene(builder);
+                    }
                 });
         }
 
@@ -551,7 +559,14 @@ namespace ZaldeRio.Wrapper.Support
                 trayDescription, "SupportGenTELNEDEX", operationId, (th, trayDesc) =>
                 {
                     var builder = CreateSceneBuilder(trayDesc, th);
-                    return CreateBrimAction(th, trayDesc, requestData, ref builder);
+                    try
+                    {
+                        return CreateBrimAction(th, trayDesc, requestData, ref builder);
+                    }
+                    finally
+                    {
+                        ReleaseScene(builder);
+                    }
                 });
         }
 
@@ -598,7 +613,14 @@ namespace ZaldeRio.Wrapper.Support
                 trayDescription, "SupportGenTELNEDEX", operationId, (th, trayDesc) =>
                 {
                     var builder = CreateSceneBuilder(trayDesc, th);
-                    return CreateSkirtAction(th, trayDesc, requestData, ref builder);
+                    try
+                    {
+                        return CreateSkirtAction(th, trayDesc, requestData, ref builder);
+                    }
+                    finally
+                    {
+                        ReleaseScene(builder);
+                    }
                 });
         }
 
