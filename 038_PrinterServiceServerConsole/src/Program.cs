@@ -405,7 +405,7 @@ namespace PrinterServiceServerConsole
                       .ToList().ForEach(rule => config.LoggingRules.Remove(rule));
 
                 LogManager.Configuration.RemoveTarget(errorTrackerTarget.Name);
-                LogManager.Configuration.Reload();
+                LogManager.ReconfigExistingLoggers();
             }
             catch (Exception e)
             {
