@@ -43,7 +43,8 @@ namespace CommServerClient.Rpc {
 			_ttl = ttl;
 			// Connect runs right here in the constructor, not lazily, so the constructor can throw
 			// the connection exceptions. The Lazy only stores the result it already has.
-			_connected = new Lazy<bool>(Connect(retryFunction));
+			var connected = Connect(retryFunction);
+			_connected = new Lazy<bool>(() => connected);
 		}
 
 		public bool Connected {
