@@ -241,7 +241,7 @@ namespace PrinterDriverORIGIN.Models
         /// <summary>
         /// The field must be present, but may be null.
         /// </summary>
-        [JsonProperty("temperature", Required = Required.Always, NullValueHandling = NullValueHandling.Ignore)]
+        [JsonProperty("temperature", Required = Required.AllowNull, NullValueHandling = NullValueHandling.Ignore)]
         public double? Temperature { get; set; }
 
         [JsonProperty("activePrint")]
