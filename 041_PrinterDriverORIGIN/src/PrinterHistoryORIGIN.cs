@@ -41,7 +41,9 @@ namespace PrinterDriverORIGIN
 
             foreach (Edge edge in response.Edges)
             {
-                _jobs.Add(ParseJob(edge.Node));
+                var job = ParseJob(edge.Node);
+                if (job != null)
+                    _jobs.Add(job);
             }
         }
 
@@ -76,10 +78,9 @@ namespace PrinterDriverORIGIN
                     {
                         new HistoricPrintJobMaterial
                         {
-                            // A job with no Material throws here, and the catch below then yields
-                            // an empty record.
-                            Name = node.Job?.Material.Name,
-                            DisplayName = node.Job?.Material.Name,
+                            // A job with no Material gives a null name here.
+                            Name = node.Job?.Material?.Name,
+                            DisplayName = node.Job?.Material?.Name,
                             UsageActual = (double)(node.Job?.Model?.Volume / 1000 ?? 0),
                             UsageEstimated = 0,
                             IsSupport = false,
@@ -93,9 +94,9 @@ namespace PrinterDriverORIGIN
 
                 return job;
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new HistoricPrintJob();
+                return null;
             }
         }
 
