@@ -132,12 +132,19 @@ namespace PrinterDriverORIGIN
         }
         
         /// <summary>
-        /// async void is needed for the timer event. Exceptions escaping RefreshPrintersCache would
-        /// be raised on the timer thread unhandled.
+        /// async void is needed for the timer event. Exceptions from RefreshPrintersCache are
+        /// caught and logged here, so none are raised on the timer thread.
         /// </summary>
         private async void RefreshPrintersCacheOnTick(object sender, EventArgs e)
         {
-            await RefreshPrintersCache();
+            try
+            {
+                await RefreshPrintersCache();
+            }
+            catch (Exception ex)
+            {
+                _logger.Error(ex, "Refresh Printers Cache Failed");
+            }
         }
 
         private async void RefreshJobsCacheOnTick(object sender, EventArgs e)
