@@ -350,14 +350,18 @@ namespace PJService.Logic
         public GingivaVsTeethResult DoesJawIsFirstInDenture(string stlLoc1, string stlLoc2)
         {
             
-            var scene = new SceneBridge(string.Empty,true);
-            return (GingivaVsTeethResult)scene.IsGingivaOrTeeth(stlLoc1, stlLoc2);
+            using (var scene = new SceneBridge(string.Empty,true))
+            {
+                return (GingivaVsTeethResult)scene.IsGingivaOrTeeth(stlLoc1, stlLoc2);
+            }
         }
        
         public string TextureTheDenture(string stlLoc, string textureLoc)
         {
-            var scene = new SceneBridge(string.Empty, true);
-            return scene.TextureTheDenture(stlLoc, textureLoc);
+            using (var scene = new SceneBridge(string.Empty, true))
+            {
+                return scene.TextureTheDenture(stlLoc, textureLoc);
+            }
             
         }
 
