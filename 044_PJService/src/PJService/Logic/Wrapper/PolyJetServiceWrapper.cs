@@ -720,7 +720,7 @@ namespace PJService.Logic.Wrapper
                     Common.LoggerWrapper.Logger.Instance.Info("Automatic Placement was canceled: " + ae);
                     return new TrayNodeResult();
                 }
-                if (importTask.Result.MissingFiles.Count() > 0)
+                if (importTask != null && importTask.Status == TaskStatus.RanToCompletion && importTask.Result?.MissingFiles?.Count() > 0)
                 {
                     Common.LoggerWrapper.Logger.Instance.Fatal("Server exception: missing files", ae);
                     string ErrorMsg = "Missing files|" + importTask.Result.MissingFiles.Count() + "|" + importTask.Result.MissingFiles.ElementAt(0);
@@ -852,10 +852,12 @@ namespace PJService.Logic.Wrapper
         public bool OpenInAssemblyMap(TaskHelper taskHelper, TrayDescription trayDescription, string printModeTypeIdStr)
         {
             Common.LoggerWrapper.Logger.Instance.StampStart();
+            SceneBuilder sceneBuilder = null;
+            var disposedByTask = false;
             try
             {
                 var printModeTypeId = int.Parse(printModeTypeIdStr);
-                var sceneBuilder = new SceneBuilder();
+                sceneBuilder = new SceneBuilder();
                 trayDescription.PackParams = new PackTray
                 {
                     PackUrl = Path.ChangeExtension(Path.GetTempFileName(), eFileTrayType.Dmet.ToString()),
@@ -909,6 +911,7 @@ namespace PJService.Logic.Wrapper
 
                         if (DbClrInst.SetCurrentMachineState(newMachineState))
                         {
+                            disposedByTask = true;
                             Task.Run(async delegate
                             {
                                 try
@@ -960,6 +963,13 @@ namespace PJService.Logic.Wrapper
             catch (Exception e)
             {
                 PJServiceErrorHelper.HandleException(e, "OpenInAssemblyMap");
+            }
+            finally
+            {
+                if (!disposedByTask && sceneBuilder != null)
+                {
+                    sceneBuilder.Dispose();
+                }
             }
             Common.LoggerWrapper.Logger.Instance.StampEnd();
 
@@ -1049,7 +1059,7 @@ namespace PJService.Logic.Wrapper
             taskHelper.NumProgressSteps = 1;
             if (CurrentSessionId > 0)
             {
-                CloseSession(taskHelper, inputParams.SessionId);
+                CloseSession(taskHelper, CurrentSessionId);
             }
             if (inputParams.ResolutionX <= 0 || inputParams.ResolutionY <= 0 || inputParams.ResolutionY <= 0)
             {
