@@ -228,10 +228,10 @@ namespace Translation
                 // enumeration order has to follow insertion order.
                 GcLayerFormat gclayer = layerList[m_ctr].CloneNoPositions();
                 // diffPrev keeps the gap that the source layer had above the layer before it. The
-                // first layer of a cycle is measured from 0.
+                // first layer of a cycle is measured from the end of the bottom layer.
                 double prevEnd = m_ctr % loopLength - 1 >= 0
                     ? layerList[m_ctr % loopLength - 1].Position["end"]
-                    : 0;
+                    : tempBottomLayer.Position["end"];
                 double diffPrev = layerList[m_ctr % loopLength].Position["start"] - prevEnd;
                 double diff = layerList[m_ctr].Position["end"] - layerList[m_ctr].Position["start"];
                 // The copy starts after the last added layer plus that gap, and keeps the
