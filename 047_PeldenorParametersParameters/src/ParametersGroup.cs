@@ -423,9 +423,12 @@ namespace Peldenor.Parameters.Parameters
         protected override ValueNode SelectedNode(Predicate<INameValue> matcher, string preselectedValue, IDictionary<string, string> invalidParametersMap, bool caseSensitive)
         {
             var mappedCategory = MappedCategory;
-            // Throws on non-numeric text; the matcher and case setting are not used for numeric
+            // Non-numeric text matches no option; the matcher and case setting are not used for numeric
             // categories.
-            var val = Double.Parse(preselectedValue, CultureInfo.InvariantCulture);
+            if (!Double.TryParse(preselectedValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var val))
+            {
+                return null;
+            }
             // The disabled and undefined checks come before the range checks, so marker values
             // outside min/max are still accepted.
             if (_disabled.HasValue && IsTheSame(val, _disabled.Value))
