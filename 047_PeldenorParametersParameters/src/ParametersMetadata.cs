@@ -161,6 +161,12 @@ namespace Peldenor.Parameters.Parameters
     /// </summary>
     public PropertiesSelection ExpandAll(PropertiesCollection preSelection, bool caseSensitive = false)
     {
+      // A null selection is treated as "no user changes", so the result is pure defaults.
+      if (preSelection == null)
+      {
+        preSelection = new PropertiesSelection();
+      }
+
       var invalidParametersMap = new Dictionary<string, string>();
       var variables = _variables.clone();
       var overrides = new Dictionary<string, Telnedex.Model.VarValue>();
