@@ -186,7 +186,7 @@ namespace Peldenor.Parameters.Parameters
             }
             // A thickness at or just above one contour width stays rasters with a single contour,
             // even if the style was just switched to contours.
-            if (currentThickness - contourRasters < epsilon)
+            if (Math.Abs(currentThickness - contourRasters) < epsilon)
             {
                 Defs.PartFillStyle.To(values, "rasters");
                 Defs.MainPartContourDepthCount.To(values, 1);
