@@ -439,7 +439,10 @@ namespace PrinterDriverFDM.Firmware
                                 }
                                 finally
                                 {
-                                    fetchTask = null;
+                                    lock (memLock)
+                                    {
+                                        fetchTask = null;
+                                    }
                                 }
                             });
                 return fetchTask;
