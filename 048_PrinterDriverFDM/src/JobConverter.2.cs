@@ -306,7 +306,7 @@ namespace PrinterDriverFDM
                 var jobMaterial2 = new JobMaterial();
                 if (mJobItem.MaterialExtruderInfoList.Count > 1)
                 {
-                    jobMaterial1.Dimension = PrinterService.MaterialDimensionType.Mass;
+                    jobMaterial2.Dimension = PrinterService.MaterialDimensionType.Mass;
                     jobMaterial2.Name = mJobItem.MaterialExtruderInfoList[1].MaterialName;
                     jobMaterial2.DisplayName = materialsDict[printerType]
                                .First(val => val.Id == mJobItem.MaterialExtruderInfoList[1].MaterialID)
@@ -375,7 +375,7 @@ namespace PrinterDriverFDM
             }
 
             var supportMaterial = new JobMaterial();
-            modelMaterial.Dimension = PrinterService.MaterialDimensionType.Mass;
+            supportMaterial.Dimension = PrinterService.MaterialDimensionType.Mass;
             supportMaterial.Name = thiJobItem.SupportMaterial;
             supportMaterial.DisplayName = thiJobItem.SupportMaterial;
             supportMaterial.DisplayUnit = "cm3";
@@ -574,7 +574,10 @@ namespace PrinterDriverFDM
             }
 
             // last item
-            accumulator.Add(Tuple.Create(modelName, total));
+            if (modelName != null)
+            {
+                accumulator.Add(Tuple.Create(modelName, total));
+            }
 
             return accumulator.ToArray();
         }
