@@ -562,7 +562,10 @@ namespace PrinterDriverFDM
             }
 
             // last item
-            accumulator.Add(Tuple.Create(modelName, total));
+            if (modelName != null)
+            {
+                accumulator.Add(Tuple.Create(modelName, total));
+            }
 
             return accumulator.ToArray();
         }
