@@ -11,10 +11,17 @@ namespace PrinterDriverFDM.LogSanitizer
 
         public List<SanitizedPrinterFile> GetLogs() => _logs;
 
-        public string GetWatermark(string prevWatermark) => JsonConvert.SerializeObject(watermarks, new JsonSerializerSettings
+        public string GetWatermark(string prevWatermark)
         {
-            NullValueHandling = NullValueHandling.Ignore
-        });
+            if (watermarks.JobLogWatermark == null && !string.IsNullOrEmpty(prevWatermark))
+            {
+                watermarks.JobLogWatermark = JsonConvert.DeserializeObject<FDMWatermarks>(prevWatermark)?.JobLogWatermark;
+            }
+            return JsonConvert.SerializeObject(watermarks, new JsonSerializerSettings
+            {
+                NullValueHandling = NullValueHandling.Ignore
+            });
+        }
 
         public void AddJobLog(SanitizedJobLogFile sanitizedJobLogFile)
         {
