@@ -348,17 +348,17 @@ namespace PrinterDriverFDM
 
             return Task.Run(() =>
             {
+                try
+                {
                 ExecuteOperation(() =>
                     {
                         _printerDriverFdm.SendCMB(this, filePath, owner, jobNameWithId);
-                        // Deletes the compressed file right after a successful send. Because a
-                        // retry would need the file again, the failure handler also deletes it, so
-                        // later retries after a failure may find no file.
+                        // Deletes the compressed file right after a successful send. After a
+                        // failure the file is kept for retries and removed once all attempts end.
                         CleanUp();
                     },
                     ex =>
                     {
-                        CleanUp();
                         Logger.Error(ex, "request to print failed");
                         // Throwing from the retry callback stops further retries; Polly captures
                         // this exception and ExecuteOperation rethrows it, unless the printer is
@@ -367,6 +367,11 @@ namespace PrinterDriverFDM
                             throw new PrintFileNotFoundException(ex.Message, ex);
 
                     });
+                }
+                finally
+                {
+                    CleanUp();
+                }
                 // Forces a cache refresh so status reflects the newly submitted job.
                 UpdateCache(true);
 
