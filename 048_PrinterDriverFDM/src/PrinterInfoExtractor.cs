@@ -114,7 +114,7 @@ namespace PrinterDriverFDM
 
             var result = new ExtendInfo();
             if (info.software_version != null) result.softwareversion = info.software_version;
-            if (info.uptime != null) result.Uptime = info.uptime;
+            if (info.uptime != null) result.Uptime = (long)info.uptime;
             if (info.cross_cart_best_material_name_support != null) result.CrossCartBestMaterialNameSupport = info.cross_cart_best_material_name_support;
             if (info.cross_cart_est_support_material_vol_consumed != null) result.CrossCartEstSupportMaterialVolConsumed = info.cross_cart_est_support_material_vol_consumed;
             if (info.cross_cart_model_and_support_materials != null) result.CrossCartModelAndSupportMaterials = info.cross_cart_model_and_support_materials;
@@ -124,7 +124,7 @@ namespace PrinterDriverFDM
             if (info.locked_reason != null) result.LockedReason = info.locked_reason;
             if (info.machine_type != null) result.MachineType = info.machine_type;
             if (info.multi_ex_head_count != null) result.MultiExtruderHeadCount = info.multi_ex_head_count;
-            if (info.multi_ex_heads != null) result.MultiExtruderHeads = info.multi_ex_heads;
+            if (info.multi_ex_heads != null) result.MultiExtruderHeads = JsonConvert.DeserializeObject<List<MultiExtruderHead>>(JsonConvert.SerializeObject((object)info.multi_ex_heads));
             if (info.multi_ex_material_count != null) result.MultiExtruderMaterialCount = info.multi_ex_material_count;
             if (info.ready_to_print != null) result.ReadyToPrint = info.ready_to_print;
 
@@ -168,7 +168,8 @@ namespace PrinterDriverFDM
                     Thread.Sleep(100);
 
                     // get last known communication
-                    log.RecognizedMachines.TryGetValue(printersPath, out lastCommTime);
+                    if (printersPath != null)
+                        log.RecognizedMachines.TryGetValue(printersPath, out lastCommTime);
 
                     // The anonymous object is read dynamically through ParseExtendInfo, so member
                     // names must match what it reads. ready_to_print is always false.
@@ -178,6 +179,8 @@ namespace PrinterDriverFDM
                         uptime = log.Uptime.TotalSeconds,
                         machine_type = log.MachineInfo.MachineType.ToString(),
                         is_locked = log.SDCardFingerprintViolationSeen, // was !GenderTxiPersistentFile.IsCanvasMatch
+                        locked_reason = (string)null,
+                        information_set_source = (object)null,
                         ready_to_print = false,
                         multi_ex_head_count = log.MultiExtruderHeadCount,
                         multi_ex_material_count = log.MultiExtruderMaterialCount,
