@@ -236,7 +236,7 @@ namespace PrinterDriverFDM.PrinterLogParser
             string parsedReportName = ParserUtils.ParseStringValue(jobBuildDoneCmd, @"\s*-reportName\s(?<reportName>(\b\S+\b)+?|\{[.\S\n\s-[\}]]*?\}|""[^\n]*?"")", "reportName");
             // Placeholder report names mean no report exists, so ReportName is left unset when one
             // of them appears.
-            if (isValidReportName(parsedReportName))
+            if (parsedReportName != null && isValidReportName(parsedReportName))
             {
                 ReportName = parsedReportName;
             }
