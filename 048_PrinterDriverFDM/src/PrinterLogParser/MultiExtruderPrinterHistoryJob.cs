@@ -232,7 +232,7 @@ namespace PrinterDriverFDM.PrinterLogParser
             var parsedReportName = ParserUtils.ParseStringValue(jobBuildDoneCmd, @"\s*-reportName\s(?<reportName>(\b\S+\b)+?|\{[.\S\n\s-[\}]]*?\}|""[^\n]*?"")", reportNameString);
             // The named placeholder reports are not stored. ReportName then keeps any earlier
             // value and decides whether the job is offered as having a downloadable report.
-            if (isValidReportName(parsedReportName))
+            if (parsedReportName != null && isValidReportName(parsedReportName))
             {
                 ReportName = parsedReportName;
             }
@@ -370,9 +370,13 @@ namespace PrinterDriverFDM.PrinterLogParser
                         // For JobStart Command
                         bayIndex = cmd.IndexOf(ovenTempOffsetKeyString, (materialIndex + 2) /* to avoid reading index from the first material. */);
                     }
+                    if (bayIndex == -1)
+                    {
+                        bayIndex = cmd.Length - 1;
+                    }
                     // The window spans from this material to the terminator, so it can contain
                     // later materials as well. Only the first '{' and the last '}' inside it are
-                    // used below, so the terminator key must follow the materials.
+                    // used below. Without a terminator key after the materials, the window runs to the end of the line.
                     string materialsCmdStr = cmd.Substring(materialIndex, bayIndex - materialIndex + 1);
                     int materialsObjBegin = materialsCmdStr.IndexOf('{');
 
@@ -484,11 +488,11 @@ namespace PrinterDriverFDM.PrinterLogParser
             materialObjects = materialObjects.Where(val => val != "{" && val != "}").ToArray();
             return new MultiExtruderMaterial()
                    {
-                       ExtruderName = Regex.Match(materialObjects[0], @"(?<=\{).*?(?=\})").Value,
+                       ExtruderName = materialObjects[0].Trim('{', '}'),
                        MaterialName = Regex.Match(materialObjects[1], @"(?<=\{).*?(?=\})").Value,
                        MaterialId = materialObjects[2],
                        MaterialEstForJob = double.Parse(materialObjects[3]),
-                       NozzleTempEstForJob = double.Parse(materialObjects[4])
+                       NozzleTempEstForJob = double.Parse(materialObjects[4].TrimEnd('}'))
                    };
         }
 
@@ -503,7 +507,7 @@ namespace PrinterDriverFDM.PrinterLogParser
                    {
                        SpoolSerial = bayObjects[0],
                        MaterialId = bayObjects[1],
-                       Volume = double.Parse(bayObjects[2])
+                       Volume = double.Parse(bayObjects[2].TrimEnd('}'))
                    };
         }
 
