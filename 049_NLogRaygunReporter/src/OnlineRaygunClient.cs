@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Mindscape.Raygun4Net;
 using NLog.Common;
+using System.Threading;
 
 namespace NLog.RaygunReporter
 {
@@ -42,14 +43,17 @@ namespace NLog.RaygunReporter
         /// <param name="extraData"></param>
         public void SendAsync(Exception exception, IList<string> exceptionTags, IDictionary extraData)
         {
-            try
+            ThreadPool.QueueUserWorkItem(_ =>
             {
-                base.Send(exception, exceptionTags, extraData);
-            }
-            catch (Exception e)
-            {
-                InternalLogger.Warn("Error sending async event." + e.StackTrace);
-            }
+                try
+                {
+                    base.Send(exception, exceptionTags, extraData);
+                }
+                catch (Exception e)
+                {
+                    InternalLogger.Warn("Error sending async event." + e.StackTrace);
+                }
+            });
         }
     }
 }
