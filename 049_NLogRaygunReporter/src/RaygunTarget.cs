@@ -270,7 +270,7 @@ namespace NLog.RaygunReporter
         }
 
         /// <summary>
-        /// This never sends a response back ... just fires off the message
+        /// This does not wait for a response ... just fires off the message
         /// </summary>
         /// <param name="logEvent"></param>
         protected override void Write(AsyncLogEventInfo logEvent)
@@ -278,10 +278,12 @@ namespace NLog.RaygunReporter
             // if we are not going to log... then dont???
             if (IsDisabled())
             {
+                logEvent.Continuation(null);
                 return;
             }
 
             Write(logEvent.LogEvent);
+            logEvent.Continuation(null);
         }
 
         protected override void Write(LogEventInfo logEvent)
