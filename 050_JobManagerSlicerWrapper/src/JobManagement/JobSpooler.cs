@@ -494,7 +494,7 @@ namespace JobManager.SlicerWrapper.JobManagement
                         case JobOpCode.MoveTop: return MoveTop(jobToken);
                         case JobOpCode.MoveBottom: return MoveBottom(jobToken);
                         case JobOpCode.DeleteAll: return DeleteAll();
-                        case JobOpCode.Resume: return Resume(jobToken, arg1.Value);
+                        case JobOpCode.Resume: return Resume(jobToken, arg1 ?? -1);
                         case JobOpCode.SetNewStartDelay: return SetNewStartDelay(jobToken, arg1.Value);
                         default: return eErrorCode.NoSuchError;
                     }
@@ -701,11 +701,20 @@ namespace JobManager.SlicerWrapper.JobManagement
 
         public void SetJobError(string jobToken)
         {
-            var job = _jobQueue.GetById(jobToken);
-
-            if (job != null)
+            try
             {
-                Flush(eTrayState.Error, ref job);
+                using (_readerWriterLockHelper.AcquireWriterLock(_rwJobDatumLock, _lockTimeOutTimeSpan))
+                {
+                    var job = _jobQueue.GetById(jobToken);
+
+                    if (job != null)
+                    {
+                        Flush(eTrayState.Error, ref job);
+                    }
+                }
+            }
+            catch (ApplicationException)
+            {
             }
         }
         #endregion
