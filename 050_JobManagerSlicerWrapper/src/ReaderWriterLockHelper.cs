@@ -47,11 +47,12 @@ namespace JobManager.SlicerWrapper
                 }
                 catch (System.ApplicationException exc)
                 {
-                    // log the error but continue working
+                    // log the error and pass it on to the caller
                     Logger.Instance.Fatal("Failed to acquire write lock ", exc.Message );
-                    // Clearing the field marks the lock as not held; the caller still runs its
-                    // block, but without the writer lock.
+                    // Clearing the field marks the lock as not held; the caller's block does not
+                    // run without the writer lock.
                     RWLock = null;
+                    throw;
                 }
             }
 
@@ -98,11 +99,12 @@ namespace JobManager.SlicerWrapper
                 }
                 catch (System.ApplicationException exc)
                 {
-                    // log the error but continue working
+                    // log the error and pass it on to the caller
                     Logger.Instance.Fatal("Failed to acquire reader lock ", exc.Message);
-                    // As with the writer holder, null means not held, and the caller carries on
-                    // unprotected.
+                    // As with the writer holder, null means not held, and the caller does not
+                    // carry on unprotected.
                     RWLock = null;
+                    throw;
                 }
             }
 
