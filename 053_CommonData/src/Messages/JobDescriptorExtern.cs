@@ -105,7 +105,9 @@ namespace Common.Data.Messages
                     var materialOccupiedChannels = basis.MaterialKeyNames.Count * printerMaterialIndexes.NumberOfMaterialChannels == printerMaterialIndexes.MaterialCartridgeDisplayNames.Length
                         ? printerMaterialIndexes.NumberOfMaterialChannels
                         : printerMaterialIndexes.MaterialCartridgeDisplayNames.Length / basis.MaterialKeyNames.Count;
-                    var supportOccupiedChannel = basis.SupportMaterialKeyNames.Count * printerMaterialIndexes.NumberOfSupportChannels == printerMaterialIndexes.SupportCartridgeDisplayNames.Length
+                    var supportOccupiedChannel = basis.SupportMaterialKeyNames == null || basis.SupportMaterialKeyNames.Count == 0
+                       ? 0
+                       : basis.SupportMaterialKeyNames.Count * printerMaterialIndexes.NumberOfSupportChannels == printerMaterialIndexes.SupportCartridgeDisplayNames.Length
                        ? printerMaterialIndexes.NumberOfSupportChannels
                        : printerMaterialIndexes.SupportCartridgeDisplayNames.Length / basis.SupportMaterialKeyNames.Count;
                     // Iteration order of the consumption keys decides which cartridge slots each
@@ -189,11 +191,11 @@ namespace Common.Data.Messages
                     for (int i = 0; i < basis.MaterialDisplayNames.Count; i++)
                     {
                         string dname = basis.MaterialDisplayNames[i];
-                        // The slot base is the key's position times the full channel count, not
-                        // times materialOccupiedChannels, so the two differ whenever the cartridge
-                        // names are shared unevenly. For example, position 1 with 3 channels
-                        // starts at slot 3.
-                        var materialIndex = materialDisplayNamesArray.Contains(dname) ? materialDisplayNamesArray.IndexOf(dname) * printerMaterialIndexes.NumberOfMaterialChannels : i;
+                        // The slot base is the key's position times materialOccupiedChannels, so it
+                        // matches the slots handed out per material even when the cartridge names
+                        // are shared unevenly. For example, position 1 with 2 occupied channels
+                        // starts at slot 2.
+                        var materialIndex = materialDisplayNamesArray.Contains(dname) ? materialDisplayNamesArray.IndexOf(dname) * materialOccupiedChannels : i;
                         for (int j = 0; j < materialOccupiedChannels; j++)
                         {
                             // estimatedMaterialsConsumption is indexed in parallel with
