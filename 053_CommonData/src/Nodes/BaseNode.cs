@@ -106,9 +106,19 @@ namespace Common.Data.Nodes
         public IReadOnlyConcurrentList<BaseNode> Children
         {
             get { return ChildrenList; }
-            // Setter ignores the value so serialization can see a settable member while the list
-            // itself is only changed through TryAddChild and TryRemoveChild.
-            protected set { }
+            // Setter copies the value into a new list so deserialization restores the children,
+            // while the list is otherwise only changed through TryAddChild and TryRemoveChild.
+            protected set
+            {
+                ChildrenList = new ConcurrentList<BaseNode>();
+                if (value != null)
+                {
+                    foreach (var child in value)
+                    {
+                        ChildrenList.Add(child);
+                    }
+                }
+            }
         }
 
         /// <inheritdoc />
