@@ -260,6 +260,8 @@ namespace Common.Data.Nodes
             // Resin objects are assigned by reference, so source and clone point to the same resin
             // instances.
             modelNode.Resin = Resin;
+            modelNode.ShoreResin = ShoreResin;
+            modelNode.DoPedestal = DoPedestal;
             // Copies into the target's existing vectors rather than sharing the source instances.
             modelNode.BoundingBox.UpdateValues(BoundingBox);
             modelNode.ThickeningBox.UpdateValues(ThickeningBox);
