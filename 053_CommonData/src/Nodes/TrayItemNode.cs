@@ -191,6 +191,7 @@ namespace Common.Data.Nodes
             trayItemNode.CoatingFinish = CoatingFinish;
             trayItemNode.IsRotationLocked = IsRotationLocked;
             trayItemNode.IsSeparable = IsSeparable;
+            trayItemNode.IsTransparencyEnabled = IsTransparencyEnabled;
             // Matrix array is shared by reference, not duplicated, so changing its elements
             // affects both nodes.
             trayItemNode.Matrix = Matrix;
