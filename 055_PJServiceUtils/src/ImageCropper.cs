@@ -51,7 +51,7 @@ namespace PJService.Utils
             
             // One shared box for all images keeps every output the same size and the objects in
             // the same place relative to each other.
-            var boundingRect = CalculateBoundingRectangle(loadedImagesInfo.Select(item => item.Size).ToList());
+            var boundingRect = CalculateBoundingRectangle(loadedImagesInfo.Select(item => item.Size).Where(size => !size.IsEmpty).ToList());
 
             // Files are written in order of the first digit run in their name; names with no
             // digits sort as 0.
@@ -86,8 +86,8 @@ namespace PJService.Utils
             int width = image.Width;
             int height = image.Height;
 
-            // If no pixel differs from the background these sentinels remain, and the width below
-            // overflows to a nonsensical rectangle.
+            // If no pixel differs from the background these sentinels remain, and an empty
+            // rectangle is returned.
             Point minPoint = new Point(int.MaxValue, int.MaxValue); // Start with a very large value
             Point maxPoint = new Point(int.MinValue, int.MinValue); // Start with a very small value
 
@@ -107,6 +107,9 @@ namespace PJService.Utils
                     }
                 }
             }
+
+            if (maxPoint.X < minPoint.X)
+                return Rectangle.Empty;
 
             // Width and height include both edge pixels: min 10, max 19 gives width 10.
             return new Rectangle(minPoint.X, minPoint.Y, (maxPoint.X - minPoint.X) + 1, (maxPoint.Y - minPoint.Y) + 1);
