@@ -33,9 +33,8 @@ namespace PJService.Utils
 
         public static string CreateError(HttpStatusCode httpStatusCode, string message)
         {
-            // Returns Exception.ToString of the new error, which holds the type name and default
-            // message, not the Error fields.
-            return Create(httpStatusCode, message).ToString();
+            // Returns the status code and message that the new error carries.
+            return string.Format("{0} {1}: {2}", Action, (int)httpStatusCode, message);
         }
     }
 }
