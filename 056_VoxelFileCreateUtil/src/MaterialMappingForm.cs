@@ -72,12 +72,12 @@ namespace VoxelFileCreateUtil
                     else
                     {
                         // Keeps only materials with an active permission for this printer whose
-                        // typeId equals materialId. Several matching permission rows give the same
-                        // material more than once.
+                        // typeId equals materialId. Several matching permission rows for one
+                        // material are reduced to a single entry.
                         materials = db.tblLovMaterials.Join(db.tblPackagePermissions,
                             b => b.materialId, 
                             p => p.typeId, 
-                            (b, p) => new { b, p }).Where(h => h.b.isActive==1 && h.b.isPrintable==1 && h.b.isBase==1 && h.b.isVoxelMaterial==1 && h.b.isReleased==1 && h.p.machineId==this.printerId && h.p.isActive==1).Select(h => h.b).ToList();
+                            (b, p) => new { b, p }).Where(h => h.b.isActive==1 && h.b.isPrintable==1 && h.b.isBase==1 && h.b.isVoxelMaterial==1 && h.b.isReleased==1 && h.p.machineId==this.printerId && h.p.isActive==1).Select(h => h.b).ToList().Distinct().ToList();
                     }
 
                     // Extra materials are looked up here without the voxel and released filters,
@@ -105,7 +105,7 @@ namespace VoxelFileCreateUtil
                         materials = db.tblLovMaterials.Join(db.tblPackagePermissions,
                             b => b.materialId,
                             p => p.typeId,
-                            (b, p) => new { b, p }).Where(h => h.b.isActive == 1 && h.b.isPrintable == 1 && h.b.isBase == 1 && h.p.machineId == this.printerId && h.p.isActive == 1).Select(h => h.b).ToList();
+                            (b, p) => new { b, p }).Where(h => h.b.isActive == 1 && h.b.isPrintable == 1 && h.b.isBase == 1 && h.p.machineId == this.printerId && h.p.isActive == 1).Select(h => h.b).ToList().Distinct().ToList();
                     }
                 }
                 if (this.printerId==-1)
@@ -114,14 +114,14 @@ namespace VoxelFileCreateUtil
                     supports = db.tblLovSupports.Join(db.tblPackagePermissions,
                         s => s.SupportId, 
                         p => p.typeId, 
-                        (s, p) => new { s, p }).Where(h => h.s.isActive == 1 && h.p.machineId == this.printerId && h.p.isActive == 1).Select(h => h.s).ToList();
+                        (s, p) => new { s, p }).Where(h => h.s.isActive == 1 && h.p.machineId == this.printerId && h.p.isActive == 1).Select(h => h.s).ToList().Distinct().ToList();
 
 
                 foreach (tblLovMaterial m in materials)
                 {
                     string displayName = (m.displayName == null ? m.materialName : m.displayName);
-                    // Dictionary.Add throws on a duplicate key. A material name listed twice, or
-                    // also used as a support name below, stops the form from loading.
+                    // Dictionary.Add throws on a duplicate key. A material name listed twice stops
+                    // the form from loading; a support name already present is skipped below.
                     this.materialNameToDispName.Add(m.materialName, displayName);
                 }
 
@@ -129,7 +129,8 @@ namespace VoxelFileCreateUtil
                 {
                     // Unlike materials, an empty display name also falls back to the support name.
                     string displayName = ((s.displayName == null || s.displayName.Length == 0) ? s.supportName : s.displayName);
-                    this.materialNameToDispName.Add(s.supportName, displayName);
+                    if (!this.materialNameToDispName.ContainsKey(s.supportName))
+                        this.materialNameToDispName.Add(s.supportName, displayName);
                 }
 
 
@@ -152,8 +153,8 @@ namespace VoxelFileCreateUtil
                     {
                         // Preselects the first listed material; if several materials match the
                         // colour's RGB, the last one in list order wins. An empty material list
-                        // makes FirstOrDefault return null here.
-                        string defMaterialName = materials.FirstOrDefault().materialName;
+                        // leaves no default selected.
+                        string defMaterialName = materials.Count > 0 ? materials[0].materialName : null;
 
                         foreach (tblLovMaterial m in materials)
                         {
@@ -173,7 +174,8 @@ namespace VoxelFileCreateUtil
                         // The default is selected before supports are appended, so it is always a
                         // material. FindString does a prefix match on the display name, and Sorted
                         // means the index refers to the sorted order, not to list order.
-                        comboBoxMaterial.SelectedIndex = comboBoxMaterial.FindString(this.materialNameToDispName[defMaterialName]);
+                        if (defMaterialName != null)
+                            comboBoxMaterial.SelectedIndex = comboBoxMaterial.FindString(this.materialNameToDispName[defMaterialName]);
 
 
                         // Supports can be chosen for a colour but never become the default.
