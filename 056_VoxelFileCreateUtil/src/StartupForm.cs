@@ -193,13 +193,19 @@ namespace VoxelFileCreateUtil
 
     private void HandleBmpCreationStage()
     {
-      bmpVoxelCreationForm.Hide();
       IniFile iniFile = new IniFile(bmpVoxelCreationForm.ConfigFilePath);
       string slices = iniFile.Read("Number of slices", "Build").TrimEnd(';');
+      int sliceCount;
+      if (!int.TryParse(slices, out sliceCount))
+      {
+        ShowErrorMessage("Error reading number of slices from config file", "Error");
+        return;
+      }
+      bmpVoxelCreationForm.Hide();
       creatorReporter.Step = 1;
       // The ini value may end with ';', which is trimmed first; a missing or non-numeric value
-      // makes int.Parse throw here, after the BMP form is already hidden.
-      creatorReporter.Maximum = int.Parse(slices);
+      // shows an error and leaves the BMP form in place.
+      creatorReporter.Maximum = sliceCount;
 
       //show progress bar
       progressForm.ResetErrors();
@@ -262,13 +268,27 @@ namespace VoxelFileCreateUtil
       }
 
       // Only failures that occur while starting the task are caught here; exceptions inside
-      // CreateFromBmpTask are not seen by this block.
+      // CreateFromBmpTask are handled within the task.
       try
       {
 		VoxelPrintGenerator generator = new VoxelPrintGenerator(creatorReporter);
         Task.Factory.StartNew(() =>
         {
-          CreateFromBmpTask(generator, material2Color);
+          try
+          {
+            CreateFromBmpTask(generator, material2Color);
+          }
+          catch (System.Exception taskEx)
+          {
+            creationState = CreationStates.ErrorBmp;
+            MethodInvoker delFail = () =>
+            {
+              this.buttonNext.Text = "Restart";
+              this.buttonNext.Enabled = true;
+              ShowErrorMessage("Error creating GCVF file: " + taskEx.Message, "Error");
+            };
+            this.Invoke(delFail);
+          }
         });
       }
       catch (System.Exception ex)
@@ -315,7 +335,21 @@ namespace VoxelFileCreateUtil
         {
           Task.Factory.StartNew(() =>
           {
-            CreateFromParamsTask(generator);
+            try
+            {
+              CreateFromParamsTask(generator);
+            }
+            catch (System.Exception taskEx)
+            {
+              creationState = CreationStates.ErrorPng;
+              MethodInvoker delFail = () =>
+              {
+                this.buttonNext.Text = "Restart";
+                this.buttonNext.Enabled = true;
+                ShowErrorMessage("Error creating GCVF file: " + taskEx.Message, "Error");
+              };
+              this.Invoke(delFail);
+            }
           });
         }
         catch (System.Exception ex)
