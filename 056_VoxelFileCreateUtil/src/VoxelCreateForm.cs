@@ -198,6 +198,7 @@ namespace VoxelFileCreateUtil
                 int firstSlice = Int32.MaxValue;
                 int lastSlice = 0;
                 string fileName;
+                string firstSliceFile = null;
                 string prefix = textBoxSliceName.Text;
 
                 foreach (string fileEntry in fileEntries)
@@ -223,6 +224,7 @@ namespace VoxelFileCreateUtil
                     if (number < firstSlice)
                     {
                         firstSlice = number;
+                        firstSliceFile = fileEntry;
                     }
                     if (number > lastSlice)
                     {
@@ -273,10 +275,10 @@ namespace VoxelFileCreateUtil
                     return;
                 }
 
-                // Take slice dimensions from the first png file
-                if (fileEntries.Length > 0)
+                // Take slice dimensions from the first slice file
+                if (firstSliceFile != null)
                 {
-                    Image img = new Bitmap(fileEntries[0]);
+                    Image img = new Bitmap(firstSliceFile);
                     textBoxSliceW.Text = img.Width.ToString();
                     textBoxSliceH.Text = img.Height.ToString();
                 }
