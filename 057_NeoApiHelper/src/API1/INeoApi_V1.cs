@@ -53,9 +53,9 @@ namespace NeoApiHelper.API1 {
 
     /// <summary>
     /// The "*" template catches any GET path not matched by a more specific template above, so
-    /// unknown routes return an error result instead of a bare 404. It has no [OperationContract],
-    /// so it only takes part in the contract if WCF still treats it as an operation.
+    /// unknown routes return an error result instead of a bare 404.
     /// </summary>
+    [OperationContract]
     [WebGet(UriTemplate = @"*", ResponseFormat = WebMessageFormat.Json)]
     Api1_Result ErrorForGet();    
   
@@ -63,6 +63,7 @@ namespace NeoApiHelper.API1 {
     /// WebInvoke defaults to POST, so with "*" this catches every POST; no other operation accepts
     /// POST.
     /// </summary>
+    [OperationContract]
     [WebInvoke(UriTemplate = @"*", ResponseFormat = WebMessageFormat.Json)]
     Api1_Result ErrorForPost();
   }
