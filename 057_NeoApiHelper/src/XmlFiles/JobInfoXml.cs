@@ -723,7 +723,7 @@ namespace NeoApiHelper.XmlFiles
 			int sdParts = 0;
 			int hdParts = 0;
 			// Sentinels start inverted so the first support or part always replaces them; with no
-			// supports or parts they are written back unchanged as MaxValue and MinValue.
+			// supports or parts they fall back to the reset default of 0 below.
 			double minZ = double.MaxValue;
 			double maxZ = double.MinValue;
 			double minPartZ = double.MaxValue;
@@ -768,6 +768,10 @@ namespace NeoApiHelper.XmlFiles
 			// Update part counters
 			this.SdPartCount = sdParts;
 			this.HdPartCount = hdParts;
+
+			// Fall back to the reset defaults when nothing was scanned
+			if (minZ == double.MaxValue) { minZ = 0; maxZ = 0; }
+			if (minPartZ == double.MaxValue) minPartZ = 0;
 
 			// Update min and max values
 			this.MinZ = minZ;
