@@ -47,7 +47,7 @@ namespace AlveRiaClient
                 var task = RequestAndResponse(message, onEventData, out requestId, cts, timeoutInSec);
 
                 var timeout = timeoutInSec != null ? TimeSpan.FromSeconds(timeoutInSec.Value) : TimeSpan.FromMilliseconds(-1);
-                if (!task.Wait(timeout))
+                if (Task.WaitAny(new Task[] { task }, timeout) < 0)
                 {
                     if (!cts.IsCancellationRequested)
                     {
@@ -58,7 +58,7 @@ namespace AlveRiaClient
                     throw new MessageFailureException("Message timed out:" + message);
                 }
 
-                if (task.IsFaulted)
+                if (task.IsFaulted || task.IsCanceled)
                 {
                     throw new MessageFailureException("Request:" + requestId + " type:" + message + " failed.", task.Exception);
                 }
