@@ -153,7 +153,7 @@ namespace AlveRiaClient
                 var timeout = timeoutInSec != null ? TimeSpan.FromSeconds(timeoutInSec.Value) : TimeSpan.FromMilliseconds(-1);
                 // On timeout the source is cancelled. That fires the token registration in ToTask,
                 // which unsubscribes the request's handlers before the exception is thrown.
-                if (!task.Wait(timeout))
+                if (!((IAsyncResult)task).AsyncWaitHandle.WaitOne(timeout))
                 {
                     if (!cts.IsCancellationRequested)
                     {
@@ -162,7 +162,7 @@ namespace AlveRiaClient
                     throw new MessageFailureException("Message timed out:" + message + " requestId:" + requestId, task.Exception);
                 }
 
-                // Wait does not throw here only when the task completed, so a faulted task is
+                // The wait handle does not throw for a faulted task, so a faulted task is
                 // checked explicitly and wrapped.
                 if (task.IsFaulted)
                 {
