@@ -119,9 +119,9 @@ namespace AlveRiaClient
             _apiSocket.Options.SendHighWatermark = _sendQueue.Size;
             _poller.Add(_apiSocket);
 
-            // The monitor's inproc address is fixed, so two clients in one process would try to
-            // bind the same endpoint.
-            _monitor = new NetMQMonitor(_apiSocket, "inproc://zeromqclientmonitor.inproc",
+            // The monitor's inproc address includes the client id, so each client in one process
+            // binds its own endpoint.
+            _monitor = new NetMQMonitor(_apiSocket, $"inproc://zeromqclientmonitor-{ClientId}.inproc",
                 SocketEvents.Connected | SocketEvents.Disconnected);
             TaskScheduler.UnobservedTaskException += TaskScheduler_UnobservedTaskException;
 
@@ -163,7 +163,7 @@ namespace AlveRiaClient
                                 }
                             }
                         }
-                        catch (InvalidOperationException)
+                        catch (InvalidOperationException) when (_processedMessagesQueue.IsCompleted)
                         {
                             // IsCompleted == true
                             break;
@@ -206,7 +206,7 @@ namespace AlveRiaClient
                                 }
                             }
                         }
-                        catch (InvalidOperationException)
+                        catch (InvalidOperationException) when (_recievedMessagesQueue.IsCompleted)
                         {
                             // IsCompleted == true
                             break;
