@@ -256,7 +256,7 @@ namespace Peldenor.Admin.interop
             string sTime = DoAdminCommand("set adminDuluthTimeData", CmdResultLen);
 
             // 'sTime' returns something like "22:37:00,26 April 2019", from which the printer time can be constructed
-            if (!DateTime.TryParse(sTime, out time))
+            if (!DateTime.TryParse(sTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out time))
             {
                 ApiLog.Error("Error trying to parse date time value:" + sTime);
                 throw new FormatException("Invalid format:" + sTime);
