@@ -23,8 +23,7 @@ namespace PrinterDriverSLA
                 return base.AddPrinter(printer, true);
             }
 
-            // SingleOrDefault throws if two offline printers already share this IP address.
-            var printerAtSameAddress = PrinterList.GetOfflinePrinters().SingleOrDefault(x => x.IpAddress == printer.IpAddress);
+            var printerAtSameAddress = PrinterList.GetOfflinePrinters().OrderByDescending(x => x.LastSeenOnline).FirstOrDefault(x => x.IpAddress == printer.IpAddress);
 
             if (printerAtSameAddress == null)
             {
