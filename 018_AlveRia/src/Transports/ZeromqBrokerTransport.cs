@@ -776,6 +776,9 @@ namespace AlveRia.Transports
                     }
                 }
                 if (bindError) {
+                    UnresponsiveWorker -= handler;
+                    _requestSendToken.Cancel();
+                    _clientReceiveToken.Cancel();
                     throw new Exception("Broker Transport failed to start due to binding errors");
                 }
 
