@@ -26,7 +26,7 @@ namespace Common.Shared
         /// An object to provide synchronization.
         /// </summary>
         [SuppressMessage("ReSharper", "InconsistentNaming")]
-        private readonly object syncRoot;
+        private object syncRoot;
 
         /// <summary>
         /// Internal instance initializator.
@@ -43,6 +43,15 @@ namespace Common.Shared
 
             // Each instance has its own lock object. SyncRoot exposes it so callers can hold it
             // across several calls.
+            this.syncRoot = new object();
+        }
+
+        /// <summary>
+        /// The data contract serializer runs no constructor, so the lock object is made here.
+        /// </summary>
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
             this.syncRoot = new object();
         }
 
