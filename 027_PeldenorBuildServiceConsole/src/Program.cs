@@ -148,10 +148,9 @@ namespace PeldenorBuildServiceConsole
                 ProductDirectory.EnsureProgramDataStructure(true);
                 if (options.InitOnly)
                 {
-                    // In init-only mode the process kills itself right after the directories are
-                    // set up, so the following return is never reached and no exit code is
-                    // returned.
-                    Process.GetCurrentProcess().Kill();
+                    // In init-only mode the process exits with code 0 right after the directories
+                    // are set up, so the following return is never reached.
+                    Environment.Exit(0);
                     return 0;
                 }
             }
