@@ -1,6 +1,7 @@
 using FDMStatusTypes.StatusParsing.Utility;
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 
@@ -40,10 +41,10 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
                 XmlNodeList materialExtruderNodeList = statusXml.SelectSingleNode("Status/CurrentJob/PartDescription").ChildNodes;
                 XmlNodeList materialBayList = statusXml.GetElementsByTagName("MaterialBay");
                 var materialSettings = ParseUtils.FetchMaterialsData("materialsData.json");
-                // Offsets parse with the current culture's float rules. An empty attribute makes
+                // Offsets parse with the invariant culture's float rules. An empty attribute makes
                 // float.Parse throw.
                 var tempOffsetList = statusXml.SelectSingleNode("Status/CurrentJob/PartDescription").Attributes["temperatureOffsets"].Value
-                    .Split(',').Select(float.Parse).ToList();
+                    .Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToList();
                 // Index into tempOffsetList, advanced once per PartDescription child, so the Nth
                 // child gets the Nth comma-separated offset. With "2.5,-1,0" the first child gets
                 // 2.5, the second -1 and the third 0. The list needs at least as many entries as
