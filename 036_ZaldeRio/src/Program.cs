@@ -30,6 +30,7 @@ namespace ZaldeRio
         /// </summary>
         private static Mutex _mutex = new Mutex(true, "ORIGIN-SVC-{EADC4291-96F7-43FC-AB97-7B6B2342F48}");
         private static HttpSelfHostServer _server = null;
+        private static volatile bool _exitRequested;
 
         static int Main(string[] args)
         {
@@ -47,9 +48,10 @@ namespace ZaldeRio
 
                 if (optionalPort != null)
                 {
-                    // Only the form "/port N" as a single argument is stripped; anything else is
-                    // used as the port text unchanged.
-                    port = optionalPort.Replace("/port ", "");
+                    // The form "/port N" as a single argument is stripped; a bare "/port" takes the
+                    // following argument.
+                    int portIndex = arguments.IndexOf(optionalPort);
+                    port = (optionalPort == "/port" && portIndex + 1 < arguments.Count) ? arguments[portIndex + 1] : optionalPort.Replace("/port ", "");
                     Logger.Instance.Debug("Got custom port to use: " + port);
                 }
 
@@ -85,8 +87,7 @@ namespace ZaldeRio
                         Win32.ShowWindow(Win32.GetConsoleWindow(), Win32.ShowCommand.SW_HIDE);
                     }
 
-                    // The exit handler closes the server, but Main stays in its loop until -1 is
-                    // typed.
+                    // The exit handler closes the server and ends Main's loop.
                     ConnectivityController.ExitRequested += OnExit;
 
                     _server.OpenAsync().Wait();
@@ -95,7 +96,7 @@ namespace ZaldeRio
                     Console.ResetColor();
 
                     string userInput = string.Empty;
-                    while (userInput != "-1")
+                    while (userInput != "-1" && !_exitRequested)
                     {
                         if (!arguments.Contains("/silent"))
                         {
@@ -161,6 +162,7 @@ namespace ZaldeRio
             Logger.Instance.Debug("OnExit called, stopping Web API");
             await _server.CloseAsync();
             _server.Dispose();
+            _exitRequested = true;
             Logger.Instance.Debug("Stopped Web API");
         }
 
