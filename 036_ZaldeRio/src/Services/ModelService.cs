@@ -139,7 +139,7 @@ namespace ZaldeRio.Services
         try
         {
           // The stream is disposed once the upload finishes, whether it succeeds or fails.
-          ostream = System.IO.File.Open(filePath, FileMode.Open);
+          ostream = System.IO.File.Open(filePath, FileMode.Open, FileAccess.Read);
         }
         catch (Exception e)
         {
