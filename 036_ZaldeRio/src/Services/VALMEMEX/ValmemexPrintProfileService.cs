@@ -145,6 +145,8 @@ namespace ZaldeRio.Services.VALMEMEX
             {
                 return GenericAPIResponse<GetPrintProfilesResponse>.Failed("DeleteProfilesAsync: no print profile ids passed.");
             }
+            List<PrintProfile> profiles = _dbService.UserAssets.SLA.PrintProfiles;
+            profileIds = profileIds.Where(id => profiles.Any(p => p.Id == id && p.IsCustom)).ToArray();
             // Linked setups are deleted before the profiles, and a failed lookup aborts with
             // nothing removed.
             if (includeLinked)
@@ -159,7 +161,6 @@ namespace ZaldeRio.Services.VALMEMEX
                     _printSetupsService.Value.DeletePrintSetups(jobIds);
                 }
             }
-            List<PrintProfile> profiles = _dbService.UserAssets.SLA.PrintProfiles;
             // Unknown ids and non-custom profiles are skipped without an error.
             foreach (var profileId in profileIds)
             {
