@@ -282,10 +282,6 @@ namespace ZaldeRio.Wrapper.Support
                 // including cancellation, in an AggregateException.
                 result.TrayItems = (IList<TrayItem>)taskResult.Result.Item1;
                 result.IsTrayValid = taskResult.Result.Item2;
-                // A standalone call owns the builder and releases it; in a combo the caller
-                // releases it after the last step.
-                if (comboRequests == null)
-                    ReleaseScene(sceneBuilder); 
             }
             catch (AggregateException agr)
             {
@@ -303,6 +299,13 @@ namespace ZaldeRio.Wrapper.Support
             {
                 var strMessage = String.Format("Failed to execute function named: AutoRotation, exception:", ex.Message);
                 Common.LoggerWrapper.Logger.Instance.Error(strMessage, ex);
+            }
+            finally
+            {
+                // A standalone call owns the builder and releases it; in a combo the caller
+                // releases it after the last step.
+                if (comboRequests == null)
+                    ReleaseScene(sceneBuilder);
             }
             Common.LoggerWrapper.Logger.Instance.StampEnd();
             return result;
@@ -339,8 +342,6 @@ namespace ZaldeRio.Wrapper.Support
                 // item id.
                 result.PointsPerItem = (Dictionary<string, List<Point>>)taskResult.Result.Item2;
                 result.Status = taskResult.Result.Item1;
-                if (comboRequests == null)
-                    ReleaseScene(sceneBuilder);
 
                 sw.Stop();
                 // Whole seconds only, because integer division truncates, e.g. 2500 ms is logged
@@ -360,6 +361,11 @@ namespace ZaldeRio.Wrapper.Support
             catch (Exception ex)
             {
                 Common.LoggerWrapper.Logger.Instance.Error("GetAnchorPoints was canceled: " + ex);
+            }
+            finally
+            {
+                if (comboRequests == null)
+                    ReleaseScene(sceneBuilder);
             }
             Common.LoggerWrapper.Logger.Instance.StampEnd();
 
@@ -405,8 +411,6 @@ namespace ZaldeRio.Wrapper.Support
                     (Dictionary<string, List<Point>>)taskResult.Result.Item3;
                 sw.Stop();
                 Common.LoggerWrapper.Logger.Instance.Info("Time for GetSupportStruct is: " + sw.ElapsedMilliseconds / 1000 + " seconds");
-                if (comboRequests == null)
-                    ReleaseScene(sceneBuilder);
             }
             catch (AggregateException agr)
             {
@@ -425,6 +429,11 @@ namespace ZaldeRio.Wrapper.Support
             {
                 Common.LoggerWrapper.Logger.Instance.Error("GetSupportStruct was canceled: " + ex);
                 result.Status = 1;
+            }
+            finally
+            {
+                if (comboRequests == null)
+                    ReleaseScene(sceneBuilder);
             }
             Common.LoggerWrapper.Logger.Instance.StampEnd();
             return result;
