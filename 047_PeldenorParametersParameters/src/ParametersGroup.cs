@@ -153,11 +153,11 @@ namespace Peldenor.Parameters.Parameters
                 // Slice height should be compared with accuracy
                 if (mappedCategory.Equals("sliceHeight"))
                 {
-                    // Both sides are parsed with the invariant culture, so a non-numeric value in
-                    // either one throws a FormatException.
+                    // Both sides are parsed with the invariant culture; a non-numeric requested
+                    // value matches no option.
                     matcher = (val) =>
-                        SliceHeightUtils.Equals(double.Parse(val.Value, CultureInfo.InvariantCulture),
-                            double.Parse(preselectedValue, CultureInfo.InvariantCulture));
+                        Double.TryParse(preselectedValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var requested) &&
+                        SliceHeightUtils.Equals(double.Parse(val.Value, CultureInfo.InvariantCulture), requested);
                 }
 
 
