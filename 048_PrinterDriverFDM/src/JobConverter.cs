@@ -295,7 +295,7 @@ namespace PrinterDriverFDM
                 var jobMaterial2 = new JobMaterial();
                 if (mJobItem.MaterialExtruderInfoList.Count > 1)
                 {
-                    jobMaterial1.Dimension = MaterialDimensionType.Mass;
+                    jobMaterial2.Dimension = MaterialDimensionType.Mass;
                     jobMaterial2.Name = mJobItem.MaterialExtruderInfoList[1].MaterialName;
                     jobMaterial2.DisplayName = materialsDict[printerType]
                                .First(val => val.Id == mJobItem.MaterialExtruderInfoList[1].MaterialID)
@@ -363,7 +363,7 @@ namespace PrinterDriverFDM
                 modelMaterial.BaseName = PrinterGender.GetBaseMaterial(thiJobItem.ModelMaterial);
             }
             var supportMaterial = new JobMaterial();
-            modelMaterial.Dimension = MaterialDimensionType.Mass;
+            supportMaterial.Dimension = MaterialDimensionType.Mass;
             supportMaterial.Name = thiJobItem.SupportMaterial;
             supportMaterial.DisplayName = thiJobItem.SupportMaterial;
             supportMaterial.DisplayUnit = "cm3";
