@@ -116,7 +116,7 @@ namespace PrinterDriverFDM
             if (info.locked_reason != null) result.LockedReason = info.locked_reason;
             if (info.machine_type != null) result.MachineType = info.machine_type;
             if (info.multi_ex_head_count != null) result.MultiExtruderHeadCount = info.multi_ex_head_count;
-            if (info.multi_ex_heads != null) result.MultiExtruderHeads = info.multi_ex_heads;
+            if (info.multi_ex_heads != null) result.MultiExtruderHeads = Newtonsoft.Json.JsonConvert.DeserializeObject<List<MultiExtruderHead>>(Newtonsoft.Json.JsonConvert.SerializeObject((object)info.multi_ex_heads));
             if (info.multi_ex_material_count != null) result.MultiExtruderMaterialCount = info.multi_ex_material_count;
             if (info.ready_to_print != null) result.ReadyToPrint = info.ready_to_print;
 
@@ -162,7 +162,8 @@ namespace PrinterDriverFDM
                     Thread.Sleep(100);
 
                     // get last known communication
-                    log.RecognizedMachines.TryGetValue(printersPath, out lastCommTime);
+                    if (printersPath != null)
+                        log.RecognizedMachines.TryGetValue(printersPath, out lastCommTime);
                     
                     // Read dynamically by ParseExtendInfo, so member names must match what it
                     // reads. last_communication is not copied over there. ready_to_print is always
@@ -171,6 +172,8 @@ namespace PrinterDriverFDM
                     {
                         machine_type = log.MachineInfo.MachineType.ToString(),
                         is_locked = log.SDCardFingerprintViolationSeen, // was !GenderTxiPersistentFile.IsCanvasMatch
+                        locked_reason = (string)null,
+                        information_set_source = (object)null,
                         ready_to_print = false,
                         last_communication = lastCommTime,
                         multi_ex_head_count = log.MultiExtruderHeadCount,
