@@ -264,6 +264,10 @@ namespace NLog.RaygunReporter
             // if we are not going to log... then dont???
             if (IsDisabled())
             {
+                foreach (var logEvent in logEvents)
+                {
+                    logEvent.Continuation(null);
+                }
                 return;
             }
             base.Write(logEvents);
