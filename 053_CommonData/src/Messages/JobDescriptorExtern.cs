@@ -236,7 +236,9 @@ namespace Common.Data.Messages
                     EstimatedSupportConsumptions.Clear();
                     // The same channels-per-material rule as for model materials, applied to the
                     // support cartridges.
-                    var supportOccupiedChannel = basis.SupportMaterialKeyNames.Count * printerMaterialIndexes.NumberOfSupportChannels == printerMaterialIndexes.SupportCartridgeDisplayNames.Length
+                    var supportOccupiedChannel = basis.SupportMaterialKeyNames.Count == 0
+                           ? 0
+                           : basis.SupportMaterialKeyNames.Count * printerMaterialIndexes.NumberOfSupportChannels == printerMaterialIndexes.SupportCartridgeDisplayNames.Length
                            ? printerMaterialIndexes.NumberOfSupportChannels
                            : printerMaterialIndexes.SupportCartridgeDisplayNames.Length / basis.SupportMaterialKeyNames.Count;
                     var supportMaterialIndex = 0;
