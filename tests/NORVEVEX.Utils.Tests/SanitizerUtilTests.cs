@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using NORVEVEX.Utils;
 using Xunit;
 
@@ -19,6 +21,28 @@ namespace NORVEVEX.Utils.Tests
 
             Assert.False(SanitizerUtil.IsStringUnsafe("part_01"));
             Assert.Equal("part_01", SanitizerUtil.SanitizeString("part_01"));
+        }
+
+        [Fact]
+        public void AFailedWriteToAnUnsafeNameLeavesTheExistingFileAsItWas()
+        {
+            string directory = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(directory);
+            string output = Path.Combine(directory, "my part.cmb");
+            File.WriteAllText(output, "original");
+            try
+            {
+                Assert.Throws<IOException>(() => SanitizerUtil.OutputToSafePath<int>(output, safe =>
+                {
+                    File.WriteAllText(safe, "half");
+                    throw new IOException("merge failed");
+                }));
+                Assert.Equal("original", File.ReadAllText(output));
+            }
+            finally
+            {
+                Directory.Delete(directory, true);
+            }
         }
     }
 }

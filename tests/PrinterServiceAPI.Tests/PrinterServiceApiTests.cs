@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading;
 using PrinterService.Protobuf;
 using Xunit;
 
@@ -54,6 +55,21 @@ namespace PrinterServiceAPI.Tests
         }
 
         [Fact]
+        public void APrinterNameOutsideAsciiComesBackWholeAfterARestart()
+        {
+            using (var service = new VirtualPrinterService())
+            {
+                var printerFile = Path.Combine(service.Folder, "printer.json");
+                File.WriteAllText(printerFile, File.ReadAllText(printerFile).Replace("Virtual One", "Drucker M\u00fcller"));
+                AddVirtualPrinter(service);
+                service.Client.Teardown();
+
+                service.Start();
+                Assert.Equal("Drucker M\u00fcller", service.Client.GetPrinters(includeOffline: true).Single().name);
+            }
+        }
+
+        [Fact]
         public void AnswersStatusAndFileRequests()
         {
             using (var service = new VirtualPrinterService())
@@ -63,7 +79,8 @@ namespace PrinterServiceAPI.Tests
                 var statusFile = Path.Combine(service.Folder, "status.xml");
                 File.WriteAllText(statusFile, "<status/>");
 
-                Assert.Equal("Disconnected", client.GetPrinterStatus(Id).state);
+                // Adding the printer authenticates it, and that refreshes its status.
+                Assert.True(SpinWait.SpinUntil(() => client.GetPrinterStatus(Id).state == "Ready", 5000));
                 Assert.True(File.Exists(client.GetJobLog(Id)));
                 Assert.True(File.Exists(client.GetConfiguration(Id, null)));
                 Assert.Equal(statusFile, client.GetStatusFile(Id, statusFile));
