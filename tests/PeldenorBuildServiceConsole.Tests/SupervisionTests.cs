@@ -122,13 +122,16 @@ namespace PeldenorBuildServiceConsole.Tests
             }
         }
 
-        [Fact]
-        public void InitOnlySetsUpTheProgramDataFoldersAndEnds()
+        [Theory]
+        [InlineData("PeldenorBuildServiceConsole.exe", "-i")]
+        [InlineData("SolleNorWorker.exe", "-i -r")]
+        public void InitOnlySetsUpTheProgramDataFoldersAndEnds(string program, string arguments)
         {
             using (var service = new BuildService(false))
             {
-                var init = service.Run(Path.Combine(service.ProgramDir, "PeldenorBuildServiceConsole.exe"), "-i");
+                var init = service.Run(Path.Combine(service.ProgramDir, program), arguments);
                 Assert.True(init.WaitForExit(60000));
+                Assert.Equal(0, init.ExitCode);
                 Assert.True(Directory.Exists(service.ProgramData));
             }
         }

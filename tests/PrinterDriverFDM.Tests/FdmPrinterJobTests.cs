@@ -101,6 +101,41 @@ namespace PrinterDriverFDM.Tests
         }
 
         [Fact]
+        public void ReadsAMultiExtruderJobFromItsLogLines()
+        {
+            var history = new PrinterLogParser.MultiExtruderPrinterHistory(FDMStatusTypes.PrinterTypes.tarpon1);
+            var lines = new[]
+            {
+                "$jobStartCmd {1714557600} -id 7 -name part -owner alice -timeEst 3600 -numExtruders 2 -material {N500 {ABS-M30} 1 12.5 255} -material {N500 {SR30} 2 3.2 255} -pack {part.stl:1}",
+                "$jobBuildStartCmd {1714557700} -id 7 -name part -owner alice -envTemp 95 -numBays 2 -bay { C100 1 92.3} -bay { C102 2 92.3}",
+                "$jobBuildDoneCmd {1714561300} -id 7 -name part -owner alice -status completed -buildTime 3600 -numBays 2 -bay { C100 1 80.2} -bay { C102 2 89.3} -material { N500 {ABS-M30} 1 12.1 255} -material { N500 {SR30} 2 3.0 255}",
+                "$jobDoneCmd {1714561400} -id 7 -name part -owner alice",
+            };
+            for (uint i = 0; i < lines.Length; i++)
+            {
+                history.ParseLogLine(lines[i], i + 1);
+            }
+
+            var job = Assert.Single(history.GetJobs());
+            Assert.Equal(new[] { "ABS-M30 Black:12.5:12.1", "SR30:3.2:3" }, job.Materials.Select(m => $"{m.Name}:{m.UsageEstimated}:{m.UsageActual}"));
+            Assert.Equal(".0250 mm", job.Properties["slice_heights_mm"]);
+            Assert.Equal(new[] { "C100", "C102" }, history.GetCanisters().Select(c => c.Serial));
+        }
+
+        [Fact]
+        public void ReadsAJobWhoseBuildDoneLineNamesNoReport()
+        {
+            var history = new PrinterLogParser.FdmPrinterHistory();
+            var lines = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "joblog.log"));
+            for (uint i = 0; i < lines.Length; i++)
+            {
+                history.ParseLogLine(lines[i].Replace(" -reportName 1000.sjr", ""), i + 1);
+            }
+
+            Assert.Equal(new[] { "gear housing:completed:", "bracket:user abort:" }, history.GetJobs().Select(j => $"{j.Name}:{j.CompletionStatus}:{j.JobDetailedHistoryId}"));
+        }
+
+        [Fact]
         public void SanitizesTheJobLogAndTheConfigLogsAndGoesOnFromTheirWatermark()
         {
             _service.StartPrinter("127.0.0.9", "lffs", "Idle");

@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using System.Text;
+using FDMStatusTypes.FileIO;
+using FDMStatusTypes.StatusParsing;
+using Xunit;
+
+namespace PrinterDriverFDM.Tests
+{
+    /// <summary>
+    /// The FDM status types' own jobs, run without a printer.
+    /// </summary>
+    public class FDMStatusTypesTests
+    {
+        [Fact]
+        public void AShorterWriteReplacesTheWholeOutputFile()
+        {
+            var path = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(path, "a longer earlier status");
+                using (var stream = new InputOutputFile(path).CreateOutputStream(3))
+                {
+                    stream.Write(Encoding.ASCII.GetBytes("new"), 0, 3);
+                }
+                Assert.Equal("new", File.ReadAllText(path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void AnIdleMultiExtruderWithAQueueShowsItsFirstQueuedPartAsTheCurrentJob()
+        {
+            const string status =
+                "<Status><General modelerStatus=\"Idle\" modelerExplanation=\"\" materialBayCount=\"0\" /><CurrentJob>" +
+                "<JobInformation elapsedBuildTime=\"\" elapsedTime=\"\" timeRemaining=\"\" layer=\"0\" /><QueueInformation jobName=\"\" />" +
+                "<PartDescription partName=\"\" estimatedBuildTime=\"0\" totalLayers=\"0\" /></CurrentJob><Queue><QueuedPart>" +
+                "<QueueInformation jobName=\"gear\" /><PartDescription partName=\"gear\" estimatedBuildTime=\"3600\" totalLayers=\"480\" />" +
+                "</QueuedPart></Queue></Status>";
+
+            var built = new StatusFileMultiBuilder("status.xml", "127.0.0.1", "tarpon", status).GetStatus();
+
+            Assert.Equal("PendingStart", built.SelectSingleNode("Status/General/@modelerStatus").Value);
+            Assert.Equal("gear", built.SelectSingleNode("Status/CurrentJob/QueueInformation/@jobName").Value);
+            Assert.Equal("gear", built.SelectSingleNode("Status/CurrentJob/PartDescription/@partName").Value);
+        }
+    }
+}
