@@ -91,6 +91,60 @@ namespace AlveRia.Tests
         }
 
         [Fact]
+        public void WorkerStartedAgainSendsEachEventOnce()
+        {
+            var config = Ports.Localhost();
+            EchoSerializer.Initialize();
+            var service = new EchoService();
+            var events = new EchoEventBinding(service);
+            var worker = new ZeromqWorkerTransport<EchoMessageType, EchoEventType, EchoService>(Guid.NewGuid(), config,
+                new EchoApiBinding(service, events), events, new EchoValidator(), new EchoErrorBuilder());
+            using (var broker = new RouterSocket())
+            {
+                // The worker comes back with the same identity, which its new connection takes over.
+                broker.Options.RouterHandover = true;
+                broker.Bind($"tcp://127.0.0.1:{config.WorkerPort}");
+                NetMQMessage Ready()
+                {
+                    NetMQMessage ready;
+                    do
+                    {
+                        ready = broker.ReceiveMessage(Wait);
+                    }
+                    while (ready.FrameCount != 5 || ready[3].ConvertToString() != "READY");
+                    return ready;
+                }
+                worker.Start();
+                Ready();
+                worker.Stop();
+                worker.Start();
+                try
+                {
+                    var message = Ready();
+                    var request = new NetMQMessage();
+                    request.Append(message[0].ToByteArray());
+                    request.Append("client-r");
+                    request.Append("req-1");
+                    request.Append(EchoSerializer.SerializeMessageType(EchoMessageType.ECHO_REQ));
+                    request.Append(EchoSerializer.SerializeMessage(new Text { text = "again" }));
+                    broker.SendMultipartMessage(request);
+
+                    var (replies, eventsSent) = (0, 0);
+                    while (broker.TryReceiveMultipartMessage(TimeSpan.FromSeconds(1), ref message))
+                    {
+                        eventsSent += message[1].ConvertToString() == "EVENT" ? 1 : 0;
+                        replies += message[2].ConvertToString() == "req-1" ? 1 : 0;
+                    }
+                    Assert.Equal((1, 1), (replies, eventsSent));
+                }
+                finally
+                {
+                    worker.Stop();
+                }
+            }
+        }
+
+        [Fact]
         public void WorkerThatStopsAnsweringHeartIsReportedUnresponsive()
         {
             var config = Ports.Localhost();

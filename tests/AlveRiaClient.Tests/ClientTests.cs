@@ -43,6 +43,34 @@ namespace AlveRiaClient.Tests
         }
 
         [Fact]
+        public void TwoClientsInOneProcessGetTheirOwnReplies()
+        {
+            EchoSerializer.Initialize();
+            var config = Ports.Localhost();
+            var service = new EchoService();
+            var events = new EchoEventBinding(service);
+            var server = new ZeromqTransport<EchoMessageType, EchoEventType, EchoService>(config,
+                new EchoApiBinding(service, events), events, new EchoValidator(), new EchoErrorBuilder());
+            server.Start();
+            EchoClient first = null, second = null;
+            try
+            {
+                first = new EchoClient(new ZmqTransportConfig("tcp", "127.0.0.1", config.Port, config.EventPort, null, null, null));
+                second = new EchoClient(new ZmqTransportConfig("tcp", "127.0.0.1", config.Port, config.EventPort, null, null, null));
+                first.Connect();
+                second.Connect();
+                Assert.Equal("one", first.Echo("one", null, 10));
+                Assert.Equal("two", second.Echo("two", null, 10));
+            }
+            finally
+            {
+                first?.Terminate();
+                second?.Terminate();
+                server.Stop();
+            }
+        }
+
+        [Fact]
         public void TimedRequestWithoutReplyTimesOut()
         {
             // Nothing listens on these ports, so the request is never answered.

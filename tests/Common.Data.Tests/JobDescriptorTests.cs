@@ -91,5 +91,25 @@ namespace Common.Data.Tests
             Assert.True(view.IsDistributedPrintMode);
             Assert.Same(job.StatusHistoryList, view.StatusHistoryList);
         }
+
+        [Fact]
+        public void ClientViewOfAJobWithoutSupportSharesUnevenCartridges()
+        {
+            var job = NewJob();
+            job.SetJobMaterials(new Dictionary<string, float> { { "VeroWhite", 100f }, { "VeroBlack", 40f } }, null);
+            job.MaterialDisplayNames.AddRange(new[] { "VeroWhite", "VeroBlack" });
+            job.MaterialConsumptions["VeroWhite"] = 60f;
+            job.MaterialConsumptions["VeroBlack"] = 20f;
+            // Three channels per material, but four cartridges shared by two materials: two each.
+            var indexes = new PrinterMaterialIndexes("M1 ,M2 ,M3 ,M4 ", "0.5,0.5,0.25,0.75", "S1 ,S2 ", "0.5,0.5", 3, 2);
+
+            var view = new JobDescriptorExtern(job, false, null, indexes, new Dictionary<string, string>(), true);
+
+            Assert.Equal(new[] { "M1 VeroWhite:30", "M2 VeroWhite:30", "M3 VeroBlack:5", "M4 VeroBlack:15" },
+                         view.CurrentConsumptions.Select(c => c.MaterialDisplayName + ":" + c.Quantity));
+            Assert.Equal(new[] { "M1 VeroWhite:50", "M2 VeroWhite:50", "M3 VeroBlack:10", "M4 VeroBlack:30" },
+                         view.EstimatedModelConsumptions.Select(c => c.Item3 + ":" + c.Item2));
+            Assert.Empty(view.EstimatedSupportConsumptions);
+        }
     }
 }

@@ -31,7 +31,7 @@ namespace Common.Shared.Tests
                 Task<string> second = Task.Run(() => host.Launch("Validate", "op-2"));
                 Task<string> third = Task.Run(() => host.Launch("Estimate", "op-3"));
 
-                // Cancel answers false until op-3 is queued; once it is, it waits for the running operation.
+                // Cancel answers false until op-3 is queued.
                 Task<bool> cancel;
                 do
                 {
@@ -53,6 +53,27 @@ namespace Common.Shared.Tests
                 Assert.True(await cancel);
                 Assert.Equal(new[] { "start op-1", "end op-1", "start op-2", "end op-2" }, host.Log());
             }
+        }
+
+        [Fact]
+        public async Task Cancel_OfAWaitingOperation_LeavesTheRunningOneGoing()
+        {
+            var tracker = new OperationTracker<string>();
+            var started = new ManualResetEventSlim();
+            var release = new ManualResetEventSlim();
+            Task<string> first = Task.Run(() => tracker.LaunchExclusive(th =>
+            {
+                started.Set();
+                while (!release.Wait(50) && !th.IsCanceled()) { }
+                return th.IsCanceled() ? "canceled" : "op-1";
+            }, "Pack", "op-1"));
+            Assert.True(started.Wait(5000));
+            Task<string> second = Task.Run(() => tracker.LaunchExclusive(th => "op-2", "Validate", "op-2"));
+
+            Assert.True(SpinWait.SpinUntil(() => tracker.Cancel("op-2"), 5000));
+            await Assert.ThrowsAsync<TaskCanceledException>(() => second);
+            release.Set();
+            Assert.Equal("op-1", await first);
         }
 
         private static async Task<string> ReceiveText(ClientWebSocket client)
