@@ -90,6 +90,19 @@ namespace Gatherer.Tests
             Assert.Equal(received, _service.Received().Count);
         }
 
+        [Fact]
+        public void MetricsThatCouldNotBeUploadedAreUploadedByTheNextRun()
+        {
+            // The two runs go first, so that their uploads are not counted here.
+            Assert.NotNull(_service.TwoRuns);
+            _service.Gatherer(_service.Config($"http://localhost:{FreePort()}/", "Retry")).ExceptionSafeExecute();
+            var received = _service.Received().Count;
+
+            _service.Gatherer(_service.Config($"http://localhost:{_service.ReportingPort}/", "Retry")).ExceptionSafeExecute();
+
+            Assert.Equal(2, _service.Received().Skip(received).Count(u => u.Kind == "metrics"));
+        }
+
         private static int Records(string traceFile) => traceFile.Split(new[] { "*****" }, System.StringSplitOptions.None).Length - 1;
     }
 }
