@@ -94,5 +94,20 @@ namespace NLog.RaygunReporter.Tests
             Assert.Equal(new[] { crash }, client.SentNow);
             Assert.Empty(client.Sent);
         }
+
+        [Fact]
+        public void EveryEventIsReportedWrittenBeforeAndAfterStop()
+        {
+            var client = new RecordingClient();
+            LoggerWithRaygunTarget(client, out var target);
+            var written = new List<Exception>();
+
+            target.WriteAsyncLogEvent(new LogEventInfo(LogLevel.Error, "Jobs", "job failed").WithContinuation(written.Add));
+            target.Stop(null);
+            target.WriteAsyncLogEvents(new LogEventInfo(LogLevel.Error, "Jobs", "too late").WithContinuation(written.Add));
+
+            Assert.Equal(new Exception[] { null, null }, written);
+            Assert.Single(client.Sent);
+        }
     }
 }

@@ -101,5 +101,16 @@ namespace Peldenor.Parameters.Parameters.Tests
             Assert.Throws<NotSupportedParameterCombination>(() =>
                 metadata.ExpandAll(new PropertiesSelection().Select(Category.INTERIOR_STYLE, "hollow")));
         }
+
+        [Fact]
+        public void TextWhereANumberBelongsIsRefusedLikeAValueTheCatalogueDoesNotOffer()
+        {
+            var metadata = new ParametersMetadata(Catalogue());
+
+            Assert.Throws<NotSupportedParameterCombination>(() =>
+                metadata.ExpandAll(new PropertiesSelection().Select(Category.SELF_SUPPORT_ANGLE, "steep")));
+            Assert.Throws<NotSupportedParameterCombination>(() =>
+                metadata.ExpandAll(new PropertiesSelection().Select(Category.SLICE_HEIGHT, "fine")));
+        }
     }
 }

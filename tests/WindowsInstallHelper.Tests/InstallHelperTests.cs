@@ -89,10 +89,12 @@ namespace WindowsInstallHelper.Tests
 
         /// <summary>
         /// Only a newer installed copy (a downgrade) is uninstalled first; an older one is upgraded
-        /// in place, and the same version is left alone.
+        /// in place, and the same version is left alone. A version that cannot be compared is
+        /// uninstalled first.
         /// </summary>
         [Theory]
         [InlineData("3.0.0.0", true, true)]
+        [InlineData("2.0-beta", true, true)]
         [InlineData("1.0.0.0", false, true)]
         [InlineData("2.0.0.0", false, false)]
         public void TheInstalledVersionDecidesWhatRuns(string installedVersion, bool uninstalled, bool installed)
