@@ -60,5 +60,15 @@ namespace PolyJetService.Tests
         {
             Assert.False((bool)Get("CancelOperation/no-such-operation"));
         }
+
+        [Fact]
+        public void ASilentServiceGivenItsPortAsTheNextArgumentEndsWhenAskedToReleaseItsResources()
+        {
+            using (var silent = new PolyJetServiceFixture("/silent /port {0}"))
+            {
+                Assert.Equal(HttpStatusCode.OK, silent.Send("PUT", "Connectivity/AskApiToReleaseResources", "").Item1);
+                Assert.True(silent.WaitForExit(30000), "the service kept running after the exit request");
+            }
+        }
     }
 }

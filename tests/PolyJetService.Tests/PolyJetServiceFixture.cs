@@ -26,7 +26,12 @@ namespace PolyJetService.Tests
         private readonly Process process;
         private readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
 
-        public PolyJetServiceFixture()
+        public PolyJetServiceFixture() : this("\"/port {0}\"")
+        {
+        }
+
+        /// <summary>Starts the service with these arguments, {0} standing for its port.</summary>
+        internal PolyJetServiceFixture(string arguments)
         {
             var bin = Path.Combine(Home, "bin");
             var built = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
@@ -47,7 +52,7 @@ namespace PolyJetService.Tests
             config.Save(configFile);
 
             // Teeth classification renders through OpenGL: without a display, on a virtual one.
-            var command = "mono \"" + Path.Combine(bin, "PolyJetService.exe") + "\" \"/port " + Port + "\"";
+            var command = "mono \"" + Path.Combine(bin, "PolyJetService.exe") + "\" " + string.Format(arguments, Port);
             var startInfo = Environment.GetEnvironmentVariable("DISPLAY") == null && System.IO.File.Exists("/usr/bin/xvfb-run")
                 ? new ProcessStartInfo("xvfb-run", "-a " + command) : new ProcessStartInfo("mono", command.Substring(5));
             startInfo.UseShellExecute = false;
@@ -73,6 +78,11 @@ namespace PolyJetService.Tests
                 Thread.Sleep(300);
             }
             throw new Exception("PolyJetService did not start");
+        }
+
+        public bool WaitForExit(int milliseconds)
+        {
+            return process.WaitForExit(milliseconds);
         }
 
         public string File(string name)

@@ -85,4 +85,16 @@ namespace PrinterDriverORIGIN.Tests
             }
         }
     }
+
+    public class OriginPrinterRecordTests
+    {
+        [Fact]
+        public void APrinterWithoutATemperatureReadingIsDiscovered()
+        {
+            using (var service = new OriginService(temperature: null))
+            {
+                Assert.NotNull(service.Authorize());
+            }
+        }
+    }
 }

@@ -14,7 +14,7 @@ namespace PrinterDriverPBF.Tests
     /// The PBF driver's jobs, from the started printer service, against PBF printer stand-ins:
     /// "one" reports API 1 (maintenance, a material in grams, a warning), "two" 2.1.0 (awaiting
     /// powder), "three" 3.0.1 (printing a job, two jobs in its history), "four" 3.0.12 and "five"
-    /// 1.2.0 (both ready).
+    /// 1.2.0 (both ready), "six" a bare 2 (awaiting powder, no shrinkage factor).
     /// </summary>
     public sealed class PBFPrinterJobsTests : IClassFixture<PBFPrinterFixture>
     {
@@ -48,6 +48,15 @@ namespace PrinterDriverPBF.Tests
             var material = printer.printer_status.print_materials.Single();
             Assert.Equal(new object[] { "PA12", MaterialDimension.VOLUME, 800.0, "mL", 4u }, new object[] { material.name, material.dimension, material.remaining_amount, material.display_unit, material.color.alpha });
             Assert.Equal(new[] { "can_print", "can_provide_history", "can_provide_sanitized_logs" }, printer.capabilities.Where(c => c.enabled).Select(c => c.name).OrderBy(n => n));
+        }
+
+        [Fact]
+        public void AddsAPrinterWithABareMajorApiVersionAndNoShrinkageFactor()
+        {
+            var printer = Listed(_fixture.Add("six"));
+            Assert.True(printer.connected);
+            Assert.Equal("AwaitingPowder", printer.printer_status.generic_state);
+            Assert.Contains(printer.capabilities, c => c.name == "can_provide_sanitized_logs" && c.enabled);
         }
 
         [Fact]
