@@ -79,6 +79,15 @@ namespace ZaldeRio.Tests
         }
 
         [Fact]
+        public void Materials_DownloadCsvOfAMaterialWithoutLayers_FailsAndWritesNoFile()
+        {
+            var download = Path.Combine(host.Home, "none.csv");
+
+            Assert.False(host.Send(HttpMethod.Post, "api/origin/materials/download/csv", new { materialId = "no-layers", filePath = download }, token).IsSuccessStatusCode);
+            Assert.False(File.Exists(download));
+        }
+
+        [Fact]
         public void Materials_Csv2Json_ReadsAndRemovesTheUploadedFile()
         {
             var layers = Data(HttpMethod.Post, "api/origin/materials/csv2json", new { filePath = LayersCsv("user.csv") });

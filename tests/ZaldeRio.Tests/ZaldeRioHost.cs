@@ -80,19 +80,21 @@ namespace ZaldeRio.Tests
         public HttpClient Client { get; }
 
         /// <summary>
-        /// Starts another ZaldeRio.exe on the given port with the same home folders.
+        /// Starts another ZaldeRio.exe on the given port with the same home folders, or with those
+        /// under the given home.
         /// </summary>
-        public Process Start(int port)
+        public Process Start(int port, string home = null)
         {
+            home = home ?? Home;
             var info = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ZaldeRio.exe"), $"\"/port {port}\"")
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
-                WorkingDirectory = Home
+                WorkingDirectory = home
             };
-            info.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(Home, "config");
-            info.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(Home, "data");
+            info.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(home, "config");
+            info.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(home, "data");
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
             var started = Process.Start(info);
             started.OutputDataReceived += (s, e) => { };
