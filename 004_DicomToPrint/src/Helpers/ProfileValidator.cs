@@ -49,9 +49,9 @@ namespace DicomToPrint.Helpers
             }
 
             // An over-long id with bad characters gets both errors.
-            if (id.Length > 100)
+            if (id.Length > DicomToPrintConsts.InputsLimits.ProfileIdMaxLength)
             {
-                errors.Add(string.Format("Profile id must be at most {0} characters.", 100));
+                errors.Add(string.Format("Profile id must be at most {0} characters.", DicomToPrintConsts.InputsLimits.ProfileIdMaxLength));
             }
 
             if (!IdPattern.IsMatch(id))
@@ -63,13 +63,13 @@ namespace DicomToPrint.Helpers
         private static void ValidateCtTubeVoltage(Profile profile, List<string> errors)
         {
             // The range is inclusive: 1 and 1000 pass, while 0 and 1001 fail.
-            if (profile.CtTubeVoltage < 1
-                || profile.CtTubeVoltage > 1000)
+            if (profile.CtTubeVoltage < DicomToPrintConsts.InputsLimits.CtTubeVoltageKvpMinimum
+                || profile.CtTubeVoltage > DicomToPrintConsts.InputsLimits.CtTubeVoltageKvpMaximum)
             {
                 errors.Add(string.Format(
                     "CT Tube Voltage must be between {0} and {1} kVp.",
-                    1,
-                    1000));
+                    DicomToPrintConsts.InputsLimits.CtTubeVoltageKvpMinimum,
+                    DicomToPrintConsts.InputsLimits.CtTubeVoltageKvpMaximum));
             }
         }
 
@@ -80,11 +80,11 @@ namespace DicomToPrint.Helpers
         private static void ValidateMaterialOrdering(Profile profile, List<string> errors)
         {
             // Structural ordering checks only.
-            if (!(profile.TissueMatrix > -200))
+            if (!(profile.TissueMatrix > DicomToPrintConsts.InputsLimits.MaterialValueMinimumExclusive))
             {
                 errors.Add(string.Format(
                     "TissueMatrix must be greater than {0} HU.",
-                    -200));
+                    DicomToPrintConsts.InputsLimits.MaterialValueMinimumExclusive));
             }
 
             if (!(profile.MixingCoating > profile.TissueMatrix))

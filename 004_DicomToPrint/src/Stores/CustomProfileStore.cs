@@ -184,7 +184,7 @@ namespace DicomToPrint.Stores
             // and an empty save still writes a valid schema-1 document.
             var document = new ProfilesDocument
             {
-                SchemaVersion = 1,
+                SchemaVersion = ProfileDocumentMigrator.CurrentSchemaVersion,
                 Profiles = profiles ?? new List<Profile>(),
                 DefaultSelections = defaultSelections ?? new List<DefaultSelection>(),
                 DescriptionOverrides = descriptionOverrides ?? new List<DescriptionOverride>()

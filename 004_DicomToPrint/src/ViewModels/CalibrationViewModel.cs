@@ -477,7 +477,7 @@ namespace DicomToPrint.ViewModels
             // Empty values on touched inputs (cleared text) highlight the field rather than leaving it silent.
             if (!row.CtTubeVoltage.HasValue) invalidFields |= InvalidFields.Kvp;
             // Allowed range is 1 to 1000 inclusive, e.g. 120 passes, 0 and 1001 fail.
-            if (row.CtTubeVoltage.HasValue && (row.CtTubeVoltage.Value < 1 || row.CtTubeVoltage.Value > 1000))
+            if (row.CtTubeVoltage.HasValue && (row.CtTubeVoltage.Value < DicomToPrintConsts.InputsLimits.CtTubeVoltageKvpMinimum || row.CtTubeVoltage.Value > DicomToPrintConsts.InputsLimits.CtTubeVoltageKvpMaximum))
             {
                 invalidFields |= InvalidFields.Kvp;
             }
@@ -488,7 +488,7 @@ namespace DicomToPrint.ViewModels
 
             // Required order is Tissue < Mixing < Radio, with Tissue above -200; e.g. -100, 50,
             // 300 passes, while -200 or Tissue = Mixing fails.
-            if (tissueValue.HasValue && (tissueValue.Value <= -200
+            if (tissueValue.HasValue && (tissueValue.Value <= DicomToPrintConsts.InputsLimits.MaterialValueMinimumExclusive
                 || (mixingValue.HasValue && tissueValue.Value >= mixingValue.Value)))
             {
                 invalidFields |= InvalidFields.Tissue;
@@ -517,11 +517,11 @@ namespace DicomToPrint.ViewModels
             // through to the general message.
             if ((fields & InvalidFields.Kvp) != 0 && row.CtTubeVoltage.HasValue)
             {
-                return "CT Tube Voltage must be between " + 1
-                    + " and " + 1000 + " kVp.";
+                return "CT Tube Voltage must be between " + DicomToPrintConsts.InputsLimits.CtTubeVoltageKvpMinimum
+                    + " and " + DicomToPrintConsts.InputsLimits.CtTubeVoltageKvpMaximum + " kVp.";
             }
             return "Enter the HU value for each of the materials, such that each is larger than the next, in the following order: RadioMatrix (largest), Coating/Mixture, TissueMatrix.\n"
-                + "All values must be greater than " + -200 + ".";
+                + "All values must be greater than " + DicomToPrintConsts.InputsLimits.MaterialValueMinimumExclusive + ".";
         }
 
         /// <summary>
