@@ -36,7 +36,7 @@ namespace DicomToPrint.Helpers
             if (cbct.Count == 0) return null;
 
             // Group by kVp value so ties on voltage are resolved deterministically.
-            var sortedCandidates = cbct
+            var nearestGroup = cbct
                 .GroupBy(e => e.Profile.CtTubeVoltage)
                 .OrderBy(g => Math.Abs(g.Key - dicomKvp))
                 .ThenByDescending(g => g.Key)
@@ -45,9 +45,8 @@ namespace DicomToPrint.Helpers
             // Each group holds at least one entry, so First() cannot throw. If several entries are
             // flagged IsDefault, the first in input order wins. Example: for 95 kVp with groups at
             // 90 and 100, both deltas are 5 and the 100 group wins; for 92 kVp the 90 group wins.
-            var list = sortedCandidates.ToList();
-            var chosen = list.FirstOrDefault(e => e.IsDefault) ?? list.First();
-            return chosen;
+            var list = nearestGroup.ToList();
+            return list.FirstOrDefault(e => e.IsDefault) ?? list.First();
         }
     }
 }
