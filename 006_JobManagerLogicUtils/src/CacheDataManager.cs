@@ -476,9 +476,7 @@ namespace JobManager.Logic.Utils
                 updatedResinTanksList.Add(waste);
             }
 
-            currentResinTank = updatedResinTanksList;
-
-            return currentResinTank;
+            return updatedResinTanksList;
         }
 
         private bool UpdateChannelCountByResinTank(List<ResinTank> data)
@@ -494,9 +492,7 @@ namespace JobManager.Logic.Utils
             extraDetails[GenericPrinterProperties.MATERIAL_CHANNELS_NUMBER] = modelChannelCount.ToString();
             extraDetails[GenericPrinterProperties.SUPPORT_CHANNELS_NUMBER] = supportChannelCount.ToString();
 
-            var result = AddOrUpdateData(eCachedDataType.PrinterExtraDetails, extraDetails);
-
-            return result;
+            return AddOrUpdateData(eCachedDataType.PrinterExtraDetails, extraDetails);
         }
 
         /// <summary>
@@ -631,8 +627,7 @@ namespace JobManager.Logic.Utils
 
         private bool ReconnectToEmbeddedIfNeeded()
         {
-            var result = _printerSpooler.RecyclePrinterBridgeIfNeeded();
-            return result;
+            return _printerSpooler.RecyclePrinterBridgeIfNeeded();
         }
 
         private bool ShouldRefreshEmbeddedParamsWhenRefreshCache()
@@ -726,7 +721,7 @@ namespace JobManager.Logic.Utils
                         {
                             var consumptionList = consumptionPerSlice.Item2;
 
-                            int currentResingInMl = printerResin.QuantityInGrams;
+                            int currentResinInGrams = printerResin.QuantityInGrams;
                             // Consumption is for the material as a whole, so it is split across
                             // the channels that have the same name.
                             int resinChannelCount = printerResinTanks.FindAll(resin => resin.Name == printerResin.Name).Count;
@@ -741,11 +736,11 @@ namespace JobManager.Logic.Utils
                                     totalConsumedResinML += consumptionList.ElementAt(currentJobSlice);
                                     // For example, a sum of 40000 over 2 channels gives 40000 / 2
                                     // / 1000 = 20 grams.
-                                    double cosumedResinInGrams = totalConsumedResinML / resinChannelCount / 1000;
+                                    double consumedResinInGrams = totalConsumedResinML / resinChannelCount / 1000;
 
                                     // The tank counts as running out when the consumption comes
                                     // within 15 grams of what is left.
-                                    if (cosumedResinInGrams > currentResingInMl - 15)
+                                    if (consumedResinInGrams > currentResinInGrams - 15)
                                     {
                                         runningOutSlice = currentJobSlice;
                                         break;
@@ -792,7 +787,7 @@ namespace JobManager.Logic.Utils
         private void PrinterErrorsRefresh()
         {
             var errors = _printerSpooler.GetServerErrors();
-            var result = AddOrUpdateData(eCachedDataType.PrinterErrors, errors);
+            AddOrUpdateData(eCachedDataType.PrinterErrors, errors);
 
             Logger.Instance.Info("Finish to refresh printer errors");
         }
