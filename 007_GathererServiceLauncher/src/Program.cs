@@ -33,19 +33,16 @@ namespace GathererServiceLauncher
             // space.
             var argumentString = "-console " + String.Join(" ", args);
 
-            var name = GcPrintDataServiceProcessName;
-            var exe = GcPrintDataServiceExe;
-
             try
             {
                 // Only copies in this launcher's own session are stopped, so copies running for
                 // other users on the same machine are left alone. The filter is applied before the
                 // loop, so an empty match simply skips the loop.
-                foreach (var p in (Type.GetType("Mono.Runtime") == null ? Process.GetProcessesByName(name) : Process.GetProcesses().Where(q => RunsExe(q, exe)).ToArray())
+                foreach (var p in (Type.GetType("Mono.Runtime") == null ? Process.GetProcessesByName(GcPrintDataServiceProcessName) : Process.GetProcesses().Where(q => RunsExe(q, GcPrintDataServiceExe)).ToArray())
                     .Where(p => p.SessionId == Process.GetCurrentProcess().SessionId)
                     .ToArray())
                 {
-                    logger.Info($"Killing {name} process {p.Id}");
+                    logger.Info($"Killing {GcPrintDataServiceProcessName} process {p.Id}");
                     p.Kill();
                 }
                 // The match is exact and case-sensitive, so "-stop" ends the run after the kill
@@ -53,19 +50,19 @@ namespace GathererServiceLauncher
                 // when launching.
                 if (!Array.Exists(args, arg => arg == "-stop"))
                 {
-                    logger.Info($"Launching {exe}");
+                    logger.Info($"Launching {GcPrintDataServiceExe}");
                     var process = new Process();
                     process.StartInfo.FileName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, GcPrintDataServiceExe);
                     process.StartInfo.CreateNoWindow = true;
                     process.StartInfo.UseShellExecute = false;
                     process.StartInfo.Arguments = argumentString;
                     process.Start();
-                    logger.Info($"Started {exe} process with PID {process.Id}");
+                    logger.Info($"Started {GcPrintDataServiceExe} process with PID {process.Id}");
                 }
             }
             catch (Exception ex)
             {
-                logger.Error($"Could not start {exe}", ex);
+                logger.Error($"Could not start {GcPrintDataServiceExe}", ex);
                 // A failed kill also lands here, so the launch is skipped.
                 errorTracker.Track(ex, null, null);
             }
