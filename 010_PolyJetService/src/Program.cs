@@ -53,9 +53,7 @@ namespace PolyJetService
 		{
             if ((args != null) && (args.Length > 0))
             {
-                IEnumerable ags = args;
-
-                return ags.OfType<string>().Select(x => x.ToLower()).ToList();
+                return args.OfType<string>().Select(x => x.ToLower()).ToList();
             }
             else
             {
@@ -376,9 +374,9 @@ namespace PolyJetService
 
 			try
 			{
-				using (System.Diagnostics.Process pid = System.Diagnostics.Process.GetCurrentProcess())
+				using (System.Diagnostics.Process process = System.Diagnostics.Process.GetCurrentProcess())
 				{
-					pid.PriorityClass = level;
+					process.PriorityClass = level;
 				}
 			}
             catch (Exception ex)
