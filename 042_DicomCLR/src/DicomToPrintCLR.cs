@@ -54,11 +54,9 @@ namespace DicomCLR
         unsafe void DeleteDicomUtility() {
             DICOMUtility* ptr = m_dicomUtility;
             if (ptr != null) {
-                DICOMUtility* native;
-                native = ptr;
-                NativeModule.DestructDicomUtility(native);
+                NativeModule.DestructDicomUtility(ptr);
                 // Frees the block with the same byte size, 544, that it was allocated with.
-                NativeModule.Delete((void*)native, 544ul);
+                NativeModule.Delete(ptr, 544ul);
                 m_dicomUtility = null;
             }
         }
@@ -72,11 +70,11 @@ namespace DicomCLR
         }
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
         {
             // Both branches free only the native helper, so disposing explicitly and from
             // finalization release the same memory.
-            if (!A_0)
+            if (!disposing)
             {
                 DeleteDicomUtility();
             }
