@@ -224,12 +224,12 @@ namespace ZaldeRio
 				if (fileSplit.Length == 2)
 				{
 					string numPart = fileSplit[1];
-					int num;
-					if (int.TryParse(numPart, out num))
+					int sliceNumber;
+					if (int.TryParse(numPart, out sliceNumber))
 					{
-						num += sliceToAdd;
-						string ret = Path.Combine(rootDir, string.Format("{0}_{1}{2}", fileSplit[0], num, fileExt));
-						return new Tuple<string, string, int>(ret, originalPath, num);
+						sliceNumber += sliceToAdd;
+						string ret = Path.Combine(rootDir, string.Format("{0}_{1}{2}", fileSplit[0], sliceNumber, fileExt));
+						return new Tuple<string, string, int>(ret, originalPath, sliceNumber);
 					}
 					else
 					{

@@ -292,8 +292,8 @@ namespace Translation
                 for (int k = 1; k < distributionMap.Length; k += 5)
                 {
                     materials.Add(distributionMap[k]);
-                    float num = float.Parse(distributionMap[k + 2], CultureInfo.InvariantCulture);
-                    freq.Add(num / 100);
+                    float percent = float.Parse(distributionMap[k + 2], CultureInfo.InvariantCulture);
+                    freq.Add(percent / 100);
                 }
 
                 temp.PaintingParams = new DMSlicerFormat { Materials = materials, frequencies = freq };
@@ -706,8 +706,8 @@ namespace Translation
             for (int i = 1; i < distributionMap.Length; i += 5)
             {
                 materials.Add(distributionMap[i]);
-                float num = float.Parse(distributionMap[i + 2], CultureInfo.InvariantCulture);
-                distribution.Add(num / 100);
+                float percent = float.Parse(distributionMap[i + 2], CultureInfo.InvariantCulture);
+                distribution.Add(percent / 100);
             }
         }
         
@@ -732,10 +732,10 @@ namespace Translation
             // percentages divided by 100. Materials come every 3 tokens.
             for (int i = 1; i < distribution.Length; i += 9)
             {
-                float num = float.Parse(distribution[i + 2],CultureInfo.InvariantCulture);
-                mins.Add(num / 100);
-                float minMaxes = float.Parse(distribution[i + 6],CultureInfo.InvariantCulture);
-                maxes.Add(minMaxes / 100);
+                float minPercent = float.Parse(distribution[i + 2],CultureInfo.InvariantCulture);
+                mins.Add(minPercent / 100);
+                float maxPercent = float.Parse(distribution[i + 6],CultureInfo.InvariantCulture);
+                maxes.Add(maxPercent / 100);
             }
             distribution = materialsStr.Split(stringSeparators, StringSplitOptions.None);
             materialsPerlin = new List<string>();
@@ -765,10 +765,10 @@ namespace Translation
             // This parses the same layout as PerlinStringToValues.
             for (int i = 1; i < distribution.Length; i += 9)
             {
-                float num = float.Parse(distribution[i + 2],CultureInfo.InvariantCulture);
-                mins.Add(num / 100);
-                float minMaxes = float.Parse(distribution[i + 6],CultureInfo.InvariantCulture);
-                maxes.Add(minMaxes / 100);
+                float minPercent = float.Parse(distribution[i + 2],CultureInfo.InvariantCulture);
+                mins.Add(minPercent / 100);
+                float maxPercent = float.Parse(distribution[i + 6],CultureInfo.InvariantCulture);
+                maxes.Add(maxPercent / 100);
             }
             distribution = materialsStr.Split(stringSeparators, StringSplitOptions.None);
             materialsTuring = new List<string>();
