@@ -230,7 +230,7 @@ namespace PrinterServiceServerConsole
                             }
                             catch (IOException e)
                             {
-                                Logger.Error((Exception)e, "Unable to get access to shared commands");
+                                Logger.Error(e, "Unable to get access to shared commands");
                                 this.Quit(false);
                             }
                             finally
