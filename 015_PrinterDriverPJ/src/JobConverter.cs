@@ -325,7 +325,7 @@ namespace PrinterDriverPJ
 
                 if (job.CurrentConsumptions != null && job.CurrentConsumptions.Count() > 0)
                 {
-                    var  currentJobConsumption = job.CurrentConsumptions.Find(consumption1 => consumption1.MaterialDisplayName == jobMaterial.DisplayName);
+                    var  currentJobConsumption = job.CurrentConsumptions.Find(currentConsumption => currentConsumption.MaterialDisplayName == jobMaterial.DisplayName);
                     jobMaterial.ConsumedAmount = currentJobConsumption?.Quantity ?? 0.0f;
                 }
 
@@ -334,10 +334,10 @@ namespace PrinterDriverPJ
                 {
                     jobMaterial.Color = new MaterialColor
                     {
-                        Red = (uint)color.Red,
-                        Green = (uint)color.Green,
-                        Blue = (uint)color.Blue,
-                        Alpha = (uint)color.Alpha
+                        Red = color.Red,
+                        Green = color.Green,
+                        Blue = color.Blue,
+                        Alpha = color.Alpha
                     };
                 }
                 else
@@ -353,10 +353,10 @@ namespace PrinterDriverPJ
                         {
                             jobMaterial.Color = new MaterialColor
                             {
-                                Red = (uint)matchedMaterialResin.ResinColor.Red,
-                                Green = (uint)matchedMaterialResin.ResinColor.Green,
-                                Blue = (uint)matchedMaterialResin.ResinColor.Blue,
-                                Alpha = (uint)matchedMaterialResin.ResinColor.Alpha
+                                Red = matchedMaterialResin.ResinColor.Red,
+                                Green = matchedMaterialResin.ResinColor.Green,
+                                Blue = matchedMaterialResin.ResinColor.Blue,
+                                Alpha = matchedMaterialResin.ResinColor.Alpha
                             };
                             didntFoundMaterialColor = false;
                         }

@@ -34,8 +34,8 @@ namespace PrinterDriverPJ
 			// If there are duplicate IP address then only one should be returned - 
 			// the printer the job manager reports to be up
 			return base.GetPrinters(includeOffline)
-				.GroupBy(x => ((IPrinter)x).IpAddress)
-				.Select(x => x.OrderByDescending(y => ((IPrinter)y).LastSeenOnline).First())
+				.GroupBy(x => x.IpAddress)
+				.Select(x => x.OrderByDescending(y => y.LastSeenOnline).First())
 				.ToList();
 		}
 
@@ -59,7 +59,7 @@ namespace PrinterDriverPJ
 	        {
 		        // Ids of printers already in the list, so an offline entry for the same printer is
 		        // not added a second time.
-		        var onlinePrinterIds = printerList.Any() ? printerList.Select(x => ((IPrinter)x).UniqueId).ToList() : new List<string>();
+		        var onlinePrinterIds = printerList.Any() ? printerList.Select(x => x.UniqueId).ToList() : new List<string>();
 		        var offlinePrinters = GetOfflinePrintersWithEmConnectionWarning(onlinePrinterIds);
 
 		        printerList.AddRange(offlinePrinters);
@@ -82,13 +82,13 @@ namespace PrinterDriverPJ
 		        return offlinePrionters;
 	        }
 
-	        var offlinePrinterList = offlinePrinters.GroupBy(x => ((IPrinter)x).IpAddress)
-		        .Select(x => x.OrderByDescending(y => ((IPrinter)y).LastSeenOnline).First())
+	        var offlinePrinterList = offlinePrinters.GroupBy(x => x.IpAddress)
+		        .Select(x => x.OrderByDescending(y => y.LastSeenOnline).First())
 		        .ToList();
 
 	        foreach (var printer in offlinePrinterList)
 	        {
-		        if (!onlinePrinterIds.Contains(((IPrinter)printer).UniqueId) && PrinterHasJmToEmbConnectionWarning(printer))
+		        if (!onlinePrinterIds.Contains(printer.UniqueId) && PrinterHasJmToEmbConnectionWarning(printer))
 		        {
 			        offlinePrionters.Add(printer);
 		        }
@@ -119,7 +119,7 @@ namespace PrinterDriverPJ
         /// </summary>
         private bool PrinterHasJmToEmbConnectionWarning(IPrinterRemote printer)
         {
-	        var printerStatus = base.GetOfflinePrinterStatus(((IPrinter)printer).UniqueId);
+	        var printerStatus = base.GetOfflinePrinterStatus(printer.UniqueId);
 	        if (printerStatus?.Warnings == null)
 	        {
 		        return false;

@@ -1527,10 +1527,10 @@ namespace PrinterDriverPJ
 		{
 			var color = new MaterialColor
 			{
-				Red   = (uint) resin.Color.Red,
-				Green = (uint) resin.Color.Green,
-				Blue  = (uint) resin.Color.Blue,
-				Alpha = (uint) resin.Color.Alpha
+				Red   = resin.Color.Red,
+				Green = resin.Color.Green,
+				Blue  = resin.Color.Blue,
+				Alpha = resin.Color.Alpha
 			};
 
 			if (resin.Type == eTankType.Support)
@@ -1552,7 +1552,7 @@ namespace PrinterDriverPJ
 
 			var loadedMaterial = new LoadedMaterial
 			{
-				Bay = (uint) resin.Order,
+				Bay = resin.Order,
 				Dimension = MaterialDimensionType.Volume,
 				Name = resin.Name,
 				DisplayName = resin.DisplayName ?? resin.Name,
