@@ -276,9 +276,9 @@ namespace JobManager.AssemblyMap
 
                 assemblyMapService.Stop();
             }
-            catch (Exception lala)
+            catch (Exception ex)
             {
-                Logger.Instance.Fatal("Failed to open AssemblyMapService", lala);
+                Logger.Instance.Fatal("Failed to open AssemblyMapService", ex);
             }
             finally
             {
