@@ -24,7 +24,7 @@ namespace AlveRia
 
         protected MetricData.MetricsData GetCurrentMetricsData()
         {
-            MetricsContext adv = (MetricsContext)Metric.Advanced;
+            MetricsContext adv = Metric.Advanced;
             var dataProvider = adv.DataProvider;
             return dataProvider.CurrentMetricsData;
         }

@@ -478,7 +478,7 @@ namespace PeldenorAPI
         {
             lock (_operationLock)
             {
-                if ((object)_job != (object)job)
+                if (_job != job)
                 {
                     throw new ArgumentException("Another Job is already running");
                 }

@@ -818,7 +818,7 @@ namespace AlveRia.Transports
                 // Give it a different condition than the
                 // pass through messages
                 var workerId = new Guid(workerMessage[0].Buffer);
-                if (workerMessage.FrameCount == 4 && ITransport.IsMessageTransportType(workerMessage[2]))
+                if (workerMessage.FrameCount == ValidApiMessageFrameCount && ITransport.IsMessageTransportType(workerMessage[2]))
                 {
                     // This is one of the transport messages created in SendInstruction,
                     // it has nothing to do with heartbeats as it is almost certainly an "EXIT" or "KILL" message

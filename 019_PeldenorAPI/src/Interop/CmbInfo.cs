@@ -122,22 +122,22 @@ namespace PeldenorAPI.Interop
 			_packString = BStringField(_resource, PeldenorInterop.packString);
 			// The capacity given is the StringBuilder buffer the native reader writes into. The
 			// comment gets 500; every other string field gets 100.
-			_comment = StringField(_resource, 500, PeldenorInterop.comment);
-			_machineType = StringField(_resource, 100, PeldenorInterop.machineType);
-			_partMaterial = StringField(_resource, 100, PeldenorInterop.partMaterial);
-			_partTip = StringField(_resource, 100, PeldenorInterop.partTip);
-			_partTipLabel = StringField(_resource, 100, PeldenorInterop.partTipLabel);
-			_supportMaterial = StringField(_resource, 100, PeldenorInterop.supportMaterial);
-			_supportTip = StringField(_resource, 100, PeldenorInterop.supportTip);
-			_supportTipLabel = StringField(_resource, 100, PeldenorInterop.supportTipLabel);
-			_color = StringField(_resource, 100, PeldenorInterop.color);
-			_buildVersion = StringField(_resource, 100, PeldenorInterop.buildVersion);
-			_buildMode = StringField(_resource, 100, PeldenorInterop.buildMode);
-			_partBuildStyle = StringField(_resource, 100, PeldenorInterop.partBuildStyle);
-			_guid = StringField(_resource, 100, PeldenorInterop.guid);
-			_userName = StringField(_resource, 100, PeldenorInterop.userName);
-			_ctrlrVersion = StringField(_resource, 100, PeldenorInterop.ctrlrVersion);
-			_mdlrSerialNum = StringField(_resource, 100, PeldenorInterop.mdlrSerialNum);
+			_comment = StringField(_resource, ApiSizes.CommentLen, PeldenorInterop.comment);
+			_machineType = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.machineType);
+			_partMaterial = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.partMaterial);
+			_partTip = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.partTip);
+			_partTipLabel = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.partTipLabel);
+			_supportMaterial = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.supportMaterial);
+			_supportTip = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.supportTip);
+			_supportTipLabel = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.supportTipLabel);
+			_color = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.color);
+			_buildVersion = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.buildVersion);
+			_buildMode = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.buildMode);
+			_partBuildStyle = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.partBuildStyle);
+			_guid = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.guid);
+			_userName = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.userName);
+			_ctrlrVersion = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.ctrlrVersion);
+			_mdlrSerialNum = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.mdlrSerialNum);
 
 			_sliceHeight = DoubleField(_resource, PeldenorInterop.sliceHeight);
 			_majorVersion = IntField(_resource, PeldenorInterop.majorVersion);
@@ -175,9 +175,9 @@ namespace PeldenorAPI.Interop
 			_userDefinedInt1 = IntField(_resource, PeldenorInterop.userDefinedInt1);
 			_userDefinedInt2 = IntField(_resource, PeldenorInterop.userDefinedInt2);
 			_userDefinedInt3 = IntField(_resource, PeldenorInterop.userDefinedInt3);
-			_userDefinedString1 = StringField(_resource, 100, PeldenorInterop.userDefinedString1);
-			_userDefinedString2 = StringField(_resource, 100, PeldenorInterop.userDefinedString2);
-			_userDefinedString3 = StringField(_resource, 100, PeldenorInterop.userDefinedString3);
+			_userDefinedString1 = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.userDefinedString1);
+			_userDefinedString2 = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.userDefinedString2);
+			_userDefinedString3 = StringField(_resource, ApiSizes.CmbInfoLen, PeldenorInterop.userDefinedString3);
 
 			// These two share the same Lazy instances as the user-defined floats, so cadBodyVolume
 			// always equals UserDefinedFloat1 and nonCADBodyVolume always equals
