@@ -413,7 +413,7 @@ namespace PrinterService.Manager
 				var existingPrinterData = ToPrinterData(existingPrinter);
 				if (existingPrinterData.Data != null)
 				{
-					((IPrinter)printer).DeserializeData(existingPrinterData.Data);
+					printer.DeserializeData(existingPrinterData.Data);
 				}
 			}
 

@@ -71,7 +71,7 @@ namespace PrinterService.NetworkUtilities
 
             for (int idx = 0; idx < DefaultSendBufferSize; ++idx)
             {
-                DefaultSendBuffer[idx] = (byte)(byte)(97 + (idx % 23));
+                DefaultSendBuffer[idx] = (byte)(97 + (idx % 23));
             }
         }
 

@@ -14,7 +14,7 @@ namespace PrinterService.Protobuf
         /// </summary>
         private static bool ValidateSendFirmwareFileResponse(dynamic message)
         {
-            return ((bool)((null != message) && (ValidatePrinterStatus(message.printer_status))));
+            return (null != message) && (ValidatePrinterStatus(message.printer_status));
         }
 
         /// <summary>
@@ -22,7 +22,7 @@ namespace PrinterService.Protobuf
         /// </summary>
         private static bool ValidateSendLicenseFileRequest(dynamic message)
         {
-            if (!((bool)(null != message)))
+            if (!(null != message))
             {
                 return false;
             }
@@ -35,7 +35,7 @@ namespace PrinterService.Protobuf
 
         private static bool ValidateSendLicenseFileResponse(dynamic message)
         {
-            return ((bool)((null != message) && (ValidatePrinterStatus(message.printer_status))));
+            return (null != message) && (ValidatePrinterStatus(message.printer_status));
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace PrinterService.Protobuf
         /// </summary>
         private static bool ValidateSendSetupCodeRequest(dynamic message)
         {
-            if (!((bool)(null != message)))
+            if (!(null != message))
             {
                 return false;
             }

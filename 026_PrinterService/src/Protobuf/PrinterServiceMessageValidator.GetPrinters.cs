@@ -11,8 +11,8 @@ namespace PrinterService.Protobuf
             }
 
             // Any single invalid printer rejects the whole response.
-            foreach (var _printers in message.printers) {
-                if (!ValidatePrinter(_printers)) {
+            foreach (var printer in message.printers) {
+                if (!ValidatePrinter(printer)) {
                     return false;
                 }
             }

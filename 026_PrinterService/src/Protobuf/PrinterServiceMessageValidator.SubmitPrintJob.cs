@@ -23,8 +23,7 @@ namespace PrinterService.Protobuf
         {
             // Short-circuit keeps a null message from being dereferenced; the print_job member is
             // resolved at run time, so a missing member throws rather than returning false.
-            bool result = message != null && ValidatePrintJob(message.print_job);
-            return result;
+            return message != null && ValidatePrintJob(message.print_job);
         }
 
         private static bool ValidatePrinter(Printer printer)
