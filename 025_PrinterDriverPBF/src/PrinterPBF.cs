@@ -78,8 +78,7 @@ namespace PrinterDriverPBF
 
         public static Task<bool> isPBFPrinter(string ipAddress, int pingTimeout = PrinterPBF.PingTimeout)
         {
-            var temp = new PrinterServiceWrapperPBF(ipAddress);
-            return temp.IsPBFPrinter(pingTimeout);
+            return new PrinterServiceWrapperPBF(ipAddress).IsPBFPrinter(pingTimeout);
         }
         void UpdatePrinterCapabilities()
         {

@@ -193,7 +193,7 @@ namespace PrinterDriverPBF
         {
             // This overload always uses the v2 client whatever version was selected, so it needs a
             // printer that serves v2.
-            return (Task<Stream>)GetApiV2().LogFilesGetAsync(watermark, requestType);
+            return GetApiV2().LogFilesGetAsync(watermark, requestType);
         }
 
         public Task<Stream> GetSupportFiles()

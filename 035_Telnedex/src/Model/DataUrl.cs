@@ -51,7 +51,7 @@ namespace Telnedex.Model
 
     public void Resetname()
     {
-      this.__pbn__name = (string) null;
+      this.__pbn__name = null;
     }
 
     [ProtoMember(2)]
@@ -75,7 +75,7 @@ namespace Telnedex.Model
 
     public void Resetdata()
     {
-      this.__pbn__data = (string) null;
+      this.__pbn__data = null;
     }
 
     static DataUrl()
@@ -113,7 +113,7 @@ namespace Telnedex.Model
     /// </summary>
     public Stream OpenStream()
     {
-      return (Stream) new MemoryStream(this.ExtractContent());
+      return new MemoryStream(this.ExtractContent());
     }
 
     /// <summary>

@@ -67,7 +67,7 @@ namespace Telnedex.Model
 
     public void Resetuser()
     {
-      this.__pbn__user = (string) null;
+      this.__pbn__user = null;
     }
 
     /// <summary>

@@ -103,7 +103,7 @@ namespace Telnedex.Model
 
     public void Resetmessage()
     {
-      this.__pbn__message = (string) null;
+      this.__pbn__message = null;
     }
   }
 }

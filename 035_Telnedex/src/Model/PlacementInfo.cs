@@ -42,7 +42,7 @@ namespace Telnedex.Model
 
     public void ResetcmbFilePath()
     {
-      this.__pbn__cmbFilePath = (string) null;
+      this.__pbn__cmbFilePath = null;
     }
 
     /// <summary>

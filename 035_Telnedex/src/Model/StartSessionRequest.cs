@@ -40,7 +40,7 @@ namespace Telnedex.Model
 
     public void ResetsessionID()
     {
-      this.__pbn__sessionID = (string) null;
+      this.__pbn__sessionID = null;
     }
   }
 }

@@ -41,7 +41,7 @@ namespace Telnedex.Model
 
     public void Resetdisplay_name()
     {
-      this.__pbn__display_name = (string) null;
+      this.__pbn__display_name = null;
     }
 
     /// <summary>
@@ -70,7 +70,7 @@ namespace Telnedex.Model
 
     public void Resetstandard_name()
     {
-      this.__pbn__standard_name = (string) null;
+      this.__pbn__standard_name = null;
     }
   }
 }

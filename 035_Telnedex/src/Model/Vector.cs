@@ -89,7 +89,7 @@ namespace Telnedex.Model
     {
       // "R" with the invariant culture keeps a round-trippable form and a '.' decimal point, for
       // example "1.5 -2".
-      return this.x.ToString("R", (IFormatProvider) CultureInfo.InvariantCulture) + " " + this.y.ToString("R", (IFormatProvider) CultureInfo.InvariantCulture);
+      return this.x.ToString("R", CultureInfo.InvariantCulture) + " " + this.y.ToString("R", CultureInfo.InvariantCulture);
     }
 
     public Vector(double x, double y)
@@ -128,7 +128,7 @@ namespace Telnedex.Model
       return new Vector(this.x, this.y);
     }
 
-    public static readonly IEqualityComparer<Vector> XYComparer = (IEqualityComparer<Vector>) new Vector.XYEqualityComparer();
+    public static readonly IEqualityComparer<Vector> XYComparer = new Vector.XYEqualityComparer();
 
     /// <summary>
     /// Equality goes through SliceHeightUtils.Equals rather than ==, and the type must match

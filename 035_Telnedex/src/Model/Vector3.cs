@@ -112,7 +112,7 @@ namespace Telnedex.Model
     public string ToSpaceSeparated()
     {
       // Round-trip, invariant format with coordinates separated by spaces, for example "1 2.5 -3".
-      return this.x.ToString("R", (IFormatProvider) CultureInfo.InvariantCulture) + " " + this.y.ToString("R", (IFormatProvider) CultureInfo.InvariantCulture) + " " + this.z.ToString("R", (IFormatProvider) CultureInfo.InvariantCulture);
+      return this.x.ToString("R", CultureInfo.InvariantCulture) + " " + this.y.ToString("R", CultureInfo.InvariantCulture) + " " + this.z.ToString("R", CultureInfo.InvariantCulture);
     }
 
     public Vector3(double x, double y, double z)
@@ -153,7 +153,7 @@ namespace Telnedex.Model
     /// <summary>
     /// Despite the name XYComparer, this comparer also compares z.
     /// </summary>
-    public static readonly IEqualityComparer<Vector3> XYComparer = (IEqualityComparer<Vector3>) new Vector3.XYEqualityComparer();
+    public static readonly IEqualityComparer<Vector3> XYComparer = new Vector3.XYEqualityComparer();
 
     private sealed class XYEqualityComparer : IEqualityComparer<Vector3>
     {
