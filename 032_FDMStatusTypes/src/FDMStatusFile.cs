@@ -133,8 +133,7 @@ namespace FDMStatusTypes
                         // Text such as "true" fails the parse and leaves Confidential untouched.
                         if (int.TryParse(jobRow.GetStringValue("confidential"), out ic))
                         {
-                            var c = Convert.ToBoolean(ic);
-                            psi.Confidential = c;
+                            psi.Confidential = Convert.ToBoolean(ic);
                         }
                     }
 

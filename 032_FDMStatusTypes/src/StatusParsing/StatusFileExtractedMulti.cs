@@ -258,11 +258,11 @@ namespace FDMStatusTypes.StatusParsing
                 //Cant compute with error conditions
                 if (iEstTotalTime > 0)
                 {
-                    var a = (float) iTimeElapsed/(float) iEstTotalTime;
-                    if (a < 0)
-                        a = 0;
-                    else if (a > 1)
-                        a = 1;
+                    var elapsedFraction = (float) iTimeElapsed/(float) iEstTotalTime;
+                    if (elapsedFraction < 0)
+                        elapsedFraction = 0;
+                    else if (elapsedFraction > 1)
+                        elapsedFraction = 1;
 
                     // Percentage is clamped to 0..100, e.g. 5400 elapsed of 3600 estimated gives
                     // 150, stored as 100.

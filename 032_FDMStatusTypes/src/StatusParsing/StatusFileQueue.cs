@@ -46,16 +46,16 @@ namespace FDMStatusTypes.StatusParsing
                 //MCS9-32304
                 for (int i=0; i < Elements.Length; i++)   //queue is a list object
                 {
-                    var f = Elements[i];
+                    var queuedJob = Elements[i];
 
-                    double partTotal = f.DoubleValueByName("partTotalMatl");
-                    double partConsumed = f.DoubleValueByName("partConsumed");
+                    double partTotal = queuedJob.DoubleValueByName("partTotalMatl");
+                    double partConsumed = queuedJob.DoubleValueByName("partConsumed");
                     // Clamped at zero so a job that reports more consumed than total does not give
                     // material back to later jobs.
                     var partRemain = Math.Max(partTotal - partConsumed, 0);
 
-                    double supportTotal = f.DoubleValueByName("supportTotalMatl");
-                    double supportConsumed = f.DoubleValueByName("supportConsumed");
+                    double supportTotal = queuedJob.DoubleValueByName("supportTotalMatl");
+                    double supportConsumed = queuedJob.DoubleValueByName("supportConsumed");
                     var supportRemain = Math.Max(supportTotal - supportConsumed, 0);
 
                     // Example: spool 100, jobs needing 30 then 90 give 70 for the first and 0 for
@@ -63,14 +63,14 @@ namespace FDMStatusTypes.StatusParsing
                     double newModelRemainingSpool = Math.Max(modelSpoolRemaining - currentModelConsumed - partRemain, 0);
                     currentModelConsumed += partRemain;
 
-                    f.Set("remainingPart", newModelRemainingSpool.ToString(CultureInfo.InvariantCulture));
+                    queuedJob.Set("remainingPart", newModelRemainingSpool.ToString(CultureInfo.InvariantCulture));
 
                     double newSupportRemainingSpool = Math.Max(supportSpoolRemaining - currentSupportConsumed - supportRemain, 0);
                     currentSupportConsumed += supportRemain;
 
-                    f.Set("remainingSupport", newSupportRemainingSpool.ToString(CultureInfo.InvariantCulture));
+                    queuedJob.Set("remainingSupport", newSupportRemainingSpool.ToString(CultureInfo.InvariantCulture));
 
-                    int estimatedBuildTime = f.IntValueByName("estimatedBuildTime");
+                    int estimatedBuildTime = queuedJob.IntValueByName("estimatedBuildTime");
 
                     int currentjobStartTime = extractedObj.IntValueByName("startTimeRaw");
 
@@ -114,7 +114,7 @@ namespace FDMStatusTypes.StatusParsing
                     // from server time.
                     int completetime = currentjobStartTime + secondsFromJobOneToStart;
 
-                    f.Set("completetime", completetime.ToString(CultureInfo.InvariantCulture));
+                    queuedJob.Set("completetime", completetime.ToString(CultureInfo.InvariantCulture));
                 }
             }
             catch (Exception ex)
