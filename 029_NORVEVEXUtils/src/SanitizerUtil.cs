@@ -140,11 +140,11 @@ namespace NORVEVEX.Utils {
 		}
 
 		public static bool IsFilenameUnsafe(string filepath) {
-			string _;
+			string basename;
 			// Only the base name is tested. Directories and the stripped extensions may still hold
 			// characters from the invalid set.
-			GetFullExtensionAndName(filepath, out _, MAX_EXT_DEPTH);
-			return IsStringUnsafe(_);
+			GetFullExtensionAndName(filepath, out basename, MAX_EXT_DEPTH);
+			return IsStringUnsafe(basename);
 		}
 
 		public static string FindSafeFilepath(string unsafePath) {
@@ -169,15 +169,15 @@ namespace NORVEVEX.Utils {
 		}
 
 		public static T OutputToSafePath<T>(string ogpath, Func<string, T> action) {
-			string _;
+			string basename;
 			string directory = Path.GetDirectoryName(ogpath);
-			string ext = GetFullExtensionAndName(ogpath, out _, MAX_EXT_DEPTH);
+			string ext = GetFullExtensionAndName(ogpath, out basename, MAX_EXT_DEPTH);
 			string tempPath;
 			T result;
 			bool succeeded = false;
 
 			// A safe name is handed straight to the action with no temporary file.
-			if (IsStringUnsafe(_)) {
+			if (IsStringUnsafe(basename)) {
 				tempPath = MakeSafeFilepath(directory, ext);
 
 				try {

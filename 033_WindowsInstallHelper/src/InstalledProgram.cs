@@ -295,10 +295,10 @@ namespace WindowsInstallHelper
         {
             // This throws NullReferenceException if the uninstall path itself is missing, because
             // the read-only open returns null.
-            var hklm = RegistryCompatabilityHelper.OpenSubKey(RegArea, RegistryPath, false);
+            var uninstallKey = RegistryCompatabilityHelper.OpenSubKey(RegArea, RegistryPath, false);
 
             // If this registry is a read-only registry (eg: HKCR) then openSubKey will return null if the key does not exist
-            var subKey = hklm.OpenSubKey(KeyName);
+            var subKey = uninstallKey.OpenSubKey(KeyName);
 
             if (subKey == null)
             {
