@@ -98,7 +98,7 @@ namespace PrinterDriverFDM
                 var jobMaterialInfo = ConstructJobMaterialInfo(jobitem);
                 // Times are moved by the printer clock offset and sent as Unix seconds, and 0
                 // means unknown.
-                var mresult = new PrintJob
+                var multiResult = new PrintJob
                 {
                     JobId = jobitem.JobId,
                     Owner = jobitem.Owner, // the person who submitted the job
@@ -127,66 +127,66 @@ namespace PrinterDriverFDM
 
                 // Offsets, material ids, nozzles and slice heights are appended after the base
                 // properties.
-                return SetupMultiExtruderProperties(mresult, jobitem);
+                return SetupMultiExtruderProperties(multiResult, jobitem);
             }
 
             // Anything that is not a multi-material item must convert to the single-head JobItem,
             // or the cast throws.
-            FDMStatusTypes.JobItem jobitem1 = jobItem;
+            FDMStatusTypes.JobItem singleJobItem = jobItem;
 
             // get the start time of the job.  If none, then use the empty time
-            DateTime startTime1 = jobitem1.StartDateTime ?? DateTime.MinValue;
-            DateTime endTime1 = (jobitem1.CompletionDateTime != DateTime.MinValue
-                ? jobitem1.CompletionDateTime
-                : jobitem1.EstCompletionDateTime) ?? DateTime.MinValue;
-            string name1 = jobitem1.Name;
-            string generatedUniqueJobId1 = GetGeneratedUniqueJobId(printerId, jobitem1);
-            string printerJobId1;
+            DateTime singleStartTime = singleJobItem.StartDateTime ?? DateTime.MinValue;
+            DateTime singleEndTime = (singleJobItem.CompletionDateTime != DateTime.MinValue
+                ? singleJobItem.CompletionDateTime
+                : singleJobItem.EstCompletionDateTime) ?? DateTime.MinValue;
+            string singleFileName = singleJobItem.Name;
+            string singleGeneratedUniqueJobId = GetGeneratedUniqueJobId(printerId, singleJobItem);
+            string singlePrinterJobId;
 
             // split the file name off
-            if (name1 != null)
+            if (singleFileName != null)
             {
-                string name2;
-                ExtractNameAndId(name1, out name2, out printerJobId1);
-                if (printerJobId1 != null)
+                string singleName;
+                ExtractNameAndId(singleFileName, out singleName, out singlePrinterJobId);
+                if (singlePrinterJobId != null)
                 {
-                    generatedUniqueJobId1 = printerJobId1;
-                    name1 = name2;
+                    singleGeneratedUniqueJobId = singlePrinterJobId;
+                    singleFileName = singleName;
                 }
             }
-            var jobMaterialInfo1 = ConstructJobMaterialInfo(jobitem1);
+            var singleJobMaterialInfo = ConstructJobMaterialInfo(singleJobItem);
             var result = new PrintJob
             {
-                JobId = jobitem1.JobId,
-                Owner = jobitem1.Owner, // the person who submitted the job
-                Filename = name1,
-                StartTime = ConvertTime(printerTimeOffset, startTime1),
+                JobId = singleJobItem.JobId,
+                Owner = singleJobItem.Owner, // the person who submitted the job
+                Filename = singleFileName,
+                StartTime = ConvertTime(printerTimeOffset, singleStartTime),
                 SubmitTime = ConvertTime(printerTimeOffset, jobItem.SubmitDateTime),
-                EndTime = ConvertTime(printerTimeOffset, endTime1),
-                EstimatedBuildTimeInMins = (ulong)jobitem1.EstBuildTimeMins,
-                ElapsedBuildTimeInMins = (ulong)jobitem1.ElapsedBuildTimeMins.GetValueOrDefault(),
-                Progress = jobitem1.PctCompleteTime / 100.0,
-                CurrentSliceNumber = System.Convert.ToUInt64(jobitem1.CurrentLayer.GetValueOrDefault()),
-                TotalNumberOfSlices = System.Convert.ToUInt64(jobitem1.TotalLayers.GetValueOrDefault()),
-                GeneratedUniqueId = generatedUniqueJobId1,
-                JobMaterialInfo = jobMaterialInfo1,
-                JobMaterialEstimateInfo = ConstructJobMaterialRemainingInfo(materialRemainingCalculator, jobMaterialInfo1, isCurrentJob, false), 
+                EndTime = ConvertTime(printerTimeOffset, singleEndTime),
+                EstimatedBuildTimeInMins = (ulong)singleJobItem.EstBuildTimeMins,
+                ElapsedBuildTimeInMins = (ulong)singleJobItem.ElapsedBuildTimeMins.GetValueOrDefault(),
+                Progress = singleJobItem.PctCompleteTime / 100.0,
+                CurrentSliceNumber = System.Convert.ToUInt64(singleJobItem.CurrentLayer.GetValueOrDefault()),
+                TotalNumberOfSlices = System.Convert.ToUInt64(singleJobItem.TotalLayers.GetValueOrDefault()),
+                GeneratedUniqueId = singleGeneratedUniqueJobId,
+                JobMaterialInfo = singleJobMaterialInfo,
+                JobMaterialEstimateInfo = ConstructJobMaterialRemainingInfo(materialRemainingCalculator, singleJobMaterialInfo, isCurrentJob, false), 
                 CustomDisplayableProperties = new HashSet<CustomDisplayableProperty>
                 {
                     new CustomDisplayableProperty
                     {
                         Key = "model_tip",
-                        Value = jobitem1.ModelTip
+                        Value = singleJobItem.ModelTip
                     },
                     new CustomDisplayableProperty
                     {
                         Key = "support_tip",
-                        Value = jobitem1.SupportTip
+                        Value = singleJobItem.SupportTip
                     },
                     new CustomDisplayableProperty
                     {
                         Key = "confidential",
-                        Value = jobitem1.Confidential.ToString()
+                        Value = singleJobItem.Confidential.ToString()
                     }
                 },
                 Warnings = ConstructJobWarnings(jobItem)
@@ -346,34 +346,34 @@ namespace PrinterDriverFDM
 
                 return jobInfo;
             }
-            FDMStatusTypes.JobItem thiJobItem = jobItem;
+            FDMStatusTypes.JobItem singleJobItem = jobItem;
 
             var modelMaterial = new JobMaterial();
             modelMaterial.Dimension = MaterialDimensionType.Mass;
-            modelMaterial.Name = thiJobItem.ModelMaterial;
-            modelMaterial.DisplayName = thiJobItem.ModelMaterial;
+            modelMaterial.Name = singleJobItem.ModelMaterial;
+            modelMaterial.DisplayName = singleJobItem.ModelMaterial;
             modelMaterial.DisplayUnit = "cm3";
             // Single-head amounts arrive in FDM volume units and are converted to SI before use.
-            modelMaterial.EstimatedAmount = ConvertFDMVolumeUnitsToSI(thiJobItem.EstModelMaterialVol);
-            modelMaterial.ConsumedAmount = ConvertFDMVolumeUnitsToSI(thiJobItem.ModelMaterialConsumed);
-            modelMaterial.RemainingAmount = ConvertFDMVolumeUnitsToSI(thiJobItem.ModelMaterialRemaining);
+            modelMaterial.EstimatedAmount = ConvertFDMVolumeUnitsToSI(singleJobItem.EstModelMaterialVol);
+            modelMaterial.ConsumedAmount = ConvertFDMVolumeUnitsToSI(singleJobItem.ModelMaterialConsumed);
+            modelMaterial.RemainingAmount = ConvertFDMVolumeUnitsToSI(singleJobItem.ModelMaterialRemaining);
             modelMaterial.IsSupport = false;
-            if (thiJobItem.ModelMaterial != null)
+            if (singleJobItem.ModelMaterial != null)
             {
-                modelMaterial.BaseName = PrinterGender.GetBaseMaterial(thiJobItem.ModelMaterial);
+                modelMaterial.BaseName = PrinterGender.GetBaseMaterial(singleJobItem.ModelMaterial);
             }
             var supportMaterial = new JobMaterial();
             supportMaterial.Dimension = MaterialDimensionType.Mass;
-            supportMaterial.Name = thiJobItem.SupportMaterial;
-            supportMaterial.DisplayName = thiJobItem.SupportMaterial;
+            supportMaterial.Name = singleJobItem.SupportMaterial;
+            supportMaterial.DisplayName = singleJobItem.SupportMaterial;
             supportMaterial.DisplayUnit = "cm3";
-            supportMaterial.EstimatedAmount = ConvertFDMVolumeUnitsToSI(thiJobItem.EstSupportMaterialVol);
-            supportMaterial.ConsumedAmount = ConvertFDMVolumeUnitsToSI(thiJobItem.SupportMaterialConsumed);
-            supportMaterial.RemainingAmount = ConvertFDMVolumeUnitsToSI(thiJobItem.SupportMaterialRemaining);
+            supportMaterial.EstimatedAmount = ConvertFDMVolumeUnitsToSI(singleJobItem.EstSupportMaterialVol);
+            supportMaterial.ConsumedAmount = ConvertFDMVolumeUnitsToSI(singleJobItem.SupportMaterialConsumed);
+            supportMaterial.RemainingAmount = ConvertFDMVolumeUnitsToSI(singleJobItem.SupportMaterialRemaining);
             supportMaterial.IsSupport = true;
-            if (thiJobItem.SupportMaterial != null)
+            if (singleJobItem.SupportMaterial != null)
             {
-                supportMaterial.BaseName = PrinterGender.GetBaseMaterial(thiJobItem.SupportMaterial);
+                supportMaterial.BaseName = PrinterGender.GetBaseMaterial(singleJobItem.SupportMaterial);
             }
 
             var resultJobInfo = new JobMaterialInfo();

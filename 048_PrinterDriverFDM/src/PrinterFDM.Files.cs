@@ -304,7 +304,7 @@ namespace PrinterDriverFDM
         public Task<PrintJob> SubmitPrintJob(string filePath, string owner, string jobName,
             System.Collections.Generic.Dictionary<string, string> options, CancellationToken cancellationToken)
         {
-            var generatedId = GenerateRandomString(5);
+            var generatedId = GenerateRandomString(JobConverter.JOB_ID_LENGTH);
             var formattedUniqueId = "_@" + generatedId;
             // Leaves room for the "_@" plus five-character suffix so the job name stays within 63
             // characters; with the 7-character suffix, at most 56 characters of jobName are kept.

@@ -23,14 +23,14 @@ namespace PrinterDriverFDM
             // the result.
             if (queue != null)
             {
-                var f = 0;
+                var position = 0;
                 foreach (var q in queue)
                 {
-                    // Only the first queued job (f == 0) gets the calculator, so the material
+                    // Only the first queued job (position == 0) gets the calculator, so the material
                     // estimate is attached to the head of the queue and later jobs are converted
                     // with null.
-                    printJobsList.Add(JobConverter.ConvertQueuedJob(printerIdentifier, q, f < 1 ? calculator : null, printerTimeOffset));
-                    f++;
+                    printJobsList.Add(JobConverter.ConvertQueuedJob(printerIdentifier, q, position < 1 ? calculator : null, printerTimeOffset));
+                    position++;
                 }
             }
 
