@@ -1193,9 +1193,9 @@ namespace JobManager.SlicerWrapper.JobManagement
                 {
                     using (var objzfArchive = ZipFile.OpenRead(jobFilePath))
                     {
-                        var read1 = GetValues(objzfArchive, MODEL_PATH_ENTRY_KEY);
+                        var modelPaths = GetValues(objzfArchive, MODEL_PATH_ENTRY_KEY);
                         // Project file may have many instances of the same model, this cant separate them
-                        foreach (var model in read1.GroupBy(pth => pth))
+                        foreach (var model in modelPaths.GroupBy(path => path))
                         {
                             jobModelsNames.Add(Path.GetFileName(model.Key));
                             jobModelQuantities.Add(model.Count());

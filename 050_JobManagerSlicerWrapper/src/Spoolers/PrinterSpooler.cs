@@ -254,18 +254,18 @@ namespace JobManager.SlicerWrapper.Spoolers
                 long uncompressedFileSize = _fileSystem.GetUncompressedZipFileSize(trayFilePath);
                 FreeJobQueueSpaceIfNeeded(uncompressedFileSize);
                 TrayNode tray;
-                bool res1;
+                bool trayCreated;
 
                 if (isPff == false)
                 {
-                    res1 = UnpackTrayFromFile(trayFilePath, DirToUnzip, trayId, trayName, out tray);
+                    trayCreated = UnpackTrayFromFile(trayFilePath, DirToUnzip, trayId, trayName, out tray);
                 }
                 else
                 {
-                    res1 = CreatePffTrayFromFile(trayFilePath, trayId, out tray);
+                    trayCreated = CreatePffTrayFromFile(trayFilePath, trayId, out tray);
                 }
 
-                if (res1 == false)
+                if (trayCreated == false)
                 {
                     return ePrepareTrayForPrint.Error;
                 }
@@ -940,8 +940,7 @@ namespace JobManager.SlicerWrapper.Spoolers
         public ClearQueueResult ClearQueue(ClientData parameters)
         {
             var result = new ClearQueueResult();
-            var errornumcdcdc = ClearQueue(parameters.MacAddress);
-            result.Result = errornumcdcdc;
+            result.Result = ClearQueue(parameters.MacAddress);
             return result;
         }
 
