@@ -5,7 +5,7 @@ namespace SceneCLR
         /// <summary>
         /// Releases the native scene manager and clears the pointer, so a second call does nothing.
         /// </summary>
-        private void cgp()
+        private void Release()
         {
             Module1.bys(m_ptr);
             m_ptr = null;

@@ -35,11 +35,11 @@ namespace SceneCLR
         {
             if (disposing)
             {
-                cgp();
+                Release();
             }
             else
             {
-                cgp();
+                Release();
             }
         }
 

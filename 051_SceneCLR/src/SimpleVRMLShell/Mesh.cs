@@ -30,7 +30,7 @@ namespace SimpleVRMLShell
             // from a finalizer path.
             if (disposing)
             {
-                ((IDisposable)m_scene).Dispose();
+                m_scene.Dispose();
             }
         }
         public void Dispose()
