@@ -57,7 +57,7 @@ namespace PeldenorBuildServiceWorker
             this._fdmBuildManager = new FdmBuildManager(perUser, insightDir, false);
             Logger.Warn("  Insight: " + this._fdmBuildManager.GetInsightVersion());
             Logger.Warn("  Parameters: " + this._fdmBuildManager.GetParametersVersion());
-            this._transport = new ZeromqWorkerTransport<MessageType, EventType, FdmBuildManager>(this._identity, ((IServiceConfig)config).ZmqTransport, new FdmBuildServiceApiBinding(this._fdmBuildManager), new FdmBuildServiceEventBinding(this._fdmBuildManager), FdmBuildServiceMessageValidator.Instance, FdmBuildServiceTransportErrorBuilder.Instance);
+            this._transport = new ZeromqWorkerTransport<MessageType, EventType, FdmBuildManager>(this._identity, config.ZmqTransport, new FdmBuildServiceApiBinding(this._fdmBuildManager), new FdmBuildServiceEventBinding(this._fdmBuildManager), FdmBuildServiceMessageValidator.Instance, FdmBuildServiceTransportErrorBuilder.Instance);
         }
 
         public void Start()
@@ -88,12 +88,12 @@ namespace PeldenorBuildServiceWorker
         /// Never throws; any failure while reading the assembly version yields "Unknown", since
         /// this only feeds startup logging.
         /// </summary>
-        private static string VersionOf(Type tipe)
+        private static string VersionOf(Type type)
         {
             var version = "Unknown";
             try
             {
-                version = tipe.Assembly.GetName().Version.ToString();
+                version = type.Assembly.GetName().Version.ToString();
             }
             catch
             { }
