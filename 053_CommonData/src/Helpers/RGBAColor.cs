@@ -175,7 +175,7 @@ namespace Common.Data.Helpers
             RGBAColor color = new RGBAColor();
             // Missing channels take the defaults, not values from another colour; for example,
             // Create(red: 255) gives (255,0,0,255,255).
-            color.UpdateValues(red ?? 0, green ?? 0, blue ?? 0, alpha ?? 255, shore ?? 255);
+            color.UpdateValues(red ?? 0, green ?? 0, blue ?? 0, alpha ?? DefaultAlpha, shore ?? DefaultShore);
             return color;
         }
 
@@ -189,7 +189,7 @@ namespace Common.Data.Helpers
             RGBAColor color = new RGBAColor();
             // Four bytes mean RGBA with shore 255, and five bytes add shore. Fewer than four
             // throws ArgumentOutOfRangeException, and bytes after the fifth are ignored.
-            byte shore = rgbaValues.Count == 5 ? rgbaValues[4] : (byte)255;
+            byte shore = rgbaValues.Count == 5 ? rgbaValues[4] : DefaultShore;
             color.UpdateValues(red: rgbaValues[0], green: rgbaValues[1], blue: rgbaValues[2], alpha: rgbaValues[3], shore: shore);
             return color;
         }

@@ -772,11 +772,11 @@ namespace Common.Data.Nodes
                 var models = FlatChildren.Values.OfType<ModelNode>().ToList();
                 foreach (var model in models)
                 {
-                    var d = model?.Resin as RGBAResin;
-                    if (d != null)
+                    var rgbaResin = model?.Resin as RGBAResin;
+                    if (rgbaResin != null)
                     {
-                        var actualResinColor = d.ActualResinColor;
-                        var resinColor = d.ResinColor;
+                        var actualResinColor = rgbaResin.ActualResinColor;
+                        var resinColor = rgbaResin.ResinColor;
                         var newAlpha = (byte) 255;
                         resinColor.Alpha = newAlpha;
                         actualResinColor.Alpha = newAlpha;
