@@ -132,8 +132,7 @@ namespace StlUtilities.STL
 		/// </summary>
 		internal static IEnumerable<string> Tokenize(string line)
 		{
-			var l = line.Split(new[] { ' ', '\t' });
-			return l.Where(s => !string.IsNullOrWhiteSpace(s));
+			return line.Split(new[] { ' ', '\t' }).Where(s => !string.IsNullOrWhiteSpace(s));
 		}
 
 		/// <summary>
@@ -142,9 +141,9 @@ namespace StlUtilities.STL
 		/// </summary>
 		static int Expand(string expected, long total)
 		{
-			var l = expected.Length + ReadExtra;
+			var windowSize = expected.Length + ReadExtra;
 
-			return (int)(l > total ? total : l);
+			return (int)(windowSize > total ? total : windowSize);
 		}
 
 		/// <summary>
