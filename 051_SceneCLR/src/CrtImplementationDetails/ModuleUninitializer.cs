@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.ConstrainedExecution;
 using System.Security;
 
-namespace b
+namespace CrtImplementationDetails
 {
     /// <summary>
     /// Keeps cleanup handlers on a stack and runs them once the domain unloads or the process
