@@ -29,21 +29,27 @@ namespace PrinterDriverPBF
 
         private async Task RefreshPrintersCache()
         {
-
-            if (_logger.IsDebugEnabled)
+            try
             {
-                String[] ids = _printerList.Select(p => p.UniqueId).ToArray();
-                _logger.Debug("Polling printer list {0}: ({1})[{2}]", _printerList.Name, ids.Length, String.Join(", ", ids));
+                if (_logger.IsDebugEnabled)
+                {
+                    String[] ids = _printerList.Select(p => p.UniqueId).ToArray();
+                    _logger.Debug("Polling printer list {0}: ({1})[{2}]", _printerList.Name, ids.Length, String.Join(", ", ids));
+                }
+
+                // A default token never cancels, so a poll cycle always runs until every printer is
+                // done.
+                CancellationToken token = new CancellationToken();
+                foreach (var printer in await _printerList.GetPrinters(true, token))
+                {
+                    // Printers are processed one at a time, so one slow printer delays the whole
+                    // cycle.
+                    await RefreshPrinterCache(_printerList, printer, token);
+                }
             }
-
-            // A default token never cancels, so a poll cycle always runs until every printer is
-            // done.
-            CancellationToken token = new CancellationToken();
-            foreach (var printer in await _printerList.GetPrinters(true, token))
+            catch (Exception ex)
             {
-                // Printers are processed one at a time, so one slow printer delays the whole
-                // cycle.
-                await RefreshPrinterCache(_printerList, printer, token);
+                _logger.Error(ex, "Refresh printers: {0} poll failed", _printerList.Name);
             }
         }
 
@@ -86,32 +92,18 @@ namespace PrinterDriverPBF
 
         /// <summary>
         /// As an async void event handler, an exception thrown outside RefreshPrinterCache's try,
-        /// such as from GetPrinters, cannot be caught by the timer, so it is logged here.
+        /// such as from GetPrinters, cannot be caught by the timer, so RefreshPrintersCache logs it.
         /// </summary>
         private async void RefreshPrintersCacheOnTick(object sender, EventArgs e)
         {
-            try
-            {
-                await RefreshPrintersCache();
-            }
-            catch (Exception ex)
-            {
-                _logger.Error(ex, "Refresh printers: {0} poll failed", _printerList.Name);
-            }
+            await RefreshPrintersCache();
         }
 
         public async void Start()
         {
             // One poll completes before the timer starts, so the first refresh happens immediately
             // rather than after one interval.
-            try
-            {
-                await RefreshPrintersCache();
-            }
-            catch (Exception ex)
-            {
-                _logger.Error(ex, "Refresh printers: {0} poll failed", _printerList.Name);
-            }
+            await RefreshPrintersCache();
             _refreshPrintersCacheTimer.Start();
         }
 
