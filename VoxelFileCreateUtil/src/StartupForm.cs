@@ -280,14 +280,7 @@ namespace VoxelFileCreateUtil
           }
           catch (System.Exception taskEx)
           {
-            creationState = CreationStates.ErrorBmp;
-            MethodInvoker delFail = () =>
-            {
-              this.buttonNext.Text = "Restart";
-              this.buttonNext.Enabled = true;
-              ShowErrorMessage("Error creating GCVF file: " + taskEx.Message, "Error");
-            };
-            this.Invoke(delFail);
+            ShowCreationError(CreationStates.ErrorBmp, taskEx);
           }
         });
       }
@@ -341,14 +334,7 @@ namespace VoxelFileCreateUtil
             }
             catch (System.Exception taskEx)
             {
-              creationState = CreationStates.ErrorPng;
-              MethodInvoker delFail = () =>
-              {
-                this.buttonNext.Text = "Restart";
-                this.buttonNext.Enabled = true;
-                ShowErrorMessage("Error creating GCVF file: " + taskEx.Message, "Error");
-              };
-              this.Invoke(delFail);
+              ShowCreationError(CreationStates.ErrorPng, taskEx);
             }
           });
         }
@@ -485,6 +471,21 @@ namespace VoxelFileCreateUtil
     private void ShowErrorMessage(string message, string caption)
     {
       MessageBoxEx.Show(this, message, caption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+    }
+
+    /// <summary>
+    /// Called from a creation task that failed: the error state makes Next a Restart button.
+    /// </summary>
+    private void ShowCreationError(CreationStates errorState, System.Exception ex)
+    {
+      creationState = errorState;
+      MethodInvoker delFail = () =>
+      {
+        this.buttonNext.Text = "Restart";
+        this.buttonNext.Enabled = true;
+        ShowErrorMessage("Error creating GCVF file: " + ex.Message, "Error");
+      };
+      this.Invoke(delFail);
     }
 
     private void RunMaterialSelection()
