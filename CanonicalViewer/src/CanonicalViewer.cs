@@ -65,7 +65,7 @@ public class CanonicalViewer : GameWindow
     public List<Matrix4> Render(List<Scene> dentures_scene, string saveDir, string prefix)
     {
         List<Matrix4> UpEyeMatrics = new List<Matrix4>();
-        String prefix2 = saveDir + "/" + prefix;
+        String imagePathPrefix = saveDir + "/" + prefix;
         int i = 0;
         foreach (Scene dentures in dentures_scene)
         {
@@ -74,7 +74,7 @@ public class CanonicalViewer : GameWindow
             Matrix4 UpEyeMatrix = SetModel(0);
             RenderMesh(dentures); // renders the mesh
 
-            string imagePath = prefix2 + i.ToString() + ".png";
+            string imagePath = imagePathPrefix + i.ToString() + ".png";
             // Any image left at that path is deleted before the new one is written.
             if(File.Exists(imagePath)) File.Delete(imagePath);
             SavePng(imagePath);

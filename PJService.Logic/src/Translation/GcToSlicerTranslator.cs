@@ -117,16 +117,16 @@ namespace Translation
                     {
                         // Distance is normalised by the model length and capped at 1. For example,
                         // position 50 on a 200 mm axis gives 0.25.
-                        float tempDist = dynamicEl.position >= LongAxisLength
+                        float relativeDistance = dynamicEl.position >= LongAxisLength
                             ? 1
                             : (float)(dynamicEl.position / LongAxisLength);
-                        distances.Add(tempDist);
+                        distances.Add(relativeDistance);
 
                         // Thickness is a fraction of the layer span, capped at 1. For example, 3
                         // in a 10..20 span gives 0.3.
-                        float tempVal = dynamicEl.thickness >= (newLayer.MaxDistanceMM - newLayer.MinDistanceMM) ? 1
+                        float relativeThickness = dynamicEl.thickness >= (newLayer.MaxDistanceMM - newLayer.MinDistanceMM) ? 1
                             : (float)dynamicEl.thickness / (float)(newLayer.MaxDistanceMM - newLayer.MinDistanceMM);
-                        values.Add(tempVal);
+                        values.Add(relativeThickness);
                     }
                     newLayer.ChangingArea.distances = distances;
                     newLayer.ChangingArea.values = values;
@@ -277,7 +277,7 @@ namespace Translation
 
             foreach (SavedDigitalMaterial material in SavedDigitalMaterials)
             {
-                NamedDigitalMaterial temp = new NamedDigitalMaterial
+                NamedDigitalMaterial namedDigitalMaterial = new NamedDigitalMaterial
                 {
                     Name = material.name,
                     PaintingType = "NamedDigitalMaterial"
@@ -296,8 +296,8 @@ namespace Translation
                     freq.Add(percent / 100);
                 }
 
-                temp.PaintingParams = new DMSlicerFormat { Materials = materials, frequencies = freq };
-                namedMaterials += JsonConvert.SerializeObject(temp);
+                namedDigitalMaterial.PaintingParams = new DMSlicerFormat { Materials = materials, frequencies = freq };
+                namedMaterials += JsonConvert.SerializeObject(namedDigitalMaterial);
                 namedMaterials += ",\n";
             }
             return namedMaterials;
@@ -364,9 +364,9 @@ namespace Translation
                 foreach (NoiseModulationBaseStep modulation in layerData.NoiseFunction.NoiseModulationSteps)
                 {
                     // Distances are fractions of LongAxisLength, capped at 1.
-                    float tempDist = modulation.position / LongAxisLength;
+                    float relativeDistance = modulation.position / LongAxisLength;
                     GyroidDynamicThres newThreshold = new GyroidDynamicThres
-                    {distance = (tempDist > 1f) ? 1f : tempDist};
+                    {distance = (relativeDistance > 1f) ? 1f : relativeDistance};
                     newThreshold.values = new List<float>() { (1.0f - modulation.ratio / 100f) };
                     thresholdType.values.Add(newThreshold);
                 }
@@ -375,7 +375,7 @@ namespace Translation
                 dynamicParams.fg_material = layerData.NoiseFunction.GyroidMaterial;
                 dynamicParams.rotation_angle = (float)(2 * Math.PI * layerData.NoiseFunction.Orientation / 360);
                 dynamicParams.nominal_size_mm = layerData.NoiseFunction.Scale;
-                dynamicParams.threshold = (GyroidDynamicThresholds)thresholdType;
+                dynamicParams.threshold = thresholdType;
             }
             return factory;
         }
@@ -450,12 +450,12 @@ namespace Translation
                     // Each step overwrites materials, so the dynamic params use the materials of
                     // the last step.
                     PerlinStringToValues(modulation.ranges, modulation.materials, out materials, out mins, out maxes);
-                    float tempDist = modulation.position / LongAxisLength;
+                    float relativeDistance = modulation.position / LongAxisLength;
                     PerlinLowThresValue thresValLow = new PerlinLowThresValue
-                        {values = mins, distance = (tempDist > 1f) ? 1f : tempDist};
+                        {values = mins, distance = (relativeDistance > 1f) ? 1f : relativeDistance};
                     minsType.values.Add(thresValLow);
                     PerlinHighThresValue thresValHigh = new PerlinHighThresValue
-                        {values = maxes, distance = (tempDist > 1f) ? 1f : tempDist};
+                        {values = maxes, distance = (relativeDistance > 1f) ? 1f : relativeDistance};
                     maxesType.values.Add(thresValHigh);
                 }
                 PerlinSlicerDynamicFormat dynamicParams = (PerlinSlicerDynamicFormat)factory.GetPaintDynamicParams();
@@ -496,12 +496,12 @@ namespace Translation
                 foreach (NoiseModulationBaseStep modulation in layerData.NoiseFunction.NoiseModulationSteps)
                 {
                     TuringStringToValues(modulation.ranges, modulation.materials, out materials, out mins, out maxes);
-                    float tempDist = modulation.position / LongAxisLength;
+                    float relativeDistance = modulation.position / LongAxisLength;
                     TuringLowThresValue thresValLow = new TuringLowThresValue
-                        { values = mins, distance = (tempDist > 1f) ? 1f : tempDist };
+                        { values = mins, distance = (relativeDistance > 1f) ? 1f : relativeDistance };
                     minsType.values.Add(thresValLow);
                     TuringHighThresValue thresValHigh = new TuringHighThresValue
-                        { values = maxes, distance = (tempDist > 1f) ? 1f : tempDist };
+                        { values = maxes, distance = (relativeDistance > 1f) ? 1f : relativeDistance };
                     maxesType.values.Add(thresValHigh);
                 }
                 TuringSlicerDynamicFormat dynamicParams = (TuringSlicerDynamicFormat)factory.GetPaintDynamicParams();
@@ -540,20 +540,20 @@ namespace Translation
                 List<FibersDynamicRad> externalRad = new List<FibersDynamicRad>();
                 foreach (NoiseModulationBaseStep modulation in layerData.NoiseFunction.NoiseModulationSteps)
                 {
-                    float tempDist = modulation.position / LongAxisLength;
+                    float relativeDistance = modulation.position / LongAxisLength;
                     // Unlike the other types, fibers distances are in mm, and positions past the
                     // axis are clamped to LongAxisLength.
                     FibersDynamicRad internalRadEl = new FibersDynamicRad
                         { 
                           radius = modulation.FibersCoreRad,
-                          distance = (tempDist > 1f) ? LongAxisLength : modulation.position
+                          distance = (relativeDistance > 1f) ? LongAxisLength : modulation.position
                         };
                     internalRad.Add(internalRadEl);
                     
                     FibersDynamicRad externalRadEl = new FibersDynamicRad
                         { 
                             radius = modulation.FibersCoreRad + modulation.FibersCoatThickness,
-                            distance = (tempDist > 1f) ? LongAxisLength : modulation.position
+                            distance = (relativeDistance > 1f) ? LongAxisLength : modulation.position
                         };
                     externalRad.Add(externalRadEl);
                 }
@@ -631,9 +631,9 @@ namespace Translation
                     // are written.
                     DmStringToValues(modulation.distributionMap, out materials, out distribution);
                     
-                    float tempDist = modulation.position / LongAxisLength;
+                    float relativeDistance = modulation.position / LongAxisLength;
                     DMDynamicValue dynamicEl = new DMDynamicValue
-                        { distance = (tempDist > 1f) ? 1f : tempDist, values = distribution };
+                        { distance = (relativeDistance > 1f) ? 1f : relativeDistance, values = distribution };
                     dynamicParams.frequencies.values.Add(dynamicEl);
                 }
             }

@@ -15,7 +15,7 @@ namespace PJService.Data.Materials
         {
         }
 
-        public Material(int id, eResinType type, bool isPrintable, bool useInDmOnly) : this(id, type, isPrintable, useInDmOnly, new RGBAColor() { Alpha = 255, Blue = 255, Green = 255, Red = 255, Shore = 255 })
+        public Material(int id, eResinType type, bool isPrintable, bool useInDmOnly) : this(id, type, isPrintable, useInDmOnly, new RGBAColor() { Alpha = RGBAColor.DefaultAlpha, Blue = 255, Green = 255, Red = 255, Shore = RGBAColor.DefaultShore })
         {
         }
 

@@ -241,8 +241,7 @@ namespace PJService.Logic
                 // empty one.
                 if (automaticPlacementItems != null)
                 {
-                    var automaticPlacementResult = new AutomaticPlacementResult(TrayId, automaticPlacementItems, false, isValid, deadzoneSpan, coveredAreaRatio);
-                    return automaticPlacementResult;
+                    return new AutomaticPlacementResult(TrayId, automaticPlacementItems, false, isValid, deadzoneSpan, coveredAreaRatio);
                 }
 
                 return null;
@@ -374,9 +373,7 @@ namespace PJService.Logic
             taskHelper.CancellationTokenSource.Token.ThrowIfCancellationRequested();
             return await Task.Run(() =>
             {
-                var visualizeVectorSupport = scene.VisualizeSupport(taskHelper, inputParams);
-
-                return visualizeVectorSupport;
+                return scene.VisualizeSupport(taskHelper, inputParams);
             }, taskHelper.CancellationTokenSource.Token);
         }
 
@@ -385,9 +382,7 @@ namespace PJService.Logic
             taskHelper.CancellationTokenSource.Token.ThrowIfCancellationRequested();
             return await Task.Run(() =>
             {
-                var result = scene.DacInit(taskHelper, inputParams);
-
-                return result;
+                return scene.DacInit(taskHelper, inputParams);
             }, taskHelper.CancellationTokenSource.Token);
         }
 
@@ -430,9 +425,7 @@ namespace PJService.Logic
             th.CancellationTokenSource.Token.ThrowIfCancellationRequested();
             return await Task.Run(() =>
             {
-                var result = scene.DacRenderSlices(th, inputParams);
-
-                return result;
+                return scene.DacRenderSlices(th, inputParams);
             }, th.CancellationTokenSource.Token);
         }
 
@@ -441,9 +434,7 @@ namespace PJService.Logic
             th.CancellationTokenSource.Token.ThrowIfCancellationRequested();
             return await Task.Run(() =>
             {
-                var result = scene.DacRenderSlice(th, inputParams);
-
-                return result;
+                return scene.DacRenderSlice(th, inputParams);
             }, th.CancellationTokenSource.Token);
         }
 
@@ -452,9 +443,7 @@ namespace PJService.Logic
             th.CancellationTokenSource.Token.ThrowIfCancellationRequested();
             return await Task.Run(() =>
             {
-                var result = scene.DigitalAnatomyRenderSlice(th, assignments, inputParams);
-
-                return result;
+                return scene.DigitalAnatomyRenderSlice(th, assignments, inputParams);
             }, th.CancellationTokenSource.Token);
         }
 
@@ -527,13 +516,11 @@ namespace PJService.Logic
                 IReadOnlyDictionary<string, string> pathPerItem;
                 var status = scene.CreatePrintOnObject(out pathPerItem, taskHelper, request);
 
-                var printOnObjectResult = new PrintOnObjectResult
+                return new PrintOnObjectResult
                 {
                     PathPerItem = pathPerItem,
                     Status = status
                 };
-
-                return printOnObjectResult;
             }, taskHelper.CancellationTokenSource.Token);
         }
 
@@ -546,13 +533,11 @@ namespace PJService.Logic
                 IReadOnlyDictionary<string, string> pathPerItem;
                 var status = scene.CreatePrintOnJig(out pathPerItem, taskHelper, request);
 
-                var PrintOnJigResult = new PrintOnJigResult
+                return new PrintOnJigResult
                 {
                     PathPerItem = pathPerItem,
                     Status = status
                 };
-
-                return PrintOnJigResult;
             }, taskHelper.CancellationTokenSource.Token);
         }
 

@@ -2350,9 +2350,9 @@ namespace PJService.Logic.Wrapper
                 if (trayDescription.Estimate == null || trayDescription.Estimate.PrintModeEstimations == null || trayDescription.Estimate.PrintModeEstimations.Count() == 0)
                 {
                     estimations = sceneBuilder.EstimateAsync(printerGender, taskHelper).Result;
-                    var temp = trayDescription.ShallowCopyForEstimationCache();
+                    var trayCopyForCache = trayDescription.ShallowCopyForEstimationCache();
                     trayDescription.Estimate = new EstimateResult(estimations, trayDescription, printerGender);
-                    trayDescription.Estimate.TrayDescription = temp;
+                    trayDescription.Estimate.TrayDescription = trayCopyForCache;
                 }
                 else
                 {
@@ -2388,11 +2388,11 @@ namespace PJService.Logic.Wrapper
                         {
                             trayDescription.SetInvalid(validation.Key, eValidationErrorCode.UnableToMove.ToString());
                         }
-                        if ((16 & (int)validation.Value) == 16)
+                        if ((validation.Value & eValidationErrorCode.BrickWallOverlay) == eValidationErrorCode.BrickWallOverlay)
                         {
                             trayDescription.SetInvalid(validation.Key, eValidationErrorCode.BrickWallOverlay.ToString());
                         }
-                        if ((32 & (int)validation.Value) == 32)
+                        if ((validation.Value & eValidationErrorCode.InsufficientSpaceTooth) == eValidationErrorCode.InsufficientSpaceTooth)
                         {
                             trayDescription.SetInvalid(validation.Key, eValidationErrorCode.InsufficientSpaceTooth.ToString());
                         }
@@ -2483,10 +2483,10 @@ namespace PJService.Logic.Wrapper
                 var number = Directory.EnumerateFiles(path).Count();
                 Console.WriteLine("Render images: " + number + " created.");
 
-                var denture_ministrie = sceneBuilder.Teeth_Classification_ML(path, file_prefix, dentures.Count, WIDTH, HEIGHT);
+                var mlClassifications = sceneBuilder.Teeth_Classification_ML(path, file_prefix, dentures.Count, WIDTH, HEIGHT);
                 var image2Dto3D = new From2Dto3D(WIDTH, HEIGHT);
                 int denture_num = 0;
-                foreach (var deliver in denture_ministrie)
+                foreach (var mlClassification in mlClassifications)
                 {
                     Dictionary<String, ToothClassification> toothShellsClassificationDic = new Dictionary<string, ToothClassification>();//store tooth_shell to its classification
                     Assimp.Mesh mesh = scenes[denture_num].Meshes[0];
@@ -2498,21 +2498,21 @@ namespace PJService.Logic.Wrapper
                         shellTransformMatrix[2][0], shellTransformMatrix[2][1], shellTransformMatrix[2][2], shellTransformMatrix[2][3],
                         shellTransformMatrix[3][0], shellTransformMatrix[3][1], shellTransformMatrix[3][2], shellTransformMatrix[3][3]);
                     Console.WriteLine("ML Classification results for denture# " + denture_num);
-                    var num = deliver.Classifications.Count;
+                    var num = mlClassification.Classifications.Count;
                     Console.WriteLine(num + " classifications have been found by ML process.");
                     
-                    foreach (var classification in deliver.Classifications)
+                    foreach (var classification in mlClassification.Classifications)
                     {
                         var local_point = image2Dto3D.FromImageToMesh((uint)classification.LocalCenter.X,
                             (uint)classification.LocalCenter.Y, triangles, assembleMatrix);
-                        float deshrink = shellTransformMatrix[0][0] * local_point.X + shellTransformMatrix[0][1] * local_point.Y +
+                        float dx = shellTransformMatrix[0][0] * local_point.X + shellTransformMatrix[0][1] * local_point.Y +
                             shellTransformMatrix[0][2] * local_point.Z + shellTransformMatrix[0][3];
                         float dy = shellTransformMatrix[1][0] * local_point.X + shellTransformMatrix[1][1] * local_point.Y +
                             shellTransformMatrix[1][2] * local_point.Z + shellTransformMatrix[1][3];
                         float dz = shellTransformMatrix[2][0] * local_point.X + shellTransformMatrix[2][1]
                             * local_point.Y + shellTransformMatrix[2][2] * local_point.Z + shellTransformMatrix[2][3];
 
-                        classification.LocalCenter = new Vector3(deshrink, dy, dz);
+                        classification.LocalCenter = new Vector3(dx, dy, dz);
                         classification.ShellId = GetToothShell(classification.LocalCenter, dentures[denture_num]);
 
                         var shellId = classification.ShellId;
@@ -2532,11 +2532,11 @@ namespace PJService.Logic.Wrapper
                     }
 
                     var denture_name = dentures[denture_num].Name;
-                    DentureClassification one_of = new DentureClassification();
-                    one_of.Name = denture_name;
-                    one_of.Classifications = toothShellsClassificationDic.Values.ToList();
-                    Console.WriteLine("Result for denture " + denture_name + ": " + one_of.Classifications.Count + " classified tooth shells.");
-                    if (one_of.Classifications.Count < dentures[denture_num].TeethShells.Count)
+                    DentureClassification dentureResult = new DentureClassification();
+                    dentureResult.Name = denture_name;
+                    dentureResult.Classifications = toothShellsClassificationDic.Values.ToList();
+                    Console.WriteLine("Result for denture " + denture_name + ": " + dentureResult.Classifications.Count + " classified tooth shells.");
+                    if (dentureResult.Classifications.Count < dentures[denture_num].TeethShells.Count)
                     {
                         
                         foreach (var key in dentures[denture_num].TeethShells.Keys)
@@ -2544,18 +2544,18 @@ namespace PJService.Logic.Wrapper
 
                             //If the tooth shell was bridged with another, no classification is needed since the main one already has it.
                             if (dentures[denture_num].TeethShellsIsBridged[key])
-                                    one_of.Classifications.Add(new ToothClassification(key, default(Vector3), -1));
+                                    dentureResult.Classifications.Add(new ToothClassification(key, default(Vector3), -1));
 
                             //For the moment tooth_shell which we did not find any bite,
                             // we say it is an Molar in default.
                             else if (!toothShellsClassificationDic.ContainsKey(key))
                             {
                                 Console.WriteLine(key + " tooth shell failed in ML classification; will be set with default type (Molar).");
-                                one_of.Classifications.Add(new ToothClassification(key));
+                                dentureResult.Classifications.Add(new ToothClassification(key));
                             }
                         }
                     }
-                    dentureClassification.Add(one_of);
+                    dentureClassification.Add(dentureResult);
                     denture_num++;
                 }
             }
