@@ -216,8 +216,8 @@ namespace PrinterDriverSLA
         {
             if (beaconLocation.IsValid())
             {
-                // An IPv6 source is replaced by the host's first IPv4 address, found through a DNS
-                // lookup; that lookup may block or throw.
+                // An IPv6 source gives the IPv4 address that it maps, if any; else the host's first IPv4
+                // address, found through a DNS lookup, which may block or throw.
                 var address =
                     beaconLocation.Address.AddressFamily == AddressFamily.InterNetworkV6
                         ? GetIP4Address(beaconLocation.Address.Address)
@@ -244,6 +244,11 @@ namespace PrinterDriverSLA
         private static string GetIP4Address(IPAddress ipAdress)
         {
             var IP4Address = string.Empty;
+
+            if (ipAdress.IsIPv4MappedToIPv6)
+            {
+                return ipAdress.MapToIPv4().ToString();
+            }
 
             foreach (IPAddress IPA in Dns.GetHostEntry(ipAdress.ToString()).AddressList)
             {
