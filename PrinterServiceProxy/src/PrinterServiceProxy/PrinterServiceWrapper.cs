@@ -66,12 +66,26 @@ namespace PrinterServiceProxy
         }
 
         /// <summary>
-        /// Closing a faulted client throws, which stops the remaining clients from being closed.
+        /// Each client is closed, or aborted when it is faulted or fails to close.
         /// </summary>
         public void Close()
         {
             if (services != null)
-                services.ForEach(x => x.Close());
+                services.ForEach(x =>
+                {
+                    try
+                    {
+                        if (x.State == CommunicationState.Faulted)
+                            x.Abort();
+                        else
+                            x.Close();
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Warn(ex, "Failed to close printer service client.");
+                        x.Abort();
+                    }
+                });
         }
 
         /// <summary>
@@ -473,27 +487,13 @@ namespace PrinterServiceProxy
         }
 
         /// <summary>
-        /// Each client is closed, or aborted when it is faulted or fails to close, before it is disposed.
+        /// Every client is closed, then disposed.
         /// </summary>
         public void Dispose()
         {
+            Close();
             if (services != null)
-                services.ForEach(x =>
-                {
-                    try
-                    {
-                        if (x.State == CommunicationState.Faulted)
-                            x.Abort();
-                        else
-                            x.Close();
-                    }
-                    catch (Exception ex)
-                    {
-                        Logger.Warn(ex, "Failed to close printer service client.");
-                        x.Abort();
-                    }
-                    ((IDisposable)x).Dispose();
-                });
+                services.ForEach(x => ((IDisposable)x).Dispose());
         }
     }
 }
