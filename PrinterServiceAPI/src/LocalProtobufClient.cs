@@ -389,16 +389,12 @@ namespace PrinterServiceAPI
             }
 
             var message = MessageBuilder.BuildAddPrinterRequest(validatedIpAddress, technology);
-            var response = (AddPrinterResponse)SendRequest(MessageType.ADD_PRINTER_REQ, message);
-
-            return response;
+            return (AddPrinterResponse)SendRequest(MessageType.ADD_PRINTER_REQ, message);
         }
 
         private SanitizedLogsResponse GetSanitizedLogsResponse(SanitizedLogsRequest message)
         {
-            var response = (SanitizedLogsResponse)SendRequest(MessageType.GET_SANITIZED_LOGS_REQ, message);
-
-            return response;
+            return (SanitizedLogsResponse)SendRequest(MessageType.GET_SANITIZED_LOGS_REQ, message);
         }
 
         private object SendRequest(

@@ -76,10 +76,10 @@ namespace PrinterServiceServerConsole
             {
                 using (var reader = new System.IO.BinaryReader(ms))
                 {
-                    var x = reader.ReadInt32();
-                    var y = reader.ReadInt32();
+                    var cmd = reader.ReadInt32();
+                    var pid = reader.ReadInt32();
 
-                    return new CommandRecord((Command)x, y);
+                    return new CommandRecord((Command)cmd, pid);
                 }
             }
         }
@@ -119,9 +119,9 @@ namespace PrinterServiceServerConsole
             {
                 // Any non-RUN command keeps handling on; a single RUN clears the flag and it stays
                 // false, since &= can never set it back.
-                var quit = prms.Cmd != Command.RUN;
+                var keepHandling = prms.Cmd != Command.RUN;
 
-                this._shouldHandleCommands &= quit;
+                this._shouldHandleCommands &= keepHandling;
 
                 if (!this._shouldHandleCommands)
                 {

@@ -28,8 +28,7 @@ namespace PrinterServiceServerConsole
         {
             string? productName = ConfigurationManager.AppSettings["ProductName"] ?? "PrinterService";
             var localPath = Util.GetUserLocalPath(productName);
-            var transportConfigPath = Path.Combine(localPath, productName + ".json");
-            return transportConfigPath;
+            return Path.Combine(localPath, productName + ".json");
         }
 
         public ConfiguredServer(bool dynamic)

@@ -87,8 +87,7 @@ namespace PrinterServiceServerConsole
 
         private static string GetProductIdentifier()
         {
-            var productIdentifier = ConfigurationManager.AppSettings["ProductIdentifier"] ?? DEFAULT_PRODUCT_IDENTIFIER;
-            return productIdentifier;
+            return ConfigurationManager.AppSettings["ProductIdentifier"] ?? DEFAULT_PRODUCT_IDENTIFIER;
         }
 
         private static MemoryMappedFileSecurity CreateMappedFileSecurity(

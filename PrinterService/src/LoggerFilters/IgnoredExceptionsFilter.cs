@@ -97,12 +97,12 @@ namespace PrinterService.LoggerFilters
         // This is way better than hard coding strings into the config files.
         private static readonly int[] IgnoredConnectionErrors = new[]
         {
-            10060, // Connection timed out
-			10061, // Connection refused
-			10049, // The requested address is not valid in its context - i.e. Printer went offline, but has a IP of 0.0.0.0
-			10065, // No route to host
-			10051, // ICMP network unreachable
-			10054 // Connection Reset by peer
+            SocketErrorCodes.WSAETIMEDOUT, // Connection timed out
+			SocketErrorCodes.WSAECONNREFUSED, // Connection refused
+			SocketErrorCodes.WSAEADDRNOTAVAIL, // The requested address is not valid in its context - i.e. Printer went offline, but has a IP of 0.0.0.0
+			SocketErrorCodes.WSAEHOSTUNREACH, // No route to host
+			SocketErrorCodes.WSAENETUNREACH, // ICMP network unreachable
+			SocketErrorCodes.WSAECONNRESET // Connection Reset by peer
 		};
 
         /// <summary>

@@ -460,11 +460,11 @@ namespace PrinterService.Manager
                 return false;
             }
 
-            IPrinterRemote tempPrinter = null;
+            IPrinterRemote cachedPrinter = null;
 
             try
             {
-                tempPrinter = driver.CreateFromCachedData(printerData);
+                cachedPrinter = driver.CreateFromCachedData(printerData);
             }
             catch (Exception e)
             {
@@ -472,15 +472,15 @@ namespace PrinterService.Manager
             }
 
 
-            if (tempPrinter == null)
+            if (cachedPrinter == null)
             {
                 return false;
             }
 
-            Logger.Info("Printer {0} at IP address {1} is being added as an {2} printer.", tempPrinter.UniqueId, tempPrinter.IpAddress, tempPrinter.Connected ? "online" : "offline");
+            Logger.Info("Printer {0} at IP address {1} is being added as an {2} printer.", cachedPrinter.UniqueId, cachedPrinter.IpAddress, cachedPrinter.Connected ? "online" : "offline");
             // The printer is added with its current Connected state, so a cached printer can enter
             // the list as offline.
-            return AddPrinter(tempPrinter, (tempPrinter.Connected));
+            return AddPrinter(cachedPrinter, (cachedPrinter.Connected));
 
         }
 

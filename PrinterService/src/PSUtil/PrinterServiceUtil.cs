@@ -65,8 +65,8 @@ namespace PrinterService.PSUtil
         {
             // The int is read in the machine's byte order; on little-endian machines that is the
             // zip local file header order.
-            int num = BitConverter.ToInt32(data, 0);
-            return num == 67324752;
+            int signature = BitConverter.ToInt32(data, 0);
+            return signature == 67324752;
         }
     }
 }

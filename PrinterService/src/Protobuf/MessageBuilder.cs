@@ -234,7 +234,7 @@ namespace PrinterService.Protobuf
                         return "IP_NOT_REACHABLE";
                     // Connection refused (WSAECONNREFUSED): the host answered but nothing is
                     // listening on the port.
-                    if (socketException.ErrorCode == 10061)
+                    if (socketException.ErrorCode == SocketErrorCodes.WSAECONNREFUSED)
                         return "PORT_NOT_RESPONDING";
                 }
 
@@ -569,11 +569,11 @@ namespace PrinterService.Protobuf
         /// Job capability names are the raw enum names. Printer capabilities, by contrast, are
         /// converted to snake_case.
         /// </summary>
-        private IEnumerable<Capability> BuildJobCapabilities(ReadOnlyDictionary<JobCapability, bool> jobJobCapabilities)
+        private IEnumerable<Capability> BuildJobCapabilities(ReadOnlyDictionary<JobCapability, bool> jobCapabilities)
         {
-            if (jobJobCapabilities == null)
+            if (jobCapabilities == null)
                 return new List<Capability>();
-            return jobJobCapabilities.Select(capabilityEntry => new Capability {name = capabilityEntry.Key.ToString(), enabled = capabilityEntry.Value});
+            return jobCapabilities.Select(capabilityEntry => new Capability {name = capabilityEntry.Key.ToString(), enabled = capabilityEntry.Value});
         }
 
         public List<DetailedWarning> BuildProtobufWarningsDetailsList(
@@ -771,11 +771,11 @@ namespace PrinterService.Protobuf
             return propertiesMap;
         }
 
-        private IEnumerable<Property> BuildProtobufProperties(HashSet<CustomDisplayableProperty> customerDisplayableProperties)
+        private IEnumerable<Property> BuildProtobufProperties(HashSet<CustomDisplayableProperty> customDisplayableProperties)
         {
-            if (customerDisplayableProperties == null)
+            if (customDisplayableProperties == null)
                 return new List<Property>();
-            return customerDisplayableProperties.Select(p => new Property {key = p.Key, value = p.Value, unit = p.Unit, decimal_places = p.DecimalPlaces});
+            return customDisplayableProperties.Select(p => new Property {key = p.Key, value = p.Value, unit = p.Unit, decimal_places = p.DecimalPlaces});
         }
         
         private List<Property> BuildProtobufProperties(Dictionary<string, string> properties)
@@ -980,10 +980,10 @@ namespace PrinterService.Protobuf
         {
             if (jobStatuses == null) return new List<JobStatus>();
 
-            return jobStatuses.Select(job => new JobStatus
+            return jobStatuses.Select(jobStatus => new JobStatus
                 {
-                    status_name = job.Name,
-                    status_time = job.Time
+                    status_name = jobStatus.Name,
+                    status_time = jobStatus.Time
                 })
                 .ToList();
         }
