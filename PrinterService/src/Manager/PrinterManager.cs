@@ -429,7 +429,8 @@ namespace PrinterService.Manager
 			// completion raises its own data change.
 			if (_automaticallyAuthenticate && !printerData.Authenticated)
 			{
-				AuthenticatePrinter(printer, CancellationToken.None);
+				AuthenticatePrinter(printer, CancellationToken.None).ContinueWith(t => Logger.Error(t.Exception, "Failed to authenticate " + printer.Name),
+					TaskContinuationOptions.OnlyOnFaulted);
 			}
 
 			ManagerDataChanged?.Invoke(printerData, this);
