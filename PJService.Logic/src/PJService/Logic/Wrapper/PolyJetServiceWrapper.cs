@@ -1061,7 +1061,7 @@ namespace PJService.Logic.Wrapper
             {
                 CloseSession(taskHelper, CurrentSessionId);
             }
-            if (inputParams.ResolutionX <= 0 || inputParams.ResolutionY <= 0 || inputParams.ResolutionY <= 0)
+            if (inputParams.ResolutionX <= 0 || inputParams.ResolutionY <= 0 || inputParams.ResolutionZ <= 0)
             {
                 Common.LoggerWrapper.Logger.Instance.Error("DAC operation resolution is not valid.");
                 return new DacOperationResult(CurrentSessionId, 0, null, "", Common.Data.Enums.DacErrorCode.Session_Parameters_Are_Off);
@@ -1164,7 +1164,7 @@ namespace PJService.Logic.Wrapper
                 CloseSession(taskHelper, inputParams.SessionId);
                 return new DacOperationResult(inputParams.SessionId, 0, null, "", Common.Data.Enums.DacErrorCode.Session_Not_Open);
             }
-            if (inputParams.ResolutionX <= 0 || inputParams.ResolutionY <= 0 || inputParams.ResolutionY <= 0)
+            if (inputParams.ResolutionX <= 0 || inputParams.ResolutionY <= 0 || inputParams.ResolutionZ <= 0)
             {
                 Common.LoggerWrapper.Logger.Instance.Error("DAC operation resolution is not valid.");
                 return new DacOperationResult(CurrentSessionId, 0, null, "", Common.Data.Enums.DacErrorCode.Session_Parameters_Are_Off);
@@ -1318,7 +1318,7 @@ namespace PJService.Logic.Wrapper
                 CloseSession(taskHelper, inputParams.SessionId);
                 return new DacOperationResult(inputParams.SessionId, 0, null, "", Common.Data.Enums.DacErrorCode.Session_Not_Open);
             }
-            if (inputParams.ResolutionX <= 0 || inputParams.ResolutionY <= 0 || inputParams.ResolutionY <= 0)
+            if (inputParams.ResolutionX <= 0 || inputParams.ResolutionY <= 0 || inputParams.ResolutionZ <= 0)
             {
                 Common.LoggerWrapper.Logger.Instance.Error("DAC operation resolution is not valid.");
                 return new DacOperationResult(CurrentSessionId, 0, null, "", Common.Data.Enums.DacErrorCode.Session_Parameters_Are_Off);
