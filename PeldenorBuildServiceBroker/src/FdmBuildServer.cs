@@ -175,10 +175,10 @@ namespace PeldenorBuildServiceBroker
       (_transport as ITransport).Stop();
     }
 
-    private static string VersionOf(Type tipe) {
+    private static string VersionOf(Type type) {
       string version = "Unknown";
       try {
-        version = tipe.Assembly.GetName().Version.ToString();
+        version = type.Assembly.GetName().Version.ToString();
       } catch {
       } // Swallow potential exceptions as a system operations measure
       return version;

@@ -103,7 +103,7 @@ namespace PeldenorAPI.Interop
 			if (bytes == IntPtr.Zero || bytesSize <= 0)
 			{
 				Marshal.FreeCoTaskMem(bytes);
-				throw new OperationException(-1, "getCmbInfo Operation failed.");
+				throw new OperationException(OperationException.GENERIC, "getCmbInfo Operation failed.");
 			}
 
 			var response = PeldenorInterop.ProtoDeserialize<GetCmbInfoResponse>(bytes, bytesSize);

@@ -34,7 +34,7 @@ namespace PeldenorAPI.Interop
 				if (bytes == IntPtr.Zero || bytesSize <= 0)
 				{
 					Marshal.FreeCoTaskMem(bytes);
-					throw new OperationException(-1, "CmbMergeOperation Operation failed.");
+					throw new OperationException(OperationException.GENERIC, "CmbMergeOperation Operation failed.");
 				}
 
 				response = PeldenorInterop.ProtoDeserialize<MergeCmbsResponse>(bytes, bytesSize);

@@ -675,8 +675,7 @@ namespace PeldenorAPI.Interop
                 throw new OperationException(retVal, $"Operation failed: {operation} File: {stlName} Code: {retVal} Details: Failed to receive a DLL response from Get Slices operation");
 
             }
-            var dllResponse = ProtoDeserialize<GenerateCmbResponse>(protoResponseMessage, nProtoResponseMessageCount);
-            return dllResponse;
+            return ProtoDeserialize<GenerateCmbResponse>(protoResponseMessage, nProtoResponseMessageCount);
         }
 
         /// <summary>
@@ -698,8 +697,7 @@ namespace PeldenorAPI.Interop
                 Marshal.FreeCoTaskMem(protoMessage);
                 throw new OperationException(retVal, "Operation failed: " + string.Join(", ", operations) + " File: " + stlName + " Code: " + retVal + " Details: Failed to receive a DLL response from Get Slices operation");
             }
-            var message = ProtoDeserialize<GenerateSlicesResponse>(protoMessage, nProtoMessageCount);
-            return message;
+            return ProtoDeserialize<GenerateSlicesResponse>(protoMessage, nProtoMessageCount);
         }
 
         /// <summary>
@@ -725,8 +723,7 @@ namespace PeldenorAPI.Interop
                 throw new OperationException(retVal, "makeSacrificeTowerCMB failed. Code: " + retVal);
             }
 
-            var dllResponse = ProtoDeserialize<GeneratePurgePartResponse>(protoMessage, nProtoMessageCount);
-            return dllResponse;
+            return ProtoDeserialize<GeneratePurgePartResponse>(protoMessage, nProtoMessageCount);
 
         }
 
@@ -747,8 +744,7 @@ namespace PeldenorAPI.Interop
                 throw new OperationException(retVal, "makeMultiExtruderTowerCmb failed. Code: " + retVal);
             }
 
-            var dllResponse = ProtoDeserialize<GeneratePurgePartResponse>(protoMessage, nProtoMessageCount);
-            return dllResponse;
+            return ProtoDeserialize<GeneratePurgePartResponse>(protoMessage, nProtoMessageCount);
 
         }
 

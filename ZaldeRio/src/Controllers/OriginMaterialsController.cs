@@ -136,7 +136,7 @@ namespace ZaldeRio.Controllers
             UserProfile originUser = await _userService.GetUserProfileAsync(accessToken);
             if (originUser == null)
             {
-                return GenericAPIResponse<bool>.Failed("Unable to get user profile.", 5);
+                return GenericAPIResponse<bool>.Failed("Unable to get user profile.", Common.OriginConsts.OriginApiErrors.UserProfileInvalid);
             }
 
             var storage = new FirebaseStorage(
@@ -166,7 +166,7 @@ namespace ZaldeRio.Controllers
             UserProfile originUser = await _userService.GetUserProfileAsync(this.AccessToken);
             if (originUser == null)
             {
-                return GenericAPIResponse<bool>.Failed("Unable to get user profile.", 5);
+                return GenericAPIResponse<bool>.Failed("Unable to get user profile.", Common.OriginConsts.OriginApiErrors.UserProfileInvalid);
             }
 
             var storage = new FirebaseStorage(

@@ -45,9 +45,9 @@ namespace ZaldeRio.Services
 
             // A null response, data or list is treated the same as no match, so the lookup falls
             // through to creating the collection.
-            var collectionExists = response?.Data?.Collections?.FirstOrDefault(c => c.Name == collectionName);
+            var existingCollection = response?.Data?.Collections?.FirstOrDefault(c => c.Name == collectionName);
 
-            if (collectionExists == null)
+            if (existingCollection == null)
             {
                 // Only the name is sent, so the new collection always has the default contents
                 // type, models.
@@ -68,7 +68,7 @@ namespace ZaldeRio.Services
             }
             else
             {
-                return GenericAPIResponse<Collection>.Success(collectionExists);
+                return GenericAPIResponse<Collection>.Success(existingCollection);
             }
         }
 

@@ -71,7 +71,7 @@ namespace ZaldeRio.Services
             // will make it.
             if (File.Exists(downloadData.FilePath) && IsFileLocked(downloadData.FilePath))
             {
-                return GenericAPIResponse<bool>.Failed("Unable to open file: it is opened by another process.", 1);
+                return GenericAPIResponse<bool>.Failed("Unable to open file: it is opened by another process.", Common.OriginConsts.OriginApiErrors.FileOpenedByAnotherProcess);
             }
 
             try
@@ -102,7 +102,7 @@ namespace ZaldeRio.Services
                 Logger.Instance.Error($"Unable to download file: {ex}");
                 // Every download or write failure is reported with error code 15; the details go
                 // to the log only.
-                return GenericAPIResponse<bool>.Failed("Unable to download file from server", 15);
+                return GenericAPIResponse<bool>.Failed("Unable to download file from server", Common.OriginConsts.OriginApiErrors.UnableToDownloadCsvFile);
             }
 
             return GenericAPIResponse<bool>.Success(true);

@@ -83,8 +83,7 @@ namespace ZaldeRio.Services
                 jsonString = await response.Content.ReadAsStringAsync();
                 // The body is parsed straight into GenericAPIResponse<T>; the HTTP status code is
                 // not inspected.
-                var result = JsonConvert.DeserializeObject<GenericAPIResponse<T>>(jsonString);
-                return result;
+                return JsonConvert.DeserializeObject<GenericAPIResponse<T>>(jsonString);
             }
             catch (JsonSerializationException e)
             {

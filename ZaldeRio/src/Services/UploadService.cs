@@ -67,7 +67,7 @@ namespace ZaldeRio.Services
             // still take the file in between them.
             if (IsFileLocked(uploadData.FilePath))
             {
-                return GenericAPIResponse<Boolean>.Failed("Unable to open file: it is opened by another process.", 1);
+                return GenericAPIResponse<Boolean>.Failed("Unable to open file: it is opened by another process.", Common.OriginConsts.OriginApiErrors.FileOpenedByAnotherProcess);
             }
 
             FileStream stream = File.Open(uploadData.FilePath, FileMode.Open, FileAccess.Read);
@@ -94,7 +94,7 @@ namespace ZaldeRio.Services
             catch (Exception ex)
             {
                 Logger.Instance.Error($"Unable to upload file: {ex}");
-                return GenericAPIResponse<Boolean>.Failed("Unable to upload file to server", 2);
+                return GenericAPIResponse<Boolean>.Failed("Unable to upload file to server", Common.OriginConsts.OriginApiErrors.UnableToUploadFileToServer);
             }
             finally
             {
@@ -117,7 +117,7 @@ namespace ZaldeRio.Services
             }
             if (IsFileLocked(filePath))
             {
-                return GenericAPIResponse<Boolean>.Failed("Unable to open file: it is opened by another process.", 1);
+                return GenericAPIResponse<Boolean>.Failed("Unable to open file: it is opened by another process.", Common.OriginConsts.OriginApiErrors.FileOpenedByAnotherProcess);
             }
 
             var operations = JsonConvert.SerializeObject(new
@@ -169,7 +169,7 @@ namespace ZaldeRio.Services
                 }
             }
 
-            return GenericAPIResponse<Boolean>.Failed("Unable to upload file to server", 2);
+            return GenericAPIResponse<Boolean>.Failed("Unable to upload file to server", Common.OriginConsts.OriginApiErrors.UnableToUploadFileToServer);
 
         }
 
@@ -185,7 +185,7 @@ namespace ZaldeRio.Services
             }
             if (IsFileLocked(filePath))
             {
-                return GenericAPIResponse<Boolean>.Failed("Unable to open file: it is opened by another process.", 1);
+                return GenericAPIResponse<Boolean>.Failed("Unable to open file: it is opened by another process.", Common.OriginConsts.OriginApiErrors.FileOpenedByAnotherProcess);
             }
 
             var operations = JsonConvert.SerializeObject(new
@@ -235,7 +235,7 @@ namespace ZaldeRio.Services
                 }
             }
 
-            return GenericAPIResponse<Boolean>.Failed("Unable to upload file to server", 2);
+            return GenericAPIResponse<Boolean>.Failed("Unable to upload file to server", Common.OriginConsts.OriginApiErrors.UnableToUploadFileToServer);
         }
 
         /// <summary>
@@ -265,7 +265,7 @@ namespace ZaldeRio.Services
                 // Every other failure becomes error code 11.
                 if (response.Errors.ErrorCode == -1)
                     return GenericAPIResponse<GetUserLayerOverridesAsJson>.Failed(response.Errors.Message, response.Errors.ErrorCode);
-                return GenericAPIResponse<GetUserLayerOverridesAsJson>.Failed("Unable to get layer overrides as json from file.", 11);
+                return GenericAPIResponse<GetUserLayerOverridesAsJson>.Failed("Unable to get layer overrides as json from file.", Common.OriginConsts.OriginApiErrors.UnableToFetchJsonFromCsvFile);
             }
 
             dynamic layerOverridesMap = JsonConvert.DeserializeObject<Dictionary<string, LayerOverrides>>(response.Data.GetUserLayerOverridesJson);

@@ -23,8 +23,7 @@ namespace ZaldeRio.Controllers.Origin
         [Route("validate")]
         public ValidateAndSliceResult TrayValidate([FromUri]string operationId, [FromBody] OriginTraySpecification description)
         {
-            var result = base.TrayValidate(operationId, description);
-            return result;
+            return base.TrayValidate(operationId, description);
         }
 
         [HttpPost]
@@ -38,8 +37,7 @@ namespace ZaldeRio.Controllers.Origin
         [Route("Slice")]
         public ValidateAndSliceResult Slice([FromUri]string operationId, [FromBody] OriginSliceRequest sliceInfo)
         {
-            var result = base.Slice(operationId, sliceInfo);
-            return result;
+            return base.Slice(operationId, sliceInfo);
         }
 
         [HttpPut]
