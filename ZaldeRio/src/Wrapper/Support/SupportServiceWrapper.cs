@@ -168,6 +168,7 @@ namespace ZaldeRio.Wrapper.Support
                 if (rotationResult.IsTrayValid == 1 || rotationResult.TrayItems == null)
                 {
                     Common.LoggerWrapper.Logger.Instance.Error("Auto Rotation is failed.");
+                    ReleaseScene(builder);
                     return comboResult;
                 }
                 // Items are matched by Id; with duplicate Ids every original that matches gets the
@@ -204,6 +205,7 @@ namespace ZaldeRio.Wrapper.Support
                 if (anchorsResult.Status == 1)
                 {
                     Common.LoggerWrapper.Logger.Instance.Error("Get Anchor Points is failed.");
+                    ReleaseScene(builder);
                     return comboResult;
                 }
                 // Hands the computed anchors to support generation, so that step does not compute
@@ -229,6 +231,7 @@ namespace ZaldeRio.Wrapper.Support
                 if (SupportResult.Status != 0)
                 {
                     Common.LoggerWrapper.Logger.Instance.Error("Get Support Struct is failed.");
+                    ReleaseScene(builder);
                     return comboResult;
                 }
             }
@@ -256,8 +259,7 @@ namespace ZaldeRio.Wrapper.Support
                 }
             }
             #endregion
-            // Reached only when no step returned early; the early returns above leave this shared
-            // builder undisposed.
+            // The early returns above release the shared builder too.
             ReleaseScene(builder);
             return comboResult;
         }
