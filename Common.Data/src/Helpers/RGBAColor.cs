@@ -18,7 +18,7 @@ namespace Common.Data.Helpers
         #region Constructor
         /// <summary>
         /// Default values give opaque black with full shore; Create with no arguments gives the
-        /// same result by using its own literal 0 and 255.
+        /// same result.
         /// </summary>
         public const byte DefaultRed = 0;
         public const byte DefaultGreen = 0;

@@ -228,13 +228,13 @@ namespace Common.Data.Nodes
         /// <inheritdoc />
         public override bool Equals(object obj)
         {
-            var otherTrayItemNode = obj as BaseNode;
-            if (otherTrayItemNode == null)
+            var otherNode = obj as BaseNode;
+            if (otherNode == null)
             {
                 return false;
             }
 
-            return this == otherTrayItemNode;
+            return this == otherNode;
         }
 
         /// <inheritdoc />

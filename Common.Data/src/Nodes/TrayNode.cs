@@ -777,7 +777,7 @@ namespace Common.Data.Nodes
                     {
                         var actualResinColor = rgbaResin.ActualResinColor;
                         var resinColor = rgbaResin.ResinColor;
-                        var newAlpha = (byte) 255;
+                        var newAlpha = RGBAColor.DefaultAlpha;
                         resinColor.Alpha = newAlpha;
                         actualResinColor.Alpha = newAlpha;
                     }
@@ -873,9 +873,9 @@ namespace Common.Data.Nodes
             }
         }
 
-        private void RemovedChildFromChild(BaseNode itemAdded)
+        private void RemovedChildFromChild(BaseNode itemRemoved)
         {
-            var trayItemNode = itemAdded as TrayItemNode;
+            var trayItemNode = itemRemoved as TrayItemNode;
             if (trayItemNode != null)
             {
 

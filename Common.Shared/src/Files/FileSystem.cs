@@ -197,8 +197,7 @@ namespace Common.Shared.Files
             }
 
             // We need to create a unique file name for each slice
-            var tempFile = Path.Combine(JobManagerTempFolder, Guid.NewGuid() + ".tmp");
-            return tempFile;
+            return Path.Combine(JobManagerTempFolder, Guid.NewGuid() + ".tmp");
         }
 
         public string GetJobManagerTempFolder()

@@ -85,26 +85,26 @@ namespace Telnedex.Cmb
         /// </summary>
         private bool SelfIntersections(out int minIndex, out double minDistance)
         {
-            int yn;
-            var yf = _last.Value.xy;
-            var xf = _start.xy;
+            int prevIndex;
+            var lastPoint = _last.Value.xy;
+            var startPoint = _start.xy;
             var count = _points.Count;
             minDistance = double.MaxValue;
             minIndex = -1; //no intersections where found
             bool found = false;
             for (int i = 1; i < count - 1; ++i)
             {
-                yn = i - 1;
-                var yc = _points[yn].xy;
-                var xc = _points[i].xy;
-                Point2D temp = new Point2D();
+                prevIndex = i - 1;
+                var prevPoint = _points[prevIndex].xy;
+                var point = _points[i].xy;
+                Point2D intersection = new Point2D();
                 // The tolerance 1e-05 is applied to the intersection test itself; it is separate
                 // from MaxDistanceTolerance.
-                if (Poly2Tri.Triangulation.Util.TriangulationUtil.LinesIntersect2D(xf, yf, yc, xc, false, true, true, ref temp, 1e-05))
+                if (Poly2Tri.Triangulation.Util.TriangulationUtil.LinesIntersect2D(startPoint, lastPoint, prevPoint, point, false, true, true, ref intersection, 1e-05))
                 {
                     found = true;
-                    MinDistance(ref minIndex, ref minDistance, yf, yc, yn);
-                    MinDistance(ref minIndex, ref minDistance, yf, xc, i);
+                    MinDistance(ref minIndex, ref minDistance, lastPoint, prevPoint, prevIndex);
+                    MinDistance(ref minIndex, ref minDistance, lastPoint, point, i);
                 }
             }
 

@@ -74,16 +74,15 @@ namespace Telnedex.Cmb
                     " SupportHeight:" + towerSupportHeight.ToString());
             }
 
-            var info2 = maxInfo;
-            var cmbInfo = info2.cmbInfo;
+            var cmbInfo = maxInfo.cmbInfo;
 
             // On Dorado printers, QSR and SR30 support material get support on the first layer
             // only.
             var supportOnlyFirstLayer = PrinterCategory.DoradoPrinterTypes.Contains(printerType) && (cmbInfo.SupportMaterial.Equals("QSR") || cmbInfo.SupportMaterial.Equals("SR30"));
            
-            var purgePartResponse = apiCmb.MakeSacrificeCMB(info2.cmbPath, maxChangeLayer, info2.sliceHeight, info2.zFirstLayer,
-                info2.zSecondLayer, info2.zShrink,
-                info2.firstLayerBeadArea, (int)towerType, (int)towerHeight, supportOnlyFirstLayer, supportOnEveryLayer, (int)towerSupportHeight);
+            var purgePartResponse = apiCmb.MakeSacrificeCMB(maxInfo.cmbPath, maxChangeLayer, maxInfo.sliceHeight, maxInfo.zFirstLayer,
+                maxInfo.zSecondLayer, maxInfo.zShrink,
+                maxInfo.firstLayerBeadArea, (int)towerType, (int)towerHeight, supportOnlyFirstLayer, supportOnEveryLayer, (int)towerSupportHeight);
 
 
             // Only the first diagnostic's severity is checked. An empty diagnostic list logs
@@ -92,7 +91,7 @@ namespace Telnedex.Cmb
             {
                 // The first layer's height is zSecondLayer; each further layer adds sliceHeight.
                 // Example: 0.3 + (10 - 2) * 0.25 = 2.3.
-                var towerZHeight = info2.zSecondLayer + (maxChangeLayer - 2) * info2.sliceHeight;
+                var towerZHeight = maxInfo.zSecondLayer + (maxChangeLayer - 2) * maxInfo.sliceHeight;
                 Log.Info("Generated tower for:" + printerType.ToString() +
                     " cmbs: " + string.Join(", ", cmbFileSources) +
                     " Type: " + towerType.ToString() +

@@ -177,8 +177,7 @@ namespace Telnedex.Model
         /// </summary>
         public BuildEnvelope GetBuildEnvelope(string modelMaterial, string supportMaterial, double sliceHeight)
         {
-            BuildEnvelope buildEnvelope = EnvelopeOverrides.GetBuildEnvelopeOverride(envelope, overrides, modelMaterial, supportMaterial, sliceHeight);
-            return buildEnvelope;
+            return EnvelopeOverrides.GetBuildEnvelopeOverride(envelope, overrides, modelMaterial, supportMaterial, sliceHeight);
         }
 
         [JsonIgnore]

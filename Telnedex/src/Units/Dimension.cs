@@ -93,8 +93,8 @@ namespace Telnedex.Units
 
             // The array length comes from the DimensionExponents enum, but the writes below use
             // fixed indices 0 to 8. The enum must have at least nine names, or index 8 throws.
-            int numSevenUnits = Enum.GetNames(typeof(DimensionExponents)).Length;
-            Exponents = new short[numSevenUnits];
+            int exponentCount = Enum.GetNames(typeof(DimensionExponents)).Length;
+            Exponents = new short[exponentCount];
 
             // Position order is fixed as m, s, kg, A, K, cd, mol, rad, sr. Code that compares
             // exponent arrays relies on this order.
