@@ -139,7 +139,7 @@ namespace BootstrapperApp
             catch (StartInstallerException)
             {
                 // Error already logged and sent to Raygun, nothing more to do here
-                result = 1603;
+                result = (int)MsiErrorCodes.Reason.GenericFailure;
             }
             catch (Exception e)
             {
@@ -148,7 +148,7 @@ namespace BootstrapperApp
                 // Send to Raygun
                 SendRaygun(this, e);
 
-                result = 1603;
+                result = (int)MsiErrorCodes.Reason.GenericFailure;
             }
             finally
             {
@@ -655,9 +655,7 @@ namespace BootstrapperApp
             var currentVarValue = Engine.StringVariables.Contains(varName) ? Engine.StringVariables[varName] : null;
             
             // this expands the variable value in case it by itself is an expression
-            var expandedValue = Engine.FormatString(currentVarValue);
-           
-            return expandedValue;
+            return Engine.FormatString(currentVarValue);
         }
 
         public bool IsPerMachine()

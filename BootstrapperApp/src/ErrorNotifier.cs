@@ -158,25 +158,25 @@ namespace BootstrapperApp
                         // Example: "   at A.B.Run() in C:\src\B.cs:line 42" gives class "A.B",
                         // method "Run()", file "B.cs" and line 42. Lines without the " in
                         // ...:line" part fall through to the next pattern.
-                        Match fus = Regex.Match(s, @"^ *at (?<classname>.*)\.(?<methodname>.*) in .*\\(?<filename>.*):line (?<linenumber>[0-9]*)");
-                        if (fus.Success)
+                        Match frameMatch = Regex.Match(s, @"^ *at (?<classname>.*)\.(?<methodname>.*) in .*\\(?<filename>.*):line (?<linenumber>[0-9]*)");
+                        if (frameMatch.Success)
                         {
                             return new RaygunErrorStackTraceLineMessage()
                             {
-                                MethodName = fus.Groups["methodname"].Value,
-                                LineNumber = Convert.ToInt32(fus.Groups["linenumber"].Value),
-                                FileName = fus.Groups["filename"].Value,
-                                ClassName = fus.Groups["classname"].Value
+                                MethodName = frameMatch.Groups["methodname"].Value,
+                                LineNumber = Convert.ToInt32(frameMatch.Groups["linenumber"].Value),
+                                FileName = frameMatch.Groups["filename"].Value,
+                                ClassName = frameMatch.Groups["classname"].Value
                             };
                         }
 
-                        fus = Regex.Match(s, @"^ *at (?<classname>.*)\.(?<methodname>.*)");
-                        if (fus.Success)
+                        frameMatch = Regex.Match(s, @"^ *at (?<classname>.*)\.(?<methodname>.*)");
+                        if (frameMatch.Success)
                         {
                             return new RaygunErrorStackTraceLineMessage()
                             {
-                                MethodName = fus.Groups["methodname"].Value,
-                                ClassName = fus.Groups["classname"].Value
+                                MethodName = frameMatch.Groups["methodname"].Value,
+                                ClassName = frameMatch.Groups["classname"].Value
                             };
                         }
 

@@ -672,7 +672,7 @@ namespace BootstrapperApp
                             // Exit code 4001 marks a refused elevation.
                             FailureKey = "UacCancelledByUser";
                             FailureDisplay = View.GetLocalString(FailureKey);
-                            FailureCode = 0xfa1; // exit code 4001
+                            FailureCode = (int)MsiErrorCodes.Reason.UacCancelledByUser; // exit code 4001
                             InstallationState = InstallationStateType.Failure;
                             return;
                         }
@@ -733,7 +733,7 @@ namespace BootstrapperApp
                             + View.GetLocalString("ContactSupportIssues");
                         // Exit code 4000 marks an incompatible companion product. The message
                         // names the other product with a placeholder value.
-                        FailureCode = 0xfa0; // exit code 4000
+                        FailureCode = (int)MsiErrorCodes.Reason.IncompatibleProductInstalled; // exit code 4000
                         InstallationState = InstallationStateType.Failure;
                         return;
                     }
@@ -745,7 +745,7 @@ namespace BootstrapperApp
                     _showLog = false;
                     FailureKey = "ProductNotCompatible32Bit";
                     FailureDisplay = View.GetLocalString(FailureKey);
-                    FailureCode = 0x0661;
+                    FailureCode = (int)MsiErrorCodes.Reason.HardwareNotSupported;
                     InstallationState = InstallationStateType.Failure;
                     return;
                 }
@@ -764,7 +764,7 @@ namespace BootstrapperApp
                     PassiveUi = false;
                     _showLog = false;
                     FailureDisplay = View.GetLocalString(FailureKey);
-                    FailureCode = 0x04eb;
+                    FailureCode = (int)MsiErrorCodes.Reason.IncompatibleOperatingSystem;
                     InstallationState = InstallationStateType.Failure;
                     return;
                 }
@@ -774,7 +774,7 @@ namespace BootstrapperApp
                     PassiveUi = false;
                     _showLog = false;
                     FailureDisplay = View.GetLocalString(FailureKey);
-                    FailureCode = 0xfa2;
+                    FailureCode = (int)MsiErrorCodes.Reason.MissingDotNet462;
                     InstallationState = InstallationStateType.Failure;
                     return;
                 }
@@ -782,7 +782,7 @@ namespace BootstrapperApp
                 {
                     FailureKey = "NewerVersionInstalled";
                     FailureDisplay = View.GetLocalString(FailureKey);
-                    FailureCode = 0x0643; // exit code 1603
+                    FailureCode = (int)MsiErrorCodes.Reason.GenericFailure; // exit code 1603
                     InstallationState = InstallationStateType.Failure;
                     return;
                 }
@@ -1248,9 +1248,9 @@ namespace BootstrapperApp
             if (FailureCode == 0)
             {
                 Log.Standard("No Failure code from onError callback, setting to generic failure");
-                FailureCode = 1603; // exit code 1603
+                FailureCode = (int)MsiErrorCodes.Reason.GenericFailure; // exit code 1603
             }
-            InstallResult = 1603; // exit code 1603
+            InstallResult = (int)MsiErrorCodes.Reason.GenericFailure; // exit code 1603
             // The log link is offered only when the engine reported a log path and the failure was
             // not a user cancel.
             _showLog = !string.IsNullOrEmpty(LogFile) && !_userCancelled;
@@ -1483,7 +1483,7 @@ namespace BootstrapperApp
             if (_earlierVersions.OlderPJAPIInstalled(17235969))
             {
                 FailureDisplay = "Failed to uninstall older PolyJet API Service";
-                InstallResult = 1603; // exit code 1603
+                InstallResult = (int)MsiErrorCodes.Reason.GenericFailure; // exit code 1603
                 InstallationState = InstallationStateType.Failure;
             }
             else

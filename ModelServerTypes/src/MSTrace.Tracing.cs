@@ -814,8 +814,7 @@ namespace ModelServerTypes
 							//
 							foreach (string subcmdB in sb1)
 							{
-								// For example, A "draw" and B "draw"... no: A "open close" and B
-								// "close seek" gives "open close seek".
+								// For example, A "open close" and B "close seek" gives "open close seek".
 								if (sb.ToString().IndexOf(subcmdB) < 0)
 								{
 									sb.AppendFormat("{0} ", subcmdB);

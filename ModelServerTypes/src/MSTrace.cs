@@ -622,7 +622,7 @@ namespace ModelServerTypes
             //Normally the SN reported by the modeler (via auth) will be something like 1434
             //But we need it to be TA followed by 4 numbers (assuming it is > 0001)
             //This does not change the underlying number at all, only pads it with leading 0s
-            string fourCharMin = "TA";
+            string serialPrefix = "TA";
 
             string parserString = "[0-9]{4,6}";
             try {
@@ -635,7 +635,7 @@ namespace ModelServerTypes
                 //add leading zeroes up to 4, consumer of this data does it's own pad to 6 as necessary
                 sndParsedValue = sndParsedValue.PadLeft(4, '0');
 
-                parsedSerialNumber = fourCharMin + sndParsedValue;
+                parsedSerialNumber = serialPrefix + sndParsedValue;
             }catch (Exception){
                 return parsedSerialNumber;
             }

@@ -282,7 +282,7 @@ namespace VoxelFileCreateUtil
         /// </summary>
         public VoxelCreationParams GetCreationParams()
         {
-            List<MaterialToRgb> temp = new List<MaterialToRgb>();
+            List<MaterialToRgb> newMaterial2Color = new List<MaterialToRgb>();
             int i = 0;
             foreach (MaterialToRgb mToRgb in creationParams.m_material2Color)
             {
@@ -295,10 +295,10 @@ namespace VoxelFileCreateUtil
                                         where p.Value == comboBoxMaterials[i].Text
                                         select new { key = p.Key, value = p.Value })
                                         .ToDictionary(p => p.key, p => p.value).FirstOrDefault().Key;
-                temp.Add(newMToRgb);
+                newMaterial2Color.Add(newMToRgb);
                 i++;
             }
-            creationParams.m_material2Color = temp;
+            creationParams.m_material2Color = newMaterial2Color;
             return creationParams;
         }
 

@@ -183,7 +183,7 @@ namespace VoxelFileCreateUtil
       //show finish notification
       MethodInvoker del2 = () =>
       {
-        ShowfininishNotification("GCVF creation succeeded", "Info");
+        ShowFinishNotification("GCVF creation succeeded", "Info");
       };
       this.Invoke(del2);
 
@@ -454,7 +454,7 @@ namespace VoxelFileCreateUtil
       //show finish notification
       MethodInvoker del = () =>
       {
-        ShowfininishNotification("GCVF creating succeeded", "Info");
+        ShowFinishNotification("GCVF creating succeeded", "Info");
       };
       this.Invoke(del);
 
@@ -463,7 +463,7 @@ namespace VoxelFileCreateUtil
       bmpVoxelCreationForm.Show();
     }
 
-    private void ShowfininishNotification(string message, string caption)
+    private void ShowFinishNotification(string message, string caption)
     {
       MessageBoxEx.Show(this, message, caption, MessageBoxButtons.OK, MessageBoxIcon.Information);
     }

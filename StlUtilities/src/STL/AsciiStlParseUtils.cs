@@ -182,9 +182,9 @@ namespace StlUtilities.STL
 				if (length == 0)
 					throw new ArgumentNullException("s", "Stream must have data.");
 
-				var expand = Expand(Solid, length);
+				var windowSize = Expand(Solid, length);
 				string buffer;
-				if (!stream.ReadString(expand, out buffer))
+				if (!stream.ReadString(windowSize, out buffer))
 					return false;
 
 				buffer = buffer.TrimStart(null);
@@ -192,11 +192,11 @@ namespace StlUtilities.STL
 				if (!buffer.SolidStarts())
 					return false;
 
-				expand = Expand(EndSolid, length);
+				windowSize = Expand(EndSolid, length);
 				// Expand never exceeds the length, so this seek never goes before the start.
-				stream.Seek(-expand, SeekOrigin.End);
+				stream.Seek(-windowSize, SeekOrigin.End);
 
-				if (!stream.ReadString(expand, out buffer))
+				if (!stream.ReadString(windowSize, out buffer))
 					return false;
 
 				buffer = buffer.TrimEnd(null);
