@@ -225,6 +225,7 @@ namespace ModelServerTypes
                     // Debug2.dat holds the CMBOut records written by Dbg2.
                     if (fiSessFile3.Exists)
                     {
+                        bool appended = false;
                         try
                         {
                             using (StreamWriter writeFile = new StreamWriter(sessFilePath, true))
@@ -234,12 +235,13 @@ namespace ModelServerTypes
                                     writeFile.Write(readFile.ReadToEnd());
                                 }
                             }
+                            appended = true;
                         }
                         finally
                         {
-                            // The source is deleted even when the append failed. Its records are
-                            // then lost rather than appended twice on the next run.
-                            System.IO.File.Delete(sessFilePath3);
+                            // The source is deleted only after its records were appended, so a failed
+                            // append keeps it for a later run.
+                            if (appended) System.IO.File.Delete(sessFilePath3);
                         }
                     }
 
@@ -249,6 +251,7 @@ namespace ModelServerTypes
                     FileInfo fiSessFile4 = new FileInfo(sessFilePath4);
                     if (fiSessFile4.Exists)
                     {
+                        bool appended = false;
                         try
                         {
                             using (StreamWriter writeFile = new StreamWriter(sessFilePath, true))
@@ -258,10 +261,11 @@ namespace ModelServerTypes
                                     writeFile.Write(readFile.ReadToEnd());
                                 }
                             }
+                            appended = true;
                         }
                         finally
                         {
-                            System.IO.File.Delete(sessFilePath4);
+                            if (appended) System.IO.File.Delete(sessFilePath4);
                         }
                     }
 
@@ -271,6 +275,7 @@ namespace ModelServerTypes
                     FileInfo fiSessFile5 = new FileInfo(sessFilePath5);
                     if (fiSessFile5.Exists)
                     {
+                        bool appended = false;
                         try
                         {
                             using (StreamWriter writeFile = new StreamWriter(sessFilePath, true))
@@ -280,10 +285,11 @@ namespace ModelServerTypes
                                     writeFile.Write(readFile.ReadToEnd());
                                 }
                             }
+                            appended = true;
                         }
                         finally
                         {
-                            System.IO.File.Delete(sessFilePath5);
+                            if (appended) System.IO.File.Delete(sessFilePath5);
                         }
                     }
 
