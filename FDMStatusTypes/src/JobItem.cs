@@ -184,8 +184,7 @@ namespace FDMStatusTypes
         {
             // Computed properties are not stored and need no copying. They are recomputed from the
             // copied fields.
-            var val = (JobItem)MemberwiseClone();
-            return val;
+            return (JobItem)MemberwiseClone();
         }
 
 

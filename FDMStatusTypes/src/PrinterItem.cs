@@ -109,8 +109,7 @@ namespace FDMStatusTypes
         /// </summary>
         public PrinterItem DeepCopyWithoutGender()
         {
-            var val = (PrinterItem)this.MemberwiseClone();
-            return val;
+            return (PrinterItem)this.MemberwiseClone();
         }
 
         private string SerialNumberFromUDN()
@@ -142,14 +141,14 @@ namespace FDMStatusTypes
 
         private string ProperlyFormatSerialNumber(string serNumber)
         {
-            var tmp = "00000";
+            var zeroPadding = "00000";
             var properNumber = serNumber;
             // A letter-led serial shorter than six characters is zero-padded after its first
             // letter to six characters. Example: "P123" becomes "P00123". Digit-led or longer
             // serials are unchanged.
             if (!char.IsDigit(serNumber[0]) && serNumber.Length < 6)
             {
-                properNumber = string.Concat(serNumber[0].ToString(), tmp.Substring(0, 6 - serNumber.Length), serNumber.Substring(1, serNumber.Length - 1));
+                properNumber = string.Concat(serNumber[0].ToString(), zeroPadding.Substring(0, 6 - serNumber.Length), serNumber.Substring(1, serNumber.Length - 1));
             }
 
             return properNumber;

@@ -100,7 +100,7 @@ namespace PrinterDriverFDM
 
                 // Times are moved by the printer clock offset and sent as Unix seconds, and 0
                 // means unknown. Seconds are cut down to whole minutes, so 150 s becomes 2 min.
-                var resultMJob = new PrintJob
+                var multiResult = new PrintJob
                 {
                     JobId = jobitem.JobId,
                     Owner = jobitem.Owner, // the person who submitted the job
@@ -131,68 +131,68 @@ namespace PrinterDriverFDM
 
                 // Offsets, material ids, nozzles and slice heights are appended after the base
                 // properties.
-                return SetupMultiExtruderProperties(resultMJob, jobitem);
+                return SetupMultiExtruderProperties(multiResult, jobitem);
             }
 
             // Anything that is not a multi-material item must be a single-head JobItem, or the
             // cast throws.
-            FDMStatusTypes.JobItem jobitem1 = (FDMStatusTypes.JobItem)jobItem;
+            FDMStatusTypes.JobItem singleJobItem = (FDMStatusTypes.JobItem)jobItem;
 
             // get the start time of the job.  If none, then use the empty time
-            DateTime startTime1 = jobitem1.StartDateTime ?? DateTime.MinValue;
-            DateTime endTime1 = (jobitem1.CompletionDateTime != DateTime.MinValue ? jobitem1.CompletionDateTime : jobitem1.EstCompletionDateTime) ?? DateTime.MinValue;
-            string name1 = jobitem1.Name;
-            string generatedUniqueJobId1 = GetGeneratedUniqueJobId(printerId, jobitem1);
+            DateTime singleStartTime = singleJobItem.StartDateTime ?? DateTime.MinValue;
+            DateTime singleEndTime = (singleJobItem.CompletionDateTime != DateTime.MinValue ? singleJobItem.CompletionDateTime : singleJobItem.EstCompletionDateTime) ?? DateTime.MinValue;
+            string singleFileName = singleJobItem.Name;
+            string singleGeneratedUniqueJobId = GetGeneratedUniqueJobId(printerId, singleJobItem);
 
             // split the file name off
-            if (name1 != null)
+            if (singleFileName != null)
             {
                 string name;
                 string id;
-                ExtractNameAndId(name1, out name, out id);
+                ExtractNameAndId(singleFileName, out name, out id);
                 if (id != null)
                 {
-                    generatedUniqueJobId1 = id;
-                    name1 = name;
+                    singleGeneratedUniqueJobId = id;
+                    singleFileName = name;
                 }
             }
 
-            JobMaterialInfo jobMaterialInfo1 = ConstructJobMaterialInfo(jobitem1);
+            JobMaterialInfo singleJobMaterialInfo = ConstructJobMaterialInfo(singleJobItem);
 
             var result = new PrintJob
             {
-                JobId = jobitem1.JobId,
-                Owner = jobitem1.Owner, // the person who submitted the job
-                Filename = name1,
-                StartTime = ConvertTime(printerTimeOffset, startTime1),
+                JobId = singleJobItem.JobId,
+                Owner = singleJobItem.Owner, // the person who submitted the job
+                Filename = singleFileName,
+                StartTime = ConvertTime(printerTimeOffset, singleStartTime),
                 SubmitTime = ConvertTime(printerTimeOffset, jobItem.SubmitDateTime),
-                EndTime = ConvertTime(printerTimeOffset, endTime1),
+                EndTime = ConvertTime(printerTimeOffset, singleEndTime),
 
-                EstimatedBuildTimeInMins = (ulong)jobitem1.EstBuildTimeMins,
-                ElapsedBuildTimeInMins = (ulong)jobitem1.ElapsedBuildTimeMins.GetValueOrDefault(),
-                Progress = jobitem1.PctCompleteTime / 100.0D,
-                CurrentSliceNumber = System.Convert.ToUInt64(jobitem1.CurrentLayer.GetValueOrDefault()),
-                TotalNumberOfSlices = System.Convert.ToUInt64(jobitem1.TotalLayers.GetValueOrDefault()),
+                EstimatedBuildTimeInMins = (ulong)singleJobItem.EstBuildTimeMins,
+                ElapsedBuildTimeInMins = (ulong)singleJobItem.ElapsedBuildTimeMins.GetValueOrDefault(),
+                Progress = singleJobItem.PctCompleteTime / 100.0D,
+                CurrentSliceNumber = System.Convert.ToUInt64(singleJobItem.CurrentLayer.GetValueOrDefault()),
+                TotalNumberOfSlices = System.Convert.ToUInt64(singleJobItem.TotalLayers.GetValueOrDefault()),
 
-                GeneratedUniqueId = generatedUniqueJobId1, //"{0}-{1}-{2}", printer ID, FDM job ID, job submission time (must be unique!!!)
-                JobMaterialInfo = jobMaterialInfo1, //job resource uses    
-                JobMaterialEstimateInfo = ConstructJobMaterialRemainingInfo(materialRemainingCalculator, jobMaterialInfo1, isCurrentJob: isCurrentJob),
+                GeneratedUniqueId = singleGeneratedUniqueJobId, //"{0}-{1}-{2}", printer ID, FDM job ID, job submission time (must be unique!!!)
+                JobMaterialInfo = singleJobMaterialInfo, //job resource uses    
+                JobMaterialEstimateInfo = ConstructJobMaterialRemainingInfo(materialRemainingCalculator, singleJobMaterialInfo, isCurrentJob: isCurrentJob),
                 CustomDisplayableProperties = new HashSet<CustomDisplayableProperty>
                 {
                     new CustomDisplayableProperty
                     {
                         Key = "model_tip",
-                        Value = jobitem1.ModelTip
+                        Value = singleJobItem.ModelTip
                     },
                     new CustomDisplayableProperty
                     {
                         Key = "support_tip",
-                        Value = jobitem1.SupportTip
+                        Value = singleJobItem.SupportTip
                     },
                     new CustomDisplayableProperty
                     {
                         Key = "confidential",
-                        Value = jobitem1.Confidential.ToString()
+                        Value = singleJobItem.Confidential.ToString()
                     }
                 },
                 Warnings = ConstructJobWarnings(jobItem)
@@ -357,35 +357,35 @@ namespace PrinterDriverFDM
 
                 return jobInfo;
             }
-            FDMStatusTypes.JobItem thiJobItem = (FDMStatusTypes.JobItem)jobItem;
+            FDMStatusTypes.JobItem singleJobItem = (FDMStatusTypes.JobItem)jobItem;
 
             var modelMaterial = new JobMaterial();
             modelMaterial.Dimension = PrinterService.MaterialDimensionType.Mass;
-            modelMaterial.Name = thiJobItem.ModelMaterial;
-            modelMaterial.DisplayName = thiJobItem.ModelMaterial;
+            modelMaterial.Name = singleJobItem.ModelMaterial;
+            modelMaterial.DisplayName = singleJobItem.ModelMaterial;
             modelMaterial.DisplayUnit = "cm3";
             // Single-head amounts arrive in FDM volume units and are converted to SI.
-            modelMaterial.EstimatedAmount = ConvertFDMVolumeUnitsToSI(thiJobItem.EstModelMaterialVol);
-            modelMaterial.ConsumedAmount = ConvertFDMVolumeUnitsToSI(thiJobItem.ModelMaterialConsumed);
-            modelMaterial.RemainingAmount = ConvertFDMVolumeUnitsToSI(thiJobItem.ModelMaterialRemaining);
+            modelMaterial.EstimatedAmount = ConvertFDMVolumeUnitsToSI(singleJobItem.EstModelMaterialVol);
+            modelMaterial.ConsumedAmount = ConvertFDMVolumeUnitsToSI(singleJobItem.ModelMaterialConsumed);
+            modelMaterial.RemainingAmount = ConvertFDMVolumeUnitsToSI(singleJobItem.ModelMaterialRemaining);
             modelMaterial.IsSupport = false;
-            if (thiJobItem.ModelMaterial != null)
+            if (singleJobItem.ModelMaterial != null)
             {
-                modelMaterial.BaseName = PrinterGender.GetBaseMaterial(thiJobItem.ModelMaterial);
+                modelMaterial.BaseName = PrinterGender.GetBaseMaterial(singleJobItem.ModelMaterial);
             }
 
             var supportMaterial = new JobMaterial();
             supportMaterial.Dimension = PrinterService.MaterialDimensionType.Mass;
-            supportMaterial.Name = thiJobItem.SupportMaterial;
-            supportMaterial.DisplayName = thiJobItem.SupportMaterial;
+            supportMaterial.Name = singleJobItem.SupportMaterial;
+            supportMaterial.DisplayName = singleJobItem.SupportMaterial;
             supportMaterial.DisplayUnit = "cm3";
-            supportMaterial.EstimatedAmount = ConvertFDMVolumeUnitsToSI(thiJobItem.EstSupportMaterialVol);
-            supportMaterial.ConsumedAmount = ConvertFDMVolumeUnitsToSI(thiJobItem.SupportMaterialConsumed);
-            supportMaterial.RemainingAmount = ConvertFDMVolumeUnitsToSI(thiJobItem.SupportMaterialRemaining);
+            supportMaterial.EstimatedAmount = ConvertFDMVolumeUnitsToSI(singleJobItem.EstSupportMaterialVol);
+            supportMaterial.ConsumedAmount = ConvertFDMVolumeUnitsToSI(singleJobItem.SupportMaterialConsumed);
+            supportMaterial.RemainingAmount = ConvertFDMVolumeUnitsToSI(singleJobItem.SupportMaterialRemaining);
             supportMaterial.IsSupport = true;
-            if (thiJobItem.SupportMaterial != null)
+            if (singleJobItem.SupportMaterial != null)
             {
-                supportMaterial.BaseName = PrinterGender.GetBaseMaterial(thiJobItem.SupportMaterial);
+                supportMaterial.BaseName = PrinterGender.GetBaseMaterial(singleJobItem.SupportMaterial);
             }
 
             var resultJobInfo = new JobMaterialInfo();

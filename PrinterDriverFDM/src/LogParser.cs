@@ -40,9 +40,7 @@ namespace PrinterDriverFDM
             catch (WaterMarkMismatchException)
             {
                 // in case of watermark mismatch, switch to reparsing file
-                var result = TryParsePrinterHistoryFile(filePath, type, maxJobCount, null);
-
-                return result;
+                return TryParsePrinterHistoryFile(filePath, type, maxJobCount, null);
             }
         }
 

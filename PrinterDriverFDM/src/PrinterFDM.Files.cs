@@ -305,7 +305,7 @@ namespace PrinterDriverFDM
             System.Collections.Generic.Dictionary<string, string> options, CancellationToken cancellationToken)
         {
             var generatedId = GenerateRandomString(JobConverter.JOB_ID_LENGTH);
-            var formattedUniqueId = "_@" + generatedId;
+            var formattedUniqueId = JobConverter.JOB_ID_SEPARATOR + generatedId;
             // Leaves room for the "_@" plus five-character suffix so the job name stays within 63
             // characters; with the 7-character suffix, at most 56 characters of jobName are kept.
             // A null jobName throws here.

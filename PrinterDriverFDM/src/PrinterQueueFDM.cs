@@ -31,9 +31,7 @@ namespace PrinterDriverFDM
             // the queue may be changed while the webservice
             // is enumerating -> exceptions.
             // So we return a copy of the job queue.
-            var queue = new List<PrintJob>(_jobs);
-
-            return queue;
+            return new List<PrintJob>(_jobs);
         }
 
         public IEnumerable<PrintJob> GetArchivedJobs(int maxJobCount)

@@ -366,13 +366,13 @@ namespace CommServerClient.Rpc {
 						bytesToRead = fileSize - bytesRead;
 					}
 					bool timedOut;
-					var r = ReceiveBytesWithTimeout(bytesToRead, recvData, out timedOut);
-					Logger.Trace("Rpc:GetFile read byte count: " + r + " Rpc: " + this + " timeout:" + timedOut.ToString());
-					if(r != bytesToRead) {
+					var bytesReceived = ReceiveBytesWithTimeout(bytesToRead, recvData, out timedOut);
+					Logger.Trace("Rpc:GetFile read byte count: " + bytesReceived + " Rpc: " + this + " timeout:" + timedOut.ToString());
+					if(bytesReceived != bytesToRead) {
 						break;
 					}
-					bytesRead += r;
-					fs.Write(recvData, 0, r);
+					bytesRead += bytesReceived;
+					fs.Write(recvData, 0, bytesReceived);
 				}
 				SendString("Transferred: " + bytesRead);
 			} catch(Exception ex) {

@@ -218,8 +218,8 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
                     {
                         var tempRemainingMat = materialTotals
                             .First(mat => mat.MaterialId == bay.MaterialId).RemainingMaterial;
-                        var transportvar = tempRemainingMat + bay.RemainingMaterial;
-                        materialTotals.First(mat => mat.MaterialId == bay.MaterialId).RemainingMaterial = transportvar;
+                        var combinedRemaining = tempRemainingMat + bay.RemainingMaterial;
+                        materialTotals.First(mat => mat.MaterialId == bay.MaterialId).RemainingMaterial = combinedRemaining;
                     }
                     else
                     {

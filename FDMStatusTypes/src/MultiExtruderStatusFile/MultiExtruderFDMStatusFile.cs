@@ -68,11 +68,11 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
                         throw new StatusParsing.StatusParsingException("General row is missing");
                     }
                     //condition to parse material data
-                    string path1 = "materialsData.json";
+                    string materialsFileName = "materialsData.json";
                     // The material table is keyed by printer type string, then searched by
                     // material ID. A type missing from the table, or a bay material ID missing
                     // from its list, throws at the lookups below and aborts the update.
-                    Dictionary<string, IList<MaterialRepresentation>> data = ParseUtils.FetchMaterialsData(file:path1);
+                    Dictionary<string, IList<MaterialRepresentation>> data = ParseUtils.FetchMaterialsData(file:materialsFileName);
                     
                     String printerTypeString = psi.Printer.Gender.Type.ToPrinterTypeString();
                     String hasCamera = xmlDoc.SelectSingleNode("Status/General").Attributes["hasCamera"].Value;
@@ -143,7 +143,7 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
                         }
                     }
 
-                    var status1 = xmlDoc.SelectSingleNode("Status/General").Attributes["modelerStatus"].Value;
+                    var modelerStatus = xmlDoc.SelectSingleNode("Status/General").Attributes["modelerStatus"].Value;
 
                     var udnString = xmlDoc.SelectSingleNode("Status/General").Attributes["udn"].Value;
 
@@ -155,14 +155,14 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
                   // A missing status, or one equal to "disconnected", skips all of the parsing
                   // that follows. Only the camera, power, pause, confidential and serial-number
                   // fields are kept.
-                  if (!String.IsNullOrEmpty(status1) && status1 != "disconnected")
+                  if (!String.IsNullOrEmpty(modelerStatus) && modelerStatus != "disconnected")
                   {
                     // A failure while reading the state, the explanation or the job name is logged
                     // and the update continues. Fields assigned before the failure keep their new
                     // values.
                     try
                     {
-                      psi.SetStatus(status1);
+                      psi.SetStatus(modelerStatus);
 
                       psi.StatusExplanation = xmlDoc.SelectSingleNode("Status/General").Attributes["modelerExplanation"].Value;
 
@@ -196,8 +196,8 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
                           var serverDateTimeValue = serverDateTime.Value;
                           // Keeps the parsed clock ticks unchanged and only marks them as Local;
                           // no time-zone conversion is applied.
-                          var unspec = new DateTime(serverDateTimeValue.Ticks, DateTimeKind.Local);
-                          psi.PrinterSystemTime = unspec;
+                          var localServerTime = new DateTime(serverDateTimeValue.Ticks, DateTimeKind.Local);
+                          psi.PrinterSystemTime = localServerTime;
                         }
                       }
                       catch (Exception e2)
@@ -429,8 +429,8 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
                             if(manufacDateTime.HasValue)
                             {
                               DateTime manufacDateTimeValue = manufacDateTime.Value;
-                              DateTime unspec = new DateTime(manufacDateTimeValue.Ticks, DateTimeKind.Local);
-                              bayLoaded.ManufacDate = unspec;
+                              DateTime localManufacDate = new DateTime(manufacDateTimeValue.Ticks, DateTimeKind.Local);
+                              bayLoaded.ManufacDate = localManufacDate;
                             }
                             bayLoaded.ManufacLot = bayMaterial[counter].Attributes["mfgLot"].Value;
                             bayLoaded.SerialNumber = bayMaterial[counter].Attributes["serialNumber"].Value;

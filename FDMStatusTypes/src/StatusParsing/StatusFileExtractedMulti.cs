@@ -185,9 +185,9 @@ namespace FDMStatusTypes.StatusParsing
                // as no job.
                if (xmlPartDesc != null && !string.Equals(xmlPartDesc.Attributes["partName"].Value, ""))
                {
-                 for (var mu = 0; mu < xmlJobMaterials.Count; mu++)
+                 for (var materialIndex = 0; materialIndex < xmlJobMaterials.Count; materialIndex++)
                  {
-                  var xmlMat = (XmlElement)xmlJobMaterials.Item(mu);
+                  var xmlMat = (XmlElement)xmlJobMaterials.Item(materialIndex);
                   var matType = (XmlElement)xmlMat.SelectSingleNode("Material");
                   var xMaterial = new XmlMaterialInfo()
                   {
@@ -196,7 +196,7 @@ namespace FDMStatusTypes.StatusParsing
                    VolRemaining = double.Parse(xmlMat.Attributes["remainingForJob"].Value, CultureInfo.InvariantCulture),
                    Status = "currentJob",
                    Nozzle = xmlMat.Attributes["extruderHotEndName"].Value,
-                   Index = mu
+                   Index = materialIndex
                   };
                   materialUse.Add(xMaterial);
                  }

@@ -82,7 +82,7 @@ namespace FDMStatusTypes.StatusParsing
                 if (statusXml.SelectSingleNode("Status/Queue") != null &&
                      statusXml.SelectSingleNode("Status/CurrentJob") != null)
                 {
-                    var queu = statusXml.SelectSingleNode("Status/Queue").ChildNodes;
+                    var queuedJobs = statusXml.SelectSingleNode("Status/Queue").ChildNodes;
                     var modeStatus = statusXml.SelectSingleNode("Status/General").Attributes["modelerStatus"].Value;
                     var partName =
                         statusXml.SelectSingleNode("Status/CurrentJob/PartDescription").Attributes["partName"].Value;
@@ -92,7 +92,7 @@ namespace FDMStatusTypes.StatusParsing
                     {
                         // Idle with a loaded part or a non-empty queue is reported as
                         // PendingStart.
-                        if (!partName.Equals("") || queu.Count > 0)
+                        if (!partName.Equals("") || queuedJobs.Count > 0)
                         {
                             statusXml.SelectSingleNode("Status/General").Attributes["modelerStatus"].Value =
                                 "PendingStart";
@@ -265,11 +265,11 @@ namespace FDMStatusTypes.StatusParsing
                         // Each bay adds a remainingMaterialBay<location> attribute, always empty,
                         // to every queued part; queueIndexAdjust is re-appended per bay and the
                         // last write wins.
-                        foreach (XmlNode queuTest in queu)
+                        foreach (XmlNode queuedJob in queuedJobs)
                         {
                             XmlAttribute attrModelerRemainingMat = statusXml.CreateAttribute("remainingMaterialBay" + materialTest.Attributes["bayLocation"].Value);
                             attrModelerRemainingMat.Value = strDisplayName;
-                            queuTest.Attributes.Append(attrModelerRemainingMat);
+                            queuedJob.Attributes.Append(attrModelerRemainingMat);
 
                             var queueIndexValue = "0";
                             if (!partName.Equals(""))
@@ -278,7 +278,7 @@ namespace FDMStatusTypes.StatusParsing
                             }
                             var queueIndexAdjust = statusXml.CreateAttribute("queueIndexAdjust");
                             queueIndexAdjust.Value = queueIndexValue;
-                            queuTest.Attributes.Append(queueIndexAdjust);
+                            queuedJob.Attributes.Append(queueIndexAdjust);
 
                         }
                     }

@@ -172,7 +172,7 @@ namespace FDMStatusTypes.StatusParsing
                 var xmlDoc = builder.GetStatus();
                 _xmlStatus = xmlDoc;
 
-                var myAssemply = Assembly.GetExecutingAssembly();
+                var assembly = Assembly.GetExecutingAssembly();
                 var settings = new XmlReaderSettings();
                 settings.ValidationType = ValidationType.Schema;
                 settings.ValidationFlags |= XmlSchemaValidationFlags.ProcessSchemaLocation;
@@ -188,7 +188,7 @@ namespace FDMStatusTypes.StatusParsing
                 // location.
                 var doc = XmlReader.Create(xmlDoc.BaseURI, settings);
 
-                using (var cameoSchema = myAssemply.GetManifestResourceStream("FDMStatusTypes.StatusParsing.MultiExtruder.MultiExtruderSchema.xsd"))
+                using (var cameoSchema = assembly.GetManifestResourceStream("FDMStatusTypes.StatusParsing.MultiExtruder.MultiExtruderSchema.xsd"))
                 using (var reader = XmlReader.Create(cameoSchema))
                     settings.Schemas.Add(null, reader);
 
