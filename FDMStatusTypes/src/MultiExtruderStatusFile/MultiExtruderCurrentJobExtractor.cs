@@ -130,7 +130,7 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
 
                 if(!string.IsNullOrEmpty(ovenTempOffset))
                 {
-                    mpsi.CurrentJob.OvenTempOffset = float.Parse(ovenTempOffset);
+                    mpsi.CurrentJob.OvenTempOffset = float.Parse(ovenTempOffset, CultureInfo.InvariantCulture);
                 }
 
 

@@ -104,7 +104,7 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
                     string ovenTempOffset = jobNode.SelectSingleNode("PartDescription").Attributes["ovenTempOffset"].Value;
                     if (!string.IsNullOrEmpty(ovenTempOffset))
                     {
-                        queuedJob.OvenTempOffset = float.Parse(ovenTempOffset);
+                        queuedJob.OvenTempOffset = float.Parse(ovenTempOffset, CultureInfo.InvariantCulture);
                     }
 
                     // The warnings use the bays as they are at parse time, so the caller must load
