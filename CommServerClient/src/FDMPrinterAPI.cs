@@ -301,10 +301,11 @@ namespace CommServerClient
         public static string GetJobHistoryFile(string ipAddress, string jobDetailedHistoryId, int receiveTimeoutInSec = DefaultLongSocketTimeout, int sendTimeoutInSec = DefaultSocketTimeout, bool retry = false)
         {
             // Path.GetTempFileName creates an empty file on disk, and this method appends ".xml"
-            // to that name. The request writes to the suffixed path, so the zero-length file made
-            // by GetTempFileName is left behind. The returned report file is owned by the caller,
-            // who must delete it.
-            string jobReportFileName = Path.GetTempFileName() + JobReportFileExtension;
+            // to that name. The request writes to the suffixed path, so the empty file is deleted
+            // at once. The returned report file is owned by the caller, who must delete it.
+            string tempFilePath = Path.GetTempFileName();
+            File.Delete(tempFilePath);
+            string jobReportFileName = tempFilePath + JobReportFileExtension;
             IPAddress ipAddr = ValidateIPAddress(ipAddress);
 
             if (string.IsNullOrWhiteSpace(jobDetailedHistoryId))
