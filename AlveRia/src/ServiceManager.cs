@@ -18,8 +18,8 @@ namespace AlveRia
             // Serialises a snapshot of the default Metrics.NET context, which is taken from
             // Metric.Advanced cast to MetricsContext.
             MetricData.MetricsData data = GetCurrentMetricsData();
-            string jsonBuilderV2 = JsonBuilderV2.BuildJson(data);
-            return Task.FromResult(jsonBuilderV2);
+            string metricsJson = JsonBuilderV2.BuildJson(data);
+            return Task.FromResult(metricsJson);
         }
 
         protected MetricData.MetricsData GetCurrentMetricsData()

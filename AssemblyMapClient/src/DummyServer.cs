@@ -218,8 +218,7 @@ namespace AssemblyMapClient
         private EndpointAddress GetEndpoint()
         {
             var endpointString = "net.pipe://localhost/JobManager.AssemblyMapWcf/AssemblyMap";
-            var endpoint = new EndpointAddress(endpointString);
-            return endpoint;
+            return new EndpointAddress(endpointString);
         }
 
         private NetNamedPipeBinding GetBinding()

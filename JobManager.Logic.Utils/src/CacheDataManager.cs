@@ -130,7 +130,7 @@ namespace JobManager.Logic.Utils
         /// </summary>
         public bool GetData<T>(eCachedDataType type, out T data, bool writeFailureToLog = true) where T : class
         {
-            bool r = false;
+            bool found = false;
             data = null;
             try
             {
@@ -145,9 +145,9 @@ namespace JobManager.Logic.Utils
                     }
                     else
                     {
-                        r = _cachedData.TryGetValue(type, out var result);
-                        data = result as T;
-                        if (!r & writeFailureToLog)
+                        found = _cachedData.TryGetValue(type, out var cachedValue);
+                        data = cachedValue as T;
+                        if (!found & writeFailureToLog)
                         {
                             Logger.Instance.Warn("Failed to get data for: {0}", type.ToString());
                         }
@@ -159,7 +159,7 @@ namespace JobManager.Logic.Utils
                 Logger.Instance.Error("Exception while trying to get data for: {0}", exception, type.ToString());
             }
 
-            return r;
+            return found;
         }
 
         /// <summary>

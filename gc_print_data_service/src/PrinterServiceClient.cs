@@ -4,7 +4,7 @@ using PrinterServiceAPI;
 namespace Gatherer
 {
     /// <summary>
-    /// Each connection starts a printer service of its own in this process (046's
+    /// Each connection starts a printer service of its own in this process (PrinterServiceAPI's
     /// LocalProtobufClient) with the drivers its configuration lists; disposing it stops that service.
     /// </summary>
     public class PrinterServiceClient : IPrinterServiceClient

@@ -65,14 +65,14 @@ namespace AlveRia.ServiceMetrics
         /// <summary>
         /// for scheduler metrics
         /// </summary>
-        public async Task<TypeInfo2> RunAsync<TypeInfo1, TypeInfo2>(TypeInfo1 input, Func<TypeInfo1, Task<TypeInfo2>> func)
+        public async Task<TResult> RunAsync<TInput, TResult>(TInput input, Func<TInput, Task<TResult>> func)
         {
             return await RunAsync(_globalContext, input, func);
         }
         /// <summary>
         /// for general metrics
         /// </summary>
-        private async Task<TypeInfo2> RunAsync<TypeInfo1, TypeInfo2>(IRequestMetric metric, TypeInfo1 input, Func<TypeInfo1, Task<TypeInfo2>> func)
+        private async Task<TResult> RunAsync<TInput, TResult>(IRequestMetric metric, TInput input, Func<TInput, Task<TResult>> func)
         {
             // Start, Exception and End are each skipped when metric is null, so unknown types
             // still run.
@@ -80,8 +80,7 @@ namespace AlveRia.ServiceMetrics
             {
                 try
                 {
-                    var result = await func(input);
-                    return result;
+                    return await func(input);
                 }
                 catch (Exception ex)
                 {
@@ -110,8 +109,7 @@ namespace AlveRia.ServiceMetrics
         public async Task<Response<TMessageType>> RunAsync(Request<TMessageType> request, Func<Request<TMessageType>, Task<Response<TMessageType>>> api)
         {
             var metric = GetMetrixObject(request.GetMessageType());
-            var response = await RunAsync(metric, request, api);
-            return response;
+            return await RunAsync(metric, request, api);
         }
     }
 }

@@ -80,8 +80,8 @@ namespace AlveRia.Transports
                         }
 
                         // Frame 2 holds the message type, and only its first byte is decoded.
-                        byte[] tmp = request.ClientMessage[2].ToByteArray();
-                        TMessageType msgType = ProtobufSerializer<TMessageType, TEventType>.DeserializeMessageType(tmp);
+                        byte[] messageTypeFrame = request.ClientMessage[2].ToByteArray();
+                        TMessageType msgType = ProtobufSerializer<TMessageType, TEventType>.DeserializeMessageType(messageTypeFrame);
                         if (msgType.Equals(endReqMessageType))
                         {
                             // On the end-session type, the request is not forwarded and the worker

@@ -490,18 +490,18 @@ namespace AlveRia.Transports
                 var clientId = Encoding.UTF8.GetString(workerMessage[1].Buffer);
                 Logger.Info("AlveRia Broker: worker response = " + ConstructMessageDescription(workerMessage, 3, true));
 
-                var request_entry = new NetMQMessage(ValidApiMessageFrameCount);
+                var responseToClient = new NetMQMessage(ValidApiMessageFrameCount);
 
                 var reqId = Encoding.UTF8.GetString(workerMessage[2].ToByteArray(false));
                 var msgType = ProtobufSerializer<TMessageType, TEventType>.DeserializeMessageType(workerMessage[3].ToByteArray(false));
 
                 Logger.Info("AlveRia BROKER SEND MSG_ID {0} ==> {1}: {2}", reqId, clientId, msgType);
 
-                request_entry.Append(workerMessage[1].Buffer);
-                request_entry.Append(workerMessage[2].Buffer);
-                request_entry.Append(workerMessage[3].Buffer);
-                request_entry.Append(workerMessage[4].Buffer);
-                return request_entry;
+                responseToClient.Append(workerMessage[1].Buffer);
+                responseToClient.Append(workerMessage[2].Buffer);
+                responseToClient.Append(workerMessage[3].Buffer);
+                responseToClient.Append(workerMessage[4].Buffer);
+                return responseToClient;
             } catch (Exception e) {
                 Logger.Error("Broker failed to forward worker response to the client send queue; sending error response to client. Error is printed below; the response = " + ConstructMessageDescription(workerMessage, 3, true));
                 Logger.Error(e);
@@ -992,12 +992,12 @@ namespace AlveRia.Transports
 
         private NetMQMessage MakeCancelResponseMessage(byte[] clientId, byte[] requestId, dynamic message)
         {
-            var requestEntry = new NetMQMessage(ValidApiMessageFrameCount);
-            requestEntry.Append(clientId);
-            requestEntry.Append(requestId);
-            requestEntry.Append(ProtobufSerializer<TMessageType, TEventType>.SerializeMessageType(_sessionApiBinding.CancelOperationResponseMsgType));
-            requestEntry.Append(ProtobufSerializer<TMessageType, TEventType>.SerializeMessage(message));
-            return requestEntry;
+            var response = new NetMQMessage(ValidApiMessageFrameCount);
+            response.Append(clientId);
+            response.Append(requestId);
+            response.Append(ProtobufSerializer<TMessageType, TEventType>.SerializeMessageType(_sessionApiBinding.CancelOperationResponseMsgType));
+            response.Append(ProtobufSerializer<TMessageType, TEventType>.SerializeMessage(message));
+            return response;
         }
     }
 }

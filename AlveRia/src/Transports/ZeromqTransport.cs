@@ -77,11 +77,11 @@ namespace AlveRia.Transports
             {
                 // Pop removes the first frame, which is pushed back onto the reply so the reply
                 // carries the same leading frame as the request.
-                var type = message.Pop();
+                var identity = message.Pop();
                 var response = RespondToTransportMessage(message);
                 if (response != null)
                 {
-                    response.Push(type);
+                    response.Push(identity);
                     _sendQueue.Add(response);
                 }
                 // Null tells the receive handler that nothing is queued for the workers.

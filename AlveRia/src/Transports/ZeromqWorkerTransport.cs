@@ -281,9 +281,9 @@ namespace AlveRia.Transports
                     brokerMessage.Append(serviceEvent.Request.GetClientId());
                     brokerMessage.Append(serviceEvent.Request.GetRequestId());
                     var eventType = ProtobufSerializer<TEventType, TEventType>.SerializeEventType(serviceEvent.EventType);
-                    byte[] requestType = ProtobufSerializer<TMessageType, TEventType>.SerializeMessage(serviceEvent.Message);
+                    byte[] eventMessage = ProtobufSerializer<TMessageType, TEventType>.SerializeMessage(serviceEvent.Message);
                     brokerMessage.Append(eventType);
-                    brokerMessage.Append(requestType);
+                    brokerMessage.Append(eventMessage);
                     //add the outgoing message to the send queue
                     _sendQueue.Add(brokerMessage);
                 }

@@ -1,3 +1,4 @@
+using JobManager.Logic.Constants;
 using JobManager.Logic.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -96,7 +97,7 @@ namespace JobManager.SlicerWrapper.JobManagement
         public void DeactivateAllJobs() {
             foreach (JobDescriptor j in _jobs) {
                 j.Active = false;
-                j.Order = -1;
+                j.Order = JobOrder.OUT_OF_ORDER;
             }
         }
 
@@ -105,7 +106,7 @@ namespace JobManager.SlicerWrapper.JobManagement
         /// Defragment skips it.
         /// </summary>
         private bool NotOutOfOrder(JobDescriptor jobDesc) {
-            return jobDesc.Order != -1;
+            return jobDesc.Order != JobOrder.OUT_OF_ORDER;
         }
     }
 }

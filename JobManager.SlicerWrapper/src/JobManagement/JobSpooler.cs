@@ -20,6 +20,7 @@ using JobManager.SlicerWrapper.Factories;
 using JobManager.SlicerWrapper.Utils;
 using JobManager.SlicerWrapper.Utils.EmbeddedFiles;
 using JobManager.SlicerWrapper.Utils.Interfaces;
+using JobManager.Logic.Constants;
 using JobManager.Logic.Interfaces;
 using JobSpoolingCLR;
 
@@ -524,7 +525,7 @@ namespace JobManager.SlicerWrapper.JobManagement
                     }
                     // Only archived jobs, or jobs that ended in Error or Stopped, may be
                     // restarted.
-                    if (job.Order == -1 || job.Status == eTrayState.Error || job.Status == eTrayState.Stopped)
+                    if (job.Order == JobOrder.OUT_OF_ORDER || job.Status == eTrayState.Error || job.Status == eTrayState.Stopped)
                     {
                         return eErrorCode.Success;
                     }
@@ -638,15 +639,15 @@ namespace JobManager.SlicerWrapper.JobManagement
                     {
                         // Archived jobs (Order -1) sort after all active ones by mapping them to
                         // Int32.MaxValue. Ties are broken by StatusId.
-                        result = allJobs.OrderBy(o => o.Order==-1 ? Int32.MaxValue : o.Order).ThenBy(o => o.StatusId);
+                        result = allJobs.OrderBy(o => o.Order==JobOrder.OUT_OF_ORDER ? Int32.MaxValue : o.Order).ThenBy(o => o.StatusId);
                     }
                     else
                     {
                         //Get all active jobs
-                        var actives = allJobs.Where(o => o.Order != -1).OrderBy(o => o.Order);
+                        var actives = allJobs.Where(o => o.Order != JobOrder.OUT_OF_ORDER).OrderBy(o => o.Order);
 
                         //Get All 'past'/'archived' jobs limited by max number of jobs
-                        var archived = allJobs.Where(o => o.Order == -1);
+                        var archived = allJobs.Where(o => o.Order == JobOrder.OUT_OF_ORDER);
                         // TakeLast keeps the most recent N archived jobs in their stored order. N
                         // = 0 returns only active jobs.
                         result = actives.Concat(archived.TakeLast(numberOfArchivedJobs.Value));
@@ -673,7 +674,7 @@ namespace JobManager.SlicerWrapper.JobManagement
                 {
                     using (_readerWriterLockHelper.AcquireReaderLock(_rwJobDatumLock, _lockTimeOutTimeSpan))
                     {
-                        curJob = _jobQueue.GetByOrder(1);
+                        curJob = _jobQueue.GetByOrder(FIRST_JOB_ORDER);
                     }
                 }
             }
@@ -875,7 +876,7 @@ namespace JobManager.SlicerWrapper.JobManagement
             }
 
             // Job is printing complete: mark as inactive
-            printingJob.Order = -1;
+            printingJob.Order = JobOrder.OUT_OF_ORDER;
             printingJob.SetStatus(eTrayState.PrintingFinished, "");
             printingJob.CurrentSlice = printingJob.TotalSlices;
 

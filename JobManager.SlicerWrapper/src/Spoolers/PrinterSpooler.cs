@@ -15,6 +15,7 @@ using Common.LoggerWrapper;
 using Common.Shared;
 using Common.Shared.Settings;
 using JobManager.Logic;
+using JobManager.Logic.Constants;
 using JobManager.Logic.Interfaces;
 using JobManager.SlicerWrapper.Factories;
 using JobManager.SlicerWrapper.Utils;
@@ -104,26 +105,22 @@ namespace JobManager.SlicerWrapper.Spoolers
 
         public GetResinTankStatusResult GetResinTanksStatus(GetResinTankStatusParameters parameters)
         {
-            var result = new GetResinTankStatusResult { ResinsTanks = GetResinTanksStatus() };
-            return result;
+            return new GetResinTankStatusResult { ResinsTanks = GetResinTanksStatus() };
         }
 
         public CheckPffAllowedResult CheckPffAllowed()
         {
-            var result = new CheckPffAllowedResult { PffAllowed = _printerFactory.PrinterBridge.CheckPffAllowed() };
-            return result;
+            return new CheckPffAllowedResult { PffAllowed = _printerFactory.PrinterBridge.CheckPffAllowed() };
         }
 
         public CheckAdvancePffResult CheckIsAdvancePff()
         {
-            var result = new CheckAdvancePffResult { IsAdvancePff = _printerFactory.PrinterBridge.CheckIsAdvancePff() };
-            return result;
+            return new CheckAdvancePffResult { IsAdvancePff = _printerFactory.PrinterBridge.CheckIsAdvancePff() };
         }
 
         public GetAvailableSlicersResult GetAvailableSlicers()
         {
-            var result = new GetAvailableSlicersResult { AvailableSlicers = _printerFactory.PrinterBridge.GetAvailableSlicers() as Dictionary<string, uint> };
-            return result;
+            return new GetAvailableSlicersResult { AvailableSlicers = _printerFactory.PrinterBridge.GetAvailableSlicers() as Dictionary<string, uint> };
         }
 
         public BasicOperationResult BuildFromFile(BuildTrayBasicParameters parameters)
@@ -491,11 +488,11 @@ namespace JobManager.SlicerWrapper.Spoolers
 
             _logger.Info($"Free up activated. required: {requiredFreeSpaceBytes}bytes, available on folder: {availableSpace}bytes. Folder limit: {MacAddressMaxFolderSizeInBytes}.");
 
-            var protectedFiles = new HashSet<string>(jobsList.Where(job => job.Order != -1).Select(job => job.FileToken));
+            var protectedFiles = new HashSet<string>(jobsList.Where(job => job.Order != JobOrder.OUT_OF_ORDER).Select(job => job.FileToken));
 
             Queue<FileInfo> jobsToDelete = new Queue<FileInfo>(
                 jobsList
-                    .Where(job => job.Order == -1)
+                    .Where(job => job.Order == JobOrder.OUT_OF_ORDER)
                     .OrderByDescending(job => job.PrintActualStartTime)
                     .Select(job => job.FileToken)
                     .Distinct().Reverse()
@@ -674,19 +671,17 @@ namespace JobManager.SlicerWrapper.Spoolers
 
         public ReadEmbeddedParametersResult ReadEmbeddedParameters(ReadEmbeddedParametersParameters parameters = null)
         {
-            var result = new ReadEmbeddedParametersResult
+            return new ReadEmbeddedParametersResult
             {
                 EMParameters = ReadEmbeddedParameters(parameters != null ? parameters.JobTypeId : -1)
             };
-            return result;
         }
         public ReadLicenseInfoResult ReadLicenseInfo(ReadLicenseInfoParameters parameters = null)
         {
-            var result = new ReadLicenseInfoResult
+            return new ReadLicenseInfoResult
             {
                 licenseInfoClass = ReadLicenseInfo()
             };
-            return result;
         }
         public ReadPrinterHistoryResult ReadPrinterHistoryData(ReadPrinterHistoryParameters parameters)
         {
@@ -719,7 +714,7 @@ namespace JobManager.SlicerWrapper.Spoolers
 
         public eErrorCode JobStop(JobSpecificBaseParameters parameters)
         {
-            eErrorCode result = (eErrorCode)_jobSpoolerInstance.Execute(JobOpCode.Stop, parameters.Token, parameters.MacAddress);
+            eErrorCode result = _jobSpoolerInstance.Execute(JobOpCode.Stop, parameters.Token, parameters.MacAddress);
 
             if (result == eErrorCode.Success)
             {
@@ -738,10 +733,10 @@ namespace JobManager.SlicerWrapper.Spoolers
 
         public eErrorCode JobRestart(JobSpecificRestartParameters parameters)
         {
-            eErrorCode errNo = (eErrorCode)_jobSpoolerInstance.CanBeRestarted(parameters.Token);
+            eErrorCode errNo = _jobSpoolerInstance.CanBeRestarted(parameters.Token);
             if (errNo == eErrorCode.Success)
             {
-                errNo = (eErrorCode)_jobSpoolerInstance.GetFileToken(parameters.Token, out string fileToken, out string jobName, out int flags, out float btw);
+                errNo = _jobSpoolerInstance.GetFileToken(parameters.Token, out string fileToken, out string jobName, out int flags, out float wasteEstimation);
                 if (errNo == eErrorCode.Success)
                 {
                     var buildParams = new BuildTrayBasicParameters
@@ -751,7 +746,7 @@ namespace JobManager.SlicerWrapper.Spoolers
                         TrayName = jobName,
                         HostName = parameters.HostName,
                         TrayFlags = flags,
-                        WasteEstimationInGrams = btw
+                        WasteEstimationInGrams = wasteEstimation
                     };
 
                     var buildFromTrayBasicResult = BuildFromFile(buildParams);
@@ -776,7 +771,7 @@ namespace JobManager.SlicerWrapper.Spoolers
 
         public eErrorCode JobDelete(JobDeleteParameters parameters)
         {
-            eErrorCode result = (eErrorCode)_jobSpoolerInstance.Execute(JobOpCode.Delete, parameters.JobId, parameters.MacAddress);
+            eErrorCode result = _jobSpoolerInstance.Execute(JobOpCode.Delete, parameters.JobId, parameters.MacAddress);
 
             if (result == eErrorCode.CurrentJobIsDeleted)
             {
@@ -790,7 +785,7 @@ namespace JobManager.SlicerWrapper.Spoolers
 
         public eErrorCode JobMoveUp(JobSpecificBaseParameters parameters)
         {
-            eErrorCode result = (eErrorCode)_jobSpoolerInstance.Execute(JobOpCode.MoveUp, parameters.Token, parameters.MacAddress);
+            eErrorCode result = _jobSpoolerInstance.Execute(JobOpCode.MoveUp, parameters.Token, parameters.MacAddress);
             if (result == eErrorCode.Success)
             {
                 if (TrayMoveUp(parameters.Token))
@@ -808,7 +803,7 @@ namespace JobManager.SlicerWrapper.Spoolers
 
         public eErrorCode JobMoveDown(JobSpecificBaseParameters parameters)
         {
-            eErrorCode result = (eErrorCode)_jobSpoolerInstance.Execute(JobOpCode.MoveDown, parameters.Token, parameters.MacAddress);
+            eErrorCode result = _jobSpoolerInstance.Execute(JobOpCode.MoveDown, parameters.Token, parameters.MacAddress);
             if (result == eErrorCode.Success)
             {
                 if (TrayMoveDown(parameters.Token))
@@ -826,7 +821,7 @@ namespace JobManager.SlicerWrapper.Spoolers
 
         public eErrorCode JobMoveTop(JobSpecificBaseParameters parameters)
         {
-            eErrorCode result = (eErrorCode)_jobSpoolerInstance.Execute(JobOpCode.MoveTop, parameters.Token, parameters.MacAddress);
+            eErrorCode result = _jobSpoolerInstance.Execute(JobOpCode.MoveTop, parameters.Token, parameters.MacAddress);
             if (result == eErrorCode.Success)
             {
                 if (TrayMoveTop(parameters.Token))
@@ -844,7 +839,7 @@ namespace JobManager.SlicerWrapper.Spoolers
 
         public eErrorCode JobMoveBottom(JobSpecificBaseParameters parameters)
         {
-            eErrorCode result = (eErrorCode)_jobSpoolerInstance.Execute(JobOpCode.MoveBottom, parameters.Token, parameters.MacAddress);
+            eErrorCode result = _jobSpoolerInstance.Execute(JobOpCode.MoveBottom, parameters.Token, parameters.MacAddress);
 
             if (result == eErrorCode.Success)
             {
@@ -863,7 +858,7 @@ namespace JobManager.SlicerWrapper.Spoolers
 
         public eErrorCode JobResume(JobSpecificResumeParameters parameters)
         {
-            return (eErrorCode)_jobSpoolerInstance.Execute(JobOpCode.Resume, parameters.Token,
+            return _jobSpoolerInstance.Execute(JobOpCode.Resume, parameters.Token,
                 parameters.MacAddress, (int)parameters.SliceNo);
         }
 
@@ -881,7 +876,7 @@ namespace JobManager.SlicerWrapper.Spoolers
 
         public eErrorCode JobDeleteAll(JobsDeleteAllParameters parameters)
         {
-            return (eErrorCode)_jobSpoolerInstance.Execute(JobOpCode.DeleteAll, null, parameters.MacAddress);
+            return _jobSpoolerInstance.Execute(JobOpCode.DeleteAll, null, parameters.MacAddress);
         }
 
         public GetJobsListResult GetJobsList(GetJobsListParameters parameters)
@@ -895,8 +890,7 @@ namespace JobManager.SlicerWrapper.Spoolers
         {
             string trayId = parameters != null ? parameters.Token : null;
             var item = GetJobStatus(trayId);
-            var result = new JobSpoolerStatusResult() { Status = item };
-            return result;
+            return new JobSpoolerStatusResult() { Status = item };
         }
 
         public PrinterStatusResult GetPrinterStatus()
@@ -1137,8 +1131,7 @@ namespace JobManager.SlicerWrapper.Spoolers
 
         public GetPffAllowedMaterialsResult GetPffAllowedMaterials()
         {
-            var result = new GetPffAllowedMaterialsResult { AllowedMaterials = _printerFactory.PrinterBridge.GetPffAllowedMaterials() as List<string> };
-            return result;
+            return new GetPffAllowedMaterialsResult { AllowedMaterials = _printerFactory.PrinterBridge.GetPffAllowedMaterials() as List<string> };
         }
 
         public void SetPreview(bool bPreview)
@@ -1298,12 +1291,11 @@ namespace JobManager.SlicerWrapper.Spoolers
                 InitializeResinColorAndDisplayNameMap(embeddedResins, supportResins);
             }
 
-            var retLicInfoClass = new LicenseInfoClass
+            return new LicenseInfoClass
             {
                 EmbeddedEnableModes = embeddedEnableModes, AvailableResins = embeddedResins,
                 AvailableSupports = new List<SupportResin>(supportResins)
             };
-            return retLicInfoClass;
         }
 
         private void
@@ -1397,7 +1389,7 @@ namespace JobManager.SlicerWrapper.Spoolers
         private eErrorCode ClearQueue(string macAddress)
         {
             eErrorCode result;
-            result = (eErrorCode)_jobSpoolerInstance.Execute(JobOpCode.DeleteAll, "", macAddress);
+            result = _jobSpoolerInstance.Execute(JobOpCode.DeleteAll, "", macAddress);
             if (result == eErrorCode.Success)
             {
                 TrayStop();
@@ -1408,8 +1400,7 @@ namespace JobManager.SlicerWrapper.Spoolers
 
         private int GetPrinterTypeIdIfAvailable()
         {
-            var trayTypeID = _printerFactory.PrinterBridge.GetPrinterTypeId();
-            return trayTypeID;
+            return _printerFactory.PrinterBridge.GetPrinterTypeId();
         }
 
         private string GetAbsoluteJobPath(string fileToken)

@@ -136,8 +136,7 @@ namespace JobManager.SlicerWrapper.Utils
                 Directory.CreateDirectory(extractFolder);
                 var snapshotFileFullPath = Path.Combine(extractFolder, snapshotEntry.Name);
                 snapshotEntry.ExtractToFile(snapshotFileFullPath, true);
-                var snapshotData = File.ReadAllBytes(snapshotFileFullPath);
-                return snapshotData;
+                return File.ReadAllBytes(snapshotFileFullPath);
             }
             catch (Exception exception)
             {

@@ -155,21 +155,21 @@ namespace JobManager.SlicerWrapper.Utils.EmbeddedFiles
         /// </summary>
         public void DeleteOldSupportFiles()
         {
-            var fileList1 = Enumerable.Empty<string>();
-            var fileList2 = Enumerable.Empty<string>();
+            var oldTempSupportZips = Enumerable.Empty<string>();
+            var oldConfigBackupZips = Enumerable.Empty<string>();
             if (Directory.Exists(TempSupportFileFolder))
             {
-                var directory1 = new DirectoryInfo(TempSupportFileFolder);
+                var tempSupportDirectory = new DirectoryInfo(TempSupportFileFolder);
                 // The query is lazy, so the 8-hour cutoff is worked out during the loop below.
-                fileList1 = directory1.GetFiles().Where(file => file.CreationTime < DateTime.Now.AddHours(-8) && file.Extension == ".zip").Select(file => file.FullName);
+                oldTempSupportZips = tempSupportDirectory.GetFiles().Where(file => file.CreationTime < DateTime.Now.AddHours(-8) && file.Extension == ".zip").Select(file => file.FullName);
             }
 
             if (Directory.Exists(EmbeddedJobsConfigBackupToCopy))
             {
-               var directory2 = new DirectoryInfo(EmbeddedJobsConfigBackupToCopy);
-                fileList2 = directory2.GetFiles().Where(file => file.CreationTime < DateTime.Now.AddHours(-8) && file.Extension == ".zip").Select(file => file.FullName);
+               var configBackupDirectory = new DirectoryInfo(EmbeddedJobsConfigBackupToCopy);
+                oldConfigBackupZips = configBackupDirectory.GetFiles().Where(file => file.CreationTime < DateTime.Now.AddHours(-8) && file.Extension == ".zip").Select(file => file.FullName);
             }
-            var fullList = fileList2.Concat(fileList1);
+            var fullList = oldConfigBackupZips.Concat(oldTempSupportZips);
             foreach (var path in fullList)
             {
                 try
