@@ -258,6 +258,9 @@ namespace AlveRia.Transports
                 if (bindError)
                 {
                     // Thrown after the lock body so _started stays false and Start may be retried.
+                    _eventBinding.APIEvent -= _eventBinding_APIEvent;
+                    _requestComputeToken.Cancel();
+                    _responseEncodeToken.Cancel();
                     throw new Exception("Worker Transport failed to start due to binding errors");
                 }
                 _started = true;
