@@ -295,8 +295,8 @@ namespace JobManager.Logic.Utils
         }
 
         /// <summary>
-        /// Merges into the existing dictionary instead of replacing it, so the UV and channel
-        /// entries set by the other methods are kept.
+        /// Merges into a copy of the existing dictionary, so the UV and channel entries set by the
+        /// other methods are kept, and readers of the cached one never see it change.
         /// </summary>
         private bool UpdatePrinterExtraDetails()
         {
@@ -306,7 +306,7 @@ namespace JobManager.Logic.Utils
             {
                 int trayTypeId = _printerSpooler.GetTrayTypeId();
 
-                var data = GetData<Dictionary<string, object>>(eCachedDataType.PrinterExtraDetails);
+                var data = GetData<Dictionary<string, object>>(eCachedDataType.PrinterExtraDetails)?.ToDictionary(detail => detail.Key, detail => detail.Value);
                 if (data == null)
                 {
                     data = new Dictionary<string, object>();
@@ -484,7 +484,7 @@ namespace JobManager.Logic.Utils
             int modelChannelCount = data.FindAll(item => item.Type == eTankType.Model).Count();
             int supportChannelCount = data.FindAll(item => item.Type == eTankType.Support).Count();
 
-            var extraDetails = GetData<Dictionary<string, object>>(eCachedDataType.PrinterExtraDetails);
+            var extraDetails = GetData<Dictionary<string, object>>(eCachedDataType.PrinterExtraDetails)?.ToDictionary(detail => detail.Key, detail => detail.Value);
             if (extraDetails == null)
             {
                 extraDetails = new Dictionary<string, object>();
