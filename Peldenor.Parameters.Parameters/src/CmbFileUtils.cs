@@ -23,7 +23,7 @@ namespace Peldenor.Parameters.Parameters
             }
 
             var name = cmbFilename;
-            bool res = false;
+            bool isCompressed = false;
             if (GZExtension.Equals(Path.GetExtension(cmbFilename), StringComparison.InvariantCultureIgnoreCase))
             {
                 // GetFileNameWithoutExtension also drops the directory, so only the bare name is
@@ -33,7 +33,7 @@ namespace Peldenor.Parameters.Parameters
                 {
                     throw new ArgumentException("Invalid cmb.gz name!" + cmbFilename);
                 }
-                res = true;
+                isCompressed = true;
             }
 
             // Extensions are compared ignoring case, so "JOB.CMB.GZ" is accepted.
@@ -42,7 +42,7 @@ namespace Peldenor.Parameters.Parameters
                 throw new ArgumentException("Invalid cmb.gz name!" + cmbFilename);       
             }
 
-            return res;
+            return isCompressed;
         }
 
         /// <summary>

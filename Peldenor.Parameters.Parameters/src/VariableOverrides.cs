@@ -132,12 +132,12 @@ namespace Peldenor.Parameters.Parameters
         /// </summary>
         private static void UpdateBodyThickness(PropertiesSelection values, VariableOverrides vars)
         {
-            var densityName = values.Get(ParameterCategory.PartOutlineSequenceId);
-            if (string.IsNullOrEmpty(densityName))
+            var thicknessName = values.Get(ParameterCategory.PartOutlineSequenceId);
+            if (string.IsNullOrEmpty(thicknessName))
             {
                 return;
             }
-            var currentThickness = Defs.CurrentBodyThickness.ValueOf(densityName);
+            var currentThickness = Defs.CurrentBodyThickness.ValueOf(thicknessName);
             if (currentThickness < 0)
             {
                 return;
@@ -156,7 +156,7 @@ namespace Peldenor.Parameters.Parameters
 
             Defs.CurrentBodyThickness.To(values, currentThickness);
 
-            var contourRasters = Defs.MainPartPrefContourWidth.From(values);
+            var contourWidth = Defs.MainPartPrefContourWidth.From(values);
             // Tolerance so a thickness equal to a whole number of contour widths is not pushed
             // over a threshold by rounding.
             double epsilon = 0.001;
@@ -167,16 +167,16 @@ namespace Peldenor.Parameters.Parameters
             // and 3 for other styles.
             if (interiorStyle == "solid")
             {
-                if (currentThickness / contourRasters > (1 + epsilon))
+                if (currentThickness / contourWidth > (1 + epsilon))
                 {
                   currentThicknessTooSmall = true;
                 }
             }  else if (interiorStyle == "semisparse") {
-               if (currentThickness / contourRasters > (2 + epsilon))
+               if (currentThickness / contourWidth > (2 + epsilon))
                {
                  currentThicknessTooSmall = true;
                }
-            }else if(currentThickness / contourRasters > (3 + epsilon)) {
+            }else if(currentThickness / contourWidth > (3 + epsilon)) {
                 currentThicknessTooSmall = true;
             }
 
@@ -186,12 +186,12 @@ namespace Peldenor.Parameters.Parameters
             }
             // A thickness at or just above one contour width stays rasters with a single contour,
             // even if the style was just switched to contours.
-            if (Math.Abs(currentThickness - contourRasters) < epsilon)
+            if (Math.Abs(currentThickness - contourWidth) < epsilon)
             {
                 Defs.PartFillStyle.To(values, "rasters");
                 Defs.MainPartContourDepthCount.To(values, 1);
             }
-            else if (currentThickness > contourRasters)
+            else if (currentThickness > contourWidth)
             {
                 int baseValue;
                 if (interiorStyle == "solid")
@@ -214,7 +214,7 @@ namespace Peldenor.Parameters.Parameters
                     // Rounds the ratio to the nearest whole number, less one for non-solid
                     // interiors. Example: thickness 2.0, width 0.5 and a sparse interior give
                     // floor(4 + 0.5) - 1 = 3.
-                    var depthCount = Math.Floor((currentThickness / contourRasters) + 0.5) - baseValue;
+                    var depthCount = Math.Floor((currentThickness / contourWidth) + 0.5) - baseValue;
                     Defs.MainPartContourDepthCount.To(values, Convert.ToInt32(depthCount));
                 }
             }

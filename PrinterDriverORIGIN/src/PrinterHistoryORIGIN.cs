@@ -60,7 +60,7 @@ namespace PrinterDriverORIGIN
                 var startTime = node.StartTime / SecondsInMs;
                 var endTime = node.EndTime / SecondsInMs;
 
-                var job = new HistoricPrintJob
+                return new HistoricPrintJob
                 {
                     Id = node.Id,
                     QueueId = node.Id,
@@ -91,8 +91,6 @@ namespace PrinterDriverORIGIN
                         new Dictionary<JobCapability, bool>{{ JobCapability.MultimaterialPrinting, true }}),
                     Parts = new List<HistoricPrintJobPart>{new HistoricPrintJobPart{Name = node.Job?.Model?.Name, Quantity = 1}},
                 };
-
-                return job;
             }
             catch (Exception)
             {

@@ -331,13 +331,13 @@ namespace PrinterDriverORIGIN
                                                              string watermark)
         {
             // This metadata dictionary is always empty when passed on.
-            var _printerHistoryMetaData = new Dictionary<string, string>();
+            var printerHistoryMetaData = new Dictionary<string, string>();
 
             Logger.Info($"Get printer history with serial number: {SerialNumber}");
 
             var historyResponse = await _originAPI.GetPrinterHistory(SerialNumber, maxJobCount);
             // MyPrints is read without a null check on historyResponse.
-            return PrinterHistoryORIGIN.ProcessResponse(watermark, historyResponse.MyPrints, _printerHistoryMetaData);
+            return PrinterHistoryORIGIN.ProcessResponse(watermark, historyResponse.MyPrints, printerHistoryMetaData);
         }
 
         public Task<ISanitizedLogs> GetSanitizedPrinterFiles(string watermark, CancellationToken cancellationToken)
@@ -416,10 +416,10 @@ namespace PrinterDriverORIGIN
             }
 
             // retry since it seems that the first ping can fail locally sometimes
-            Reachable = NetworkUtility.CouldBeReached(IpAddress, 128, 3, 5000);
+            Reachable = NetworkUtility.CouldBeReached(IpAddress, NetworkUtility.Default_TTL, 3, 5000);
             // Only the second result is kept. Each call may take several attempts with a 5000
             // timeout, so this method can block for a noticeable time.
-            Reachable = NetworkUtility.CouldBeReached(IpAddress, 128, 3, 5000);
+            Reachable = NetworkUtility.CouldBeReached(IpAddress, NetworkUtility.Default_TTL, 3, 5000);
             if (PrinterOffline == null)
             {
                 return;

@@ -189,7 +189,7 @@ namespace PrinterDriverORIGIN
                 const int msToSeconds = 1000;
                 const int msToMinutes = 60000;
 
-                PrintJob printJob = new PrintJob
+                return new PrintJob
                 {
                     JobId = node.Job?.Id,
                     Owner = node.Job?.Model?.Owner?.Name,
@@ -220,8 +220,6 @@ namespace PrinterDriverORIGIN
                     },
                     PrinterSpecificOptions = null
                 };
-
-                return printJob;
             }
             catch (System.Exception)
             {
@@ -239,7 +237,7 @@ namespace PrinterDriverORIGIN
             {
                 Dictionary<string, string> options = node.Tray.ToDictionary();
 
-                PrintJob printJob = new PrintJob
+                return new PrintJob
                 {
                     JobId = node.Id,
                     Owner = node?.Owner == null ? "" : node.Owner?.Name,
@@ -263,8 +261,6 @@ namespace PrinterDriverORIGIN
                     CustomDisplayableProperties = null,
                     PrinterSpecificOptions = options
                 };
-
-                return printJob;
             }
             catch (System.Exception)
             {

@@ -53,7 +53,7 @@ namespace PrinterDriverPBF
             }
 
             // State keeps the raw v2 enum name next to the mapped GenericState.
-            var printerStatus = new PrinterStatus
+            return new PrinterStatus
             {
                 CurrentPrintJob = printJob,
                 GenericState = StatusUtilsV2.GenericPrinterStateFromPBF(pbfStatus.GenericState),
@@ -62,7 +62,6 @@ namespace PrinterDriverPBF
                 Warnings = StatusUtilsV2.CreateWarnings(pbfStatus.Warnings),
                 SystemTime = PrinterServiceWrapperUtils.UnixTimestampFromDatetime(pbfStatus.SystemTime)
             };
-            return printerStatus;
         }
     }
 }

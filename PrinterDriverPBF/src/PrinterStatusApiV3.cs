@@ -55,7 +55,7 @@ namespace PrinterDriverPBF
             // State holds the raw service enum name, while GenericState is the mapped model value;
             // GetName returns null for an undefined value, but GenericPrinterStateFromPBF would
             // already have thrown.
-            var printerStatus = new PrinterStatus
+            return new PrinterStatus
             {
                 CurrentPrintJob = printJob,
                 GenericState = StatusUtilsV3.GenericPrinterStateFromPBF(pbfStatus.GenericState),
@@ -64,7 +64,6 @@ namespace PrinterDriverPBF
                 Warnings = StatusUtilsV3.CreateWarnings(pbfStatus.Warnings),
                 SystemTime = PrinterServiceWrapperUtils.UnixTimestampFromDatetime(pbfStatus.SystemTime)
             };
-            return printerStatus;
         }
     }
 }

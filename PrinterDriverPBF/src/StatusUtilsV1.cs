@@ -85,7 +85,7 @@ namespace PrinterDriverPBF
         public static LoadedMaterial CreateLoadedMaterialFromPBF(GALSATO.Model.LoadedMaterialPBF pbfMaterial)
         {
             var dimension = new Dimension(pbfMaterial.Unit);
-            var material = new LoadedMaterial
+            return new LoadedMaterial
             {
                 Active = true,
                 BaseName = pbfMaterial.BaseName,
@@ -97,7 +97,6 @@ namespace PrinterDriverPBF
                 OriginalAmount = pbfMaterial.OriginalAmount.Value * dimension.Factor,
                 RemainingAmount = pbfMaterial.RemainingAmount.Value * dimension.Factor,
             };
-            return material;
         }
 
         /// <summary>
@@ -107,7 +106,7 @@ namespace PrinterDriverPBF
         {
             var dimension = new Dimension(pbfMaterial.Unit);
 
-            var material = new JobMaterial
+            return new JobMaterial
             {
                 BaseName = pbfMaterial.BaseName,
                 Color = CreateMaterialColorFromPBF(pbfMaterial.Color),
@@ -119,7 +118,6 @@ namespace PrinterDriverPBF
                 ConsumedAmount = pbfMaterial.ConsumedAmount.Value * dimension.Factor,
                 EstimatedAmount = pbfMaterial.EstimatedAmount.Value * dimension.Factor,
             };
-            return material;
         }
 
         // PrintJob

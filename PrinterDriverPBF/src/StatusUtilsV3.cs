@@ -94,7 +94,7 @@ namespace PrinterDriverPBF
         public static LoadedMaterial CreateLoadedMaterialFromPBF(LoadedMaterialPBF pbfMaterial)
         {
             var dimension = new Dimension(pbfMaterial.Unit);
-            var material = new LoadedMaterial
+            return new LoadedMaterial
             {
                 Active = true,
                 BaseName = pbfMaterial.BaseName,
@@ -106,7 +106,6 @@ namespace PrinterDriverPBF
                 OriginalAmount = pbfMaterial.OriginalAmount.Value * dimension.Factor,
                 RemainingAmount = pbfMaterial.RemainingAmount.Value * dimension.Factor,
             };
-            return material;
         }
 
         /// <summary>
@@ -116,7 +115,7 @@ namespace PrinterDriverPBF
         public static JobMaterial CreateJobMaterialFromPBF(JobMaterialPBF pbfMaterial)
         {
             var dimension = new Dimension(pbfMaterial.Unit);
-            var material = new JobMaterial
+            return new JobMaterial
             {
                 BaseName = pbfMaterial.BaseName,
                 Color = CreateMaterialColorFromPBF(pbfMaterial.Color),
@@ -128,7 +127,6 @@ namespace PrinterDriverPBF
                 ConsumedAmount = pbfMaterial.ConsumedAmount.Value * dimension.Factor,
                 EstimatedAmount = pbfMaterial.EstimatedAmount.Value * dimension.Factor,
             };
-            return material;
         }
 
         // PrintJob

@@ -207,8 +207,7 @@ namespace PrinterDriverORIGIN.Models
         public string Id { get; set; }
 
         /// <summary>
-        /// Required.Always makes deserialisation throw when the field is absent; a null value still
-        /// passes.
+        /// Required.Always makes deserialisation throw when the field is absent or null.
         /// </summary>
         [JsonProperty("updatedAt", Required = Required.Always, NullValueHandling = NullValueHandling.Ignore)]
         public long UpdatedAt { get; set; }
