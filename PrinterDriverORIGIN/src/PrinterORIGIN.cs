@@ -429,12 +429,19 @@ namespace PrinterDriverORIGIN
         }
 
         /// <summary>
-        /// async void: the poller calls this without awaiting, and exceptions from the status build
-        /// are not observed by the caller.
+        /// async void: the poller calls this without awaiting, so exceptions from the status build
+        /// are caught and logged here.
         /// </summary>
         public async void RefreshCache()
         {
-            await AsyncBuildPrinterStatus();
+            try
+            {
+                await AsyncBuildPrinterStatus();
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex, "Refresh Cache Failed for printer : " + Name);
+            }
         }
 
         private async Task AsyncBuildPrinterStatus()
