@@ -90,7 +90,8 @@ namespace PrinterDriverORIGIN
             foreach (var edge in history?.MyPrints?.Edges)
             {
                 var printJob = ConvertHistory(edge.Node, true);
-                archivedQueue.Add(printJob);
+                if (printJob != null)
+                    archivedQueue.Add(printJob);
                 if (edge.Node.Job?.Model != null)
                 {
                     _imageCache.TryAddImagePath(edge.Node.Id, edge.Node.Job.Model.ThumbnailUrl);
@@ -120,7 +121,8 @@ namespace PrinterDriverORIGIN
                 foreach (var edge in queueData.PrinterJobInfo?.Jobs?.Edges)
                 {
                     var printJob = ConvertJob(edge.Job);
-                    jobQueue.Add(printJob);
+                    if (printJob != null)
+                        jobQueue.Add(printJob);
                     if (edge.Job?.Model != null)
                     {
                         _imageCache.TryAddImagePath(edge.Job.Id, edge.Job?.Model?.ThumbnailUrl);
@@ -179,8 +181,7 @@ namespace PrinterDriverORIGIN
         /// History times arrive in milliseconds and are stored in seconds, while elapsed time is in
         /// whole minutes. For example, a start of 120000 ms and an end of 300000 ms give times of
         /// 120 and 300 seconds and an elapsed build time of 3 minutes. A job with no end time takes
-        /// its start time as its end. Any exception yields an empty PrintJob, so callers always get
-        /// one entry per edge.
+        /// its start time as its end. Any exception yields null, and the caller skips that edge.
         /// </summary>
         private PrintJob ConvertHistory(HistoryNode node, bool isArchived)
         {
@@ -223,19 +224,19 @@ namespace PrinterDriverORIGIN
             }
             catch (System.Exception)
             {
-                return new PrintJob();
+                return null;
             }
         }
 
         /// <summary>
         /// Queued jobs carry no timing or progress. PrintTime is treated as seconds: 5400 gives an
-        /// estimated 90 minutes. A null Tray or node throws and yields an empty PrintJob.
+        /// estimated 90 minutes. A null Tray gives no options; a null node yields null.
         /// </summary>
         private PrintJob ConvertJob(Job node)
         {
             try
             {
-                Dictionary<string, string> options = node.Tray.ToDictionary();
+                Dictionary<string, string> options = node.Tray?.ToDictionary();
 
                 return new PrintJob
                 {
@@ -264,7 +265,7 @@ namespace PrinterDriverORIGIN
             }
             catch (System.Exception)
             {
-                return new PrintJob();
+                return null;
             }
         }
     }
