@@ -390,7 +390,7 @@ namespace PrinterDriverPBF
         public static string GetEnumMemberAttrValue(Type enumType, object enumVal)
         {
             EnumMemberAttribute attr =
-                  enumType.GetMember(enumVal.ToString())[0].GetCustomAttributes(false).OfType<EnumMemberAttribute>()
+                  enumType.GetMember(enumVal.ToString()).FirstOrDefault()?.GetCustomAttributes(false).OfType<EnumMemberAttribute>()
                           .FirstOrDefault();
             if (attr == null)
             {
