@@ -56,6 +56,26 @@ namespace PrinterDriverORIGIN.Tests
         }
 
         [Fact]
+        public void ASubmittedJobWithoutATrayIsQueuedWithItsIdAndName()
+        {
+            service.Authorize();
+            var packdata = Path.Combine(service.Home, "trayless.json");
+            File.WriteAllText(packdata, JsonConvert.SerializeObject(new { ModelId = "mod1", MaterialId = "mat1", ZResolution = 50, SlicerZCompensation = 0.1 }));
+
+            var submitted = service.Client.Request(MessageType.SUBMIT_PRINT_JOB_REQ, new SubmitPrintJobRequest { printer_id = OriginService.PrinterId, filename = packdata, owner = "ann" });
+            var jobId = ((SubmitPrintJobResponse)submitted.Message).print_job.job_id;
+            try
+            {
+                var queue = service.Printers().Single().printer_queue.jobs;
+                Assert.Contains(queue, j => j.job_id == jobId && j.filename == "bracket");
+            }
+            finally
+            {
+                service.Client.Request(MessageType.DELETE_QUEUED_JOB_REQ, new DeleteQueuedJobRequest { printer_id = OriginService.PrinterId, job_id = jobId });
+            }
+        }
+
+        [Fact]
         public void HistoryListsThePrintsAndJobImagesAreTheModelsThumbnail()
         {
             service.Authorize();
