@@ -1,7 +1,13 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Net;
 using System.Text;
+using System.Threading;
+using FDMStatusTypes;
 using FDMStatusTypes.FileIO;
+using FDMStatusTypes.MultiExtruderStatusFile;
 using FDMStatusTypes.StatusParsing;
 using Xunit;
 
@@ -46,6 +52,29 @@ namespace PrinterDriverFDM.Tests
             Assert.Equal("PendingStart", built.SelectSingleNode("Status/General/@modelerStatus").Value);
             Assert.Equal("gear", built.SelectSingleNode("Status/CurrentJob/QueueInformation/@jobName").Value);
             Assert.Equal("gear", built.SelectSingleNode("Status/CurrentJob/PartDescription/@partName").Value);
+        }
+
+        [Fact]
+        public void ReadsTheOvenTemperatureOffsetsOfAMultiExtruderStatusOnACommaDecimalMachine()
+        {
+            var printer = new FDMPrinter.Printer("tarpon1", "Building", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"), "SN-1");
+            printer.Receive("command.cmb", "upload0001.cmb", "alice", "gear", new byte[0]);
+            var status = Encoding.UTF8.GetString(printer.GetFile("status.sts")).Replace("ovenTempOffset=\"0\"", "ovenTempOffset=\"-2.5\"");
+            var culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                var built = new StatusFileMultiBuilder("status.xml", "127.0.0.1", "tarpon", status).GetStatus();
+                var psi = MultiExtruderFDMStatusFile.CreatePrinterStatusItem(PrinterTypes.tarpon1, "tarpon", "", IPAddress.Loopback);
+                MultiExtruderFDMStatusFile.UpdatePrinterStatusFromStatusSource(psi, built, "", true);
+
+                Assert.Equal(-2.5f, psi.CurrentJob.OvenTempOffset);
+                Assert.Equal(-2.5f, psi.Queue.Single().OvenTempOffset);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
