@@ -14,7 +14,8 @@ namespace PrinterDriverPBF.Tests
     /// The PBF driver's jobs, from the started printer service, against PBF printer stand-ins:
     /// "one" reports API 1 (maintenance, a material in grams, a warning), "two" 2.1.0 (awaiting
     /// powder), "three" 3.0.1 (printing a job, two jobs in its history), "four" 3.0.12 and "five"
-    /// 1.2.0 (both ready), "six" a bare 2 (awaiting powder, no shrinkage factor).
+    /// 1.2.0 (both ready), "six" a bare 2 (awaiting powder, no shrinkage factor), "seven" 3.0.12
+    /// (ready, one finished job whose material has no unit).
     /// </summary>
     public sealed class PBFPrinterJobsTests : IClassFixture<PBFPrinterFixture>
     {
@@ -106,6 +107,16 @@ namespace PrinterDriverPBF.Tests
 
             var all = ((PrinterHistoryResponse)Request(MessageType.PRINTER_HISTORY_REQ, new PrinterHistoryRequest { printer_id = printerId, watermark = "0", max_job_count = 10 }).Message).history;
             Assert.Equal(new[] { "h1", "h2" }, all.jobs.Select(j => j.id));
+        }
+
+        [Fact]
+        public void GivesAHistoryJobWhoseMaterialHasNoUnit()
+        {
+            var reply = Request(MessageType.PRINTER_HISTORY_REQ, new PrinterHistoryRequest { printer_id = _fixture.Add("seven"), watermark = "0", max_job_count = 10 });
+            Assert.Equal(MessageType.PRINTER_HISTORY_RESP, reply.MessageType);
+            var job = ((PrinterHistoryResponse)reply.Message).history.jobs.Single();
+            Assert.Equal("h7", job.id);
+            Assert.Equal("PA12", job.material_usage.Single().name);
         }
 
         [Fact]
