@@ -110,11 +110,11 @@ Otherwise it will: -
                     }
 
                     Log($"Installing {o.AppName} v{installerVersion} \"{o.InstallerPath}\"");
-                    installHelper.Install(o.InstallerPath, true, o.InstallParams);
+                    int installExitCode = installHelper.Install(o.InstallerPath, true, o.InstallParams);
 
-                    // The installer is deleted whether or not Install succeeded, because its
-                    // return value is ignored.
-                    if (o.CleanInstaller)
+                    // The installer is deleted only when Install returned 0, so a failed install
+                    // can be retried with the same copy.
+                    if (o.CleanInstaller && installExitCode == 0)
                     {
                         Log($"Removing \"{o.InstallerPath}\"");
                         File.Delete(o.InstallerPath);

@@ -32,16 +32,17 @@ namespace WindowsInstallHelper.Tests
         }
 
         /// <summary>
-        /// A program with the given file version that writes its arguments to &lt;exe&gt;.args.
+        /// A program with the given file version that writes its arguments to &lt;exe&gt;.args and
+        /// ends with the given exit code.
         /// </summary>
-        private string BuildRecorder(string name, string version)
+        private string BuildRecorder(string name, string version, int exitCode = 0)
         {
             string exe = Path.Combine(_dir, name + ".exe");
             var options = new CompilerParameters { GenerateExecutable = true, OutputAssembly = exe };
             var result = new CSharpCodeProvider().CompileAssemblyFromSource(options,
                 "[assembly: System.Reflection.AssemblyFileVersion(\"" + version + "\")]\n" +
-                "class Recorder { static void Main(string[] args) { " +
-                "System.IO.File.WriteAllText(System.Reflection.Assembly.GetEntryAssembly().Location + \".args\", string.Join(\" \", args)); } }");
+                "class Recorder { static int Main(string[] args) { " +
+                "System.IO.File.WriteAllText(System.Reflection.Assembly.GetEntryAssembly().Location + \".args\", string.Join(\" \", args)); return " + exitCode + "; } }");
             Assert.False(result.Errors.HasErrors);
             return exe;
         }
@@ -115,6 +116,17 @@ namespace WindowsInstallHelper.Tests
                 string text = File.ReadAllText(log);
                 Assert.True(text.IndexOf("Uninstalling existing versions") < text.IndexOf("Installing " + _appName));
             }
+        }
+
+        [Fact]
+        public void WithCleanInstallerAFailedInstallLeavesTheInstallerInPlace()
+        {
+            string installer = BuildRecorder("installer", "2.0.0.0", 1603);
+
+            RunHelper("-a", _appName, "-i", installer, "-l", Path.Combine(_dir, "helper.log"), "-c");
+
+            Assert.True(File.Exists(installer + ".args"));
+            Assert.True(File.Exists(installer));
         }
 
         [Fact]
