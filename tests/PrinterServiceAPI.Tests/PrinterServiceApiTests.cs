@@ -1,7 +1,13 @@
+using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
+using PrinterService;
+using PrinterService.NetworkUtilities;
 using PrinterService.Protobuf;
+using PrinterService.VirtualPrinter;
 using Xunit;
 
 namespace PrinterServiceAPI.Tests
@@ -119,6 +125,43 @@ namespace PrinterServiceAPI.Tests
                 AssertError(client.Raw(MessageType.RESCHEDULE_JOB_START_REQ,
                     new RescheduleJobStartRequest { printer_id = Id, job_id = job.job_id, start_delay_seconds = 60 }));
             }
+        }
+
+        [Fact]
+        public async Task APrinterRebuiltFromCachedDataRefreshesAndClearsItsEmptyQueue()
+        {
+            var printer = new VirtualPrinterDriver().CreateFromCachedData(new PrinterData { UniqueId = Id, Name = "Virtual One", Driver = VirtualPrinterDriver.DRIVER_NAME });
+
+            printer.RefreshCache();
+            Assert.Empty((await printer.ClearQueue(CancellationToken.None)).GetJobs());
+            Assert.Empty((await printer.DeleteQueuedJob("j")).GetJobs());
+        }
+
+        [Fact]
+        public void APrinterFileReadUnderAGermanCultureKeepsItsLastSeenOnlineDateInUtc()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "ps-api-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(file, "{ \"UniqueId\": \"vp-1\", \"IpAddress\": \"127.0.0.1\", \"Name\": \"Virtual One\", \"Vendor\": \"Brisavia\", " +
+                "\"Model\": \"V1\", \"FirmwareVersion\": \"1.0\", \"LastSeenOnline\": \"2021-03-14T15:09:26Z\" }");
+            var culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                var lastSeen = new VirtualPrinter(file).LastSeenOnline;
+                Assert.Equal(new DateTime(2021, 3, 14, 15, 9, 26, DateTimeKind.Utc), lastSeen);
+                Assert.Equal(DateTimeKind.Utc, lastSeen.Kind);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void AHostNameThatCannotBeResolvedIsReportedAsNotReachable()
+        {
+            Assert.False(NetworkUtility.CouldBeReached("no-such-printer.invalid", pingTries: 1, pingTimeout: 100));
         }
 
         [Fact]

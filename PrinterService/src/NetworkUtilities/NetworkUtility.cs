@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using NLog;
 
 namespace PrinterService.NetworkUtilities
@@ -87,13 +88,22 @@ namespace PrinterService.NetworkUtilities
             PingReply pingReply = null;
             for (var attempt = 0; attempt < triesNumber; ++attempt)
             {
-                if (ipOrHost.IpAddress != null)
+                try
                 {
-                    pingReply = pinger.Send(ipOrHost.IpAddress, pingTimeout, DefaultSendBuffer, pingOptions);
+                    if (ipOrHost.IpAddress != null)
+                    {
+                        pingReply = pinger.Send(ipOrHost.IpAddress, pingTimeout, DefaultSendBuffer, pingOptions);
+                    }
+                    else
+                    {
+                        pingReply = pinger.Send(ipOrHost.Host, pingTimeout, DefaultSendBuffer, pingOptions);
+                    }
                 }
-                else
+                catch (Exception e) when (e is PingException || e is SocketException)
                 {
-                    pingReply = pinger.Send(ipOrHost.Host, pingTimeout, DefaultSendBuffer, pingOptions);
+                    // The host name could not be resolved or the ping could not be sent, so this
+                    // try counts as failed.
+                    pingReply = null;
                 }
 
                 // check result
@@ -103,8 +113,8 @@ namespace PrinterService.NetworkUtilities
                 }
             }
 
-            // Only the last reply's status is reported. Ping.Send can throw for unresolvable
-            // hosts, so this line is not always reached.
+            // Only the last reply's status is reported; a try that could not be sent leaves no
+            // reply.
             String msg = "CSC: Can't ping address:" + ipOrHost + " result:" + (pingReply != null ? pingReply.Status.ToString() : "Unknown after " + triesNumber + " attempts.");
 
             if (pingReply != null && NonErrorStatusList.Contains(pingReply.Status))

@@ -53,8 +53,8 @@ namespace PrinterService.VirtualPrinter
 		public bool Reachable => Connected;
 
 		/// <summary>
-		/// Rebuilds a printer from cached data. It starts disconnected with a "Disconnected" status,
-		/// and _currentQueue is not assigned here, so JobQueue() returns null for such an instance.
+		/// Rebuilds a printer from cached data. It starts disconnected with a "Disconnected" status
+		/// and an empty queue.
 		/// </summary>
 		public VirtualPrinter(PrinterData data)
 		{
@@ -79,6 +79,7 @@ namespace PrinterService.VirtualPrinter
 			ApiVersion = DriverVersion.Value;
 			Capabilities = new ReadOnlyDictionary<PrinterCapability, bool>(new Dictionary<PrinterCapability, bool>());
 			_currentStatus = new PrinterStatus { State = "Disconnected" };
+			_currentQueue = new VirtualPrinterQueue();
 		}
 
 		private static string GetVersion()
@@ -146,8 +147,8 @@ namespace PrinterService.VirtualPrinter
 			var rawTime = obj.GetValue("LastSeenOnline");
 			if (rawTime != null)
 			{
-				// The raw token is wrapped in quotes so Json.NET parses it as a date string.
-				LastSeenOnline = (DateTime)JsonConvert.DeserializeObject("\"" + rawTime + "\"", typeof(DateTime));
+				// JObject.Parse has already read an ISO date into a date value, kept with its kind.
+				LastSeenOnline = (DateTime)rawTime;
 			}
 
 			Connected = true;
