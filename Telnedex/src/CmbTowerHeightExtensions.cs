@@ -24,12 +24,12 @@ namespace Telnedex
             { {None.ToLowerInvariant(), CmbTowerType.None}, {Purge.ToLowerInvariant(), CmbTowerType.Purge}, {Sacrificial.ToLowerInvariant(), CmbTowerType.Sacrificial} };
 
         /// <summary>
-        /// The displayed name "Support Top" parses to LastSwap, but LastSwap prints as "Last Swap".
-        /// A round trip through Name does not come back, because "last swap" is not a key here.
+        /// The displayed name "Support Top" parses to LastSwap, and so does "Last Swap", the name
+        /// LastSwap prints as, so a round trip through Name comes back.
         /// </summary>
         static Dictionary<string, CmbTowerHeight> InitHeightMapping() => new Dictionary<string, CmbTowerHeight>
         {
-            { None.ToLowerInvariant(), CmbTowerHeight.None }, { SupportTop.ToLowerInvariant(), CmbTowerHeight.LastSwap }, { FullHeight.ToLowerInvariant(), CmbTowerHeight.Full }
+            { None.ToLowerInvariant(), CmbTowerHeight.None }, { SupportTop.ToLowerInvariant(), CmbTowerHeight.LastSwap }, { LastSwap.ToLowerInvariant(), CmbTowerHeight.LastSwap }, { FullHeight.ToLowerInvariant(), CmbTowerHeight.Full }
         };
 
         /// <summary>
