@@ -22,8 +22,8 @@ namespace PrinterDriverORIGIN
         private readonly OriginLogger logger;
 
         /// <summary>
-        /// Starts true so the first valid token triggers one fetch. It is set back to true only
-        /// when an empty token arrives.
+        /// Starts true so valid tokens trigger a fetch until one succeeds. It is set back to true
+        /// only when an empty token arrives.
         /// </summary>
         private bool needsPrinterRefresh = true;
 
@@ -78,6 +78,7 @@ namespace PrinterDriverORIGIN
 
             if(printers != null)
             {
+                needsPrinterRefresh = false;
                 logger.Info($"Get all printers for the specific user: {printers?.ToList()}");
 
                 // At most two printers are built at a time, so PrinterDiscovered handlers can run
@@ -119,9 +120,9 @@ namespace PrinterDriverORIGIN
             {
                 if (needsPrinterRefresh)
                 {
-                    // Cleared before the refresh, so if RefreshPrinters throws, no retry happens
-                    // until an empty token resets the flag.
-                    needsPrinterRefresh = false;
+                    // Cleared once the printers are fetched, so a failed fetch is retried on the
+                    // next valid token; if announcing them throws, no retry happens until an
+                    // empty token resets the flag.
                     RefreshPrinters();
                 }
                 return Task.FromResult(true);

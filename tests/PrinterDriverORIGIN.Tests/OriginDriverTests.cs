@@ -1,8 +1,18 @@
+using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using PrintCloud;
+using PrinterDriverORIGIN.Interfaces;
+using PrinterDriverORIGIN.Models;
+using PrinterDriverORIGIN.Services;
 using PrinterService.Protobuf;
 using Xunit;
+using static Tests.Shared.TestPorts;
 
 // The 058 client binds a fixed in-process monitor address, so one client runs at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -102,6 +112,74 @@ namespace PrinterDriverORIGIN.Tests
             {
                 Assert.False(service.SendVendorAuth("not-a-token"));
                 Assert.Empty(service.Printers());
+            }
+        }
+    }
+
+    public class OriginPrinterRefreshTests
+    {
+        /// <summary>
+        /// Answers the first printers query with null, as the query service does on a network or
+        /// server error, and passes every other query to the real one.
+        /// </summary>
+        private sealed class PrintersFailOnceQueryRunner : IQueryRunner
+        {
+            private readonly IQueryRunner inner;
+            private int printersQueries;
+
+            public PrintersFailOnceQueryRunner(IQueryRunner inner)
+            {
+                this.inner = inner;
+            }
+
+            public Task<T> SendQuery<T>(string query, object variables, string accessToken) where T : class, new()
+            {
+                if (typeof(T) == typeof(PrintersData) && Interlocked.Increment(ref printersQueries) == 1)
+                {
+                    return Task.FromResult(default(T));
+                }
+
+                return inner.SendQuery<T>(query, variables, accessToken);
+            }
+        }
+
+        [Fact]
+        public void APrinterFetchThatFailsOnceIsRetriedOnTheNextValidToken()
+        {
+            var state = Path.Combine(Path.GetTempPath(), "origin-cloud-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(state, JsonConvert.SerializeObject(new
+            {
+                users = new[] { new { id = "u1", name = "Ann", organizationId = "o1" } },
+                sessions = new JObject { [OriginService.ValidToken] = "u1" },
+                printers = new[]
+                {
+                    new
+                    {
+                        id = OriginService.PrinterId, name = "Origin Lab", organizationId = "o1", ip = "127.0.0.1", updatedAt = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+                        firmwareVersion = "1.4.2", status = "ready", temperature = 24.5, segment = "Industrial", config = new { format = "3840-2160-50" },
+                        tray = new { name = "standard", width = 192, length = 108 }, printerType = new { printerType = "Origin One" }
+                    }
+                }
+            }));
+            var port = FreePort();
+            var cloud = new PrintCloudServer(port, state, null);
+            cloud.Start();
+            try
+            {
+                var driver = new PrinterDriverORIGIN(new OriginAPIService(new PrintersFailOnceQueryRunner(new GraphqlQueryService($"http://127.0.0.1:{port}/graphql"))));
+                var discovered = new ConcurrentBag<string>();
+                driver.PrinterDiscovered += (printer, d) => discovered.Add(printer.UniqueId);
+
+                Assert.True(driver.UpdateAuth(OriginService.ValidToken, CancellationToken.None).Result);
+                Assert.Empty(discovered);
+
+                Assert.True(driver.UpdateAuth(OriginService.ValidToken, CancellationToken.None).Result);
+                Assert.Equal(new[] { OriginService.PrinterId }, discovered);
+            }
+            finally
+            {
+                cloud.Dispose();
+                File.Delete(state);
             }
         }
     }
