@@ -40,6 +40,24 @@ namespace ZaldeRio.Tests
         }
 
         [Fact]
+        public void APortSwitchAndItsNumberGivenAsTwoArguments_StartTheServiceOnThatPort()
+        {
+            var port = FreePort();
+            var process = host.Start(port, portAsTwoArguments: true);
+            try
+            {
+                using (var client = new HttpClient { BaseAddress = new Uri($"http://localhost:{port}/") })
+                {
+                    ZaldeRioHost.WaitUntilReady(client);
+                }
+            }
+            finally
+            {
+                ZaldeRioHost.Stop(process);
+            }
+        }
+
+        [Fact]
         public async Task AskApiToReleaseResources_ClosesTheService()
         {
             var port = FreePort();

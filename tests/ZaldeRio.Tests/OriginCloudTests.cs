@@ -179,6 +179,22 @@ namespace ZaldeRio.Tests
         }
 
         [Fact]
+        public void Models_UploadWithAUserHeaderOfAnotherAccount_StoresTheSlicesUnderTheTokensUser()
+        {
+            var archive = Path.Combine(host.Home, "model-header.zip");
+            using (var zip = ZipFile.Open(archive, ZipArchiveMode.Create))
+            {
+                zip.CreateEntryFromFile(Trays.Box(host.Home, 10, 10, 10), "cube.stl");
+            }
+
+            var modelId = (string)host.Json(HttpMethod.Post, "api/origin/models", new { fileName = "cube.zip", filePath = archive, volume = 10.5, modelCollectionIds = new string[0] },
+                token, ("o-user", "{\"id\":\"u2\",\"firebaseId\":\"fb2\",\"name\":\"Bob\"}"))["data"];
+
+            Assert.True(File.Exists(Path.Combine(host.Bucket, "models", "fb1", modelId, "slices")));
+            Assert.False(Directory.Exists(Path.Combine(host.Bucket, "models", "fb2")));
+        }
+
+        [Fact]
         public void PrintJobs_UpdateGetEstimateAndReport()
         {
             var updated = Data(HttpMethod.Put, "api/origin/printjobs?printJobId=j1", new { burn_in_layers = 3, layerOverrides = new[] { new { layerIndex = 1, exposureDuration = 2 } } });

@@ -81,12 +81,12 @@ namespace ZaldeRio.Tests
 
         /// <summary>
         /// Starts another ZaldeRio.exe on the given port with the same home folders, or with those
-        /// under the given home.
+        /// under the given home; the port switch is one argument unless given as two.
         /// </summary>
-        public Process Start(int port, string home = null)
+        public Process Start(int port, string home = null, bool portAsTwoArguments = false)
         {
             home = home ?? Home;
-            var info = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ZaldeRio.exe"), $"\"/port {port}\"")
+            var info = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ZaldeRio.exe"), portAsTwoArguments ? $"/port {port}" : $"\"/port {port}\"")
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,

@@ -34,15 +34,9 @@ namespace ZaldeRio.Filters
                 UserProfile originUser = null;
                 var headerValues = default(IEnumerable<string>);
 
-                if (actionContext.Request.Headers.TryGetValues("o-user", out headerValues))
-                {
-                    var serializedUser = headerValues.FirstOrDefault();
-                    if (!string.IsNullOrWhiteSpace(serializedUser))
-                    {
-                        originUser = JsonConvert.DeserializeObject<UserProfile>(serializedUser);
-                    }
-                }
-                else if (actionContext.Request.Headers.TryGetValues("o-token", out headerValues))
+                // The user is the one the cloud returns for the request's token; a profile the
+                // client sends itself (the o-user header) is not taken as its identity.
+                if (actionContext.Request.Headers.TryGetValues("o-token", out headerValues))
                 {
                     IDependencyScope dependencyScope = actionContext.Request.GetDependencyScope();
                     var token = headerValues.FirstOrDefault();
