@@ -9,6 +9,7 @@ using NLog;
 using PrinterService;
 using PrinterService.Facade;
 using PrinterService.Protobuf;
+using PrinterService.Exceptions;
 using PrinterStatus = PrinterService.PrinterStatus;
 using PrinterService.PSUtil;
 using PrinterDriverSLA.API;
@@ -102,7 +103,7 @@ namespace PrinterDriverSLA
         /// <summary>
         /// Handler to printer is online;
         /// </summary>
-        public event PrinterBackOnlineHandler PrinterBackOnline;
+        public event PrinterBackOnlineHandler PrinterBackOnline = delegate { };
 
         #endregion
 
@@ -209,6 +210,17 @@ namespace PrinterDriverSLA
             _logger = new SLALogger(LogManager.GetCurrentClassLogger(), client.GetIpAddress());
             _clock = new Clock();
             PrinterAPI = client;
+            // A Disconnected status, empty properties and a queue are set first, as from stored
+            // data, so the object stays usable if InitializePrinter fails.
+            _currentStatus = new PrinterStatus()
+            {
+                State = "Disconnected",
+                GenericState = GenericPrinterState.Offline,
+                CurrentPrintJob = null
+            };
+            PrinterProperties = new PropertyCollection();
+            CustomDisplayableProperties = new Dictionary<string, string>();
+            _currentQueue = new SLAPrinterQueue(client);
             // Passes the client's address so it takes priority over the one reported by the
             // printer.
             InitializePrinter(client.GetIpAddress());
@@ -244,8 +256,9 @@ namespace PrinterDriverSLA
                     BuildLimitZ = printerInfo.BuildLimitZ;
                 }
 
-                // Keeps the previous status if the printer returns none.
-                _currentStatus = BuildPrinterStatus();
+                // A printer that returns no status is not reached, so initialisation fails here
+                // and the previous status is kept.
+                _currentStatus = PrinterAPI.GetPrinterStatus() ?? throw new PrinterOfflineException("SLA printer returned no status");
 
                 Vendor = Technology = SLADriverSettings.Vendor;
 
@@ -389,13 +402,14 @@ namespace PrinterDriverSLA
             {
                 // GetPrinterStatus catches its own errors and returns null, so a failed read keeps
                 // the previous status instead of throwing.
-                _currentStatus = BuildPrinterStatus();
+                var status = PrinterAPI.GetPrinterStatus();
+                _currentStatus = status ?? _currentStatus;
 
-                // A Disconnected state raises PrinterOffline, yet the ping still counts as a
-                // success below.
-                if (_currentStatus.GenericState == GenericPrinterState.Offline)
+                // A failed read or a Disconnected state raises PrinterOffline and fails the ping.
+                if (status == null || _currentStatus.GenericState == GenericPrinterState.Offline)
                 {
                     HandleOfflinePrinter();
+                    return Task.FromResult(false);
                 }
 
                 _logger.Info("SLA printer reachable at: {0}", IpAddress);
@@ -405,10 +419,13 @@ namespace PrinterDriverSLA
 
                 if (!Connected && PrinterBackOnline != null)
                 {
-                    // Sets Connected back to true, so the back-online event fires once per
-                    // reconnection.
+                    // Sets Connected back to true when it succeeds, so the back-online event fires
+                    // once per reconnection and not after a failed one.
                     InitializePrinter();
-                    PrinterBackOnline.Invoke(this);
+                    if (Connected)
+                    {
+                        PrinterBackOnline.Invoke(this);
+                    }
                 }
             }
             catch (Exception ex)
