@@ -123,6 +123,44 @@ namespace PrinterDriverFDM.Tests
         }
 
         [Fact]
+        public void ListsAMultiExtruderJobWhoseMaterialIsNotInTheMaterialsDataFile()
+        {
+            var lines = new[]
+            {
+                "$jobStartCmd {1714557600} -id 8 -name part -owner alice -timeEst 3600 -numExtruders 2 -material {N500 {ASA} 11311050A4BK00000 12.5 255} -material {N500 {SR30} 2 3.2 255} -pack {part.stl:1}",
+                "$jobBuildStartCmd {1714557700} -id 8 -name part -owner alice -envTemp 95 -numBays 2 -bay { C100 11311050A4BK00000 92.3} -bay { C102 2 92.3}",
+                "$jobBuildDoneCmd {1714561300} -id 8 -name part -owner alice -status completed -buildTime 3600 -numBays 2 -bay { C100 11311050A4BK00000 80.2} -bay { C102 2 89.3} -material { N500 {ASA} 11311050A4BK00000 12.1 255} -material { N500 {SR30} 2 3.0 255}",
+                "$jobDoneCmd {1714561400} -id 8 -name part -owner alice",
+            };
+            var logFile = TempFile(".log", string.Join(Environment.NewLine, lines));
+
+            var history = (PrinterLogParser.MultiExtruderPrinterHistory)new LogParser().ParseJobHistoryFromJobLogFile(logFile, 10, "", FDMStatusTypes.PrinterTypes.tarpon1);
+
+            var job = Assert.Single(history.GetJobs());
+            Assert.Equal("part:alice:completed", $"{job.Name}:{job.Owner}:{job.CompletionStatus}");
+            Assert.Equal(new[] { "UNKNOWN :12.5:12.1", "SR30:3.2:3" }, job.Materials.Select(m => $"{m.Name}:{m.UsageEstimated}:{m.UsageActual}"));
+            Assert.Equal("", job.Properties["model_tips"]);
+            Assert.Equal("N500", job.Properties["support_tip"]);
+        }
+
+        [Fact]
+        public void ListsAMultiExtruderJobWhoseLogBeginsAtItsBuildStartLine()
+        {
+            var lines = new[]
+            {
+                "$jobBuildStartCmd {1714557700} -id 9 -name part -owner alice -envTemp 95 -numBays 2 -bay { C100 1 92.3} -bay { C102 2 92.3}",
+                "$jobBuildDoneCmd {1714561300} -id 9 -name part -owner alice -status completed -buildTime 3600 -numBays 2 -bay { C100 1 80.2} -bay { C102 2 89.3} -material { N500 {ABS-M30} 1 12.1 255} -material { N500 {SR30} 2 3.0 255}",
+                "$jobDoneCmd {1714561400} -id 9 -name part -owner alice",
+            };
+            var logFile = TempFile(".log", string.Join(Environment.NewLine, lines));
+
+            var history = (PrinterLogParser.MultiExtruderPrinterHistory)new LogParser().ParseJobHistoryFromJobLogFile(logFile, 10, "", FDMStatusTypes.PrinterTypes.tarpon1);
+
+            var job = Assert.Single(history.GetJobs());
+            Assert.Equal("part:alice:completed:1714557700:3600", $"{job.Name}:{job.Owner}:{job.CompletionStatus}:{job.StartTime}:{job.DurationActual}");
+        }
+
+        [Fact]
         public void ReadsAJobWhoseBuildDoneLineNamesNoReport()
         {
             var history = new PrinterLogParser.FdmPrinterHistory();

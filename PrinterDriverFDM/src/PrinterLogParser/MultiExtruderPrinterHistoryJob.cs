@@ -53,9 +53,9 @@ namespace PrinterDriverFDM.PrinterLogParser
         public string Name { get; private set; }
         public string Owner { get; private set; }
         public double DurationEstimate { get; private set; }
-        public List<MultiExtruderMaterial> MaterialsObjAtJobStart { get; private set; }
-        public List<string> ModelMaterialNozzles { get; private set; }
-        public List<string> SupportMaterialNozzles { get; private set; }
+        public List<MultiExtruderMaterial> MaterialsObjAtJobStart { get; private set; } = new List<MultiExtruderMaterial>();
+        public List<string> ModelMaterialNozzles { get; private set; } = new List<string>();
+        public List<string> SupportMaterialNozzles { get; private set; } = new List<string>();
         public int NumExtruder { get; private set; }
         public string PackList { get; private set; }
         public List<Tuple<string, int>> PackListItems { get; private set; }
@@ -118,7 +118,7 @@ namespace PrinterDriverFDM.PrinterLogParser
             NumExtruder = ParserUtils.ParseIntValue(jobStartCmd, @"\s*-numExtruders\s+(?<numExtruders>\S*)", numExtrudersString);
             MaterialsObjAtJobStart = GetAllMaterials(jobStartCmd, jobStartCommandString);
             // The nozzle roles come from the materials data file. A material id missing from that
-            // file makes First throw.
+            // file gives the nozzle neither role.
             SetModelAndSupportTipsAtJobStart(MaterialsObjAtJobStart, type);
             OvenTempOffsetOnJobStart = ParserUtils.ParseIntValue(jobStartCmd, @"\s*-ovenTempOffset\s+(?<ovenTempOffset>\S*)", ovenTempOffsetString);
             PackList = ParserUtils.ParseStringValue(jobStartCmd, @"\s*-pack\s(?<pack>(\b\S+\b)+?|\{[.\S\n\s-[\}]]*?\}|""[^\n]*?"")", packString);
@@ -539,9 +539,9 @@ namespace PrinterDriverFDM.PrinterLogParser
                 // This is used to obtain materialsEstimate and nozzleTempsEstimate during the time the job was started.
                 // Please note that for M450X150H model material is a support material.
                 if (modifiedMaterialsObjAtJobBuildDone.Count != 0 &&
-                    materialData[FDMStatusTypes.PrinterTypesExtensions.ToPrinterTypeString(type)].First(val => val.Id ==
+                    materialData[FDMStatusTypes.PrinterTypesExtensions.ToPrinterTypeString(type)].FirstOrDefault(val => val.Id ==
                                                                                                                modifiedMaterialsObjAtJobBuildDone[i]
-                                                                                                                   .MaterialId).Use ==
+                                                                                                                   .MaterialId)?.Use ==
                     FDMStatusTypes.MultiExtruderStatusFile.MaterialRepresentation.Useage.Support)
                 {
                     // This is the case when Model material is a Support Material.
@@ -568,9 +568,9 @@ namespace PrinterDriverFDM.PrinterLogParser
                     // This is the case when Model material is a Model Material.
                     // Model material is always the first material in the material's collection discovered in the .log file.
                     var finish = materialData[FDMStatusTypes.PrinterTypesExtensions.ToPrinterTypeString(type)]
-                        .First(val => val.Id == modifiedMaterialsObjAtJobBuildDone[i].MaterialId).Color;
+                        .FirstOrDefault(val => val.Id == modifiedMaterialsObjAtJobBuildDone[i].MaterialId)?.Color;
                     var name = materialData[FDMStatusTypes.PrinterTypesExtensions.ToPrinterTypeString(type)]
-                        .First(val => val.Id == modifiedMaterialsObjAtJobBuildDone[i].MaterialId).DisplayName;
+                        .FirstOrDefault(val => val.Id == modifiedMaterialsObjAtJobBuildDone[i].MaterialId)?.DisplayName;
                     if (MaterialsObjAtJobStart.Any() && MaterialsObjAtJobStart != null &&
                         modifiedMaterialsObjAtJobBuildDone.Any() && modifiedMaterialsObjAtJobBuildDone != null)
                     {
@@ -598,12 +598,12 @@ namespace PrinterDriverFDM.PrinterLogParser
             // Materials whose use is neither model nor support go into neither list.
             for (int i = 0; i < materialsObjAtJobStart.Count(); i++)
             {
-                if (materialData[FDMStatusTypes.PrinterTypesExtensions.ToPrinterTypeString(type)].First(val => val.Id == materialsObjAtJobStart[i].MaterialId).Use ==
+                if (materialData[FDMStatusTypes.PrinterTypesExtensions.ToPrinterTypeString(type)].FirstOrDefault(val => val.Id == materialsObjAtJobStart[i].MaterialId)?.Use ==
                     FDMStatusTypes.MultiExtruderStatusFile.MaterialRepresentation.Useage.Model)
                 {
                     ModelMaterialNozzles.Add(materialsObjAtJobStart[i].ExtruderName);
                 }
-                else if (materialData[FDMStatusTypes.PrinterTypesExtensions.ToPrinterTypeString(type)].First(val => val.Id == materialsObjAtJobStart[i].MaterialId).Use ==
+                else if (materialData[FDMStatusTypes.PrinterTypesExtensions.ToPrinterTypeString(type)].FirstOrDefault(val => val.Id == materialsObjAtJobStart[i].MaterialId)?.Use ==
                     FDMStatusTypes.MultiExtruderStatusFile.MaterialRepresentation.Useage.Support)
                 {
                     SupportMaterialNozzles.Add(materialsObjAtJobStart[i].ExtruderName);
