@@ -273,13 +273,14 @@ namespace PrinterDriverFDM
                 //in case there is MaterialNameOverride
                 jobMaterial1.Name = mJobItem.MaterialExtruderInfoList[0].MaterialName;
                 // The display name is looked up by material id in the catalogue for this printer
-                // type. A missing type or id throws here. The first material also gets its colour
-                // added.
+                // type. A missing type throws here; a missing id leaves this name and colour blank,
+                // and gives the other materials their material name. The first material also gets
+                // its colour added.
                 jobMaterial1.DisplayName = materialsDict[printerType]
-                               .First(val => val.Id == mJobItem.MaterialExtruderInfoList[0].MaterialID)
-                               .DisplayName+ " "+ materialsDict[printerType]
-                               .First(val => val.Id == mJobItem.MaterialExtruderInfoList[0].MaterialID)
-                               .Color;
+                               .FirstOrDefault(val => val.Id == mJobItem.MaterialExtruderInfoList[0].MaterialID)
+                               ?.DisplayName+ " "+ materialsDict[printerType]
+                               .FirstOrDefault(val => val.Id == mJobItem.MaterialExtruderInfoList[0].MaterialID)
+                               ?.Color;
                 jobMaterial1.DisplayUnit = "cm3";
                 jobMaterial1.EstimatedAmount = mJobItem.MaterialExtruderInfoList[0].EstTotalMaterialForJob;
                 // Consumed amount is the estimated total minus the estimated remaining, and both
@@ -298,8 +299,8 @@ namespace PrinterDriverFDM
                     jobMaterial2.Dimension = MaterialDimensionType.Mass;
                     jobMaterial2.Name = mJobItem.MaterialExtruderInfoList[1].MaterialName;
                     jobMaterial2.DisplayName = materialsDict[printerType]
-                               .First(val => val.Id == mJobItem.MaterialExtruderInfoList[1].MaterialID)
-                               .DisplayName;
+                               .FirstOrDefault(val => val.Id == mJobItem.MaterialExtruderInfoList[1].MaterialID)
+                               ?.DisplayName ?? mJobItem.MaterialExtruderInfoList[1].MaterialName;
                     jobMaterial2.DisplayUnit = "cm3";
                     jobMaterial2.EstimatedAmount = mJobItem.MaterialExtruderInfoList[1].EstTotalMaterialForJob;
                     jobMaterial2.ConsumedAmount = (mJobItem.MaterialExtruderInfoList[1].EstTotalMaterialForJob - mJobItem.MaterialExtruderInfoList[1].EstRemainingForJob);
@@ -315,8 +316,8 @@ namespace PrinterDriverFDM
                     jobMaterial3.Dimension = MaterialDimensionType.Mass;
                     jobMaterial3.Name = mJobItem.MaterialExtruderInfoList[2].MaterialName;
                     jobMaterial3.DisplayName = materialsDict[printerType]
-                       .First(val => val.Id == mJobItem.MaterialExtruderInfoList[2].MaterialID)
-                       .DisplayName;
+                       .FirstOrDefault(val => val.Id == mJobItem.MaterialExtruderInfoList[2].MaterialID)
+                       ?.DisplayName ?? mJobItem.MaterialExtruderInfoList[2].MaterialName;
                     jobMaterial3.DisplayUnit = "cm3";
                     jobMaterial3.EstimatedAmount = mJobItem.MaterialExtruderInfoList[2].EstTotalMaterialForJob;
                     jobMaterial3.ConsumedAmount = (mJobItem.MaterialExtruderInfoList[2].EstTotalMaterialForJob - mJobItem.MaterialExtruderInfoList[2].EstRemainingForJob);
@@ -333,8 +334,8 @@ namespace PrinterDriverFDM
                     jobMaterial3.Dimension = MaterialDimensionType.Mass;
                     jobMaterial3.Name = mJobItem.MaterialExtruderInfoList[3].MaterialName;
                     jobMaterial3.DisplayName = materialsDict[printerType]
-                       .First(val => val.Id == mJobItem.MaterialExtruderInfoList[3].MaterialID)
-                       .DisplayName;
+                       .FirstOrDefault(val => val.Id == mJobItem.MaterialExtruderInfoList[3].MaterialID)
+                       ?.DisplayName ?? mJobItem.MaterialExtruderInfoList[3].MaterialName;
                     jobMaterial3.DisplayUnit = "cm3";
                     jobMaterial3.EstimatedAmount = mJobItem.MaterialExtruderInfoList[3].EstTotalMaterialForJob;
                     jobMaterial3.ConsumedAmount = (mJobItem.MaterialExtruderInfoList[3].EstTotalMaterialForJob - mJobItem.MaterialExtruderInfoList[3].EstRemainingForJob);

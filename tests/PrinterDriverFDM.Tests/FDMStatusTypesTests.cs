@@ -76,5 +76,27 @@ namespace PrinterDriverFDM.Tests
                 Thread.CurrentThread.CurrentCulture = culture;
             }
         }
+
+        [Fact]
+        public void ReadsAMultiExtruderStatusWhoseJobQueueAndBaysUseAMaterialNotInTheMaterialsDataFile()
+        {
+            var printer = new FDMPrinter.Printer("tarpon1", "Building", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"), "SN-1");
+            printer.Receive("command.cmb", "upload0001.cmb", "alice", "gear", new byte[0]);
+            var status = Encoding.UTF8.GetString(printer.GetFile("status.sts")).Replace("materialID=\"1\"", "materialID=\"11311050A4BK00000\"")
+                .Replace("initialMatl=\"1200\" remainingMatl=\"1200\"", "initialMatl=\"0\" remainingMatl=\"1200\"");
+            var built = new StatusFileMultiBuilder("status.xml", "127.0.0.1", "tarpon", status).GetStatus();
+            var psi = MultiExtruderFDMStatusFile.CreatePrinterStatusItem(PrinterTypes.tarpon1, "tarpon", "", IPAddress.Loopback);
+
+            MultiExtruderFDMStatusFile.UpdatePrinterStatusFromStatusSource(psi, built, "", true);
+
+            Assert.Equal(MultiExtruderPrinterStates.Building, psi.Status);
+            Assert.Equal(new[] { "1:11311050A4BK00000", "2:11311050A4BK00000", "3:2", "4:" }, psi.MaterialBays.Select(b => $"{b.BayNum}:{b.MaterialId}"));
+            Assert.Equal(new[] { "Model", "Support" }, psi.CurrentJob.MaterialExtruderInfoList.Select(m => m.MaterialType.ToString()));
+            Assert.Equal(new[] { "Model", "Support" }, psi.Queue.Single().MaterialExtruderInfoList.Select(m => m.MaterialType.ToString()));
+            var current = JobConverter.ConvertCurrentJob("tarpon", psi.CurrentJob, null, TimeSpan.Zero);
+            var queued = JobConverter.ConvertQueuedJob("tarpon", psi.Queue.Single(), null, TimeSpan.Zero);
+            Assert.Equal(new[] { "ABS-M30:False", "SR30:True" }, current.JobMaterialInfo.JobMaterials.Select(m => $"{m.Name}:{m.IsSupport}"));
+            Assert.Equal(new[] { "ABS-M30:False", "SR30:True" }, queued.JobMaterialInfo.JobMaterials.Select(m => $"{m.Name}:{m.IsSupport}"));
+        }
     }
 }

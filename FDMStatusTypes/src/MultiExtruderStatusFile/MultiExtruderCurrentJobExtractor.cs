@@ -64,12 +64,12 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
                         tempOffsetList[extruderTempOffsetCounter]);
                     // Material type comes from materialsData.json for this printer type, matched
                     // by material ID. A material marked Support becomes Support and any other use
-                    // becomes Model. First() throws if the ID is not in the settings.
-                    if (mat.Where(t => t.Id == materialExtruderInfo.MaterialID).ToList().First().Use == MaterialRepresentation.Useage.Support)
+                    // becomes Model, as does an ID that is not in the settings.
+                    if (mat.Where(t => t.Id == materialExtruderInfo.MaterialID).ToList().FirstOrDefault()?.Use == MaterialRepresentation.Useage.Support)
                     {
                         materialExtruderInfo.MaterialType = MaterialTypes.Support;
                     }
-                    if (mat.Where(t => t.Id == materialExtruderInfo.MaterialID).ToList().First().Use != MaterialRepresentation.Useage.Support)
+                    if (mat.Where(t => t.Id == materialExtruderInfo.MaterialID).ToList().FirstOrDefault()?.Use != MaterialRepresentation.Useage.Support)
                     {
                         materialExtruderInfo.MaterialType = MaterialTypes.Model;
                     }

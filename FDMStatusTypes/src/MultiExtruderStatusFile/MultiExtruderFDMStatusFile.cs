@@ -70,8 +70,9 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
                     //condition to parse material data
                     string materialsFileName = "materialsData.json";
                     // The material table is keyed by printer type string, then searched by
-                    // material ID. A type missing from the table, or a bay material ID missing
-                    // from its list, throws at the lookups below and aborts the update.
+                    // material ID. A type missing from the table throws at the lookups below and
+                    // aborts the update. A bay material ID missing from its list counts as neither
+                    // model nor support in the remaining totals, and as model in the bay list.
                     Dictionary<string, IList<MaterialRepresentation>> data = ParseUtils.FetchMaterialsData(file:materialsFileName);
                     
                     String printerTypeString = psi.Printer.Gender.Type.ToPrinterTypeString();
@@ -233,19 +234,19 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
                           var materialReaminingForThisJob =
                             materialsUsed[counterJobMaterial].Attributes["remainingForJob"].Value;
                           ; //how much material is required to complete model? from here...
-                          // First throws if the bay's material ID is not in the table for this
-                          // printer type, and that ends the whole update.
-                          var materialRep = data[printerTypeString].Where(t => t.Id == bayMatID).ToList().First();
+                          // A bay material ID that is not in the table for this printer type
+                          // counts as neither support nor model.
+                          var materialRep = data[printerTypeString].Where(t => t.Id == bayMatID).ToList().FirstOrDefault();
                           //materialsUsed data from matsData
 
                           if (bayMaterialName == materialNameJob &&
-                              materialRep.Use == MaterialRepresentation.Useage.Support)
+                              materialRep?.Use == MaterialRepresentation.Useage.Support)
                           {
                             supportRemainingForJob += Double.Parse(materialReaminingForThisJob);
                           }
 
                           if (bayMaterialName == materialNameJob &&
-                              materialRep.Use == MaterialRepresentation.Useage.Model)
+                              materialRep?.Use == MaterialRepresentation.Useage.Model)
                           {
                             modelRemainingForJob += Double.Parse(materialReaminingForThisJob);
                           }
@@ -265,13 +266,13 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
                         var bayMaterialName = bayMaterialRemaining.Attributes["materialName"].Value;
                         var materialRemainingMaterial = bayMaterialRemaining.Attributes["remainingMatl"].Value;
                         var bayMatID = bayMaterialRemaining.Attributes["materialID"].Value;
-                        var materialRep = data[printerTypeString].Where(t => t.Id == bayMatID).ToList().First();
-                        if (materialRep.Use == MaterialRepresentation.Useage.Support)
+                        var materialRep = data[printerTypeString].Where(t => t.Id == bayMatID).ToList().FirstOrDefault();
+                        if (materialRep?.Use == MaterialRepresentation.Useage.Support)
                         {
                           totalSupportBayRemaining += Double.Parse(materialRemainingMaterial);
                         }
 
-                        if (materialRep.Use == MaterialRepresentation.Useage.Model)
+                        if (materialRep?.Use == MaterialRepresentation.Useage.Model)
                         {
                           totalModelBayRemaining += Double.Parse(materialRemainingMaterial);
                         }
@@ -369,9 +370,9 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
                             var colorLabel = bayMaterial[counter].Attributes["colorLabel"].Value;
                             var matId = bayMaterial[counter].Attributes["materialID"].Value;
                             var materialRep =
-                              data[printerTypeString].Where(t => t.Id == matId).First();
-                            String friendlyName = materialRep.DisplayName;
-                            String colorName = materialRep.Color;
+                              data[printerTypeString].Where(t => t.Id == matId).FirstOrDefault();
+                            String friendlyName = materialRep?.DisplayName;
+                            String colorName = materialRep?.Color;
 
                             // The capacity sums below use initialMatl, not remainingMatl.
                             if ((materialRemaining > 0) )
@@ -402,7 +403,7 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
                               // the loaded counters, and DisplayName is then overwritten with the
                               // plain friendly name either way.
                               if ((data[printerTypeString].Where(t => t.Id == matId).ToList().Count != 1 && data[printerTypeString]
-                                     .Where(t => t.Id == matId).First().Use ==
+                                     .Where(t => t.Id == matId).FirstOrDefault()?.Use ==
                                   MaterialRepresentation.Useage.Model))
                               {
                                 loadedSupportMaterials++;

@@ -59,15 +59,15 @@ namespace FDMStatusTypes.MultiExtruderStatusFile
                                                                                               tempOffsets[i]
                                                                                               );
 
-                        // The material ID must appear in the list for this printer type, or First
-                        // throws. This check and the next one together always set exactly one
+                        // A material ID that is not in the list for this printer type becomes
+                        // Model. This check and the next one together always set exactly one
                         // type.
-                        if (materialsData[printerType].Where(t => t.Id == materialExtruderInfo.MaterialID).ToList().First().Use == MaterialRepresentation.Useage.Support)
+                        if (materialsData[printerType].Where(t => t.Id == materialExtruderInfo.MaterialID).ToList().FirstOrDefault()?.Use == MaterialRepresentation.Useage.Support)
                         {
                             materialExtruderInfo.MaterialType = MaterialTypes.Support;
                         }
 
-                        if (materialsData[printerType].Where(t => t.Id == materialExtruderInfo.MaterialID).ToList().First().Use != MaterialRepresentation.Useage.Support)
+                        if (materialsData[printerType].Where(t => t.Id == materialExtruderInfo.MaterialID).ToList().FirstOrDefault()?.Use != MaterialRepresentation.Useage.Support)
                         {
                             materialExtruderInfo.MaterialType = MaterialTypes.Model;
                         }  
