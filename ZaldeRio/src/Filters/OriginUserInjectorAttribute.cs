@@ -1,4 +1,3 @@
-using Newtonsoft.Json;
 using ZaldeRio.Interfaces;
 using ZaldeRio.Models.Origin;
 using System;
