@@ -1,5 +1,8 @@
 using Xunit;
 
+// Two classes loading Telnedex at once can crash Mono's class loader, so the classes run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Telnedex.Tests
 {
     public class CmbTowerHeightNameTests
