@@ -138,8 +138,8 @@ namespace NLog.RaygunReporter
                 finally
                 {
                     // Pulsed in finally so the terminating thread wakes even if unregistering
-                    // fails; a pulse sent before that thread reaches Wait is lost and the final
-                    // error is not sent.
+                    // fails; a thread that reaches the lock only after a Stop with an error does
+                    // not wait for this pulse.
                     Monitor.Pulse(_lock);
                 }
             }
@@ -162,9 +162,13 @@ namespace NLog.RaygunReporter
         {
             lock (_lock)
             {
-                // Wait releases _lock until Stop pulses; the send then runs while still holding
-                // the lock, so Stop's Join is what bounds the wait.
-                Monitor.Wait(_lock);
+                // Wait releases _lock until Stop pulses, unless Stop has already run with an
+                // error; the send then runs while still holding the lock, so Stop's Join is what
+                // bounds the wait.
+                if (_enabled || _error == null)
+                {
+                    Monitor.Wait(_lock);
+                }
                 var error = _error;
                 // Cleared so the error is sent at most once.
                 _error = null;
